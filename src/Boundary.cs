@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// Both corners default to zero.
+/// </summary>
+public class Boundary {
+	
+	public Vector2 min = Vector2.zero;
+	
+	public Vector2 max = Vector2.zero;
+	
+}

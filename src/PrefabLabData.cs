@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class PrefabLabData : MonoBehaviour
+{
+	public string Data;
+}
