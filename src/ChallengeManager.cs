@@ -522,7 +522,7 @@ public class ChallengeManager : MonoBehaviour
     /// </summary>
     void CalcReward(Challenge currChallenge)
     {
-        if(currChallenge.reward == Challenge.ChallengeRewardType.cash)
+        if(currChallenge.reward == Challenge.ChallengeRewardType.razorBucks)
         {
             totalCashAwardedForThisLevel += currChallenge.rewardAmount;
         }

@@ -20,7 +20,7 @@ public class ChangeUserDetailsButton : MonoBehaviour
 		m_UsernameText.Text = GameManager.Instance.UserName;
 		// NoValue means no region has been chosen yet, so the field is left blank instead of
 		// showing a name.
-		if( GameManager.Instance.Region == ServerManager.Region.NoValue )
+		if( GameManager.Instance.Region == ServerManager.RegionName.NoValue )
 		{
 			m_RegionText.Text = string.Empty;
 		}

@@ -8,6 +8,7 @@ public class DestructibleObject : MonoBehaviour
 	{
 		Building = 0,
 		Window = 1,
+		Indestructible = 2,
 		Pickup = 3,
 		Train = 4,
 		Other = 5,

@@ -61,7 +61,7 @@ private float ticker;
 
         private Texture2D GetTexture(string textureName)
         {
-            return (Texture2D) jalvibexResources.Load(textureName, typeof(Texture));
+            return (Texture2D) jalvibexAssetBundleResources.Load(textureName, typeof(Texture));
         }
 
         private void OnDestroy()

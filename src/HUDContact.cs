@@ -233,7 +233,7 @@ public class HUDContact : MonoBehaviour
     {
 		// Needed now because while disabling the sprites when switching off the various game components,  
 		// the radar might momentarily access something that's no longer there.
-	    if (!galdania_LevelLoadManager.Instance.IsLoadingLevel)
+	    if (!rzr_LevelLoadManager.Instance.IsLoadingLevel)
 		{
 			if(subSpritesLeft.Length > idx && subSpritesLeft[idx].gameObject != null)
 				subSpritesLeft[idx].gameObject.SetActiveRecursively(false);

@@ -116,7 +116,7 @@ public class MaterialLoader : MonoBehaviour
             for(int i = 0; i < MaterialDataInUse.Length; i++)
             {
                 // load the resource
-				Material newMaterial = (Material) jalvibexResources.Load(m_URL + MaterialDataInUse[i].m_MaterialsToLoad[m_PPrefsResult], typeof(Material));
+				Material newMaterial = (Material) jalvibexAssetBundleResources.Load(m_URL + MaterialDataInUse[i].m_MaterialsToLoad[m_PPrefsResult], typeof(Material));
                 
                 if(newMaterial != null)
                 {

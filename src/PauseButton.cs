@@ -67,7 +67,7 @@ public class PauseButton : MonoBehaviour
         // Spawn pools are emptied before loading so pooled objects do not carry over into the next
         // level.
         LevelManager.m_LevelManager.DePopulateSpawnPools();
-        galdania_LevelLoadManager.Instance.LoadLevel("Menu_Main");
+        rzr_LevelLoadManager.Instance.LoadLevel("Menu_Main");
 	}
 	
 	// Restart the game
@@ -75,6 +75,6 @@ public class PauseButton : MonoBehaviour
 	{
 		m_TimeKeeper.ResumeTime();
         LevelManager.m_LevelManager.DePopulateSpawnPools();
-        galdania_LevelLoadManager.Instance.LoadLevel(LoadedLevel.loadedLevelName);
+        rzr_LevelLoadManager.Instance.LoadLevel(LoadedLevel.loadedLevelName);
 	}
 }

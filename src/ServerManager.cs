@@ -50,6 +50,7 @@ public class ServerManager : MonoBehaviour
 
     public enum RegionName
     {
+        NoValue = -1, // No region chosen yet. Not a server region: it has no entry in the region name tables.
         Global,
         UnitedStates,
         Canada,
@@ -101,14 +102,14 @@ public class ServerManager : MonoBehaviour
     #region Const
 
     /// <summary>
-    /// The IP address of the server.
+    /// The IP address of the server. The environment variable GAME_SERVER_HOST, when set, points it elsewhere.
     /// </summary>
-    private static string myServerIP = "203.0.113.10";
+    private static string myServerIP = Environment.GetEnvironmentVariable( "GAME_SERVER_HOST" ) ?? "203.0.113.10";
 
     /// <summary>
-    /// The port to send server requests to.
+    /// The port to send server requests to. The environment variable GAME_SERVER_PORT, when set, replaces it.
     /// </summary>
-    private static int myPort = 54321;
+    private static int myPort = Int32.Parse( Environment.GetEnvironmentVariable( "GAME_SERVER_PORT" ) ?? "54321" );
 
     /// <summary>
     /// The application ID, used to identify RDS to the server.

@@ -136,7 +136,7 @@ public class ShopPanels : MonoBehaviour {
 			m_Menu = UpgradesMenuEnum.UpgradableSelection;
 		} else {
 			if(m_MenuManager == null) {
-				galdania_LevelLoadManager.Instance.LoadLevel(m_ShopManager.mainMenuLevel);
+				rzr_LevelLoadManager.Instance.LoadLevel(m_ShopManager.mainMenuLevel);
 			} else {
 				gameObject.SetActiveRecursively(false);
 				m_MenuManager.ActivateMainMenu();

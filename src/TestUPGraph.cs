@@ -154,6 +154,45 @@ public partial class TestUPGraph : MonoBehaviour {
 		return print_r(val, 0);
 	}
 	
+	/// <summary>
+	/// Prints a value the way PHP's print_r does: dictionaries and lists as "Array ( [key] => value )"
+	/// with nested containers indented 8 spaces per level, anything else as its text (null as "").
+	/// </summary>
+	public static string print_r(object val, int indent) {
+		if (val == null) {
+			return "";
+		}
+		if (val is string) {
+			return (string)val;
+		}
+		
+		List<KeyValuePair<string, object>> entries = new List<KeyValuePair<string, object>>();
+		if (val is IDictionary) {
+			foreach (DictionaryEntry entry in (IDictionary)val) {
+				entries.Add(new KeyValuePair<string, object>(entry.Key.ToString(), entry.Value));
+			}
+		} else if (val is IEnumerable<KeyValuePair<string, object>>) {
+			entries.AddRange((IEnumerable<KeyValuePair<string, object>>)val);
+		} else if (val is IEnumerable) {
+			int index = 0;
+			foreach (object item in (IEnumerable)val) {
+				entries.Add(new KeyValuePair<string, object>(index.ToString(), item));
+				index++;
+			}
+		} else {
+			return val.ToString();
+		}
+		
+		string pad = new string(' ', indent * 8);
+		System.Text.StringBuilder sb = new System.Text.StringBuilder();
+		sb.Append("Array\n").Append(pad).Append("(\n");
+		foreach (KeyValuePair<string, object> entry in entries) {
+			sb.Append(pad).Append("    [").Append(entry.Key).Append("] => ").Append(print_r(entry.Value, indent + 1)).Append("\n");
+		}
+		sb.Append(pad).Append(")\n");
+		return sb.ToString();
+	}
+	
 	public static void Log(string str) {
 		instance.debugString += " "+str;
 	}

@@ -1925,6 +1925,23 @@ public class Util
 
 	#region Key Binding stuff
 
+	/// <summary>
+	/// Every key held down this frame (read through MogaInput, like the rest of the controller
+	/// input), in KeyCode order. Empty when no key is held.
+	/// </summary>
+	public static List<KeyCode> GetAllKeysPressed()
+	{
+		List<KeyCode> keys = new List<KeyCode>();
+		foreach (KeyCode keyCode in Enum.GetValues(typeof(KeyCode)))
+		{
+			if (keyCode != KeyCode.None && MogaInput.GetKey(keyCode) && !keys.Contains(keyCode))
+			{
+				keys.Add(keyCode);
+			}
+		}
+		return keys;
+	}
+
 	public static string GetStringFromKeyCode(KeyCode keyCode)
 	{
 		// Number keys and arrow keys get a bit more complicated

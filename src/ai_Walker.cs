@@ -289,7 +289,7 @@ public class ai_Walker : ai_BehaviourCollection
 			}
 		
 			DestructibleObject hitObject = col.GetComponent<DestructibleObject>();
-			if(hitObject != null && hitObject.m_Type != DestructibleObject.DestructibleTypes.Indestructible)
+			if(hitObject != null && hitObject.m_Type != DestructibleObject.Type.Indestructible)
 				hitObject.TakeHit(this.gameObject,int.MaxValue,WeaponTypes.WalkerDeathRay);
 			
 			enemy e = col.GetComponent<enemy>();

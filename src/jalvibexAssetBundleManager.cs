@@ -176,7 +176,7 @@ public class jalvibexAssetBundleManager : MonoBehaviour
 				// jalvibexResources.
 				if( bundle.m_BundleIsResources )
 				{
-					jalvibexResources.AddResourceAssetBundle( savedBundle, bundle );
+					jalvibexAssetBundleResources.AddResourceAssetBundle( savedBundle, bundle );
 				}
 				
 	            if( savedBundle != null )
@@ -423,7 +423,7 @@ public class jalvibexAssetBundleManager : MonoBehaviour
 		
 		if( assetBundleDetails.m_BundleIsResources )
 		{
-			jalvibexResources.AddResourceAssetBundle( assetBundle, assetBundleDetails );
+			jalvibexAssetBundleResources.AddResourceAssetBundle( assetBundle, assetBundleDetails );
 		}
 		
 		CheckForAssetBundleCallbackCompletion();

@@ -1,0 +1,17 @@
+// Stand-in for the Prime31 iOS StoreKit plug-in's data objects (StoreKitProduct,
+// StoreKitTransaction). The game only names them in handlers it never subscribes, so nothing is
+// ever bought through StoreKit.
+public class StoreKitProduct
+{
+	public string productIdentifier;
+	public string title;
+	public string price;
+}
+
+public class StoreKitTransaction
+{
+	public string productIdentifier;
+	public string transactionIdentifier;
+	public string base64EncodedTransactionReceipt;
+	public int quantity;
+}

@@ -1,0 +1,102 @@
+// Stand-in for the engine's UnityEngine.Application: level loading (through Engine's scene builder),
+// platform and paths (host-settable), and URL/quit requests that are only recorded.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+	public enum RuntimePlatform
+	{
+		OSXEditor = 0,
+		OSXPlayer = 1,
+		WindowsPlayer = 2,
+		OSXWebPlayer = 3,
+		OSXDashboardPlayer = 4,
+		WindowsWebPlayer = 5,
+		WindowsEditor = 7,
+		IPhonePlayer = 8,
+		PS3 = 9,
+		XBOX360 = 10,
+		Android = 11,
+		NaCl = 12,
+		LinuxPlayer = 13,
+		FlashPlayer = 15
+	}
+
+	public static class Application
+	{
+		internal static int s_LoadedLevel = -1;
+		internal static string s_LoadedLevelName = "";
+		internal static bool s_IsLoadingLevel;
+
+		// The platform the scripts see; the host may change it (default: a desktop player).
+		public static RuntimePlatform platform { get; set; } = RuntimePlatform.WindowsPlayer;
+
+		public static bool isEditor { get { return platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.OSXEditor; } }
+		public static bool isPlaying { get { return true; } }
+		public static bool isWebPlayer { get { return platform == RuntimePlatform.WindowsWebPlayer || platform == RuntimePlatform.OSXWebPlayer; } }
+
+		// Data folders: settings, by default folders under the working directory.
+		public static string dataPath { get; set; } = Path.Combine(Directory.GetCurrentDirectory(), "Data");
+		public static string persistentDataPath { get; set; } = Path.Combine(Directory.GetCurrentDirectory(), "PersistentData");
+		public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
+
+		// The web page that hosts a web player (setting; empty outside a browser).
+		public static string srcValue { get; set; } = "";
+
+		public static bool runInBackground { get; set; }
+
+		// URLs asked to be opened, in order (nothing is opened).
+		public static readonly List<string> OpenedURLs = new List<string>();
+
+		public static void OpenURL(string url) { OpenedURLs.Add(url); }
+
+		public static void Quit() { Engine.QuitRequested = true; }
+
+		// ---- levels ----
+
+		public static int loadedLevel { get { return s_LoadedLevel; } }
+		public static string loadedLevelName { get { return s_LoadedLevelName; } }
+		public static bool isLoadingLevel { get { return s_IsLoadingLevel; } }
+		public static int levelCount { get { return Engine.Levels.Count; } }
+
+		public static void LoadLevel(string name) { Load(name, false, null); }
+		public static void LoadLevel(int index) { Load(LevelName(index), false, null); }
+		public static void LoadLevelAdditive(string name) { Load(name, true, null); }
+
+		public static AsyncOperation LoadLevelAsync(string name)
+		{
+			AsyncOperation op = new AsyncOperation();
+			Load(name, false, op);
+			return op;
+		}
+
+		public static AsyncOperation LoadLevelAsync(int index) { return LoadLevelAsync(LevelName(index)); }
+
+		static string LevelName(int index)
+		{
+			return index >= 0 && index < Engine.Levels.Count ? Engine.Levels[index] : null;
+		}
+
+		static void Load(string name, bool additive, AsyncOperation op)
+		{
+			int index = name == null ? -1 : Engine.Levels.IndexOf(name);
+			if (name == null || (index < 0 && Engine.Levels.Count > 0))
+			{
+				Debug.LogError("Level '" + name + "' (-1) couldn't be loaded because it has not been added to the build settings.");
+				if (op != null) op.m_IsDone = true;
+				return;
+			}
+			Engine.RequestLoad(name, index, additive, op);
+		}
+
+		internal static void Reset()
+		{
+			s_LoadedLevel = -1;
+			s_LoadedLevelName = "";
+			s_IsLoadingLevel = false;
+			OpenedURLs.Clear();
+		}
+	}
+}

@@ -1,0 +1,107 @@
+// Stand-in for the engine's UnityEngine.Resources and TextAsset: assets are files under a Resources
+// folder (env UNITY_RESOURCES, default <app dir>/Resources where the build copies src/Resources), read
+// as TextAssets, plus objects the host registers under a path (prefabs built in code). Missing -> null.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+
+namespace UnityEngine
+{
+	public static class Resources
+	{
+		static string s_Folder;
+		static readonly Dictionary<string, Object> s_Registered = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
+		static readonly Dictionary<string, TextAsset> s_Loaded = new Dictionary<string, TextAsset>(StringComparer.OrdinalIgnoreCase);
+
+		public static string Folder
+		{
+			get
+			{
+				if (s_Folder == null)
+				{
+					string env = Environment.GetEnvironmentVariable("UNITY_RESOURCES");
+					s_Folder = string.IsNullOrEmpty(env) ? Path.Combine(AppContext.BaseDirectory, "Resources") : env;
+				}
+				return s_Folder;
+			}
+			set { s_Folder = value; s_Loaded.Clear(); }
+		}
+
+		// Makes an object (e.g. a prefab from Engine.CreatePrefab) loadable under a resource path.
+		public static void Register(string path, Object asset) { s_Registered[Normalize(path)] = asset; }
+
+		public static Object Load(string path) { return Load(path, typeof(Object)); }
+
+		public static Object Load(string path, Type systemTypeInstance)
+		{
+			if (path == null) return null;
+			if (systemTypeInstance == null) systemTypeInstance = typeof(Object);
+			string key = Normalize(path);
+			Object registered;
+			if (s_Registered.TryGetValue(key, out registered) && registered && systemTypeInstance.IsInstanceOfType(registered)) return registered;
+			if (!systemTypeInstance.IsAssignableFrom(typeof(TextAsset))) return null;
+			TextAsset asset;
+			if (s_Loaded.TryGetValue(key, out asset) && asset) return asset;
+			string file = FindFile(key);
+			if (file == null) return null;
+			asset = new TextAsset(File.ReadAllBytes(file));
+			asset.name = Path.GetFileNameWithoutExtension(file);
+			s_Loaded[key] = asset;
+			return asset;
+		}
+
+		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
+
+		public static AsyncOperation UnloadUnusedAssets()
+		{
+			AsyncOperation op = new AsyncOperation();
+			op.m_IsDone = true;
+			return op;
+		}
+
+		static string Normalize(string path) { return path.Replace('\\', '/').Trim('/'); }
+
+		static string FindFile(string key)
+		{
+			string full = Path.Combine(Folder, key.Replace('/', Path.DirectorySeparatorChar));
+			string dir = Path.GetDirectoryName(full);
+			if (!Directory.Exists(dir)) return null;
+			string name = Path.GetFileName(full);
+			foreach (string f in Directory.GetFiles(dir))
+			{
+				if (string.Equals(Path.GetFileNameWithoutExtension(f), name, StringComparison.OrdinalIgnoreCase) && !f.EndsWith(".meta")) return f;
+			}
+			return null;
+		}
+
+		internal static void Reset()
+		{
+			s_Registered.Clear();
+			s_Loaded.Clear();
+		}
+	}
+
+	// A text or binary file asset.
+	public class TextAsset : Object
+	{
+		readonly byte[] m_Bytes;
+
+		public TextAsset() : this(new byte[0]) { }
+		internal TextAsset(byte[] bytes) { m_Bytes = bytes ?? new byte[0]; }
+
+		public string text
+		{
+			get
+			{
+				// a UTF-8 byte order mark is not part of the text
+				int skip = m_Bytes.Length >= 3 && m_Bytes[0] == 0xEF && m_Bytes[1] == 0xBB && m_Bytes[2] == 0xBF ? 3 : 0;
+				return Encoding.UTF8.GetString(m_Bytes, skip, m_Bytes.Length - skip);
+			}
+		}
+
+		public byte[] bytes { get { return m_Bytes; } }
+
+		public override string ToString() { return text; }
+	}
+}

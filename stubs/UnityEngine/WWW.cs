@@ -1,0 +1,246 @@
+// Stand-in for the engine's UnityEngine.WWW, WWWForm, AssetBundle and AssetBundleRequest. file:// URLs and
+// local paths are read from disk; http(s) requests really go out through System.Net.Http to the URL given
+// and isDone flips when the answer is in. An asset bundle here is a zip file (or a folder) of named assets,
+// or a single plain file; its assets come back as TextAssets named after the entries.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Net.Http;
+using System.Text;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+	public sealed class WWW : IDisposable
+	{
+		static readonly HttpClient s_Http = new HttpClient();
+
+		readonly string m_Url;
+		volatile bool m_IsDone;
+		byte[] m_Bytes = new byte[0];
+		string m_Error;
+		string m_LocalPath;
+		AssetBundle m_AssetBundle;
+		Texture2D m_Texture;
+
+		public WWW(string url) : this(url, null, null) { }
+
+		public WWW(string url, WWWForm form) : this(url, form == null ? null : form.data, form == null ? null : form.contentType) { }
+
+		public WWW(string url, byte[] postData) : this(url, postData, "application/x-www-form-urlencoded") { }
+
+		WWW(string url, byte[] postData, string contentType)
+		{
+			m_Url = url ?? "";
+			Uri uri;
+			if (Uri.TryCreate(m_Url, UriKind.Absolute, out uri) && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps))
+				Task.Run(() => Fetch(uri, postData, contentType));
+			else
+				ReadLocal(uri != null && uri.IsFile ? uri.LocalPath : m_Url);
+		}
+
+		async Task Fetch(Uri uri, byte[] postData, string contentType)
+		{
+			try
+			{
+				HttpResponseMessage response;
+				if (postData != null)
+				{
+					ByteArrayContent content = new ByteArrayContent(postData);
+					content.Headers.TryAddWithoutValidation("Content-Type", contentType);
+					response = await s_Http.PostAsync(uri, content).ConfigureAwait(false);
+				}
+				else response = await s_Http.GetAsync(uri).ConfigureAwait(false);
+				m_Bytes = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
+				if (!response.IsSuccessStatusCode) m_Error = (int)response.StatusCode + " " + response.ReasonPhrase;
+			}
+			catch (Exception e)
+			{
+				m_Error = e.InnerException != null ? e.InnerException.Message : e.Message;
+			}
+			m_IsDone = true;
+		}
+
+		void ReadLocal(string path)
+		{
+			m_LocalPath = path;
+			try
+			{
+				if (Directory.Exists(path)) m_Bytes = new byte[0];
+				else m_Bytes = File.ReadAllBytes(path);
+			}
+			catch (Exception e)
+			{
+				m_Error = "Couldn't open file " + path + ": " + e.Message;
+			}
+			m_IsDone = true;
+		}
+
+		public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
+
+		public string url { get { return m_Url; } }
+		public bool isDone { get { return m_IsDone; } }
+		public float progress { get { return m_IsDone ? 1f : 0f; } }
+		public string error { get { return m_IsDone ? m_Error : null; } }
+
+		public byte[] bytes { get { return m_IsDone ? m_Bytes : new byte[0]; } }
+
+		public string text
+		{
+			get
+			{
+				byte[] b = bytes;
+				int skip = b.Length >= 3 && b[0] == 0xEF && b[1] == 0xBB && b[2] == 0xBF ? 3 : 0;
+				return Encoding.UTF8.GetString(b, skip, b.Length - skip);
+			}
+		}
+
+		// The image's size comes from a PNG header; anything else gives Unity's 8x8 "no image" texture.
+		public Texture2D texture
+		{
+			get
+			{
+				if (m_Texture != null) return m_Texture;
+				byte[] b = bytes;
+				int w = 8, h = 8;
+				if (b.Length >= 24 && b[0] == 0x89 && b[1] == (byte)'P' && b[2] == (byte)'N' && b[3] == (byte)'G')
+				{
+					w = (b[16] << 24) | (b[17] << 16) | (b[18] << 8) | b[19];
+					h = (b[20] << 24) | (b[21] << 16) | (b[22] << 8) | b[23];
+				}
+				m_Texture = new Texture2D(w, h);
+				return m_Texture;
+			}
+		}
+
+		public AssetBundle assetBundle
+		{
+			get
+			{
+				if (!m_IsDone || m_Error != null) return null;
+				if (m_AssetBundle == null) m_AssetBundle = AssetBundle.FromData(m_Bytes, m_LocalPath ?? m_Url);
+				return m_AssetBundle;
+			}
+		}
+
+		public void Dispose() { }
+
+		public static string EscapeURL(string s) { return Uri.EscapeDataString(s ?? "").Replace("%20", "+"); }
+		public static string UnEscapeURL(string s) { return Uri.UnescapeDataString((s ?? "").Replace("+", " ")); }
+	}
+
+	// Fields of a form post, sent url-encoded.
+	public sealed class WWWForm
+	{
+		readonly List<KeyValuePair<string, string>> m_Fields = new List<KeyValuePair<string, string>>();
+
+		public void AddField(string fieldName, string value) { m_Fields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
+		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
+
+		internal string contentType { get { return "application/x-www-form-urlencoded"; } }
+
+		public byte[] data
+		{
+			get
+			{
+				StringBuilder sb = new StringBuilder();
+				foreach (KeyValuePair<string, string> f in m_Fields)
+				{
+					if (sb.Length > 0) sb.Append('&');
+					sb.Append(WWW.EscapeURL(f.Key)).Append('=').Append(WWW.EscapeURL(f.Value));
+				}
+				return Encoding.UTF8.GetBytes(sb.ToString());
+			}
+		}
+	}
+
+	public sealed class AssetBundle : Object
+	{
+		readonly Dictionary<string, Object> m_Assets = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
+		Object m_MainAsset;
+
+		AssetBundle() { }
+
+		internal static AssetBundle FromData(byte[] data, string source)
+		{
+			AssetBundle bundle = new AssetBundle();
+			bundle.name = Path.GetFileNameWithoutExtension(source ?? "");
+			if (source != null && Directory.Exists(source))
+			{
+				foreach (string f in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+					bundle.Add(Path.GetFileNameWithoutExtension(f), File.ReadAllBytes(f));
+			}
+			else if (data.Length >= 4 && data[0] == (byte)'P' && data[1] == (byte)'K' && data[2] == 3 && data[3] == 4)
+			{
+				using (ZipArchive zip = new ZipArchive(new MemoryStream(data), ZipArchiveMode.Read))
+				{
+					foreach (ZipArchiveEntry e in zip.Entries)
+					{
+						if (e.FullName.EndsWith("/")) continue;
+						using (Stream s = e.Open())
+						{
+							MemoryStream ms = new MemoryStream();
+							s.CopyTo(ms);
+							bundle.Add(Path.GetFileNameWithoutExtension(e.Name), ms.ToArray());
+						}
+					}
+				}
+			}
+			else bundle.Add(bundle.name, data);
+			return bundle;
+		}
+
+		void Add(string assetName, byte[] data)
+		{
+			TextAsset asset = new TextAsset(data);
+			asset.name = assetName;
+			m_Assets[assetName] = asset;
+			if ((object)m_MainAsset == null) m_MainAsset = asset;
+		}
+
+		public Object mainAsset { get { return m_MainAsset; } }
+
+		public bool Contains(string name) { return name != null && m_Assets.ContainsKey(name); }
+
+		public Object Load(string name) { return Load(name, typeof(Object)); }
+
+		public Object Load(string name, Type type)
+		{
+			Object asset;
+			if (name == null || !m_Assets.TryGetValue(name, out asset)) return null;
+			return type == null || type.IsInstanceOfType(asset) ? asset : null;
+		}
+
+		public AssetBundleRequest LoadAsync(string name, Type type)
+		{
+			AssetBundleRequest request = new AssetBundleRequest();
+			request.m_Asset = Load(name, type);
+			request.m_IsDone = true;
+			return request;
+		}
+
+		public Object[] LoadAll() { return new List<Object>(m_Assets.Values).ToArray(); }
+
+		public Object[] LoadAll(Type type)
+		{
+			List<Object> list = new List<Object>();
+			foreach (Object o in m_Assets.Values) if (type.IsInstanceOfType(o)) list.Add(o);
+			return list.ToArray();
+		}
+
+		public void Unload(bool unloadAllLoadedObjects)
+		{
+			if (unloadAllLoadedObjects) foreach (Object o in m_Assets.Values) o.m_Destroyed = true;
+			m_Assets.Clear();
+			m_MainAsset = null;
+			m_Destroyed = true;
+		}
+	}
+
+	public sealed class AssetBundleRequest : AsyncOperation
+	{
+		internal Object m_Asset;
+		public Object asset { get { return m_Asset; } }
+	}
+}
