@@ -91,6 +91,15 @@ public class rzr_LevelLoadManager : MonoBehaviour
 		}
 	}
 
+	void Start()
+	{
+		// The overlay may be assigned after Awake; it shows only while a load asks for it.
+		if (m_LoadingGUI != null)
+		{
+			m_LoadingGUI.SetActiveRecursively(m_ShowingLoadingGUI);
+		}
+	}
+
 	/// <summary>
 	/// Shows the loading overlay and starts loading levelName by way of the blank scene. A request
 	/// made while another is still under way replaces its target.

@@ -124,6 +124,7 @@ namespace UnityEngine
 			s_FixedAccumulator = 0f;
 			s_FixedStepCount = 0;
 			s_PendingLoad = null;
+			s_LevelLoads = 0;
 			s_InFrame = false;
 			s_QuitSent = false;
 			QuitRequested = false;
@@ -586,6 +587,7 @@ namespace UnityEngine
 
 		sealed class PendingLoad { public string name; public int index; public bool additive; public AsyncOperation op; }
 		static PendingLoad s_PendingLoad;
+		static int s_LevelLoads;
 
 		internal static void RequestLoad(string name, int index, bool additive, AsyncOperation op)
 		{
@@ -621,7 +623,8 @@ namespace UnityEngine
 				Application.s_IsLoadingLevel = false;
 			}
 			if (load.op != null) load.op.m_IsDone = true;
-			if (!load.additive) Broadcast("OnLevelWasLoaded", load.index, true);
+			// the first level of a run is not announced, as in Unity
+			if (!load.additive && s_LevelLoads++ > 0) Broadcast("OnLevelWasLoaded", load.index, true);
 		}
 
 		// ---- coroutines ----

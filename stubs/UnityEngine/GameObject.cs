@@ -194,9 +194,20 @@ namespace UnityEngine
 
 		public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T)); }
 
+		// active flags from the object up to its root (a prefab's own hierarchy counts as active here)
+		internal bool ActiveChain
+		{
+			get
+			{
+				for (Transform t = m_Transform; (object)t != null; t = t.m_Parent)
+					if (!t.m_GameObject.m_ActiveSelf) return false;
+				return true;
+			}
+		}
+
 		static Component FindInChildren(GameObject go, Type type, bool includeInactive)
 		{
-			if (!includeInactive && !go.activeInHierarchy) return null;
+			if (!includeInactive && !go.ActiveChain) return null;
 			foreach (Component c in go.m_Components) if (Matches(c, type)) return c;
 			foreach (Transform child in go.m_Transform.m_Children)
 			{
@@ -228,8 +239,8 @@ namespace UnityEngine
 
 		static void CollectInChildren(GameObject go, Type type, bool includeInactive, List<Component> list, bool isRoot)
 		{
-			// Unity returns the components of the object itself even when it is inactive; inactive children are skipped
-			if (!includeInactive && !isRoot && !go.m_ActiveSelf) return;
+			// without includeInactive, objects that are switched off (or below one that is) are skipped
+			if (!includeInactive && (isRoot ? !go.ActiveChain : !go.m_ActiveSelf)) return;
 			foreach (Component c in go.m_Components) if (Matches(c, type)) list.Add(c);
 			foreach (Transform child in go.m_Transform.m_Children)
 				CollectInChildren(child.m_GameObject, type, includeInactive, list, false);

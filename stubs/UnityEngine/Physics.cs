@@ -84,11 +84,6 @@ namespace UnityEngine
 
 		internal bool IsLive { get { return !m_Destroyed && m_Enabled && m_GameObject.activeInHierarchy; } }
 
-		public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
-		{
-			return Physics.RayTest(this, ray.origin, ray.direction, distance, out hitInfo);
-		}
-
 		// exact ray test against the shape; false or the entry distance and normal
 		internal virtual bool IntersectRay(Vector3 origin, Vector3 dir, out float distance, out Vector3 normal)
 		{
@@ -181,28 +176,31 @@ namespace UnityEngine
 
 	public class Rigidbody : Component
 	{
-		public Vector3 velocity { get; set; }
-		public Vector3 angularVelocity { get; set; }
+		// below these speeds for kSleepSteps fixed steps a body falls asleep, as Unity's bodies do
+		const float kSleepVelocity = 0.14f, kSleepAngularVelocity = 0.14f;
+		const int kSleepSteps = 10;
+		const float kAngularDrag = 0.05f;
+
+		Vector3 m_Velocity, m_AngularVelocity;
 		public float mass { get; set; } = 1f;
 		public float drag { get; set; }
-		public float angularDrag { get; set; } = 0.05f;
 		public bool useGravity { get; set; } = true;
 		public bool isKinematic { get; set; }
-		public bool detectCollisions { get; set; } = true;
 		public RigidbodyConstraints constraints { get; set; }
 
-		[NonSerialized] internal Vector3 m_Force, m_Impulse, m_Torque;
-		[NonSerialized] internal bool m_Sleeping;
+		[NonSerialized] Vector3 m_Force, m_Impulse, m_Torque;
+		[NonSerialized] bool m_Sleeping;
+		[NonSerialized] int m_StillSteps;
 
-		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
+		// setting a velocity wakes the body
+		public Vector3 velocity { get { return m_Velocity; } set { m_Velocity = value; if (value != Vector3.zero) WakeUp(); } }
+		public Vector3 angularVelocity { get { return m_AngularVelocity; } set { m_AngularVelocity = value; if (value != Vector3.zero) WakeUp(); } }
 
 		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
-		public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z), ForceMode.Force); }
 
 		public void AddForce(Vector3 force, ForceMode mode)
 		{
-			m_Sleeping = false;
+			WakeUp();
 			float m = mass > 0f ? mass : 1f;
 			switch (mode)
 			{
@@ -213,18 +211,12 @@ namespace UnityEngine
 			}
 		}
 
-		public void AddRelativeForce(Vector3 force) { AddForce(transform.TransformDirection(force), ForceMode.Force); }
-		public void AddRelativeForce(Vector3 force, ForceMode mode) { AddForce(transform.TransformDirection(force), mode); }
-
-		public void AddTorque(Vector3 torque) { AddTorque(torque, ForceMode.Force); }
-
-		public void AddTorque(Vector3 torque, ForceMode mode)
+		void AddTorque(Vector3 torque, ForceMode mode)
 		{
-			m_Sleeping = false;
 			float m = mass > 0f ? mass : 1f;
 			if (mode == ForceMode.Force) m_Torque += torque;
 			else if (mode == ForceMode.Acceleration) m_Torque += torque * m;
-			else angularVelocity += mode == ForceMode.Impulse ? torque / m : torque;
+			else m_AngularVelocity += mode == ForceMode.Impulse ? torque / m : torque;
 		}
 
 		public void AddForceAtPosition(Vector3 force, Vector3 position) { AddForceAtPosition(force, position, ForceMode.Force); }
@@ -249,24 +241,22 @@ namespace UnityEngine
 			AddForce((dist > 1e-5f ? dir / dist : Vector3.up) * (explosionForce * scale), mode);
 		}
 
-		public void MovePosition(Vector3 position) { transform.position = position; }
-		public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
-		public void Sleep() { m_Sleeping = true; velocity = Vector3.zero; angularVelocity = Vector3.zero; }
-		public void WakeUp() { m_Sleeping = false; }
 		public bool IsSleeping() { return m_Sleeping; }
+
+		internal void WakeUp() { m_Sleeping = false; m_StillSteps = 0; }
 
 		internal void Integrate(float dt)
 		{
-			if (isKinematic)
+			if (isKinematic || m_Sleeping)
 			{
 				m_Force = m_Impulse = m_Torque = Vector3.zero;
 				return;
 			}
 			float m = mass > 0f ? mass : 1f;
-			Vector3 v = velocity + m_Impulse + m_Force * (dt / m);
+			Vector3 v = m_Velocity + m_Impulse + m_Force * (dt / m);
 			if (useGravity) v += Physics.gravity * dt;
 			v *= Math.Max(0f, 1f - drag * dt);
-			Vector3 w = (angularVelocity + m_Torque * (dt / m)) * Math.Max(0f, 1f - angularDrag * dt);
+			Vector3 w = (m_AngularVelocity + m_Torque * (dt / m)) * Math.Max(0f, 1f - kAngularDrag * dt);
 			m_Force = m_Impulse = m_Torque = Vector3.zero;
 			RigidbodyConstraints c = constraints;
 			if ((c & RigidbodyConstraints.FreezePositionX) != 0) v.x = 0f;
@@ -275,13 +265,36 @@ namespace UnityEngine
 			if ((c & RigidbodyConstraints.FreezeRotationX) != 0) w.x = 0f;
 			if ((c & RigidbodyConstraints.FreezeRotationY) != 0) w.y = 0f;
 			if ((c & RigidbodyConstraints.FreezeRotationZ) != 0) w.z = 0f;
-			velocity = v;
-			angularVelocity = w;
-			if (m_Sleeping) return;
+			m_Velocity = v;
+			m_AngularVelocity = w;
 			Transform t = transform;
 			t.position += v * dt;
 			float angle = w.magnitude * dt * Mathf.Rad2Deg;
 			if (angle > 1e-6f) t.rotation = Quaternion.AngleAxis(angle, w.normalized) * t.rotation;
+		}
+
+		// after the contacts of a step: a body that has come to rest goes to sleep
+		internal void UpdateSleep()
+		{
+			if (isKinematic || m_Sleeping) return;
+			if (m_Velocity.magnitude < kSleepVelocity && m_AngularVelocity.magnitude < kSleepAngularVelocity)
+			{
+				if (++m_StillSteps >= kSleepSteps)
+				{
+					m_Sleeping = true;
+					m_Velocity = m_AngularVelocity = Vector3.zero;
+				}
+			}
+			else m_StillSteps = 0;
+		}
+
+		// a contact pushed the body out of another collider: it loses the speed going into it
+		internal void Push(Vector3 offset)
+		{
+			transform.position += offset;
+			Vector3 n = offset.normalized;
+			float into = Vector3.Dot(m_Velocity, n);
+			if (into < 0f) m_Velocity -= n * into;
 		}
 	}
 
@@ -328,8 +341,6 @@ namespace UnityEngine
 
 		public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
 
-		static readonly HashSet<long> s_IgnoredPairs = new HashSet<long>();
-		static readonly HashSet<long> s_IgnoredLayers = new HashSet<long>();
 		// pairs in contact after the last step -> trigger or collision
 		static Dictionary<long, bool> s_Contacts = new Dictionary<long, bool>();
 		static readonly Dictionary<long, Collider[]> s_ContactColliders = new Dictionary<long, Collider[]>();
@@ -341,25 +352,8 @@ namespace UnityEngine
 			return ((long)x << 32) | (uint)y;
 		}
 
-		public static void IgnoreCollision(Collider collider1, Collider collider2) { IgnoreCollision(collider1, collider2, true); }
-
-		public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore)
-		{
-			if (ignore) s_IgnoredPairs.Add(Key(collider1, collider2)); else s_IgnoredPairs.Remove(Key(collider1, collider2));
-		}
-
-		public static void IgnoreLayerCollision(int layer1, int layer2) { IgnoreLayerCollision(layer1, layer2, true); }
-
-		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore)
-		{
-			long k = Math.Min(layer1, layer2) * 64L + Math.Max(layer1, layer2);
-			if (ignore) s_IgnoredLayers.Add(k); else s_IgnoredLayers.Remove(k);
-		}
-
 		internal static void Reset()
 		{
-			s_IgnoredPairs.Clear();
-			s_IgnoredLayers.Clear();
 			s_Contacts.Clear();
 			s_ContactColliders.Clear();
 			gravity = new Vector3(0f, -9.81f, 0f);
@@ -378,15 +372,7 @@ namespace UnityEngine
 
 		// ---- queries ----
 
-		public static bool Raycast(Vector3 origin, Vector3 direction) { RaycastHit h; return Raycast(origin, direction, out h, float.PositiveInfinity, DefaultRaycastLayers); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance) { RaycastHit h; return Raycast(origin, direction, out h, distance, DefaultRaycastLayers); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask) { RaycastHit h; return Raycast(origin, direction, out h, distance, layerMask); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) { return Raycast(origin, direction, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers); }
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance) { return Raycast(origin, direction, out hitInfo, distance, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray) { RaycastHit h; return Raycast(ray.origin, ray.direction, out h, float.PositiveInfinity, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray, float distance) { RaycastHit h; return Raycast(ray.origin, ray.direction, out h, distance, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray, float distance, int layerMask) { RaycastHit h; return Raycast(ray.origin, ray.direction, out h, distance, layerMask); }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray.origin, ray.direction, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers); }
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { return Raycast(ray.origin, ray.direction, out hitInfo, distance, DefaultRaycastLayers); }
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask) { return Raycast(ray.origin, ray.direction, out hitInfo, distance, layerMask); }
 
@@ -399,12 +385,10 @@ namespace UnityEngine
 			return true;
 		}
 
-		public static RaycastHit[] RaycastAll(Ray ray) { return RaycastAll(ray.origin, ray.direction, float.PositiveInfinity, DefaultRaycastLayers); }
-		public static RaycastHit[] RaycastAll(Ray ray, float distance) { return RaycastAll(ray.origin, ray.direction, distance, DefaultRaycastLayers); }
 		public static RaycastHit[] RaycastAll(Ray ray, float distance, int layerMask) { return RaycastAll(ray.origin, ray.direction, distance, layerMask); }
 
 		// every collider hit along the ray, nearest first
-		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance, int layerMask)
+		internal static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance, int layerMask)
 		{
 			List<RaycastHit> hits = new List<RaycastHit>();
 			foreach (Collider c in LiveColliders(layerMask))
@@ -461,7 +445,7 @@ namespace UnityEngine
 
 		public static Collider[] OverlapSphere(Vector3 position, float radius) { return OverlapSphere(position, radius, AllLayers); }
 
-		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask)
+		static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask)
 		{
 			List<Collider> list = new List<Collider>();
 			foreach (Collider c in LiveColliders(layerMask))
@@ -479,6 +463,7 @@ namespace UnityEngine
 				rb.Integrate(dt);
 			}
 			DetectContacts();
+			foreach (Object o in Engine.LiveObjects(typeof(Rigidbody))) ((Rigidbody)o).UpdateSleep();
 		}
 
 		static void DetectContacts()
@@ -500,13 +485,9 @@ namespace UnityEngine
 					Rigidbody a = bodies[i], b = bodies[j];
 					if ((object)a == null && (object)b == null) continue;
 					if (ReferenceEquals(a, b)) continue;
-					if ((object)a != null && !a.detectCollisions || (object)b != null && !b.detectCollisions) continue;
 					if (!Overlap(mins[i], maxs[i], mins[j], maxs[j])) continue;
 					Collider ci = all[i], cj = all[j];
 					long key = Key(ci, cj);
-					if (s_IgnoredPairs.Contains(key)) continue;
-					int la = ci.gameObject.layer, lb = cj.gameObject.layer;
-					if (s_IgnoredLayers.Contains(Math.Min(la, lb) * 64L + Math.Max(la, lb))) continue;
 					bool trigger = ci.isTrigger || cj.isTrigger;
 					if (!trigger)
 					{
@@ -558,16 +539,14 @@ namespace UnityEngine
 			Vector3 n = Vector3.zero;
 			n[axis] = sign;   // normal pointing from j towards i
 			float shareA = dynA && dynB ? 0.5f : dynA ? 1f : 0f;
-			if (dynA) Push(a, n * (depth * shareA));
-			if (dynB) Push(b, -n * (depth * (1f - shareA)));
-		}
-
-		static void Push(Rigidbody rb, Vector3 offset)
-		{
-			rb.transform.position += offset;
-			Vector3 n = offset.normalized;
-			float into = Vector3.Dot(rb.velocity, n);
-			if (into < 0f) rb.velocity -= n * into;
+			// a sleeping body stays put against something at rest, and is woken by a body moving into it
+			if (dynA && dynB)
+			{
+				if (a.IsSleeping() && !b.IsSleeping()) { a.WakeUp(); }
+				else if (b.IsSleeping() && !a.IsSleeping()) { b.WakeUp(); }
+			}
+			if (dynA && !a.IsSleeping()) a.Push(n * (depth * shareA));
+			if (dynB && !b.IsSleeping()) b.Push(-n * (depth * (1f - shareA)));
 		}
 
 		static void Deliver(string message, Collider self, Collider other)

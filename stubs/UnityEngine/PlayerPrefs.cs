@@ -74,7 +74,7 @@ namespace UnityEngine
 			}
 			string dir = Path.GetDirectoryName(FilePath);
 			if (!string.IsNullOrEmpty(dir)) Directory.CreateDirectory(dir);
-			File.WriteAllText(FilePath, sb.ToString(), Encoding.UTF8);
+			File.WriteAllText(FilePath, sb.ToString(), new UTF8Encoding(false));
 		}
 
 		static void Set(string key, object value)

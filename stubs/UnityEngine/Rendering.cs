@@ -52,7 +52,7 @@ namespace UnityEngine
 		}
 		public void ResetAspect() { m_Aspect = -1f; }
 
-		// The enabled cameras of active game objects, in the order they were created.
+		// The enabled cameras of active scene objects (not prefabs), in the order they were created.
 		public static Camera[] allCameras
 		{
 			get
@@ -295,9 +295,7 @@ namespace UnityEngine
 		}
 		public Color GetPixel(int x, int y) { return m_Width * m_Height == 0 ? Color.clear : m_Pixels[Index(x, y)]; }
 		public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < m_Width && y < m_Height) m_Pixels[y * m_Width + x] = color; }
-		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
-		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
+		public void Apply() { }   // uploads to the GPU in Unity; nothing to upload here
 	}
 
 	public enum LightType { Spot = 0, Directional = 1, Point = 2 }

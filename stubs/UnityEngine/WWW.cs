@@ -1,4 +1,4 @@
-// Stand-in for the engine's UnityEngine.WWW, WWWForm, AssetBundle and AssetBundleRequest. file:// URLs and
+// Stand-in for the engine's UnityEngine.WWW, WWWForm and AssetBundle. file:// URLs and
 // local paths are read from disk; http(s) requests really go out through System.Net.Http to the URL given
 // and isDone flips when the answer is in. An asset bundle here is a zip file (or a folder) of named assets,
 // or a single plain file; its assets come back as TextAssets named after the entries.
@@ -12,7 +12,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	public sealed class WWW : IDisposable
+	public sealed class WWW
 	{
 		static readonly HttpClient s_Http = new HttpClient();
 
@@ -27,8 +27,6 @@ namespace UnityEngine
 		public WWW(string url) : this(url, null, null) { }
 
 		public WWW(string url, WWWForm form) : this(url, form == null ? null : form.data, form == null ? null : form.contentType) { }
-
-		public WWW(string url, byte[] postData) : this(url, postData, "application/x-www-form-urlencoded") { }
 
 		WWW(string url, byte[] postData, string contentType)
 		{
@@ -79,7 +77,6 @@ namespace UnityEngine
 
 		public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
 
-		public string url { get { return m_Url; } }
 		public bool isDone { get { return m_IsDone; } }
 		public float progress { get { return m_IsDone ? 1f : 0f; } }
 		public string error { get { return m_IsDone ? m_Error : null; } }
@@ -124,10 +121,7 @@ namespace UnityEngine
 			}
 		}
 
-		public void Dispose() { }
-
-		public static string EscapeURL(string s) { return Uri.EscapeDataString(s ?? "").Replace("%20", "+"); }
-		public static string UnEscapeURL(string s) { return Uri.UnescapeDataString((s ?? "").Replace("+", " ")); }
+		static internal string Escape(string s) { return Uri.EscapeDataString(s ?? "").Replace("%20", "+"); }
 	}
 
 	// Fields of a form post, sent url-encoded.
@@ -148,7 +142,7 @@ namespace UnityEngine
 				foreach (KeyValuePair<string, string> f in m_Fields)
 				{
 					if (sb.Length > 0) sb.Append('&');
-					sb.Append(WWW.EscapeURL(f.Key)).Append('=').Append(WWW.EscapeURL(f.Value));
+					sb.Append(WWW.Escape(f.Key)).Append('=').Append(WWW.Escape(f.Value));
 				}
 				return Encoding.UTF8.GetBytes(sb.ToString());
 			}
@@ -211,36 +205,5 @@ namespace UnityEngine
 			if (name == null || !m_Assets.TryGetValue(name, out asset)) return null;
 			return type == null || type.IsInstanceOfType(asset) ? asset : null;
 		}
-
-		public AssetBundleRequest LoadAsync(string name, Type type)
-		{
-			AssetBundleRequest request = new AssetBundleRequest();
-			request.m_Asset = Load(name, type);
-			request.m_IsDone = true;
-			return request;
-		}
-
-		public Object[] LoadAll() { return new List<Object>(m_Assets.Values).ToArray(); }
-
-		public Object[] LoadAll(Type type)
-		{
-			List<Object> list = new List<Object>();
-			foreach (Object o in m_Assets.Values) if (type.IsInstanceOfType(o)) list.Add(o);
-			return list.ToArray();
-		}
-
-		public void Unload(bool unloadAllLoadedObjects)
-		{
-			if (unloadAllLoadedObjects) foreach (Object o in m_Assets.Values) o.m_Destroyed = true;
-			m_Assets.Clear();
-			m_MainAsset = null;
-			m_Destroyed = true;
-		}
-	}
-
-	public sealed class AssetBundleRequest : AsyncOperation
-	{
-		internal Object m_Asset;
-		public Object asset { get { return m_Asset; } }
 	}
 }

@@ -1,0 +1,65 @@
+using System;
+using System.Globalization;
+using UnityEngine;
+
+/// <summary>
+/// The start. Builds the first scene and reads one command a line from standard input:
+///   frames N          run N frames (a bare number does the same)
+///   hold KEY          hold a key down (KeyCode name, e.g. Space, W, Escape)
+///   release KEY       let it go
+///   press KEY         press it for one frame
+///   tap NAME          press the button on the GameObject NAME, as a tap does
+///   quit              quit (also at the end of the input)
+/// The game's log goes to standard output.
+/// </summary>
+public static class Program
+{
+	public static int Main(string[] args)
+	{
+		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+
+		// The game's server runs on this machine unless a setting says otherwise.
+		if (Environment.GetEnvironmentVariable("GAME_SERVER_HOST") == null)
+		{
+			Environment.SetEnvironmentVariable("GAME_SERVER_HOST", "127.0.0.1");
+		}
+
+		Scenes.Start();
+		string line;
+		while ((line = Console.ReadLine()) != null)
+		{
+			if (!Run(line.Trim())) break;
+		}
+		Engine.Quit();
+		return 0;
+	}
+
+	/// <summary>Runs one command; false when the host should stop.</summary>
+	public static bool Run(string line)
+	{
+		if (line.Length == 0 || line.StartsWith("#")) return true;
+		string[] words = line.Split((char[])null, 2, StringSplitOptions.RemoveEmptyEntries);
+		string arg = words.Length > 1 ? words[1].Trim() : "";
+		int frames;
+		if (int.TryParse(words[0], out frames)) { Engine.Step(frames); return true; }
+		switch (words[0].ToLowerInvariant())
+		{
+			case "frames": Engine.Step(int.Parse(arg)); break;
+			case "hold": Engine.HoldKey(Key(arg)); break;
+			case "release": Engine.ReleaseKey(Key(arg)); break;
+			case "press": Engine.PressKey(Key(arg)); break;
+			case "tap":
+				if (!Scenes.Tap(arg)) Console.WriteLine("host: no button to tap on [" + arg + "]");
+				break;
+			case "quit": return false;
+			default: Console.WriteLine("host: unknown command [" + line + "]"); break;
+		}
+		return true;
+	}
+
+	static KeyCode Key(string name)
+	{
+		return (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
+	}
+}

@@ -1,0 +1,49 @@
+extern alias server;
+using System;
+using System.Globalization;
+using System.IO;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in is one process-wide world, so the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the program as the host does, on fresh saves, against the game server's stand-in that
+/// runs in this process on a loopback port.
+/// </summary>
+static class TestGame
+{
+	public static server::GameServer.Server Server;
+
+	[ModuleInitializer]
+	internal static void Init()
+	{
+		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+		Server = new server::GameServer.Server();
+		Server.LogRequests = false;
+		int port = Server.Start(0);
+		Environment.SetEnvironmentVariable("GAME_SERVER_HOST", "127.0.0.1");
+		Environment.SetEnvironmentVariable("GAME_SERVER_PORT", port.ToString());
+		PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId + ".prefs");
+	}
+
+	/// <summary>A new run of the program: nothing live, no saves, the first scene built.</summary>
+	public static void Start()
+	{
+		Engine.Reset();
+		PlayerPrefs.DeleteAll();
+		Scenes.Start();
+	}
+
+	/// <summary>Starts the program and goes on from the first scene to the main menu.</summary>
+	public static void StartToMainMenu()
+	{
+		Start();
+		Engine.Step(2);
+		Assert.True(Scenes.Tap("btnContinue"));
+		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == Scenes.MainMenu && !rzr_LevelLoadManager.Instance.IsLoadingLevel, 300));
+	}
+}
