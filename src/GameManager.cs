@@ -118,6 +118,12 @@ public class GameManager : MonoBehaviour
 	private List<Util.FactionRankRequest> m_FactionRankRequests = new List<Util.FactionRankRequest>();
 	private ServerStateObject m_ScoreSubmission = null;
 
+	/// <summary>
+	/// True from a change of name or region until the server holds the new details, so that replies
+	/// about the old details do not overwrite them.
+	/// </summary>
+	private bool m_UserDetailsPending = false;
+
 	#endregion
 
 	#region Properties
@@ -429,6 +435,11 @@ public class GameManager : MonoBehaviour
 
 	private void SetUserDetails( string userName, ServerManager.RegionName region )
 	{
+		// Rank replies still on their way describe the old details.
+		m_UserDetailsPending = true;
+		m_PlayerRankRequests.Clear();
+		m_FactionRankRequests.Clear();
+
 		m_UserName = userName;
 		m_Region = region;
 
@@ -501,6 +512,11 @@ public class GameManager : MonoBehaviour
 		{
 			m_ScoreSubmission = ServerManager.SubmitScoresAsync( submissions );
 		}
+
+		if ( m_ScoreSubmission == null )
+		{
+			m_UserDetailsPending = false;
+		}
 	}
 
 	/// <summary>
@@ -516,8 +532,9 @@ public class GameManager : MonoBehaviour
 	/// </summary>
 	public void GetPlayerRank( ServerManager.LeaderboardId leaderboard )
 	{
-		// Not a true leaderboard, so it has no rank.
-		if ( leaderboard == ServerManager.LeaderboardId.AccountUpgradedPlayerPrefs )
+		// Not a true leaderboard, so it has no rank. While new details are on their way the server
+		// would answer with the old ones; the ranks are asked for again once it has them.
+		if ( leaderboard == ServerManager.LeaderboardId.AccountUpgradedPlayerPrefs || m_UserDetailsPending )
 		{
 			return;
 		}
@@ -538,7 +555,7 @@ public class GameManager : MonoBehaviour
 	/// </summary>
 	public void GetFactionRank( ServerManager.LeaderboardId leaderboard, ServerManager.AggregateType aggregateType )
 	{
-		if ( !m_IsInFaction )
+		if ( !m_IsInFaction || m_UserDetailsPending )
 		{
 			return;
 		}
@@ -669,6 +686,7 @@ public class GameManager : MonoBehaviour
 				if ( sso == m_ScoreSubmission )
 				{
 					m_ScoreSubmission = null;
+					m_UserDetailsPending = false;
 					RequestPlayerRanks();
 				}
 				break;
@@ -734,9 +752,12 @@ public class GameManager : MonoBehaviour
 		m_PlayerRankRequests.RemoveAll( request => request.m_SSO == sso );
 		m_FactionRankRequests.RemoveAll( request => request.m_SSO == sso );
 
-		if ( sso == m_ScoreSubmission )
+		if ( sso == m_ScoreSubmission ||
+		     serverError.MessageType == ServerMessageType.UserCreate ||
+		     serverError.MessageType == ServerMessageType.UserUpdate )
 		{
 			m_ScoreSubmission = null;
+			m_UserDetailsPending = false;
 		}
 
 		// As ServerManager.RegisterUser does: when the server refuses the login, most likely because

@@ -182,9 +182,6 @@ namespace UnityEngine
 		public static void ReleaseMouseButton(int button) { Input.SetKey(KeyCode.Mouse0 + button, false, false); }
 		public static void ClickMouseButton(int button) { Input.SetKey(KeyCode.Mouse0 + button, true, true); }
 		public static void SetMousePosition(Vector3 position) { Input.s_MousePosition = position; }
-		public static void SetAxis(string axisName, float value) { Input.s_Axes[axisName] = value; }
-		public static void SetButton(string buttonName, bool held) { Input.SetButton(buttonName, held, false); }
-		public static void PressButton(string buttonName) { Input.SetButton(buttonName, true, true); }
 		public static void SetTouches(params Touch[] touches) { Input.s_PendingTouches = touches ?? new Touch[0]; }
 
 		// ================= internals =================

@@ -1,4 +1,4 @@
-// Stand-in for the engine's UnityEngine.Input: keys, mouse buttons, virtual buttons/axes and touches
+// Stand-in for the engine's UnityEngine.Input: keys, mouse buttons, mouse position and touches
 // as fed by the host through Engine (HoldKey, PressKey, SetTouches ...). Changes take effect at the start
 // of the next frame; GetKeyDown/GetKeyUp are true for exactly that one frame.
 using System;
@@ -39,19 +39,15 @@ namespace UnityEngine
 		}
 
 		static readonly Switches<KeyCode> s_Keys = new Switches<KeyCode>();
-		static readonly Switches<string> s_Buttons = new Switches<string>();
-		internal static readonly Dictionary<string, float> s_Axes = new Dictionary<string, float>();
 		internal static Vector3 s_MousePosition;
 		internal static Touch[] s_PendingTouches;
 		static Touch[] s_Touches = new Touch[0];
 
 		internal static void SetKey(KeyCode key, bool held, bool once) { s_Keys.Set(key, held, once); }
-		internal static void SetButton(string name, bool held, bool once) { s_Buttons.Set(name, held, once); }
 
 		internal static void BeginFrame()
 		{
 			s_Keys.BeginFrame();
-			s_Buttons.BeginFrame();
 			if (s_PendingTouches != null)
 			{
 				s_Touches = s_PendingTouches;
@@ -73,8 +69,6 @@ namespace UnityEngine
 		internal static void Reset()
 		{
 			s_Keys.Clear();
-			s_Buttons.Clear();
-			s_Axes.Clear();
 			s_MousePosition = Vector3.zero;
 			s_PendingTouches = null;
 			s_Touches = new Touch[0];
@@ -83,87 +77,18 @@ namespace UnityEngine
 		public static bool GetKey(KeyCode key) { return s_Keys.held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return s_Keys.down.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return s_Keys.up.Contains(key); }
-		public static bool GetKey(string name) { return GetKey(KeyFromName(name)); }
-		public static bool GetKeyDown(string name) { return GetKeyDown(KeyFromName(name)); }
-		public static bool GetKeyUp(string name) { return GetKeyUp(KeyFromName(name)); }
-
-		public static bool anyKey { get { return s_Keys.held.Count > 0 || s_Buttons.held.Count > 0; } }
-		public static bool anyKeyDown { get { return s_Keys.down.Count > 0 || s_Buttons.down.Count > 0; } }
-
-		public static bool GetButton(string buttonName) { return s_Buttons.held.Contains(buttonName); }
-		public static bool GetButtonDown(string buttonName) { return s_Buttons.down.Contains(buttonName); }
-		public static bool GetButtonUp(string buttonName) { return s_Buttons.up.Contains(buttonName); }
-
-		public static float GetAxis(string axisName)
-		{
-			float v;
-			return axisName != null && s_Axes.TryGetValue(axisName, out v) ? v : 0f;
-		}
-
-		public static float GetAxisRaw(string axisName)
-		{
-			float v = GetAxis(axisName);
-			return v > 0f ? 1f : v < 0f ? -1f : 0f;
-		}
 
 		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
 		public static Vector3 mousePosition { get { return s_MousePosition; } }
 
 		public static int touchCount { get { return s_Touches.Length; } }
-		public static Touch[] touches { get { return (Touch[])s_Touches.Clone(); } }
 
 		public static Touch GetTouch(int index)
 		{
 			if (index < 0 || index >= s_Touches.Length) throw new UnityException("Index out of bounds.");
 			return s_Touches[index];
 		}
-
-		// Unity's key names ("a", "1", "space", "left shift", "up", "joystick button 0", "mouse 0", "[1]" ...)
-		static KeyCode KeyFromName(string name)
-		{
-			if (string.IsNullOrEmpty(name)) throw new ArgumentException("Input Key named:  is unknown");
-			string n = name.Trim().ToLowerInvariant();
-			if (n.Length == 1)
-			{
-				char c = n[0];
-				if (c >= 'a' && c <= 'z') return (KeyCode)c;
-				if (c >= '0' && c <= '9') return KeyCode.Alpha0 + (c - '0');
-				if (c < 127) return (KeyCode)c;
-			}
-			if (n.Length == 3 && n[0] == '[' && n[2] == ']' && char.IsDigit(n[1])) return KeyCode.Keypad0 + (n[1] - '0');
-			switch (n)
-			{
-				case "up": return KeyCode.UpArrow;
-				case "down": return KeyCode.DownArrow;
-				case "left": return KeyCode.LeftArrow;
-				case "right": return KeyCode.RightArrow;
-				case "space": return KeyCode.Space;
-				case "escape": return KeyCode.Escape;
-				case "return": return KeyCode.Return;
-				case "enter": return KeyCode.KeypadEnter;
-				case "backspace": return KeyCode.Backspace;
-				case "tab": return KeyCode.Tab;
-				case "delete": return KeyCode.Delete;
-				case "left shift": return KeyCode.LeftShift;
-				case "right shift": return KeyCode.RightShift;
-				case "left ctrl": return KeyCode.LeftControl;
-				case "right ctrl": return KeyCode.RightControl;
-				case "left alt": return KeyCode.LeftAlt;
-				case "right alt": return KeyCode.RightAlt;
-			}
-			string[] parts = n.Split(' ');
-			int num;
-			if (parts.Length == 2 && parts[0] == "mouse" && int.TryParse(parts[1], out num)) return KeyCode.Mouse0 + num;
-			if (parts.Length == 3 && parts[0] == "joystick" && parts[1] == "button" && int.TryParse(parts[2], out num)) return KeyCode.JoystickButton0 + num;
-			int joy;
-			if (parts.Length == 4 && parts[0] == "joystick" && int.TryParse(parts[1], out joy) && parts[2] == "button" && int.TryParse(parts[3], out num))
-				return KeyCode.JoystickButton0 + 20 * joy + num;
-			if (n.Length >= 2 && n[0] == 'f' && int.TryParse(n.Substring(1), out num) && num >= 1 && num <= 15) return KeyCode.F1 + (num - 1);
-			throw new ArgumentException("Input Key named: " + name + " is unknown");
-		}
-	}
 
 	public enum TouchPhase
 	{
