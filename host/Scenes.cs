@@ -131,11 +131,94 @@ public static partial class Scenes
 		return panel;
 	}
 
+	static T Child<T>(string name, GameObject parent) where T : Component
+	{
+		return Add<T>(name, parent);
+	}
+
+	/// <summary>
+	/// The main menu's shared popup (scrPopupDialog: title, body, yes/no/okay, two text fields and the
+	/// region list), made on first use; the account, shop and leaderboard parts all call on it.
+	/// </summary>
+	public static scrPopupDialog Popup()
+	{
+		scrPopupDialog popup = (scrPopupDialog)UnityEngine.Object.FindObjectOfType(typeof(scrPopupDialog));
+		if (popup != null) return popup;
+		popup = Add<scrPopupDialog>("PopupDialog");
+		GameObject dialog = popup.dialog = new GameObject("PopupDialogWindow");
+		dialog.transform.parent = popup.transform;
+		popup.sptTitle = Child<SpriteText>("PopupTitle", dialog);
+		popup.sptBody = Child<SpriteText>("PopupBody", dialog);
+		popup.btnYes = Child<UIButton>("btnPopupYes", dialog);
+		popup.btnNo = Child<UIButton>("btnPopupNo", dialog);
+		popup.btnOkay = Child<UIButton>("btnPopupOkay", dialog);
+		popup.m_TextField = Child<UITextField>("PopupTextField", dialog);
+		popup.m_TextField2Title = Child<SpriteText>("PopupTextField2Title", dialog);
+		popup.m_TextField2 = Child<UITextField>("PopupTextField2", dialog);
+		popup.m_RegionSelectParent = new GameObject("PopupRegionSelect");
+		popup.m_RegionSelectParent.transform.parent = dialog.transform;
+		popup.m_RegionSelectScrollList = Child<UIScrollList>("PopupRegionList", popup.m_RegionSelectParent);
+		List<GameObject> regions = new List<GameObject>();
+		foreach (ServerManager.RegionName region in Enum.GetValues(typeof(ServerManager.RegionName)))
+		{
+			if (region == ServerManager.RegionName.NoValue) continue;
+			UIListItem item = Child<UIListItem>("Region" + region, popup.m_RegionSelectScrollList.gameObject);
+			item.gameObject.AddComponent<RegionItem>().m_Region = region;
+			regions.Add(item.gameObject);
+		}
+		popup.m_RegionSelectScrollList.sceneItems = regions.ToArray();
+		popup.m_FactionDialog = FactionDialog();
+		dialog.SetActiveRecursively(false);
+		return popup;
+	}
+
+	/// <summary>The main menu's faction dialog (FactionDialogScript), made on first use.</summary>
+	public static FactionDialogScript FactionDialog()
+	{
+		FactionDialogScript faction = (FactionDialogScript)UnityEngine.Object.FindObjectOfType(typeof(FactionDialogScript));
+		if (faction != null) return faction;
+		faction = Add<FactionDialogScript>("FactionDialog");
+		GameObject dialog = faction.m_Dialog = new GameObject("FactionDialogWindow");
+		dialog.transform.parent = faction.transform;
+		faction.m_Title = Child<SpriteText>("FactionTitle", dialog);
+		faction.m_ButtonsParent = new GameObject("FactionButtons");
+		faction.m_ButtonsParent.transform.parent = dialog.transform;
+		faction.m_YesButton = Child<UIButton>("btnFactionYes", faction.m_ButtonsParent);
+		faction.m_NoButton = Child<UIButton>("btnFactionNo", faction.m_ButtonsParent);
+		faction.m_OkButton = Child<UIButton>("btnFactionOk", faction.m_ButtonsParent);
+		faction.m_LoadingParent = new GameObject("FactionLoading");
+		faction.m_LoadingParent.transform.parent = dialog.transform;
+		faction.m_LoadingWheel = Child<LoadingWheelSpinner>("FactionLoadingWheel", faction.m_LoadingParent).gameObject;
+		faction.m_LoadingText = Child<SpriteText>("FactionLoadingText", faction.m_LoadingParent);
+		faction.m_JoiningFactionParent = new GameObject("FactionJoining");
+		faction.m_JoiningFactionParent.transform.parent = dialog.transform;
+		faction.m_JoiningFactionBody = Child<SpriteText>("FactionJoiningBody", faction.m_JoiningFactionParent);
+		faction.m_JoiningFactionName = Child<SpriteText>("FactionJoiningName", faction.m_JoiningFactionParent);
+		faction.m_JoiningFactionError = Child<SpriteText>("FactionJoiningError", faction.m_JoiningFactionParent);
+		faction.m_JoiningFactionPasscodeField = Child<UITextField>("FactionPasscodeField", faction.m_JoiningFactionParent);
+		faction.m_CreatingFactionParent = new GameObject("FactionCreating");
+		faction.m_CreatingFactionParent.transform.parent = dialog.transform;
+		faction.m_CreatingFactionBody = Child<SpriteText>("FactionCreatingBody", faction.m_CreatingFactionParent);
+		faction.m_CreatingFactionFactionName = Child<SpriteText>("FactionCreatingName", faction.m_CreatingFactionParent);
+		faction.m_FactionJoinedParent = new GameObject("FactionJoined");
+		faction.m_FactionJoinedParent.transform.parent = dialog.transform;
+		faction.m_FactionJoinedBody = Child<SpriteText>("FactionJoinedBody", faction.m_FactionJoinedParent);
+		faction.m_FactionJoinedBody2 = Child<SpriteText>("FactionJoinedBody2", faction.m_FactionJoinedParent);
+		faction.m_FactionJoinedFactionName = Child<SpriteText>("FactionJoinedName", faction.m_FactionJoinedParent);
+		faction.m_FactionJoinedPasscode = Child<SpriteText>("FactionJoinedPasscode", faction.m_FactionJoinedParent);
+		faction.m_FactionErrorParent = new GameObject("FactionError");
+		faction.m_FactionErrorParent.transform.parent = dialog.transform;
+		faction.m_FactionErrorBody = Child<SpriteText>("FactionErrorBody", faction.m_FactionErrorParent);
+		dialog.SetActiveRecursively(false);
+		return faction;
+	}
+
 	static void MainMenuScene()
 	{
 		GameObject menu = Root("Menu");
 		Add<MainMenuStart>("MainMenuStart");
 		Add<ControllerInputManager>("ControllerInputManager");
+		Popup();
 		BuildMenuAccount(menu);
 		BuildMenuLeaderboards(menu);
 		BuildMenuScreens(menu);

@@ -495,15 +495,22 @@ public class GameManager : MonoBehaviour
 		List<ServerManager.LeaderboardId> leaderboards = new List<ServerManager.LeaderboardId>();
 		List<string> scores = new List<string>();
 
-		foreach ( ServerManager.LeaderboardId leaderboard in ServerManager.AllLeaderboards )
+		// The server's last answer wins; otherwise the copy saved on the device is sent.
+		foreach ( LeaderboardEntry localEntry in ServerManager.GetScoresLocally() )
 		{
-			if ( leaderboard == ServerManager.LeaderboardId.AccountUpgradedPlayerPrefs )
+			if ( localEntry.leaderboard == ServerManager.LeaderboardId.AccountUpgradedPlayerPrefs )
 			{
 				continue;
 			}
 
-			leaderboards.Add( leaderboard );
-			scores.Add( Math.Max( 0, m_PlayerDetails.GetLeaderboardScore( leaderboard ) ).ToString() );
+			int score = localEntry.ScoreInt;
+			if ( m_PlayerDetails.m_LeaderboardScores.m_LeaderboardScoresDictionary.ContainsKey( localEntry.leaderboard ) )
+			{
+				score = m_PlayerDetails.GetLeaderboardScore( localEntry.leaderboard );
+			}
+
+			leaderboards.Add( localEntry.leaderboard );
+			scores.Add( Math.Max( 0, score ).ToString() );
 		}
 
 		LeaderboardSubmit[] submissions = Util.GetLeaderboardSubmissions( leaderboards.ToArray(), scores.ToArray(), m_PlayerDetails );
@@ -639,7 +646,8 @@ public class GameManager : MonoBehaviour
 				}
 				catch ( Exception e )
 				{
-					Debug.LogError( "Error handling the server response [" + serverResponse.m_Response + "]:\n" + e );
+					// Logged as the engine logs a script's exception; the other replies are still handled.
+					Debug.LogException( e );
 				}
 			}
 		}
@@ -654,7 +662,7 @@ public class GameManager : MonoBehaviour
 				}
 				catch ( Exception e )
 				{
-					Debug.LogError( "Error handling the server error [" + serverError.m_ErrorMessage + "]:\n" + e );
+					Debug.LogException( e );
 				}
 			}
 		}

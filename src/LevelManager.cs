@@ -523,23 +523,13 @@ public class LevelManager : MonoBehaviour
 			return null;
 		}
 
+		WirePoolUnits(pool);
+
 		GameObject unit = pool.GetFreeGameObject();
 		if(unit == null)
 			return null;
 
 		unit.transform.position = a_Position;
-
-		// Units cloned before LevelAssetHookup wired the prefabs get the same wiring here.
-		if(LevelAssetHookup.m_AssetHookupScript != null)
-		{
-			ai_BehaviourCollection behaviour = unit.GetComponent<ai_BehaviourCollection>();
-			if(behaviour != null && behaviour.m_Dropship == null)
-				behaviour.m_Dropship = LevelAssetHookup.m_AssetHookupScript.m_Dropship;
-
-			ai_Alien_Sniper sniper = behaviour as ai_Alien_Sniper;
-			if(sniper != null && sniper.m_SniperManager == null)
-				sniper.m_SniperManager = LevelAssetHookup.m_AssetHookupScript.m_sniperManager;
-		}
 
 		if(LevelAssetHookup.m_AssetHookupScript != null && LevelAssetHookup.m_AssetHookupScript.m_Dropship != null)
 		{
@@ -561,6 +551,32 @@ public class LevelManager : MonoBehaviour
 		}
 
 		return unit;
+	}
+
+	/// <summary>
+	/// Units cloned into a pool before LevelAssetHookup wired the prefabs get the same wiring (the
+	/// dropship, and the sniper manager for snipers) before they are switched on, since a unit
+	/// takes its goal from it as it is enabled.
+	/// </summary>
+	private void WirePoolUnits(UnitSpawnPoolManager a_Pool)
+	{
+		LevelAssetHookup hookup = LevelAssetHookup.m_AssetHookupScript;
+		if(hookup == null)
+			return;
+
+		foreach(GameObject pooled in a_Pool.m_Pool)
+		{
+			if(pooled == null || pooled.active)
+				continue;
+
+			ai_BehaviourCollection behaviour = pooled.GetComponent<ai_BehaviourCollection>();
+			if(behaviour != null && behaviour.m_Dropship == null)
+				behaviour.m_Dropship = hookup.m_Dropship;
+
+			ai_Alien_Sniper sniper = behaviour as ai_Alien_Sniper;
+			if(sniper != null && sniper.m_SniperManager == null)
+				sniper.m_SniperManager = hookup.m_sniperManager;
+		}
 	}
 
 	private UnitSpawnPoolManager GetPoolWithFreeUnit(Util.UnitType a_Type)
@@ -729,18 +745,22 @@ public class LevelManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A human reached the dropship: it counts as saved (statistics and the rescue counter) and
-	/// leaves the level.
+	/// A human reached the dropship: it counts as saved (statistics and the rescue counter) while
+	/// the level runs, and leaves the level.
 	/// </summary>
 	public void OnHumanSaved(GameObject a_Human)
 	{
-		m_NumHumansSaved++;
+		// Once the level is over its counts have gone to the statistics.
+		if(!m_GameEnded)
+		{
+			m_NumHumansSaved++;
 
-		if(StatsManager.Instance != null)
-			StatsManager.Instance.IncreaseTotalNumOfSaves(1);
+			if(StatsManager.Instance != null)
+				StatsManager.Instance.IncreaseTotalNumOfSaves(1);
 
-		if(m_LivesLeftText != null)
-			m_LivesLeftText.ReportBreach(a_Human.GetComponent<enemy>());
+			if(m_LivesLeftText != null)
+				m_LivesLeftText.ReportBreach(a_Human.GetComponent<enemy>());
+		}
 
 		DisableUnit(Util.UnitType.Human, a_Human);
 	}

@@ -627,6 +627,11 @@ public class SteeringAgentComponent : MonoBehaviour
 		}
 	}
 
+	private bool HasAnimation(string a_Name)
+	{
+		return Anim != null && a_Name != null && a_Name != string.Empty && Anim[a_Name] != null;
+	}
+
 	private bool IsPlayingArbitraryAnimation()
 	{
 		return m_ArbitraryAnim != string.Empty && Anim != null && Anim.IsPlaying(m_ArbitraryAnim);
@@ -780,7 +785,7 @@ public class SteeringAgentComponent : MonoBehaviour
 
 	private void PlayWalkAnimation()
 	{
-		if (Anim == null || animStringWalk == null || animStringWalk == string.Empty)
+		if (!HasAnimation(animStringWalk))
 		{
 			return;
 		}
@@ -827,7 +832,7 @@ public class SteeringAgentComponent : MonoBehaviour
 		m_GoalTransform = null;
 		m_Path = null;
 
-		if (Anim != null && !IsPlayingArbitraryAnimation() && animStringWalk != null && animStringWalk != string.Empty && Anim.IsPlaying(animStringWalk) && animStringIdle != null && animStringIdle != string.Empty)
+		if (Anim != null && !IsPlayingArbitraryAnimation() && HasAnimation(animStringWalk) && Anim.IsPlaying(animStringWalk) && HasAnimation(animStringIdle))
 		{
 			Anim.CrossFade(animStringIdle, m_animFadeTime);
 		}

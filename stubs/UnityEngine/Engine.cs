@@ -32,10 +32,15 @@ namespace UnityEngine
 
 		public static bool InFrame { get { return s_InFrame; } }
 
+		// When set, frames are paced to real time (one FrameStep each). While a WWW request is out they are
+		// paced anyway, so the game's clock does not run ahead of the network.
+		public static bool RealTimePacing;
+
 		// Runs one frame of the player loop.
 		public static void Step()
 		{
 			if (s_InFrame) throw new InvalidOperationException("Engine.Step called from inside a frame");
+			if (RealTimePacing || s_RequestsInFlight > 0) Pace();
 			s_InFrame = true;
 			try
 			{
@@ -186,6 +191,30 @@ namespace UnityEngine
 
 		// ================= internals =================
 
+		static readonly System.Diagnostics.Stopwatch s_Clock = System.Diagnostics.Stopwatch.StartNew();
+		static readonly object s_IoLock = new object();
+		static double s_LastFrameStart;
+		static int s_RequestsInFlight;
+
+		// waits until a frame's worth of real time has passed since the last frame, or a request has finished
+		static void Pace()
+		{
+			double remaining = s_LastFrameStart + FrameStep - s_Clock.Elapsed.TotalSeconds;
+			if (remaining > 0)
+			{
+				lock (s_IoLock) System.Threading.Monitor.Wait(s_IoLock, TimeSpan.FromSeconds(remaining));
+			}
+			s_LastFrameStart = s_Clock.Elapsed.TotalSeconds;
+		}
+
+		internal static void RequestStarted() { System.Threading.Interlocked.Increment(ref s_RequestsInFlight); }
+
+		internal static void RequestFinished()
+		{
+			System.Threading.Interlocked.Decrement(ref s_RequestsInFlight);
+			lock (s_IoLock) System.Threading.Monitor.PulseAll(s_IoLock);
+		}
+
 		internal enum Phase { Frame, Fixed, EndOfFrame }
 
 		static bool s_InFrame, s_QuitSent;
@@ -285,7 +314,7 @@ namespace UnityEngine
 						if (c.m_Destroyed) continue;
 						Disable(c);
 						MonoBehaviour mb = c as MonoBehaviour;
-						if ((object)mb != null) StopCoroutines(mb, null, null);
+						if ((object)mb != null) StopCoroutines(mb);
 					}
 				}
 			}
@@ -420,15 +449,22 @@ namespace UnityEngine
 			}
 			IEnumerator routine = result as IEnumerator;
 			MonoBehaviour mb = target as MonoBehaviour;
-			if (startCoroutine && routine != null && (object)mb != null) StartCoroutine(mb, routine, m.Name);
+			if (startCoroutine && routine != null && (object)mb != null) StartCoroutine(mb, routine);
 			return result;
 		}
 
 		internal static void ReportException(Exception e)
 		{
+			if (e is ScriptException) throw e;   // already reported further down the call chain
 			Exceptions.Add(e);
 			Debug.LogException(e);
-			if (RethrowExceptions) throw new Exception("Script exception: " + e.Message, e);
+			if (RethrowExceptions) throw new ScriptException(e);
+		}
+
+		// carries a script's exception out of the engine when RethrowExceptions is set
+		public sealed class ScriptException : Exception
+		{
+			internal ScriptException(Exception inner) : base("Script exception: " + inner.Message, inner) { }
 		}
 
 		static bool Send(Component c, string message)
@@ -440,7 +476,7 @@ namespace UnityEngine
 		}
 
 		// Delivers a message to every script on an active object (disabled scripts included, as in Unity).
-		internal static bool SendMessageTo(GameObject go, string methodName, object value, bool hasArg)
+		internal static bool SendMessageTo(GameObject go, string methodName, object value)
 		{
 			if (go.m_Destroyed || !go.activeInHierarchy) return false;
 			bool received = false;
@@ -456,11 +492,11 @@ namespace UnityEngine
 		}
 
 		// Calls a method by name on one script and returns its result (StartCoroutine(string), Invoke).
-		internal static object CallMethod(MonoBehaviour target, string methodName, object value, bool hasArg)
+		internal static object CallMethod(MonoBehaviour target, string methodName)
 		{
-			MethodInfo m = PickMethod(target.GetType(), methodName, value, hasArg);
+			MethodInfo m = FindMethod(target.GetType(), methodName, 0);
 			if (m == null) return null;
-			return Invoke(target, m, Args(m, value), false);
+			return Invoke(target, m, null, false);
 		}
 
 		static readonly Dictionary<string, Type> s_TypeCache = new Dictionary<string, Type>();
@@ -575,8 +611,8 @@ namespace UnityEngine
 			MonoBehaviour mb = c as MonoBehaviour;
 			if ((object)mb != null)
 			{
-				StopCoroutines(mb, null, null);
-				CancelInvoke(mb, null);
+				StopCoroutines(mb);
+				s_Invokes.RemoveAll(i => ReferenceEquals(i.target, mb));
 			}
 		}
 
@@ -589,7 +625,8 @@ namespace UnityEngine
 		internal static void RequestLoad(string name, int index, bool additive, AsyncOperation op)
 		{
 			PendingLoad load = new PendingLoad { name = name, index = index, additive = additive, op = op };
-			if (s_InFrame) s_PendingLoad = load;
+			// inside a frame (or a load) it happens at the end of the frame, as in Unity
+			if (s_InFrame || Application.s_IsLoadingLevel) s_PendingLoad = load;
 			else DoLoadLevel(load);
 		}
 
@@ -614,14 +651,14 @@ namespace UnityEngine
 					Time.s_LevelLoadTime = Time.s_Time;
 				}
 				if (SceneBuilder != null) Batch(delegate { SceneBuilder(load.name); });
+				// the first level of a run is not announced, as in Unity
+				if (!load.additive && s_LevelLoads++ > 0) Broadcast("OnLevelWasLoaded", load.index, true);
 			}
 			finally
 			{
 				Application.s_IsLoadingLevel = false;
 			}
 			if (load.op != null) load.op.m_IsDone = true;
-			// the first level of a run is not announced, as in Unity
-			if (!load.additive && s_LevelLoads++ > 0) Broadcast("OnLevelWasLoaded", load.index, true);
 		}
 
 		// ---- coroutines ----
@@ -629,8 +666,6 @@ namespace UnityEngine
 		internal sealed class Routine
 		{
 			public MonoBehaviour m_Owner;
-			public IEnumerator m_Root;
-			public string m_MethodName;
 			public readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
 			public Phase m_Phase;
 			public float m_ResumeTime;
@@ -654,7 +689,7 @@ namespace UnityEngine
 
 		static readonly List<Routine> s_Routines = new List<Routine>();
 
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (routine == null) return null;
 			if (owner.m_Destroyed || (object)owner.m_GameObject == null || !owner.m_GameObject.activeInHierarchy)
@@ -662,7 +697,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			Routine r = new Routine { m_Owner = owner, m_Root = routine, m_MethodName = methodName };
+			Routine r = new Routine { m_Owner = owner };
 			r.m_Handle = new Coroutine(r);
 			r.m_Stack.Push(routine);
 			s_Routines.Add(r);
@@ -670,15 +705,11 @@ namespace UnityEngine
 			return r.m_Handle;
 		}
 
-		internal static void StopCoroutines(MonoBehaviour owner, string methodName, IEnumerator routine)
+		// all coroutines of a script end when its object is switched off or destroyed
+		static void StopCoroutines(MonoBehaviour owner)
 		{
 			foreach (Routine r in s_Routines.ToArray())
-			{
-				if (!ReferenceEquals(r.m_Owner, owner)) continue;
-				if (methodName != null && r.m_MethodName != methodName) continue;
-				if (routine != null && !ReferenceEquals(r.m_Root, routine)) continue;
-				r.Stop();
-			}
+				if (ReferenceEquals(r.m_Owner, owner)) r.Stop();
 		}
 
 		// Runs the coroutine until its next yield and files it under what it waits for.
@@ -769,39 +800,25 @@ namespace UnityEngine
 
 		// ---- Invoke timers ----
 
-		sealed class Invocation { public MonoBehaviour target; public string method; public float time; public float repeat; }
+		sealed class Invocation { public MonoBehaviour target; public string method; public float time; }
 		static readonly List<Invocation> s_Invokes = new List<Invocation>();
 
-		internal static void AddInvoke(MonoBehaviour target, string method, float delay, float repeat)
+		internal static void AddInvoke(MonoBehaviour target, string method, float delay)
 		{
 			if (FindMethod(target.GetType(), method, 0) == null)
 			{
 				Debug.LogError("Trying to Invoke method: " + target.GetType().Name + "." + method + " couldn't be called.");
 				return;
 			}
-			s_Invokes.Add(new Invocation { target = target, method = method, time = Time.time + delay, repeat = repeat });
-		}
-
-		internal static void CancelInvoke(MonoBehaviour target, string method)
-		{
-			s_Invokes.RemoveAll(i => ReferenceEquals(i.target, target) && (method == null || i.method == method));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour target, string method)
-		{
-			return s_Invokes.Exists(i => ReferenceEquals(i.target, target) && (method == null || i.method == method));
+			s_Invokes.Add(new Invocation { target = target, method = method, time = Time.time + delay });
 		}
 
 		static void RunInvokes()
 		{
 			foreach (Invocation inv in s_Invokes.ToArray())
 			{
-				if (!s_Invokes.Contains(inv)) continue;
-				if (inv.target.m_Destroyed) { s_Invokes.Remove(inv); continue; }
-				if (Time.time + 1e-5f < inv.time) continue;
-				if (inv.repeat > 0f) inv.time += inv.repeat;
-				else s_Invokes.Remove(inv);
-				CallMethod(inv.target, inv.method, null, false);
+				if (Time.time + 1e-5f < inv.time || !s_Invokes.Remove(inv) || inv.target.m_Destroyed) continue;
+				CallMethod(inv.target, inv.method);
 			}
 		}
 	}

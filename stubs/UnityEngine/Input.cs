@@ -8,7 +8,7 @@ namespace UnityEngine
 {
 	public static class Input
 	{
-		// held keys/buttons and the host's changes waiting for the next frame
+		// held keys and the host's changes waiting for the next frame
 		sealed class Switches<T>
 		{
 			public readonly HashSet<T> held = new HashSet<T>(), down = new HashSet<T>(), up = new HashSet<T>();
@@ -89,6 +89,7 @@ namespace UnityEngine
 			if (index < 0 || index >= s_Touches.Length) throw new UnityException("Index out of bounds.");
 			return s_Touches[index];
 		}
+	}
 
 	public enum TouchPhase
 	{
@@ -108,14 +109,11 @@ namespace UnityEngine
 			this.position = position;
 			this.deltaPosition = deltaPosition;
 			this.phase = phase;
-			tapCount = 1;
 		}
 
 		public int fingerId { get; private set; }
 		public Vector2 position { get; private set; }
 		public Vector2 deltaPosition { get; private set; }
-		public float deltaTime { get { return Time.deltaTime; } }
-		public int tapCount { get; private set; }
 		public TouchPhase phase { get; private set; }
 	}
 

@@ -7,42 +7,24 @@ namespace UnityEngine
 {
 	public class MonoBehaviour : Behaviour
 	{
-		public bool useGUILayout { get; set; } = true;
-
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
-			return Engine.StartCoroutine(this, routine, null);
+			return Engine.StartCoroutine(this, routine);
 		}
 
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-
-		public Coroutine StartCoroutine(string methodName, object value)
+		public Coroutine StartCoroutine(string methodName)
 		{
-			object result = Engine.CallMethod(this, methodName, value, value != null);
-			IEnumerator routine = result as IEnumerator;
+			IEnumerator routine = Engine.CallMethod(this, methodName) as IEnumerator;
 			if (routine == null)
 			{
 				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
 				return null;
 			}
-			return Engine.StartCoroutine(this, routine, methodName);
+			return Engine.StartCoroutine(this, routine);
 		}
 
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
-
-		public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, methodName, null); }
-		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, null, routine); }
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
-		public void StopAllCoroutines() { Engine.StopCoroutines(this, null, null); }
-
-		public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1f); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
-		public void CancelInvoke() { Engine.CancelInvoke(this, null); }
-		public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
-		public bool IsInvoking() { return Engine.IsInvoking(this, null); }
-		public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
-
-		public static void print(object message) { Debug.Log(message); }
+		// calls the method by name after the given (scaled) time
+		public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time); }
 	}
 
 	public class YieldInstruction
@@ -54,8 +36,6 @@ namespace UnityEngine
 	{
 		internal Engine.Routine m_Routine;
 		internal Coroutine(Engine.Routine routine) { m_Routine = routine; }
-		internal bool isDone { get { return m_Routine.m_Done; } }
-		internal void Stop() { m_Routine.Stop(); }
 	}
 
 	public sealed class WaitForSeconds : YieldInstruction
@@ -79,7 +59,5 @@ namespace UnityEngine
 		internal float m_Progress;
 		public bool isDone { get { return m_IsDone; } }
 		public float progress { get { return m_IsDone ? 1f : m_Progress; } }
-		public int priority { get; set; }
-		public bool allowSceneActivation { get; set; } = true;
 	}
 }

@@ -27,8 +27,6 @@ namespace UnityEngine
 			set { Component c = this as Component; if ((object)c != null && (object)c.m_GameObject != null) c.m_GameObject.name = value; else m_Name = value ?? ""; }
 		}
 
-		public HideFlags hideFlags { get; set; }
-
 		public int GetInstanceID() { return m_InstanceID; }
 
 		public override string ToString()
@@ -68,16 +66,11 @@ namespace UnityEngine
 			Engine.QueueDestroy(obj, t);
 		}
 
-		public static void DestroyImmediate(Object obj) { DestroyImmediate(obj, false); }
-
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
+		public static void DestroyImmediate(Object obj)
 		{
 			if (IsNull(obj)) return;
 			Engine.DestroyNow(obj);
 		}
-
-		public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
-		public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
 
 		// Called on the object when it is actually destroyed (GameObject and Component override it).
 		internal virtual void DestroyInternal() { m_Destroyed = true; }
@@ -105,15 +98,6 @@ namespace UnityEngine
 			return new List<Object>(Engine.LiveObjects(type)).ToArray();
 		}
 
-		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-
-		public static T[] FindObjectsOfType<T>() where T : Object
-		{
-			List<T> list = new List<T>();
-			foreach (Object o in Engine.LiveObjects(typeof(T))) list.Add((T)o);
-			return list.ToArray();
-		}
-
 		// ---- cloning ----
 
 		public static Object Instantiate(Object original)
@@ -134,11 +118,12 @@ namespace UnityEngine
 			if ((object)comp != null) go = comp.gameObject;
 			if ((object)go == null)
 			{
-				// a plain asset (Material, Texture, TextAsset ...): a copy with its own id
+				// a plain asset (Material, Texture, TextAsset ...): a copy with its own id and its own collections
 				Object copy = (Object)original.MemberwiseClone();
 				copy.m_InstanceID = s_NextInstanceID++;
 				copy.m_Destroyed = false;
 				copy.m_DontDestroyOnLoad = false;
+				Cloner.CopyFields(original, copy, new Dictionary<Object, Object>(ReferenceComparer.Instance));
 				copy.name = original.name + "(Clone)";
 				return copy;
 			}
@@ -176,7 +161,7 @@ namespace UnityEngine
 
 			static GameObject CreateObjects(GameObject source, Transform parent, Dictionary<Object, Object> map)
 			{
-				GameObject copy = new GameObject(source.name, true);
+				GameObject copy = new GameObject(source.name);
 				copy.tag = source.tag;
 				copy.layer = source.layer;
 				copy.m_ActiveSelf = source.m_ActiveSelf;
@@ -199,7 +184,7 @@ namespace UnityEngine
 				return copy;
 			}
 
-			static void CopyFields(Object source, Object target, Dictionary<Object, Object> map)
+			public static void CopyFields(Object source, Object target, Dictionary<Object, Object> map)
 			{
 				for (Type t = source.GetType(); t != null && t != typeof(Object); t = t.BaseType)
 				{
@@ -286,16 +271,5 @@ namespace UnityEngine
 		public static readonly ReferenceComparer Instance = new ReferenceComparer();
 		public bool Equals(Object a, Object b) { return ReferenceEquals(a, b); }
 		public int GetHashCode(Object o) { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(o); }
-	}
-
-	[Flags]
-	public enum HideFlags
-	{
-		None = 0,
-		HideInHierarchy = 1,
-		HideInInspector = 2,
-		DontSave = 4,
-		NotEditable = 8,
-		HideAndDontSave = 13
 	}
 }

@@ -1,6 +1,9 @@
 // Stand-in for the engine's UnityEngine.Resources and TextAsset: assets are files under a Resources
-// folder (env UNITY_RESOURCES, default <app dir>/Resources where the build copies src/Resources), read
-// as TextAssets, plus objects the host registers under a path (prefabs built in code). Missing -> null.
+// folder (env UNITY_RESOURCES, default <app dir>/Resources where the build copies src/Resources), plus
+// objects the host registers under a path (prefabs built in code). Missing -> null. A file's extension
+// gives its type (art is a blank placeholder): X.prefab -> a blank prefab GameObject X (the text is not
+// read), X.mat -> a Material X with the Diffuse shader, X.png -> a Texture2D X sized from the PNG header,
+// anything else -> a TextAsset.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -12,7 +15,7 @@ namespace UnityEngine
 	{
 		static string s_Folder;
 		static readonly Dictionary<string, Object> s_Registered = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
-		static readonly Dictionary<string, TextAsset> s_Loaded = new Dictionary<string, TextAsset>(StringComparer.OrdinalIgnoreCase);
+		static readonly Dictionary<string, Object> s_Loaded = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
 
 		public static string Folder
 		{
@@ -40,18 +43,44 @@ namespace UnityEngine
 			string key = Normalize(path);
 			Object registered;
 			if (s_Registered.TryGetValue(key, out registered) && registered && systemTypeInstance.IsInstanceOfType(registered)) return registered;
-			if (!systemTypeInstance.IsAssignableFrom(typeof(TextAsset))) return null;
-			TextAsset asset;
-			if (s_Loaded.TryGetValue(key, out asset) && asset) return asset;
-			string file = FindFile(key);
-			if (file == null) return null;
-			asset = new TextAsset(File.ReadAllBytes(file));
-			asset.name = Path.GetFileNameWithoutExtension(file);
-			s_Loaded[key] = asset;
-			return asset;
+			Object asset;
+			if (!s_Loaded.TryGetValue(key, out asset) || !asset)
+			{
+				string file = FindFile(key);
+				if (file == null) return null;
+				asset = AssetFromFile(Path.GetFileNameWithoutExtension(file), Path.GetExtension(file), File.ReadAllBytes(file));
+				s_Loaded[key] = asset;
+			}
+			return systemTypeInstance.IsInstanceOfType(asset) ? asset : null;
 		}
 
-		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
+		// The asset a file stands for, by its extension (also used for the entries of asset bundles).
+		internal static Object AssetFromFile(string name, string extension, byte[] data)
+		{
+			Object asset;
+			switch ((extension ?? "").ToLowerInvariant())
+			{
+				case ".prefab":
+					return Engine.CreatePrefab(name, null);
+				case ".mat":
+					asset = new Material(Shader.Find("Diffuse"));
+					break;
+				case ".png":
+					int w = 8, h = 8;
+					if (data.Length >= 24 && data[0] == 0x89 && data[1] == (byte)'P' && data[2] == (byte)'N' && data[3] == (byte)'G')
+					{
+						w = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
+						h = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
+					}
+					asset = new Texture2D(w, h);
+					break;
+				default:
+					asset = new TextAsset(data);
+					break;
+			}
+			asset.name = name;
+			return asset;
+		}
 
 		public static AsyncOperation UnloadUnusedAssets()
 		{

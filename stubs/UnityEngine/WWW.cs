@@ -1,7 +1,8 @@
 // Stand-in for the engine's UnityEngine.WWW, WWWForm and AssetBundle. file:// URLs and
 // local paths are read from disk; http(s) requests really go out through System.Net.Http to the URL given
-// and isDone flips when the answer is in. An asset bundle here is a zip file (or a folder) of named assets,
-// or a single plain file; its assets come back as TextAssets named after the entries.
+// and isDone flips when the answer is in; "jar:file://<zip>!/<entry>" reads one entry of a zip file (an OBB).
+// An asset bundle here is a zip file (or a folder) of named assets, or a single plain file; its assets are
+// named after the entries and typed by their extension as Resources types files (see Resources.AssetFromFile).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -33,7 +34,12 @@ namespace UnityEngine
 			m_Url = url ?? "";
 			Uri uri;
 			if (Uri.TryCreate(m_Url, UriKind.Absolute, out uri) && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps))
+			{
+				Engine.RequestStarted();
 				Task.Run(() => Fetch(uri, postData, contentType));
+			}
+			else if (m_Url.StartsWith("jar:", StringComparison.OrdinalIgnoreCase))
+				ReadJarEntry(m_Url.Substring(4));
 			else
 				ReadLocal(uri != null && uri.IsFile ? uri.LocalPath : m_Url);
 		}
@@ -58,6 +64,7 @@ namespace UnityEngine
 				m_Error = e.InnerException != null ? e.InnerException.Message : e.Message;
 			}
 			m_IsDone = true;
+			Engine.RequestFinished();
 		}
 
 		void ReadLocal(string path)
@@ -71,6 +78,36 @@ namespace UnityEngine
 			catch (Exception e)
 			{
 				m_Error = "Couldn't open file " + path + ": " + e.Message;
+			}
+			m_IsDone = true;
+		}
+
+		// "jar:file://<archive>!/<entry>": an entry of a zip archive on disk (an Android OBB file is one).
+		void ReadJarEntry(string archiveUrl)
+		{
+			int bang = archiveUrl.IndexOf("!/", StringComparison.Ordinal);
+			string archive = bang < 0 ? archiveUrl : archiveUrl.Substring(0, bang);
+			string entryName = bang < 0 ? "" : archiveUrl.Substring(bang + 2);
+			Uri uri;
+			if (Uri.TryCreate(archive, UriKind.Absolute, out uri) && uri.IsFile) archive = uri.LocalPath;
+			try
+			{
+				using (ZipArchive zip = ZipFile.OpenRead(archive))
+				{
+					ZipArchiveEntry entry = zip.GetEntry(entryName);
+					if (entry == null) m_Error = "Couldn't open file " + entryName + " in " + archive + ": no such entry";
+					else
+					{
+						MemoryStream ms = new MemoryStream();
+						using (Stream s = entry.Open()) s.CopyTo(ms);
+						m_Bytes = ms.ToArray();
+						m_LocalPath = entryName;
+					}
+				}
+			}
+			catch (Exception e)
+			{
+				m_Error = "Couldn't open file " + archive + ": " + e.Message;
 			}
 			m_IsDone = true;
 		}
@@ -163,7 +200,7 @@ namespace UnityEngine
 			if (source != null && Directory.Exists(source))
 			{
 				foreach (string f in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
-					bundle.Add(Path.GetFileNameWithoutExtension(f), File.ReadAllBytes(f));
+					bundle.Add(Path.GetFileName(f), File.ReadAllBytes(f));
 			}
 			else if (data.Length >= 4 && data[0] == (byte)'P' && data[1] == (byte)'K' && data[2] == 3 && data[3] == 4)
 			{
@@ -176,19 +213,20 @@ namespace UnityEngine
 						{
 							MemoryStream ms = new MemoryStream();
 							s.CopyTo(ms);
-							bundle.Add(Path.GetFileNameWithoutExtension(e.Name), ms.ToArray());
+							bundle.Add(e.Name, ms.ToArray());
 						}
 					}
 				}
 			}
-			else bundle.Add(bundle.name, data);
+			else bundle.Add(bundle.name + ".txt", data);
 			return bundle;
 		}
 
-		void Add(string assetName, byte[] data)
+		// The entry's extension picks the asset's type as Resources does (.prefab, .mat, .png; else a TextAsset).
+		void Add(string entryName, byte[] data)
 		{
-			TextAsset asset = new TextAsset(data);
-			asset.name = assetName;
+			string assetName = Path.GetFileNameWithoutExtension(entryName);
+			Object asset = Resources.AssetFromFile(assetName, Path.GetExtension(entryName), data);
 			m_Assets[assetName] = asset;
 			if ((object)m_MainAsset == null) m_MainAsset = asset;
 		}
