@@ -32,6 +32,7 @@ public static partial class Scenes
 	static partial void BuildMenuScreens(GameObject menu);      // MenuScreens.cs: menu manager, level select, hangar, settings, controls
 	static partial void BuildDatalog(GameObject root);          // MenuScreens.cs: the datalog scene
 	static partial void BuildLevel(string name, GameObject root); // LevelScene.cs: a level
+	static partial void BuildScoreScreen(GameObject menu);      // LevelScene.cs: the main menu's end-of-level scores
 	static partial void BuildLoading(string name, GameObject root); // LoadingScene.cs: a loading scene
 
 	/// <summary>The scene being built, as Application.loadedLevelName will report it.</summary>
@@ -88,11 +89,18 @@ public static partial class Scenes
 		Add<GameManager>("GameManager");
 
 		rzr_LevelLoadManager loader = Add<rzr_LevelLoadManager>("rzr_LevelLoadManager");
-		loader.m_LoadingGUI = new GameObject("LoadingGUI");
-		loader.m_LoadingGUI.transform.parent = loader.transform;
+		loader.m_LoadingGUI = Group("LoadingGUI", loader.gameObject);
+		LoadingScreen(loader.m_LoadingGUI);
+		loader.gameObject.AddComponent<LoadProfiler>();
+		Add<jalvibexAssetBundleManager>("jalvibexAssetBundleManager");
+		Add<AndroidOBBLoaderHelper>("AndroidOBBLoaderHelper");
 
 		scrAudioSequencer audio = Add<scrAudioSequencer>("scrAudioSequencer");
 		audio.mm = audio.gameObject.AddComponent<LevelMusicManager>();
+		// placeholder tracks: the menu theme and the level tracks 0-5 (0/1 levels, 2 rainbow, 5 game over)
+		audio.mm.m_MenuMusic = AudioClip.Create("music_menu", 441000, 2, 44100, false, false);
+		audio.mm.m_AmbientSounds = new AudioClip[6];
+		for (int i = 0; i < 6; i++) audio.mm.m_AmbientSounds[i] = AudioClip.Create("music_ambient" + i, 441000, 2, 44100, false, false);
 		Add<StatsManager>("StatsManager");
 		Add<ControllerInputManager>("ControllerInputManager");
 		Add<GooglePlayEventListener>("GooglePlayEventListener");
@@ -136,17 +144,26 @@ public static partial class Scenes
 		return Add<T>(name, parent);
 	}
 
+	/// <summary>An empty object under parent, to hold and show or hide a group of others.</summary>
+	public static GameObject Group(string name, GameObject parent)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go;
+	}
+
 	/// <summary>
 	/// The main menu's shared popup (scrPopupDialog: title, body, yes/no/okay, two text fields and the
 	/// region list), made on first use; the account, shop and leaderboard parts all call on it.
 	/// </summary>
 	public static scrPopupDialog Popup()
 	{
-		scrPopupDialog popup = (scrPopupDialog)UnityEngine.Object.FindObjectOfType(typeof(scrPopupDialog));
+		// Found by name: the hangar has a popup of its own.
+		GameObject existing = GameObject.Find("PopupDialog");
+		scrPopupDialog popup = existing != null ? existing.GetComponent<scrPopupDialog>() : null;
 		if (popup != null) return popup;
 		popup = Add<scrPopupDialog>("PopupDialog");
-		GameObject dialog = popup.dialog = new GameObject("PopupDialogWindow");
-		dialog.transform.parent = popup.transform;
+		GameObject dialog = popup.dialog = Group("PopupDialogWindow", popup.gameObject);
 		popup.sptTitle = Child<SpriteText>("PopupTitle", dialog);
 		popup.sptBody = Child<SpriteText>("PopupBody", dialog);
 		popup.btnYes = Child<UIButton>("btnPopupYes", dialog);
@@ -155,13 +172,12 @@ public static partial class Scenes
 		popup.m_TextField = Child<UITextField>("PopupTextField", dialog);
 		popup.m_TextField2Title = Child<SpriteText>("PopupTextField2Title", dialog);
 		popup.m_TextField2 = Child<UITextField>("PopupTextField2", dialog);
-		popup.m_RegionSelectParent = new GameObject("PopupRegionSelect");
-		popup.m_RegionSelectParent.transform.parent = dialog.transform;
+		popup.m_RegionSelectParent = Group("PopupRegionSelect", dialog);
 		popup.m_RegionSelectScrollList = Child<UIScrollList>("PopupRegionList", popup.m_RegionSelectParent);
 		List<GameObject> regions = new List<GameObject>();
 		foreach (ServerManager.RegionName region in Enum.GetValues(typeof(ServerManager.RegionName)))
 		{
-			if (region == ServerManager.RegionName.NoValue) continue;
+			if (region == ServerManager.RegionName.NoValue || region == ServerManager.RegionName.Global) continue;
 			UIListItem item = Child<UIListItem>("Region" + region, popup.m_RegionSelectScrollList.gameObject);
 			item.gameObject.AddComponent<RegionItem>().m_Region = region;
 			regions.Add(item.gameObject);
@@ -178,36 +194,29 @@ public static partial class Scenes
 		FactionDialogScript faction = (FactionDialogScript)UnityEngine.Object.FindObjectOfType(typeof(FactionDialogScript));
 		if (faction != null) return faction;
 		faction = Add<FactionDialogScript>("FactionDialog");
-		GameObject dialog = faction.m_Dialog = new GameObject("FactionDialogWindow");
-		dialog.transform.parent = faction.transform;
+		GameObject dialog = faction.m_Dialog = Group("FactionDialogWindow", faction.gameObject);
 		faction.m_Title = Child<SpriteText>("FactionTitle", dialog);
-		faction.m_ButtonsParent = new GameObject("FactionButtons");
-		faction.m_ButtonsParent.transform.parent = dialog.transform;
+		faction.m_ButtonsParent = Group("FactionButtons", dialog);
 		faction.m_YesButton = Child<UIButton>("btnFactionYes", faction.m_ButtonsParent);
 		faction.m_NoButton = Child<UIButton>("btnFactionNo", faction.m_ButtonsParent);
 		faction.m_OkButton = Child<UIButton>("btnFactionOk", faction.m_ButtonsParent);
-		faction.m_LoadingParent = new GameObject("FactionLoading");
-		faction.m_LoadingParent.transform.parent = dialog.transform;
+		faction.m_LoadingParent = Group("FactionLoading", dialog);
 		faction.m_LoadingWheel = Child<LoadingWheelSpinner>("FactionLoadingWheel", faction.m_LoadingParent).gameObject;
 		faction.m_LoadingText = Child<SpriteText>("FactionLoadingText", faction.m_LoadingParent);
-		faction.m_JoiningFactionParent = new GameObject("FactionJoining");
-		faction.m_JoiningFactionParent.transform.parent = dialog.transform;
+		faction.m_JoiningFactionParent = Group("FactionJoining", dialog);
 		faction.m_JoiningFactionBody = Child<SpriteText>("FactionJoiningBody", faction.m_JoiningFactionParent);
 		faction.m_JoiningFactionName = Child<SpriteText>("FactionJoiningName", faction.m_JoiningFactionParent);
 		faction.m_JoiningFactionError = Child<SpriteText>("FactionJoiningError", faction.m_JoiningFactionParent);
 		faction.m_JoiningFactionPasscodeField = Child<UITextField>("FactionPasscodeField", faction.m_JoiningFactionParent);
-		faction.m_CreatingFactionParent = new GameObject("FactionCreating");
-		faction.m_CreatingFactionParent.transform.parent = dialog.transform;
+		faction.m_CreatingFactionParent = Group("FactionCreating", dialog);
 		faction.m_CreatingFactionBody = Child<SpriteText>("FactionCreatingBody", faction.m_CreatingFactionParent);
 		faction.m_CreatingFactionFactionName = Child<SpriteText>("FactionCreatingName", faction.m_CreatingFactionParent);
-		faction.m_FactionJoinedParent = new GameObject("FactionJoined");
-		faction.m_FactionJoinedParent.transform.parent = dialog.transform;
+		faction.m_FactionJoinedParent = Group("FactionJoined", dialog);
 		faction.m_FactionJoinedBody = Child<SpriteText>("FactionJoinedBody", faction.m_FactionJoinedParent);
 		faction.m_FactionJoinedBody2 = Child<SpriteText>("FactionJoinedBody2", faction.m_FactionJoinedParent);
 		faction.m_FactionJoinedFactionName = Child<SpriteText>("FactionJoinedName", faction.m_FactionJoinedParent);
 		faction.m_FactionJoinedPasscode = Child<SpriteText>("FactionJoinedPasscode", faction.m_FactionJoinedParent);
-		faction.m_FactionErrorParent = new GameObject("FactionError");
-		faction.m_FactionErrorParent.transform.parent = dialog.transform;
+		faction.m_FactionErrorParent = Group("FactionError", dialog);
 		faction.m_FactionErrorBody = Child<SpriteText>("FactionErrorBody", faction.m_FactionErrorParent);
 		dialog.SetActiveRecursively(false);
 		return faction;
@@ -222,6 +231,7 @@ public static partial class Scenes
 		BuildMenuAccount(menu);
 		BuildMenuLeaderboards(menu);
 		BuildMenuScreens(menu);
+		BuildScoreScreen(menu);
 	}
 
 	static void DatalogScene()

@@ -294,6 +294,18 @@ public class GameManager : MonoBehaviour
 		{
 			ServerManager.LoginUserAsync( m_UserID, m_UserName, m_DeviceID );
 		}
+
+		// A Facebook build's scene gives the manager its Facebook friends manager: the player and the
+		// friends are read through the Facebook bridge.
+		if ( m_FacebookManager != null )
+		{
+			m_FacebookManager.StartInitialisingFacebookFriends( OnFacebookUserLoaded );
+		}
+	}
+
+	private void OnFacebookUserLoaded( string facebookID )
+	{
+		Debug.Log( "Facebook player [" + facebookID + "] loaded." );
 	}
 
 	void Update()

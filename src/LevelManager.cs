@@ -531,6 +531,11 @@ public class LevelManager : MonoBehaviour
 
 		unit.transform.position = a_Position;
 
+		// A unit whose scripts sit on a child (a human in its container) stands there itself.
+		enemy unitEnemy = unit.GetComponentInChildren<enemy>();
+		if(unitEnemy != null && unitEnemy.gameObject != unit)
+			unitEnemy.transform.position = a_Position;
+
 		if(LevelAssetHookup.m_AssetHookupScript != null && LevelAssetHookup.m_AssetHookupScript.m_Dropship != null)
 		{
 			Vector3 toDropship = LevelAssetHookup.m_AssetHookupScript.m_Dropship.transform.position - a_Position;
@@ -733,6 +738,13 @@ public class LevelManager : MonoBehaviour
 	{
 		if(a_Unit == null)
 			return;
+
+		// A human's scripts sit on its "Human" child; the pooled object is the container above it.
+		for(Transform part = a_Unit.transform.parent; part != null && GetPoolOf(a_Unit) == null; part = part.parent)
+		{
+			if(GetPoolOf(part.gameObject) != null)
+				a_Unit = part.gameObject;
+		}
 
 		bool wasSpawned = m_SpawnedEnemies.Remove(a_Unit);
 		wasSpawned |= m_SpawnedHumans.Remove(a_Unit);

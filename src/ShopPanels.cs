@@ -428,7 +428,7 @@ public class ShopPanels : MonoBehaviour {
 				m_Menu = UpgradesMenuEnum.Radar;
 				m_UpgradesHeading.Text = I18n.GetI18nStringFromTag("SWIMSUIT_SKINS_TITLE");
 				for(int i = 0; i < m_UpgradeButtons3.Length; ++i) {
-					SkinsButton skinButton = m_UpgradeButtons3[i].transform.GetChild(0).GetComponent<SkinsButton>();
+					GirlModelPurchaseButton skinButton = m_UpgradeButtons3[i].transform.GetChild(0).GetComponent<GirlModelPurchaseButton>();
 					
 					skinButton.UpdateSkinsButton();
 					

@@ -27,7 +27,12 @@ public class UPGraphCall {
 			}
 		}
 		
-		if (Application.isEditor) {
+		// The setting FACEBOOK_BRIDGE_URL, when set, points the bridge's calls at that address.
+		string bridgeUrl = System.Environment.GetEnvironmentVariable("FACEBOOK_BRIDGE_URL");
+		if (!string.IsNullOrEmpty(bridgeUrl)) {
+			web = new WWW(bridgeUrl, form);
+		}
+		else if (Application.isEditor) {
 			web = new WWW("http://203.0.113.10/fbcanvas/callback.php", form);
 		}
 		else {

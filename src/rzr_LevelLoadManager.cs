@@ -111,6 +111,12 @@ public class rzr_LevelLoadManager : MonoBehaviour
 		m_LevelToLoad = levelName;
 		ShowLoadingGUI();
 
+		LoadProfiler profiler = LoadProfiler.InstanceCheck();
+		if (profiler != null)
+		{
+			profiler.StartLevelLoadTimer(levelName);
+		}
+
 		if (m_Stage == LoadStage.LoadingBlankLevel)
 		{
 			// The blank scene is already on its way; its flag loads the new target.

@@ -36,6 +36,28 @@ public class SpriteRoot : MonoBehaviour
 	protected Color m_Color = Color.white;
 	protected bool m_Hidden;
 
+	// A sprite that comes on is in the UI camera's view: its renderer becomes visible and the scripts
+	// on its object get OnBecameVisible (OnBecameInvisible when it goes off), as the engine sends them.
+	protected virtual void OnEnable()
+	{
+		Renderer r = GetComponent<Renderer>();
+		if (r != null && r.enabled && !m_Hidden && !r.isVisible)
+		{
+			r.isVisible = true;
+			gameObject.SendMessage("OnBecameVisible", null, SendMessageOptions.DontRequireReceiver);
+		}
+	}
+
+	protected virtual void OnDisable()
+	{
+		Renderer r = GetComponent<Renderer>();
+		if (r != null && r.isVisible)
+		{
+			r.isVisible = false;
+			gameObject.SendMessage("OnBecameInvisible", null, SendMessageOptions.DontRequireReceiver);
+		}
+	}
+
 	public Color Color
 	{
 		get { return m_Color; }
@@ -417,6 +439,7 @@ public class UIListItemContainer : MonoBehaviour, IUIListObject
 	}
 }
 
+/// <summary>A list of items; adding an item makes it a child of the list, clearing without destroying lets it go, switched off.</summary>
 public class UIScrollList : MonoBehaviour
 {
 	public GameObject[] sceneItems = new GameObject[0];
@@ -471,6 +494,8 @@ public class UIScrollList : MonoBehaviour
 			return;
 		}
 		m_Items.Add(item);
+		// the list holds its items: they move under it and come on and off with it
+		item.gameObject.transform.parent = transform;
 		UIListItem listItem = item as UIListItem;
 		if (listItem != null)
 		{
@@ -494,14 +519,21 @@ public class UIScrollList : MonoBehaviour
 		SelectedItem = null;
 		SnappedItem = null;
 		m_ScrollPos = 0f;
-		if (destroy)
+		foreach (IUIListObject item in old)
 		{
-			foreach (IUIListObject item in old)
+			if (item == null || item.gameObject == null)
 			{
-				if (item != null && item.gameObject != null)
-				{
-					Destroy(item.gameObject);
-				}
+				continue;
+			}
+			if (destroy)
+			{
+				Destroy(item.gameObject);
+			}
+			else
+			{
+				// an item kept for later leaves the list, switched off
+				item.gameObject.SetActive(false);
+				item.gameObject.transform.parent = null;
 			}
 		}
 	}

@@ -1,5 +1,7 @@
 // Stand-in for the MOGA game-controller plug-in. No controller is connected unless a test
-// connects one; while none is, every query answers as with no controller (no keys, axes 0).
+// connects one; while none is, every controller query answers as with no controller (no keys, axes 0).
+// Like the plug-in, GetKey/GetKeyDown/GetKeyUp/anyKey also report the keyboard (the engine's Input),
+// so a key counts when it is held on the keyboard or on a connected controller.
 // RegisterInputKey/RegisterInputAxis map Unity key codes / axis names to MOGA key codes / axes.
 // Key values follow MOGA: 0 = not pressed, 1 = pressed, 2 = pressed and repeating.
 using System.Collections.Generic;
@@ -104,11 +106,15 @@ public class MogaInput
 		return AnyMogaIsConnected() ? Read(s_PrevAxes, mogaAxis) : 0f;
 	}
 
-	/// <summary>Whether any registered key is held.</summary>
+	/// <summary>Whether any keyboard key or any registered controller key is held.</summary>
 	public static bool anyKey
 	{
 		get
 		{
+			if (Input.anyKey)
+			{
+				return true;
+			}
 			foreach (int mogaKey in s_KeyMap.Values)
 			{
 				if (GetCurrentKeycodeValue(mogaKey) != 0)
@@ -122,17 +128,17 @@ public class MogaInput
 
 	public static bool GetKey(KeyCode key)
 	{
-		return CurKey(key) != 0;
+		return Input.GetKey(key) || CurKey(key) != 0;
 	}
 
 	public static bool GetKeyDown(KeyCode key)
 	{
-		return CurKey(key) != 0 && PrevKey(key) == 0;
+		return Input.GetKeyDown(key) || (CurKey(key) != 0 && PrevKey(key) == 0);
 	}
 
 	public static bool GetKeyUp(KeyCode key)
 	{
-		return CurKey(key) == 0 && PrevKey(key) != 0;
+		return Input.GetKeyUp(key) || (CurKey(key) == 0 && PrevKey(key) != 0);
 	}
 
 	public static float GetAxis(string axisName)

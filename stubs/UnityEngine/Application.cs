@@ -40,7 +40,6 @@ namespace UnityEngine
 		// Data folders: settings, by default folders under the working directory.
 		public static string dataPath { get; set; } = Path.Combine(Directory.GetCurrentDirectory(), "Data");
 		public static string persistentDataPath { get; set; } = Path.Combine(Directory.GetCurrentDirectory(), "PersistentData");
-		public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
 
 		// The web page that hosts a web player (setting; empty outside a browser).
 		public static string srcValue { get; set; } = "";

@@ -75,6 +75,7 @@ namespace UnityEngine
 		}
 
 		public static bool GetKey(KeyCode key) { return s_Keys.held.Contains(key); }
+		public static bool anyKey { get { return s_Keys.held.Count > 0; } }
 		public static bool GetKeyDown(KeyCode key) { return s_Keys.down.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return s_Keys.up.Contains(key); }
 

@@ -52,12 +52,11 @@ namespace UnityEngine
 	{
 	}
 
-	// Progress of a background load (LoadLevelAsync, AssetBundle.LoadAsync); coroutines yielding it wait for isDone.
+	// A background load (LoadLevelAsync, UnloadUnusedAssets); coroutines yielding it wait for isDone.
 	public class AsyncOperation : YieldInstruction
 	{
 		internal bool m_IsDone;
-		internal float m_Progress;
 		public bool isDone { get { return m_IsDone; } }
-		public float progress { get { return m_IsDone ? 1f : m_Progress; } }
+		public float progress { get { return m_IsDone ? 1f : 0f; } }
 	}
 }

@@ -135,10 +135,11 @@ namespace UnityEngine
 			float b = Vector3.Dot(m, dir), cc = Vector3.Dot(m, m) - r * r;
 			distance = 0f;
 			normal = Vector3.zero;
-			if (cc > 0f && b > 0f) return false;
+			// no hit when moving away, or when the ray starts inside (as in Unity)
+			if (cc <= 0f || b > 0f) return false;
 			float disc = b * b - cc;
 			if (disc < 0f) return false;
-			distance = Math.Max(0f, -b - (float)Math.Sqrt(disc));
+			distance = -b - (float)Math.Sqrt(disc);
 			normal = (origin + dir * distance - c).normalized;
 			return true;
 		}
@@ -438,8 +439,9 @@ namespace UnityEngine
 			}
 			distance = tmin;
 			normal = Vector3.zero;
-			if (axis >= 0) normal[axis] = sign;
-			else normal = -dir;
+			// as in Unity, a ray that starts inside a collider does not hit it
+			if (axis < 0) return false;
+			normal[axis] = sign;
 			return true;
 		}
 

@@ -1,5 +1,6 @@
 // Stand-in for the engine's UnityEngine.Screen: the size of the (simulated) screen, 1024x768 windowed by
-// default; the host changes it with Screen.SetResolution as a player would.
+// default; the host changes it with Screen.SetResolution as a player would. The full-screen mode is kept in
+// PlayerPrefs, as the player does, so it survives a restart.
 namespace UnityEngine
 {
 	public static class Screen
@@ -8,7 +9,13 @@ namespace UnityEngine
 
 		public static int width { get { return s_Width; } }
 		public static int height { get { return s_Height; } }
-		public static bool fullScreen { get; set; }
+		const string FullScreenKey = "Screenmanager Is Fullscreen mode";
+
+		public static bool fullScreen
+		{
+			get { return PlayerPrefs.GetInt(FullScreenKey, 0) == 1; }
+			set { PlayerPrefs.SetInt(FullScreenKey, value ? 1 : 0); }
+		}
 
 		public static void SetResolution(int width, int height, bool fullscreen)
 		{

@@ -1,0 +1,570 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// The level scenes (scGameLevel{,2,3,4}_Master[_THD]): the objects the level's scripts look up,
+/// wired as the scene files would wire them. One small battlefield for every level: the dropship
+/// in the middle with the player's weapons on its camera rig, two spawn points out in front, the
+/// unit pools (aliens, zombies, civilians), the path grids, the HUD and the pause screen.
+/// Art is left out (blank objects, plain materials and clips made here).
+/// </summary>
+public static partial class Scenes
+{
+	// The project's user layers, as the scripts name them.
+	public const int LayerGround = 8, LayerWeapon = 9, LayerEnemyUnits = 10, LayerFootprints = 11, LayerDropship = 12;
+
+	// Where pooled units wait before they are first handed out, far from the dropship.
+	static readonly Vector3 s_PoolPark = new Vector3(0f, 0f, -500f);
+
+	// The waves of each level: the first enemies and the humans to rescue.
+	static Util.EnemyWave[] LevelEnemyWaves(string name)
+	{
+		Util.EnemyWave first = new Util.EnemyWave();
+		first.m_Difficulty = 0f;
+		first.m_SpawnTimeTotal = 6f;
+		first.m_NumAliens = 2;
+		first.m_NumZombie1 = 1;
+
+		Util.EnemyWave second = new Util.EnemyWave();
+		second.m_Difficulty = 1f;
+		second.m_SpawnTimeTotal = 10f;
+		second.m_NumAliens = 3;
+		second.m_NumZombie1 = 2;
+		second.m_AlienHealthMultiplier = 1.5f;
+		return new Util.EnemyWave[] { first, second };
+	}
+
+	static Util.HumanWave[] LevelHumanWaves(string name)
+	{
+		Util.HumanWave humans = new Util.HumanWave();
+		humans.m_NumHumans = 2;
+		return new Util.HumanWave[] { humans };
+	}
+
+	static partial void BuildLevel(string name, GameObject root)
+	{
+		LayerMask.SetLayerName(LayerGround, "ground");
+		LayerMask.SetLayerName(LayerWeapon, "weapon");
+		LayerMask.SetLayerName(LayerEnemyUnits, "enemyUnits");
+		LayerMask.SetLayerName(LayerFootprints, "footprints");
+		LayerMask.SetLayerName(LayerDropship, "dropship");
+
+		Material plain = new Material(Shader.Find("Diffuse"));
+
+		// the clock first: most scripts look it up in their Awake or Start
+		scrTimeKeeper timeKeeper = Add<scrTimeKeeper>("TimeKeeper", root);
+		timeKeeper.btnQuit = new SpriteBase[0];
+		timeKeeper.btnRestart = new SpriteBase[0];
+		timeKeeper.btnQuitTxt = new SpriteText[0];
+		timeKeeper.btnRestartTxt = new SpriteText[0];
+		timeKeeper.labelGameTime = Add<SpriteText>("lblGameTime", root);
+
+		scrAudioMute sfx = Add<scrAudioMute>("LevelSFX", root);
+		sfx.special = sfx.gameObject.AddComponent<AudioSource>();
+		sfx.sources = new AudioSource[] { sfx.gameObject.AddComponent<AudioSource>() };
+		sfx.clips = new AudioClip[] { AudioClip.Create("shot", 4410, 1, 44100, false, false) };
+		sfx.volumes = new float[] { 1f };
+
+		GameObject hud = new GameObject("HUD");
+		hud.transform.parent = root.transform;
+
+		// Warnings: blinking texts, the fade quad and the outro
+		Warnings warnings = Add<Warnings>("Warnings", hud);
+		warnings.m_WarningSpite = Hidden<SpriteText>("WarningText", warnings.gameObject);
+		warnings.m_EvacuateSpite = Hidden<SpriteText>("EvacuateText", warnings.gameObject);
+		warnings.m_ReloadSpite = Hidden<SpriteText>("ReloadText", warnings.gameObject);
+		warnings.m_FadeInOutRenderer = Hidden<MeshRenderer>("FadeQuad", warnings.gameObject);
+		warnings.m_FadeInOutRenderer.sharedMaterial = new Material(Shader.Find("Transparent/Diffuse"));
+		warnings.m_FadeInOutRenderer2 = Hidden<MeshRenderer>("FadeQuad2", warnings.gameObject);
+		warnings.m_FadeInOutRenderer2.sharedMaterial = warnings.m_FadeInOutRenderer.sharedMaterial;
+		warnings.damageLeft = Hidden<PackedSprite>("DamageLeft", warnings.gameObject);
+		warnings.damageRight = Hidden<PackedSprite>("DamageRight", warnings.gameObject);
+		GameObject outro = new GameObject("Outro");
+		outro.transform.parent = warnings.transform;
+		warnings.outroObjects = new GameObject[] { outro };
+		warnings.outroAnimationCamera = Clips(Add<Animation>("OutroCamera", outro), "outro-camera");
+		warnings.outroAnimationDropship = Clips(Add<Animation>("OutroDropship", outro), "dropship-launch");
+		warnings.outroHideCameras = new Camera[0];
+		outro.SetActive(false);
+
+		// counters on the HUD
+		KillsText killsText = Add<SpriteText>("KillsText", hud).gameObject.AddComponent<KillsText>();
+		LivesLeftText livesLeftText = Add<SpriteText>("RescuedText", hud).gameObject.AddComponent<LivesLeftText>();
+		livesLeftText.livesLeft = 0;
+
+		// the ground and the path grids
+		GameObject ground = new GameObject("Ground");
+		ground.transform.parent = root.transform;
+		ground.layer = LayerGround;
+		ground.transform.position = new Vector3(0f, -0.5f, 0f);
+		ground.AddComponent<BoxCollider>().size = new Vector3(400f, 1f, 400f);
+
+		PathManagerComponent groundPaths = Add<PathManagerComponent>("GroundPathManager", root);
+		groundPaths.m_NumColumns = 160;
+		groundPaths.m_NumRows = 160;
+		PathManagerComponent roofPaths = Add<PathManagerComponent>("RoofPathManager", root);
+		roofPaths.m_NumColumns = 32;
+		roofPaths.m_NumRows = 32;
+
+		// the player's dropship, with the camera rig that carries the weapons
+		GameObject dropshipGO = new GameObject("Dropship");
+		dropshipGO.transform.parent = root.transform;
+		dropshipGO.layer = LayerDropship;
+		dropshipGO.AddComponent<BoxCollider>().size = new Vector3(8f, 4f, 12f);
+		Dropship dropship = dropshipGO.AddComponent<Dropship>();
+		dropship.m_UnitType = Util.UnitType.Player;
+		dropship.m_ShowOnRadar = false;
+		dropship.m_MaxHealth = 250f;
+		dropship.m_CurrentHealth = 250f;
+		dropship.m_RechargeRate = 10;
+		dropship.m_WarningSystem = warnings;
+		dropship.m_HealthBarLeft = Add<UIProgressBar>("HealthBarLeft", hud);
+		dropship.m_HealthBarRight = Add<UIProgressBar>("HealthBarRight", hud);
+
+		GameObject yaw = new GameObject("CameraYaw");
+		yaw.transform.parent = dropshipGO.transform;
+		yaw.transform.localPosition = new Vector3(0f, 12f, 0f);
+		GameObject pitch = new GameObject("CameraPitch");
+		pitch.transform.parent = yaw.transform;
+		pitch.transform.localPosition = Vector3.zero;
+		Camera gameCamera = pitch.AddComponent<Camera>();
+		MouseNTouchControl steering = dropshipGO.AddComponent<MouseNTouchControl>();
+		steering.m_yawXForm = yaw.transform;
+		steering.m_pitchXForm = pitch.transform;
+		Camera guiCamera = Add<Camera>("GUICamera", hud);
+
+		// the radar and the HUD contacts of the units
+		RadarPulse radar = BuildRadar(hud, guiCamera, gameCamera, dropshipGO, warnings);
+
+		// the player's weapons; the supervisor starts first and gives them their upgrades and ammo
+		InGameSupervisor supervisor = Add<InGameSupervisor>("InGameSupervisor", root);
+		scrWeaponManager weaponManager = BuildWeapons(root, hud, pitch, dropshipGO, warnings, sfx, steering, gameCamera);
+		supervisor.weaponManagerScript = weaponManager;
+		supervisor.dropshipScript = dropship;
+		supervisor.radarScript = radar;
+
+		// the scenery the path grids go around, and the grids that rasterize it
+		GameObject scenery = new GameObject("Scenery");
+		scenery.transform.parent = root.transform;
+		Obstacle(scenery, "Wall", new Vector3(0f, 1.5f, 25f), new Vector3(16f, 3f, 2f), plain);
+		Obstacle(scenery, "Container", new Vector3(25f, 1.5f, 15f), new Vector3(4f, 3f, 8f), plain);
+		ObstacleGridManager grids = Add<ObstacleGridManager>("ObstacleGridManager", root);
+		grids.searchGridRoot = scenery;
+		ObstacleGridComponent groundGrid = Add<ObstacleGridComponent>("GroundGrid", grids.gameObject);
+		groundGrid.m_PathManager = groundPaths;
+		groundGrid.m_SelectedTags = new bool[] { true, false, false, true };
+		ObstacleGridComponent roofGrid = Add<ObstacleGridComponent>("RoofGrid", grids.gameObject);
+		roofGrid.m_PathManager = roofPaths;
+		roofGrid.m_SelectedTags = new bool[] { false, true, true, false };
+
+		// cover for the aliens (in front of the wall and beside the container), snipers' roofs
+		GameObject covers = new GameObject("Cover");
+		covers.transform.parent = root.transform;
+		foreach (Vector3 spot in new Vector3[] { new Vector3(-6f, 0f, 23f), new Vector3(6f, 0f, 23f), new Vector3(22f, 0f, 12f), new Vector3(28f, 0f, 20f) })
+		{
+			Add<cvr_Cover>("CoverSpot", covers).transform.position = spot;
+		}
+		cvr_CoverManager coverManager = Add<cvr_CoverManager>("CoverManager", root);
+		coverManager.searchCoverRoot = covers;
+		coverManager.m_Dropship = dropshipGO;
+		coverManager.m_DropshipRaycastPos = yaw.transform;
+		coverManager.m_BuildingCoverHeight = 6f;
+		coverManager.m_EnemyPathGrid = groundGrid;
+		coverManager.m_EnemyPathGridBuildings = roofGrid;
+		SniperManager sniperManager = Add<SniperManager>("SniperManager", root);
+		sniperManager.m_RoofManagers = new RoofManager[0];
+
+		// the level's director and its waves
+		LevelBehaviour behaviour = Add<LevelBehaviour>("LevelBehaviour", root);
+		behaviour.m_EnemyWaves = LevelEnemyWaves(name);
+		behaviour.m_HumanWaves = LevelHumanWaves(name);
+
+		LevelManager levelManager = Add<LevelManager>("LevelManager", root);
+		levelManager.m_LevelBehaviour = behaviour;
+		levelManager.m_TimeKeeper = timeKeeper;
+		levelManager.m_Warnings = warnings;
+		levelManager.m_KillsText = killsText;
+		levelManager.m_LivesLeftText = livesLeftText;
+
+		// spawn points out in front of the dropship
+		SpawnPoint(root, "SpawnPointNorth", new Vector3(-10f, 0f, 50f), Util.UnitType.Alien, Util.UnitType.Zombie1, Util.UnitType.Human);
+		SpawnPoint(root, "SpawnPointEast", new Vector3(45f, 0f, 30f), Util.UnitType.Alien, Util.UnitType.Zombie1, Util.UnitType.Human);
+
+		// the unit pools, found by name by LevelAssetHookup
+		GameObject persistent = new GameObject("PersistentUnitPrefabs");
+		GameObject unitPools = new GameObject("UnitSpawnPoolManager");
+		unitPools.transform.parent = persistent.transform;
+		GameObject objectPools = new GameObject("WeaponObjectsEnemy");
+		objectPools.transform.parent = persistent.transform;
+		UnitPool(unitPools, Util.UnitType.Alien, 4, AlienPrefab(dropshipGO, plain));
+		UnitPool(unitPools, Util.UnitType.Zombie1, 4, ZombiePrefab(dropshipGO));
+		UnitPool(unitPools, Util.UnitType.Human, 3, HumanPrefab(dropshipGO));
+
+		LevelAssetHookup hookup = Add<LevelAssetHookup>("LevelAssetHookup", root);
+		hookup.m_Dropship = dropshipGO;
+		hookup.m_GroundPathManager = groundPaths;
+		hookup.m_RoofPathManager = roofPaths;
+		hookup.m_KillsText = killsText;
+		hookup.m_sniperManager = sniperManager;
+		hookup.m_GameObjectPoolPrefabs = new GameObjectPoolPrefabHookup[0];
+
+		BuildPauseScreen(hud, timeKeeper);
+	}
+
+	// The main menu's score screen: the scores of the level just played (ScoreManager).
+	static partial void BuildScoreScreen(GameObject menu)
+	{
+		GameObject screen = GameObject.Find("ScoreScreenCamera");
+		ScoreManager scores = Add<ScoreManager>("ScoreManager", menu);
+		GameObject parent = screen != null ? screen : scores.gameObject;
+		scores.m_LevelNameText = Add<SpriteText>("lblScoreLevel", parent);
+		scores.m_KillsText = Add<SpriteText>("lblScoreKills", parent);
+		scores.m_SavesText = Add<SpriteText>("lblScoreSaves", parent);
+		scores.m_TimeText = Add<SpriteText>("lblScoreTime", parent);
+		scores.m_ScoreText = Add<SpriteText>("lblScore", parent);
+		scores.m_RewardText = Add<SpriteText>("lblScoreReward", parent);
+	}
+
+	// A static obstacle on the ground grid: a box with a renderer and a footprint.
+	static void Obstacle(GameObject scenery, string name, Vector3 position, Vector3 size, Material material)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = scenery.transform;
+		go.transform.position = position;
+		go.tag = ObstacleGridComponent.m_FootprintTags[(int)ObstacleGridComponent.FootprintTypes.Ground];
+		go.AddComponent<BoxCollider>().size = size;
+		go.AddComponent<MeshRenderer>().sharedMaterial = material;
+		go.AddComponent<FootprintComponent>().m_Size = size;
+	}
+
+	static T Hidden<T>(string name, GameObject parent) where T : Component
+	{
+		T c = Add<T>(name, parent);
+		c.gameObject.SetActive(false);
+		return c;
+	}
+
+	static Animation Clips(Animation animation, params string[] names)
+	{
+		foreach (string clipName in names)
+		{
+			AnimationClip clip = new AnimationClip();
+			clip.name = clipName;
+			clip.length = 1f;
+			animation.AddClip(clip, clipName);
+			if (animation.clip == null) animation.clip = clip;
+		}
+		animation.playAutomatically = false;
+		return animation;
+	}
+
+	static void SpawnPoint(GameObject root, string name, Vector3 position, params Util.UnitType[] units)
+	{
+		SpawnPoint point = Add<SpawnPoint>(name, root);
+		point.transform.position = position;
+		point.m_SpawnableUnits = units;
+		point.m_SpawnRadius = 3f;
+		point.m_DroneSpawnData = new SpawnPoint.DroneSpawnData[0];
+	}
+
+	static void UnitPool(GameObject pools, Util.UnitType type, int size, GameObject prefab)
+	{
+		UnitSpawnPoolManager pool = pools.AddComponent<UnitSpawnPoolManager>();
+		pool.m_UnitType = type;
+		pool.m_PoolSize = size;
+		pool.m_Prefab = prefab;
+	}
+
+	// A unit: health, its brain and legs, a body the weapons' rays and projectiles hit.
+	static T Unit<T>(GameObject go, Util.UnitType type, float health, GameObject dropship) where T : ai_BehaviourCollection
+	{
+		go.transform.position = s_PoolPark;
+		go.layer = LayerEnemyUnits;
+		enemy unit = go.AddComponent<enemy>();
+		unit.m_UnitType = type;
+		unit.m_MaxHealth = health;
+		unit.m_CurrentHealth = health;
+		go.AddComponent<ai_UnitLogic>();
+		SteeringAgentComponent legs = go.AddComponent<SteeringAgentComponent>();
+		legs.m_maxSpeed = 4f;
+		legs.Anim = Clips(go.AddComponent<Animation>(), "walk", "idle", "run", "shoot", "duck", "die");
+		Rigidbody body = go.AddComponent<Rigidbody>();
+		body.isKinematic = true;
+		body.useGravity = false;
+		CapsuleCollider capsule = go.AddComponent<CapsuleCollider>();
+		capsule.center = new Vector3(0f, 1f, 0f);
+		capsule.radius = 0.6f;
+		go.AddComponent<scrHitFX>();
+		T brain = go.AddComponent<T>();
+		brain.m_Dropship = dropship;
+		return brain;
+	}
+
+	static GameObject ZombiePrefab(GameObject dropship)
+	{
+		return Engine.CreatePrefab("Zombie1", go =>
+		{
+			ai_Zombie_1 zombie = Unit<ai_Zombie_1>(go, Util.UnitType.Zombie1, 60f, dropship);
+			zombie.m_WalkAnimStrings = new string[] { "walk" };
+			zombie.m_WalkAnimPrios = new float[] { 1f };
+			zombie.m_AttackRange = 3f;
+			zombie.m_ForceReApproach = 3f;
+		});
+	}
+
+	static GameObject HumanPrefab(GameObject dropship)
+	{
+		// the pooled container, and the human itself on its child "Human" (aliens look it up there)
+		return Engine.CreatePrefab("HumanContainer", go =>
+		{
+			go.transform.position = s_PoolPark;
+			GameObject body = new GameObject("Human");
+			body.transform.parent = go.transform;
+			ai_Civilian human = Unit<ai_Civilian>(body, Util.UnitType.Human, 20f, dropship);
+			human.m_RunDirectlyRange = 30f;
+			human.m_SeekNodeDistance = 5f;
+			human.m_ForceReApproach = 2f;
+			body.GetComponent<SteeringAgentComponent>().m_maxSpeed = 5f;
+		});
+	}
+
+	static GameObject AlienPrefab(GameObject dropship, Material material)
+	{
+		return Engine.CreatePrefab("Alien", go =>
+		{
+			ai_Alien_1 alien = Unit<ai_Alien_1>(go, Util.UnitType.Alien, 100f, dropship);
+			alien.m_AttackRange = 25f;
+			alien.m_Damage = 5;
+			alien.m_AttackCooldown = 2f;
+			alien.m_HumanSeekRange = 15f;
+			GameObject eyes = new GameObject("RayCastPoint");
+			eyes.transform.parent = go.transform;
+			eyes.transform.localPosition = new Vector3(0f, 1.5f, 0f);
+			alien.m_RayCastPoint = eyes.transform;
+			MeshRenderer skin = go.AddComponent<MeshRenderer>();
+			skin.sharedMaterial = material;
+			alien.m_ShootDelay = 0.5f;
+			alien.m_ProjectileSpeed = 60f;
+			Weapon gun = Add<Weapon>("AlienGun", eyes);
+			gun.transform.localPosition = Vector3.zero;
+			gun.m_AlienWeapon = true;
+			gun.type = WeaponTypes.AlienWaveWeapon;
+			gun.owner = go;
+			gun.fireRate = 1f;
+			gun.magazineSize = 1000;
+			gun.m_TotalAmmoCount = -1;
+			gun.ammoTypes = new GameObject("AlienAmmo");
+			gun.ammoTypes.transform.parent = gun.transform;
+			alien.m_Weapon = gun;
+		});
+	}
+
+	static RadarPulse BuildRadar(GameObject hud, Camera guiCamera, Camera gameCamera, GameObject dropship, Warnings warnings)
+	{
+		GameObject radarGO = new GameObject("Radar");
+		radarGO.transform.parent = hud.transform;
+		RadarPulse radar = radarGO.AddComponent<RadarPulse>();
+		radar.guiCam = guiCamera;
+		radar.mainCamera = gameCamera;
+		radar.radarAnim = Add<PackedSprite>("RadarAnim", radarGO);
+		radar.blipMaterial = new Material(Shader.Find("Particles/Additive"));
+		radar.m_DropshipPos = dropship.transform;
+		radar.m_RadarCenter = new GameObject("RadarCenter").transform;
+		radar.m_RadarLeft = new GameObject("RadarLeft").transform;
+		radar.m_RadarTop = new GameObject("RadarTop").transform;
+		radar.m_RadarBottom = new GameObject("RadarBottom").transform;
+		foreach (Transform t in new Transform[] { radar.m_RadarCenter, radar.m_RadarLeft, radar.m_RadarTop, radar.m_RadarBottom }) t.parent = radarGO.transform;
+		radar.m_RadarLeft.localPosition = new Vector3(-1f, 0f, 0f);
+		radar.m_RadarTop.localPosition = new Vector3(0f, 1f, 0f);
+		radar.m_RadarBottom.localPosition = new Vector3(0f, -1f, 0f);
+		radar.m_Warnings = warnings;
+		radar.m_WarningDistance = 40f;
+		radar.m_EvacuateDistance = 10f;
+
+		GameObject blip = Engine.CreatePrefab("RadarContact", go =>
+		{
+			go.AddComponent<PackedSprite>();
+			go.AddComponent<EZScreenPlacement>();
+			go.AddComponent<RadarContact>();
+		});
+		GameObject hudBlip = Engine.CreatePrefab("HUDContact", go =>
+		{
+			go.AddComponent<PackedSprite>();
+			HUDContact contact = go.AddComponent<HUDContact>();
+			contact.subSprites = Placements(go, "Centre");
+			contact.subSpritesLeft = Placements(go, "Left");
+			contact.subSpritesRight = Placements(go, "Right");
+		});
+		radar.contactPool = Add<GameObjectPoolManager>("RadarContacts", radarGO);
+		radar.contactPool.m_Prefab = blip;
+		radar.contactPool.m_PoolSize = 16;
+		radar.HUDcontactPool = Add<GameObjectPoolManager>("HUDContacts", radarGO);
+		radar.HUDcontactPool.m_Prefab = hudBlip;
+		radar.HUDcontactPool.m_PoolSize = 16;
+		return radar;
+	}
+
+	static EZScreenPlacement[] Placements(GameObject parent, string side)
+	{
+		EZScreenPlacement[] placements = new EZScreenPlacement[7];
+		for (int i = 0; i < placements.Length; i++)
+		{
+			placements[i] = Add<EZScreenPlacement>(side + i, parent);
+			placements[i].gameObject.AddComponent<PackedSprite>();
+		}
+		return placements;
+	}
+
+	// The six main weapons in WeaponTypes order and the two special weapons, the fire button, the
+	// weapon-select buttons with their ammo texts and the reload bars.
+	static scrWeaponManager BuildWeapons(GameObject root, GameObject hud, GameObject rig, GameObject dropship, Warnings warnings, scrAudioMute sfx, MouseNTouchControl steering, Camera gameCamera)
+	{
+		scrWeaponManager manager = Add<scrWeaponManager>("WeaponManager", root);
+		manager.m_cameraSteering = steering;
+		manager.gameCamera = gameCamera;
+		manager.crosshairSearchRoot = rig;
+		manager.rightieButtons = new GameObject[0];
+		manager.leftieButtons = new GameObject[0];
+		manager.weaponStatusText = Add<SpriteText>("WeaponStatusText", hud);
+		manager.m_AmmoCountText = manager.weaponStatusText;
+		manager.m_ProgressBarGeneral = Add<UIProgressBar>("ReloadBarGeneral", hud);
+		manager.fireWeaponButton = Button("btnFire", manager, "FireWeapon1", hud);
+		manager.fireWeaponButtonLeftie = manager.fireWeaponButton;
+		Button("btnChangeWeapon", manager, "ChangeWeapon", hud);
+		Button("btnReload", manager, "ReloadCurrentWeapon", hud);
+
+		GameObject projectiles = new GameObject("PlayerProjectiles");
+		projectiles.transform.parent = root.transform;
+
+		// name, reload, fire rate, magazine, damage per ray hit, automatic
+		object[][] specs =
+		{
+			new object[] { "Minigun 25mm", WeaponTypes.AutoCannon, 6.0f, 0.15f, 50, 25, true },
+			new object[] { "Bofors 40mm", WeaponTypes.Bofors, 13.0f, 2.2f, 5, 120, false },
+			new object[] { "Howitzer 105mm", WeaponTypes.Mortar, 7.0f, 1.5f, 3, 200, false },
+			new object[] { "Grenade Launcher", WeaponTypes.GrenadeLauncher, 5.0f, 0.5f, 5, 80, false },
+			new object[] { "Rocket Launcher", WeaponTypes.RocketLauncher, 5.0f, 1.0f, 5, 120, false },
+			new object[] { "Rail Gun", WeaponTypes.RailGun, 5.0f, 0.5f, 5, 150, false },
+		};
+		manager.m_WeaponCount = specs.Length;
+		manager.weapons = new Weapon[specs.Length];
+		manager.m_WeaponButtons = new UIButton[specs.Length];
+		manager.m_WeaponProgressBars = new UIProgressBar[specs.Length];
+		manager.m_MainWeaponProgressBars = new UIProgressBar[specs.Length];
+		manager.m_MainWeaponProgressBarsLeftie = manager.m_MainWeaponProgressBars;
+		for (int i = 0; i < specs.Length; i++)
+		{
+			Weapon weapon = PlayerWeapon(rig, (string)specs[i][0], (WeaponTypes)specs[i][1], dropship, warnings, sfx, projectiles);
+			weapon.timeToReload = (float)specs[i][2];
+			weapon.fireRate = (float)specs[i][3];
+			weapon.maxFireRate = weapon.fireRate * 0.5f;
+			weapon.magazineSize = (int)specs[i][4];
+			weapon.RaycastDamagePerHit = (int)specs[i][5];
+			weapon.bAutomaticFire = (bool)specs[i][6];
+			weapon.timeSinceFireTillWindDown = 0.3f;
+			weapon.loopPitchIncreaseTime = 4f;
+			manager.weapons[i] = weapon;
+
+			UIButton button = Button("btnWeapon" + i, null, "SelectWeapon", hud);
+			WeaponButton weaponButton = button.gameObject.AddComponent<WeaponButton>();
+			button.scriptWithMethodToInvoke = weaponButton;
+			weaponButton.m_AmmoText = Add<SpriteText>("AmmoText", button.gameObject);
+			weaponButton.m_InfinitySymbol = new GameObject("Infinity");
+			weaponButton.m_InfinitySymbol.transform.parent = button.transform;
+			manager.m_WeaponButtons[i] = button;
+			manager.m_WeaponProgressBars[i] = Add<UIProgressBar>("WeaponSelectBar" + i, button.gameObject);
+			manager.m_MainWeaponProgressBars[i] = Add<UIProgressBar>("ReloadBar" + i, hud);
+		}
+
+		// Hellfire (the thruster burn) and the Redeemer
+		ThrusterBurn burn = Add<ThrusterBurn>("ThrusterBurn", dropship);
+		burn.owner = dropship;
+		burn.m_ammoCount = 3;
+		burn.maxBurnTime = 4f;
+		burn.blastRadius = 30f;
+		burn.damagePerSecond = 60f;
+		GameObject thruster = new GameObject("Thruster");
+		thruster.transform.parent = burn.transform;
+		thruster.transform.localRotation = Quaternion.Euler(180f, 0f, 0f);
+		new GameObject("Flame").transform.parent = thruster.transform;
+		new GameObject("shockwave").transform.parent = thruster.transform;
+		burn.Thrusters = new GameObject[] { thruster };
+		burn.CentralFX = new GameObject[0];
+		burn.cameraFX = rig.AddComponent<ThrusterBurnDistortEffect>();
+		burn.cameraFX.enabled = false;
+
+		Weapon hellfire = PlayerWeapon(rig, "Hellfire", WeaponTypes.EngineBlast, dropship, warnings, sfx, null);
+		hellfire.engineBlast = burn;
+		hellfire.magazineSize = 1;
+		hellfire.fireRate = 1f;
+		Weapon redeemer = PlayerWeapon(rig, "Redeemer", WeaponTypes.Redeemer, dropship, warnings, sfx, projectiles);
+		redeemer.magazineSize = 1;
+		redeemer.fireRate = 1f;
+		redeemer.RaycastDamagePerHit = 500;
+		manager.specialWeapons = new Weapon[] { hellfire, redeemer };
+
+		manager.m_SpecialWeaponsButtons = new SpecialWeaponFireButton[2];
+		string[] specialNames = { "btnHellfire", "btnRedeemer" };
+		for (int i = 0; i < 2; i++)
+		{
+			UIButton button = Button(specialNames[i], null, "FireWeapon", hud);
+			SpecialWeaponFireButton special = button.gameObject.AddComponent<SpecialWeaponFireButton>();
+			button.scriptWithMethodToInvoke = special;
+			special.m_WeaponManager = manager;
+			special.m_SpecialWeaponType = (InGameSupervisor.SpecialWeaponTypes)i;
+			special.bRedeemer = i == 1;
+			special.Burnination = burn;
+			special.m_AmmoText = Add<SpriteText>("AmmoText", button.gameObject);
+			special.m_ReloadProgress = Add<UIProgressBar>("ReloadBar", button.gameObject);
+			manager.m_SpecialWeaponsButtons[i] = special;
+			// shown with the weapon select
+			button.gameObject.SetActive(false);
+		}
+		return manager;
+	}
+
+	static Weapon PlayerWeapon(GameObject rig, string name, WeaponTypes type, GameObject dropship, Warnings warnings, scrAudioMute sfx, GameObject projectiles)
+	{
+		Weapon weapon = Add<Weapon>(name, rig);
+		weapon.transform.localPosition = Vector3.zero;
+		weapon.transform.localRotation = Quaternion.identity;
+		weapon.weaponName = name;
+		weapon.type = type;
+		weapon.owner = dropship;
+		weapon.warningSystem = warnings;
+		weapon.audioManagerScript = sfx;
+		weapon.bRaycastFire = true;
+		weapon.raycastLayerMaskNoCollide = 1 << LayerDropship;
+		weapon.weaponParticleSystem = weapon.gameObject.AddComponent<ParticleSystem>();
+		weapon.ammoTypes = new GameObject(name + " Ammo");
+		weapon.ammoTypes.transform.parent = weapon.transform;
+		weapon.ammoTypes.AddComponent<ammoScript>();
+		weapon.projectileOrigin = weapon.gameObject;
+		if (projectiles != null)
+		{
+			GameObject tracer = Engine.CreatePrefab(name + " Tracer", go => { });
+			weapon.projectilePool = Add<GameObjectPoolManager>(name + " Tracers", projectiles);
+			weapon.projectilePool.m_Prefab = tracer;
+			weapon.projectilePool.m_PoolSize = 8;
+		}
+		return weapon;
+	}
+
+	// The pause button, and the pause screen it brings up (resume, restart, quit).
+	static void BuildPauseScreen(GameObject hud, scrTimeKeeper timeKeeper)
+	{
+		PauseButton pause = Add<PauseButton>("PauseButton", hud);
+		pause.m_TimeKeeper = timeKeeper;
+		timeKeeper.btnPause = Button("btnPause", pause, "PauseGame", hud);
+
+		GameObject screen = new GameObject("PauseScreen");
+		screen.transform.parent = hud.transform;
+		ControllerPauseMenuManager menu = screen.AddComponent<ControllerPauseMenuManager>();
+		menu.m_ResumeButton = Button("btnResume", pause, "ResumeGame", screen);
+		menu.m_RestartButton = Button("btnRestart", pause, "RestartGame", screen);
+		menu.m_QuitButton = Button("btnQuit", pause, "QuitGame", screen);
+		pause.m_PauseScreen = screen;
+		screen.SetActive(false);
+	}
+}

@@ -1,0 +1,97 @@
+using UnityEngine;
+using Xunit;
+
+public class MenuPartControllerTests
+{
+	[Fact]
+	public void InputManagerAnswersFromTheKeyboardAndTheMogaController()
+	{
+		TestGame.StartToMainMenu();
+		ControllerInputManager input = ControllerInputManager.Instance;
+		Assert.Equal(KeyCode.JoystickButton0, input.FireButton);
+
+		Engine.HoldKey(KeyCode.JoystickButton0);
+		Engine.Step(1);
+		Assert.True(input.ButtonJustPressed(ButtonType.Fire));
+		Assert.True(input.ButtonIsPressed(ButtonType.Fire));
+		Assert.Equal(1f, input.InputValue(ButtonType.Fire));
+		Engine.Step(1);
+		Assert.False(input.ButtonJustPressed(ButtonType.Fire));
+		Assert.True(input.ButtonIsPressed(ButtonType.Fire));
+		Engine.ReleaseKey(KeyCode.JoystickButton0);
+		Engine.Step(1);
+		Assert.True(input.ButtonJustReleased(ButtonType.Fire));
+		Assert.False(input.ButtonIsPressed(ButtonType.Fire));
+
+		// a Moga Pocket connected at start gets its own layout after two seconds
+		MogaInput.StandInConnect(MogaInput.Controller.Pocket);
+		try
+		{
+			Engine.RunFor(2.2f);
+			Assert.Equal(KeyCode.R, input.FireButton);
+			MogaInput.StandInSetKeycode(103, 1);
+			Assert.True(input.ButtonIsPressed(ButtonType.Fire));
+			MogaInput.StandInSetKeycode(103, 0);
+			Assert.False(input.ButtonIsPressed(ButtonType.Fire));
+
+			Assert.True(input.ButtonIsJoystickAxis(ButtonType.MoveRight));
+			MogaInput.StandInSetAxis(0, 0.75f);
+			Engine.Step(1);
+			Assert.Equal(0.75f, input.InputValue(ButtonType.MoveRight));
+			Assert.True(input.ButtonJustPressed(ButtonType.MoveRight));
+			Assert.Equal(0f, input.InputValue(ButtonType.MoveLeft));
+		}
+		finally
+		{
+			MogaInput.StandInConnect(MogaInput.Controller.None);
+		}
+	}
+
+	[Fact]
+	public void ControlsScreenRebindsToTheNextKeyCancelsAndRestoresPresets()
+	{
+		TestGame.StartToMainMenu();
+		ControllerInputManager input = ControllerInputManager.Instance;
+		MenuPart.Tap("btnOptions");
+		MenuPart.Tap("btnControls");
+		Assert.Equal("pnlControls", MenuPart.CurrentPanel);
+		Assert.Equal("AXIS_1 pos", MenuPart.Text("lblMoveRightBinding"));
+
+		MenuPart.Tap("btnEditFire");
+		Assert.NotNull(GameObject.Find("PressAnyKeyPopup"));
+		Assert.Equal("Press the button or key you want to use for Fire.", MenuPart.Text("PressAnyKeyText"));
+		Engine.Step(6);
+		Engine.PressKey(KeyCode.F);
+		Engine.Step(3);
+		Assert.Equal(KeyCode.F, input.FireButton);
+		Assert.Equal("F", MenuPart.Text("lblFireBinding"));
+		Assert.Null(GameObject.Find("PressAnyKeyPopup"));
+		Assert.True(ControllerInputManager.HasChangedControllerInput);
+
+		MenuPart.Tap("btnEditReload");
+		Engine.Step(6);
+		MenuPart.Tap("btnCancelSetKey");
+		Engine.PressKey(KeyCode.G);
+		Engine.Step(8);
+		Assert.Equal(KeyCode.JoystickButton2, input.ReloadButton);
+		Assert.Null(GameObject.Find("PressAnyKeyPopup"));
+
+		MenuPart.Tap("btnShowMogaDefaults");
+		MenuPart.Tap("btnMogaProDefaults");
+		Assert.Equal(KeyCode.None, input.FireButton);
+		Assert.Equal(KeyCode.R, input.NextWeaponButton);
+		MenuPart.Tap("btnMogaPocketDefaults");
+		Assert.Equal(KeyCode.R, input.FireButton);
+		MenuPart.Tap("btnHideMogaDefaults");
+		MenuPart.Tap("btnStandardDefaults");
+		Assert.Equal(KeyCode.JoystickButton0, input.FireButton);
+
+		// Escape cancels too, and is never taken as a binding
+		MenuPart.Tap("btnEditReload");
+		Engine.Step(6);
+		Engine.PressKey(KeyCode.Escape);
+		Engine.Step(3);
+		Assert.Equal(KeyCode.JoystickButton2, input.ReloadButton);
+		Assert.Null(GameObject.Find("PressAnyKeyPopup"));
+	}
+}

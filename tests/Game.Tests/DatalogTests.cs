@@ -1,0 +1,57 @@
+using UnityEngine;
+using Xunit;
+
+public class MenuPartDatalogTests
+{
+	[Fact]
+	public void DatalogShowsTheFirstEntryThenTheChosenOneInEnglish()
+	{
+		TestGame.StartToMainMenu();
+		MenuPart.Tap("btnDatalog");
+		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "Menu_Datalog" && !rzr_LevelLoadManager.Instance.IsLoadingLevel, 300));
+		Engine.Step(2);
+
+		Assert.Equal("DATALOG", MenuPart.Text("DatalogTitle"));
+		Assert.Equal("Rail Gun", MenuPart.Find<UIListItemContainer>("entryRAILGUN").Text);
+		Assert.Equal("40mm Auto Cannon", MenuPart.Text("DatalogItemName"));
+		Assert.NotNull(GameObject.Find("ModelAUTOCANNON"));
+		Assert.Null(GameObject.Find("ModelRAILGUN"));
+
+		MenuPart.Tap("DatalogRAILGUN");
+		Assert.Equal("Rail Gun", MenuPart.Text("DatalogItemName"));
+		Assert.Equal("Fires bolts at very high speed.", MenuPart.Text("DatalogItemDescription"));
+		Assert.Null(GameObject.Find("ModelAUTOCANNON"));
+		Assert.NotNull(GameObject.Find("ModelRAILGUN"));
+		Assert.Equal(1f, MenuPart.Find<PackedSprite>("HighlightRAILGUN").Color.a);
+		Assert.Equal(0f, MenuPart.Find<PackedSprite>("HighlightAUTOCANNON").Color.a);
+
+		MenuPart.Tap("btnDatalogBack");
+		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == Scenes.MainMenu && !rzr_LevelLoadManager.Instance.IsLoadingLevel, 300));
+	}
+
+	[Fact]
+	public void AnnouncementsAreShownOneAfterAnotherEachForItsTime()
+	{
+		TestGame.StartToMainMenu();
+		Achievement first = new Achievement();
+		first.m_Name = "First Blood";
+		first.m_TargetProgress = 2f;
+		Achievement second = new Achievement();
+		second.m_Name = "Sharpshooter";
+		second.m_TargetProgress = 10f;
+
+		Assert.False(first.AddProgress(1f));
+		Assert.True(first.AddProgress(1f));
+		Assert.False(first.AddProgress(1f));
+		Assert.True(second.SetProgress(10f));
+
+		MessageManager messages = MessageManager.Instance();
+		Assert.Equal("Achievement Unlocked: First Blood", messages.GetCurrentMessage("Announcements"));
+		Assert.Equal(1, messages.GetPendingCount("Announcements"));
+		Engine.RunFor(2.1f);
+		Assert.Equal("Achievement Unlocked: Sharpshooter", messages.GetCurrentMessage("Announcements"));
+		Engine.RunFor(2.1f);
+		Assert.Null(messages.GetCurrentMessage("Announcements"));
+		Assert.Equal(2, messages.GetMessages("Announcements").Count);
+	}
+}

@@ -1,0 +1,178 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>Presses and readings shared by the menu tests.</summary>
+static class MenuPart
+{
+	/// <summary>Taps the control and runs the frame in which its method is invoked.</summary>
+	public static void Tap(string name)
+	{
+		Assert.True(Scenes.Tap(name), "no active control to tap: " + name);
+		Engine.Step(1);
+	}
+
+	public static string Text(string name)
+	{
+		return GameObject.Find(name).GetComponent<SpriteText>().Text;
+	}
+
+	public static T Find<T>(string name) where T : Component
+	{
+		return GameObject.Find(name).GetComponent<T>();
+	}
+
+	public static string CurrentPanel
+	{
+		get { return UIPanelManager.instance.CurrentPanel == null ? null : UIPanelManager.instance.CurrentPanel.name; }
+	}
+
+	/// <summary>A press and release of a key on the connected Moga controller.</summary>
+	public static void MogaPress(int mogaKey)
+	{
+		MogaInput.StandInSetKeycode(mogaKey, 1);
+		Engine.Step(1);
+		MogaInput.StandInSetKeycode(mogaKey, 0);
+		Engine.Step(1);
+		MogaInput.StandInSetKeycode(mogaKey, 0);
+	}
+
+	/// <summary>The program starts again on the saves the last run left (no saves deleted).</summary>
+	public static void RestartToMainMenu()
+	{
+		Engine.Quit();
+		Engine.Reset();
+		Scenes.Start();
+		Engine.Step(2);
+		Assert.True(Scenes.Tap("btnContinue"));
+		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == Scenes.MainMenu && !rzr_LevelLoadManager.Instance.IsLoadingLevel, 300));
+		Engine.Step(1);
+	}
+}
+
+public class MenuPartScreenTests
+{
+	[Fact]
+	public void MenuButtonsSwitchScreensAndTheControllerPressesTheChosenButton()
+	{
+		TestGame.StartToMainMenu();
+		ControllerButtonChoiceManager chooser = MenuPart.Find<ControllerButtonChoiceManager>("ControllerButtonChoiceManager");
+
+		MenuPart.Tap("btnOptions");
+		Assert.Equal("pnlOptions", MenuPart.CurrentPanel);
+		Assert.Equal(ControllerButtonChoiceManager.ScreenOption.Settings, chooser.m_CurrentScreen);
+		Assert.Null(GameObject.Find("Camera3D"));
+		Assert.NotNull(GameObject.Find("Frame"));
+
+		// Escape presses the screen's back button
+		Engine.PressKey(KeyCode.Escape);
+		Engine.Step(2);
+		Assert.Null(MenuPart.CurrentPanel);
+		Assert.Equal(ControllerButtonChoiceManager.ScreenOption.MainMenu, chooser.m_CurrentScreen);
+		Assert.NotNull(GameObject.Find("Camera3D"));
+		Assert.NotNull(GameObject.Find("btnPlay"));
+
+		MenuPart.Tap("btnHangar");
+		Assert.Equal("pnlHangar", MenuPart.CurrentPanel);
+		Assert.Equal(ControllerButtonChoiceManager.ScreenOption.Upgrades, chooser.m_CurrentScreen);
+		MenuPart.Tap("btnHangarBack");
+		Assert.Null(MenuPart.CurrentPanel);
+
+		MenuPart.Tap("btnLeaderboards");
+		Assert.Equal("pnlLeaderboards", MenuPart.CurrentPanel);
+		MenuPart.Tap("btnMissions");
+		Assert.Equal("pnlMissions", MenuPart.CurrentPanel);
+		Assert.Equal(ControllerButtonChoiceManager.ScreenOption.Missions, chooser.m_CurrentScreen);
+		MenuPart.Tap("btnMissionsBack");
+		MenuPart.Tap("btnLeaderboardsBack");
+		Assert.Null(MenuPart.CurrentPanel);
+
+		// the score screen swaps the camera sets
+		MenuPart.Find<MenuManager>("MenuManager").ActivateScoreScreen();
+		Assert.NotNull(GameObject.Find("ScoreScreenCamera"));
+		Assert.Null(GameObject.Find("MainMenuCamera"));
+		Assert.Equal(ControllerButtonChoiceManager.ScreenOption.ScoreScreen, chooser.m_CurrentScreen);
+		MenuPart.Tap("btnScoreScreenBack");
+		Assert.NotNull(GameObject.Find("MainMenuCamera"));
+
+		// With a controller: the first move shows the initial choice (Play), the next moves on,
+		// and confirm presses the chosen button.
+		MogaInput.StandInConnect(MogaInput.Controller.Pocket);
+		try
+		{
+			MenuPart.MogaPress(22);
+			Assert.Equal(UIButton.CONTROL_STATE.OVER, MenuPart.Find<UIButton>("btnPlay").controlState);
+			MenuPart.MogaPress(22);
+			Assert.Equal(UIButton.CONTROL_STATE.OVER, MenuPart.Find<UIButton>("btnHangar").controlState);
+			Assert.Equal(UIButton.CONTROL_STATE.NORMAL, MenuPart.Find<UIButton>("btnPlay").controlState);
+			MenuPart.MogaPress(96);
+			Assert.Equal("pnlHangar", MenuPart.CurrentPanel);
+		}
+		finally
+		{
+			MogaInput.StandInConnect(MogaInput.Controller.None);
+		}
+	}
+}
+
+public class MenuPartLevelSelectTests
+{
+	static void SetSaves(int saves)
+	{
+		LeaderboardEntry entry = new LeaderboardEntry();
+		entry.userName = "Ace";
+		entry.leaderboard = ServerManager.LeaderboardId.Saves;
+		entry.ScoreInt = saves;
+		entry.segment1 = ServerManager.GetStringFromRegionName(ServerManager.RegionName.Australia);
+		GameManager.Instance.m_PlayerDetails.UpdateLeaderboard(entry, true);
+	}
+
+	[Fact]
+	public void LockedDayTellsHowManySavesAreMissingAndDoesNotStartWhileAnUnlockedOneDoes()
+	{
+		TestGame.StartToMainMenu();
+		SetSaves(3);
+		MenuPart.Tap("btnPlay");
+		Assert.Equal("pnlPlayAndroid", MenuPart.CurrentPanel);
+
+		MenuPart.Tap("btnLevelDay2");
+		Assert.Equal("DAY 2\nSave 7 humans to unlock", MenuPart.Text("LevelName"));
+		Assert.NotNull(GameObject.Find("LevelLocked"));
+		MenuPart.Tap("btnLaunchLevel");
+		Engine.Step(3);
+		Assert.False(rzr_LevelLoadManager.Instance.IsLoadingLevel);
+		Assert.Equal(Scenes.MainMenu, Application.loadedLevelName);
+
+		MenuPart.Tap("btnLevelDay1");
+		Assert.Equal("DAY 1", MenuPart.Text("LevelName"));
+		MenuPart.Tap("btnLaunchLevel");
+		Assert.True(rzr_LevelLoadManager.Instance.IsLoadingLevel);
+		Assert.Equal("scGameLevel_Master", PlayerPrefs.GetString("LastPlayedLevel"));
+		Assert.Equal((int)Util.GameLevel.Day1, PlayerPrefs.GetInt("LastPlayedGameLevel"));
+	}
+
+	[Fact]
+	public void Day2UnlocksAtTenSavesAndDay3AtTwentyFive()
+	{
+		TestGame.StartToMainMenu();
+		MenuPart.Tap("btnPlay");
+		StartGameLauncher launcher = MenuPart.Find<StartGameLauncher>("StartGameLauncher");
+		MenuPart.Tap("btnLevelSelectBack");
+		int[] saves = { 9, 10, 24, 25 };
+		bool[] day2 = { false, true, true, true };
+		bool[] day3 = { false, false, false, true };
+		for (int i = 0; i < saves.Length; i++)
+		{
+			SetSaves(saves[i]);
+			MenuPart.Tap("btnPlay");
+			MenuPart.Tap("btnLevelDay2");
+			Assert.Equal(day2[i], launcher.unlocked);
+			MenuPart.Tap("btnLevelDay3");
+			Assert.Equal(day3[i], launcher.unlocked);
+			MenuPart.Tap("btnLevelSelectBack");
+		}
+		SetSaves(10);
+		MenuPart.Tap("btnPlay");
+		MenuPart.Tap("btnLevelDay3");
+		Assert.Equal("DAY 3\nSave 15 humans to unlock", MenuPart.Text("LevelName"));
+	}
+}

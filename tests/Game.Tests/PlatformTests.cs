@@ -1,0 +1,122 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class PlatformTests : IDisposable
+{
+	readonly string[] m_Defines = jalvibexBuildInfo.OTHER_DEFINES;
+	readonly RuntimePlatform m_Platform = Application.platform;
+	readonly string m_Device = SystemInfo.deviceUniqueIdentifier;
+
+	public void Dispose()
+	{
+		jalvibexBuildInfo.OTHER_DEFINES = m_Defines;
+		Application.platform = m_Platform;
+		SystemInfo.deviceUniqueIdentifier = m_Device;
+		GooglePlayBinding.StandInSignOut();
+		GameCenterBinding.StandInSignOut();
+		Environment.SetEnvironmentVariable("FACEBOOK_BRIDGE_URL", null);
+	}
+
+	[Fact]
+	public void GoogleGamesLeaderboardsAskForASignInThatFailsCleanlyThenListTheBoardOnceSignedIn()
+	{
+		jalvibexBuildInfo.OTHER_DEFINES = new[] { "GOOGLE_GAMES" };
+		string board = GooglePlayHelper.GetGooglePlayLeaderboardId(ServerManager.LeaderboardId.TotalKills);
+		Assert.Equal(ServerManager.LeaderboardId.TotalKills, GooglePlayHelper.GetLeaderboardIdFromGooglePlayLeaderboard(board));
+		GooglePlayBinding.StandInAddScore(board, "gp-ann", "Ann", 300);
+		GooglePlayBinding.StandInAddScore(board, "gp-me", "Me", 200);
+		GooglePlayBinding.StandInAddScore(board, "gp-cy", "Cy", 100);
+
+		TestGame.StartToMainMenu();
+		LB.Tap("btnLeaderboards");
+		Assert.NotNull(GameObject.Find("pnlLeaderboardsGoogleGames"));
+		Assert.NotNull(GameObject.Find("btnGooglePlaySignIn"));
+		Assert.Null(GameObject.Find("btnGooglePlayShowAll"));
+
+		// Nobody is signed in on this machine: the attempt fails and the sign-in button stays.
+		LB.Tap("btnGooglePlaySignIn");
+		Engine.Step(5);
+		Assert.NotNull(GameObject.Find("btnGooglePlaySignIn"));
+		UIScrollList rows = LB.Find<UIScrollList>("GoogleGamesHighScoresList");
+		Assert.Equal(0, rows.Count);
+		Assert.Empty(Engine.Exceptions);
+
+		// Signed in (as a test does), the board is read again when the player pages to it.
+		GooglePlayBinding.StandInSignIn("gp-me", "Me");
+		Assert.Null(GameObject.Find("btnGooglePlaySignIn"));
+		Assert.NotNull(GameObject.Find("btnGooglePlayShowAll"));
+		LB.Tap("btnGoogleGamesBoardRight");
+		SpriteText noResults = LB.Find<SpriteText>("lblGoogleGamesNoResults");
+		Assert.True(LB.Until(() => noResults.Text == "No results found for Leaderboard [Saves]!"));
+		LB.Tap("btnGoogleGamesBoardLeft");
+		Assert.True(LB.Until(() => rows.Count == 3 && LB.WheelIsOff()));
+		Assert.Equal("[#FFEF5B] Ann", LB.Row(rows, 0).m_PlayerName.Text);
+		Assert.Equal("[#B5C7CC] Me", LB.Row(rows, 1).m_PlayerName.Text);
+		Assert.Equal("[#F1C583] 100", LB.Row(rows, 2).m_PlayerScore.Text);
+
+		LB.Tap("btnGoogleGamesShowLeaderboard");
+		Assert.Contains("leaderboard:" + board, GooglePlayBinding.ShownScreens);
+	}
+
+	[Fact]
+	public void GameCenterLeaderboardsShowOnlyOnIPhoneAndTheSignedInAliasIsTheDefaultName()
+	{
+		LB.NewDevice();
+		TestGame.StartToMainMenu();
+		LB.Tap("btnLeaderboards");
+		Assert.Null(GameObject.Find("btnGameCenterLeaderboards"));
+
+		Application.platform = RuntimePlatform.IPhonePlayer;
+		GameCenterBinding.StandInSignIn("gc-1", "Gabe");
+		TestGame.StartToMainMenu();
+		LB.Tap("btnLeaderboards");
+		int shown = GameCenterBinding.ShownLeaderboards.Count;
+		LB.Tap("btnGameCenterLeaderboards");
+		Assert.Equal(shown + 1, GameCenterBinding.ShownLeaderboards.Count);
+		Assert.Equal(GameCenterLeaderboardTimeScope.AllTime, GameCenterBinding.ShownLeaderboards[shown]);
+		Assert.Equal("page:/RazorSalvation_Menu_Click_GameCenter", Google.analytics.Logged[Google.analytics.Logged.Count - 1]);
+
+		LB.Tap("btnLeaderboardsBack");
+		LB.Tap("btnLoadLeaderboards");
+		Assert.Equal("Gabe", Scenes.Popup().m_TextField.Text);
+	}
+
+	[Fact]
+	public void FacebookBuildReadsThePlayerAndFriendsFromTheBridgeAndOffersThePlayersNameFirst()
+	{
+		LB.NewDevice();
+		FacebookBridge.Start();
+		FacebookBridge.SetPlayer(new Dictionary<string, object> { { "id", "1001" }, { "name", "Ann Lee" }, { "first_name", "Ann" }, { "last_name", "Lee" } });
+		FacebookBridge.SetFriends(new List<IDictionary<string, object>>
+		{
+			new Dictionary<string, object> { { "id", "2001" }, { "name", "Bob Ray" }, { "first_name", "Bob" }, { "last_name", "Ray" }, { "installed", true }, { "gender", "male" } },
+			new Dictionary<string, object> { { "id", "2002" }, { "name", "Cat Sun" }, { "first_name", "Cat" }, { "last_name", "Sun" }, { "gender", "female" } },
+		});
+
+		// A Facebook build: the first scene's game manager carries the Facebook friends manager and its graph.
+		TestGame.Start();
+		GameManager manager = GameManager.Instance;
+		manager.m_WebplayerIsFacebookBuild = true;
+		manager.gameObject.AddComponent<UPGraph>();
+		manager.m_FacebookManager = manager.gameObject.AddComponent<FacebookFriendsManager>();
+		FacebookFriendsManager facebook = manager.m_FacebookManager;
+		Assert.True(LB.Until(() => facebook.NumFacebookFriends >= 0));
+
+		Assert.Equal("1001", facebook.m_CurrentPlayer.m_FacebookID);
+		Assert.Equal("Ann Lee", facebook.m_CurrentPlayer.m_FullName);
+		Assert.Equal(2, facebook.m_FacebookFriends.Count);
+		Assert.Equal(1, facebook.NumFacebookFriends);
+		Assert.Equal("Bob R", facebook.GetFacebookFriend("2001").FormattedName);
+		Assert.True(facebook.GetFacebookFriend("2001").IsMale);
+		Assert.Equal(new List<string> { "mePlus", "me/friendsPlus" }, FacebookBridge.Commands.GetRange(FacebookBridge.Commands.Count - 2, 2));
+		// The installed friend's scores are asked of the game server.
+		Assert.True(LB.Until(() => TestGame.Server.GetRequestLog().Exists(r => r.Contains("|L2|") && r.Contains("|U|2001|"))));
+
+		Assert.True(Scenes.Tap("btnContinue"));
+		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == Scenes.MainMenu && !rzr_LevelLoadManager.Instance.IsLoadingLevel, 300));
+		LB.Tap("btnLoadLeaderboards");
+		Assert.Equal("Ann Lee", Scenes.Popup().m_TextField.Text);
+	}
+}

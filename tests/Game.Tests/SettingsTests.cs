@@ -1,0 +1,61 @@
+using UnityEngine;
+using Xunit;
+
+public class MenuPartSettingsTests
+{
+	static void ChangeSettings()
+	{
+		MenuPart.Tap("btnOptions");
+		MenuPart.Find<UISlider>("sliderMusic").Slide(0.8f);
+		MenuPart.Find<UISlider>("sliderSfx").Slide(0.25f);
+		MenuPart.Find<UISlider>("sliderSensitivity").Slide(0.3f);
+		Engine.Step(1);
+		MenuPart.Tap("toggleSfxMute");
+		MenuPart.Tap("toggleFullScreen");
+	}
+
+	[Fact]
+	public void OptionsScreenSetsVolumesSensitivityTogglesFullScreenAndQuality()
+	{
+		TestGame.StartToMainMenu();
+		Assert.False(Screen.fullScreen);
+		ChangeSettings();
+
+		Assert.Equal(0.8f, PlayerPrefs.GetFloat("volumeMusic"));
+		Assert.Equal(0.8f, scrAudioSequencer.Instance.masterVolume);
+		Assert.Equal(0.8f, scrAudioSequencer.Instance.mm.volume);
+		Assert.Equal(0.25f, scrAudioMute.m_AudioMute.masterVolume);
+		Assert.Equal(0.3f, PlayerPrefs.GetFloat("mouseSensitivity"));
+		Assert.Equal(1, PlayerPrefs.GetInt("sfxMute"));
+		Assert.True(Screen.fullScreen);
+
+		MenuPart.Tap("btnQualityLow");
+		Assert.Equal(QualityLevel.Simple, QualitySettings.currentLevel);
+		MenuPart.Tap("btnQualityHigh");
+		Assert.Equal(QualityLevel.Beautiful, QualitySettings.currentLevel);
+
+		MenuPart.Tap("toggleFullScreen");
+		Assert.False(Screen.fullScreen);
+	}
+
+	[Fact]
+	public void SettingsAreKeptAcrossARestart()
+	{
+		TestGame.StartToMainMenu();
+		ChangeSettings();
+
+		MenuPart.RestartToMainMenu();
+		Assert.Equal(0.8f, scrAudioSequencer.Instance.masterVolume);
+		Assert.Equal(0.25f, scrAudioMute.m_AudioMute.masterVolume);
+		Assert.True(MenuPart.Find<AudioSource>("SfxSource1").mute);
+		Assert.True(Screen.fullScreen);
+
+		MenuPart.Tap("btnOptions");
+		Assert.Equal(0.8f, MenuPart.Find<UISlider>("sliderMusic").Value);
+		Assert.Equal(0.25f, MenuPart.Find<UISlider>("sliderSfx").Value);
+		Assert.Equal(0.3f, MenuPart.Find<UISlider>("sliderSensitivity").Value);
+		Assert.Equal(1, MenuPart.Find<UIStateToggleBtn>("toggleSfxMute").StateNum);
+		Assert.Equal(0, MenuPart.Find<UIStateToggleBtn>("toggleMusicMute").StateNum);
+		Assert.Equal(1, MenuPart.Find<UIStateToggleBtn>("toggleFullScreen").StateNum);
+	}
+}
