@@ -14,6 +14,9 @@ public static partial class Scenes
 	// The project's user layers, as the scripts name them.
 	public const int LayerGround = 8, LayerWeapon = 9, LayerEnemyUnits = 10, LayerFootprints = 11, LayerDropship = 12;
 
+	// The units' (placeholder) skin.
+	static readonly Material s_UnitSkin = new Material(Shader.Find("Diffuse"));
+
 	// Where pooled units wait before they are first handed out, far from the dropship.
 	static readonly Vector3 s_PoolPark = new Vector3(0f, 0f, -500f);
 
@@ -32,7 +35,15 @@ public static partial class Scenes
 		second.m_NumAliens = 3;
 		second.m_NumZombie1 = 2;
 		second.m_AlienHealthMultiplier = 1.5f;
-		return new Util.EnemyWave[] { first, second };
+		// then a drone that calls in a walker, and a sniper on the roof
+		Util.EnemyWave third = new Util.EnemyWave();
+		third.m_Difficulty = 2f;
+		third.m_SpawnTimeTotal = 8f;
+		third.m_NumAliens = 2;
+		third.m_NumZombie1 = 2;
+		third.m_NumDrones = 1;
+		third.m_NumSnipers = 1;
+		return new Util.EnemyWave[] { first, second, third };
 	}
 
 	static Util.HumanWave[] LevelHumanWaves(string name)
@@ -104,8 +115,9 @@ public static partial class Scenes
 		groundPaths.m_NumColumns = 160;
 		groundPaths.m_NumRows = 160;
 		PathManagerComponent roofPaths = Add<PathManagerComponent>("RoofPathManager", root);
-		roofPaths.m_NumColumns = 32;
-		roofPaths.m_NumRows = 32;
+		roofPaths.m_NumColumns = 12;
+		roofPaths.m_NumRows = 12;
+		roofPaths.transform.position = new Vector3(-35f, 8f, 40f);
 
 		// the player's dropship, with the camera rig that carries the weapons
 		GameObject dropshipGO = new GameObject("Dropship");
@@ -128,10 +140,15 @@ public static partial class Scenes
 		GameObject pitch = new GameObject("CameraPitch");
 		pitch.transform.parent = yaw.transform;
 		pitch.transform.localPosition = Vector3.zero;
-		Camera gameCamera = pitch.AddComponent<Camera>();
-		MouseNTouchControl steering = dropshipGO.AddComponent<MouseNTouchControl>();
+		// the game camera steers the rig; the Redeemer takes it along while the player flies it
+		GameObject cameraGO = new GameObject("GameCamera");
+		cameraGO.transform.parent = pitch.transform;
+		cameraGO.transform.localPosition = Vector3.zero;
+		Camera gameCamera = cameraGO.AddComponent<Camera>();
+		MouseNTouchControl steering = cameraGO.AddComponent<MouseNTouchControl>();
 		steering.m_yawXForm = yaw.transform;
 		steering.m_pitchXForm = pitch.transform;
+		timeKeeper.cameraToShake = gameCamera;
 		Camera guiCamera = Add<Camera>("GUICamera", hud);
 
 		// the radar and the HUD contacts of the units
@@ -149,6 +166,7 @@ public static partial class Scenes
 		scenery.transform.parent = root.transform;
 		Obstacle(scenery, "Wall", new Vector3(0f, 1.5f, 25f), new Vector3(16f, 3f, 2f), plain);
 		Obstacle(scenery, "Container", new Vector3(25f, 1.5f, 15f), new Vector3(4f, 3f, 8f), plain);
+		Obstacle(scenery, "Building", new Vector3(-35f, 4f, 40f), new Vector3(12f, 8f, 12f), plain);
 		ObstacleGridManager grids = Add<ObstacleGridManager>("ObstacleGridManager", root);
 		grids.searchGridRoot = scenery;
 		ObstacleGridComponent groundGrid = Add<ObstacleGridComponent>("GroundGrid", grids.gameObject);
@@ -165,6 +183,16 @@ public static partial class Scenes
 		{
 			Add<cvr_Cover>("CoverSpot", covers).transform.position = spot;
 		}
+		// the sniper's roof: two spots behind the parapet
+		List<cvr_Cover> roofCovers = new List<cvr_Cover>();
+		foreach (Vector3 spot in new Vector3[] { new Vector3(-32f, 8f, 36f), new Vector3(-38f, 8f, 36f) })
+		{
+			cvr_Cover roofCover = Add<cvr_Cover>("RoofCoverSpot", covers);
+			roofCover.transform.position = spot;
+			roofCover.m_Dynamic = false;
+			roofCover.m_RoofIndex = 0;
+			roofCovers.Add(roofCover);
+		}
 		cvr_CoverManager coverManager = Add<cvr_CoverManager>("CoverManager", root);
 		coverManager.searchCoverRoot = covers;
 		coverManager.m_Dropship = dropshipGO;
@@ -173,7 +201,10 @@ public static partial class Scenes
 		coverManager.m_EnemyPathGrid = groundGrid;
 		coverManager.m_EnemyPathGridBuildings = roofGrid;
 		SniperManager sniperManager = Add<SniperManager>("SniperManager", root);
-		sniperManager.m_RoofManagers = new RoofManager[0];
+		RoofManager roof = Add<RoofManager>("Roof0", sniperManager.gameObject);
+		roof.m_RoofIndex = 0;
+		roof.m_Covers = roofCovers.ToArray();
+		sniperManager.m_RoofManagers = new RoofManager[] { roof };
 
 		// the level's director and its waves
 		LevelBehaviour behaviour = Add<LevelBehaviour>("LevelBehaviour", root);
@@ -190,6 +221,16 @@ public static partial class Scenes
 		// spawn points out in front of the dropship
 		SpawnPoint(root, "SpawnPointNorth", new Vector3(-10f, 0f, 50f), Util.UnitType.Alien, Util.UnitType.Zombie1, Util.UnitType.Human);
 		SpawnPoint(root, "SpawnPointEast", new Vector3(45f, 0f, 30f), Util.UnitType.Alien, Util.UnitType.Zombie1, Util.UnitType.Human);
+		SpawnPoint(root, "SpawnPointRoof", new Vector3(-35f, 8f, 43f), Util.UnitType.Sniper).m_RoofIndex = 0;
+		// the drones come in high from the north-east; their walkers land north-west and walk in
+		SpawnPoint walkerLanding = SpawnPoint(root, "SpawnPointWalker", new Vector3(-15f, 0f, 70f));
+		SpawnPoint droneBay = SpawnPoint(root, "SpawnPointDrone", new Vector3(30f, 15f, 90f), Util.UnitType.Drone);
+		SpawnPoint.DroneSpawnData route = new SpawnPoint.DroneSpawnData();
+		route.m_DroneScoutAreas = new GameObject[] { Marker(root, "DroneScoutArea", new Vector3(20f, 15f, 60f)) };
+		route.m_DroneFinalTargets = new GameObject[] { Marker(root, "DroneTarget", new Vector3(-15f, 15f, 70f)) };
+		route.m_WalkerRallyPoints = new GameObject[] { Marker(root, "WalkerRallyPoint", new Vector3(-15f, 0f, 45f)) };
+		route.m_WalkerSpawnPoints = new SpawnPoint[] { walkerLanding };
+		droneBay.m_DroneSpawnData = new SpawnPoint.DroneSpawnData[] { route };
 
 		// the unit pools, found by name by LevelAssetHookup
 		GameObject persistent = new GameObject("PersistentUnitPrefabs");
@@ -200,6 +241,9 @@ public static partial class Scenes
 		UnitPool(unitPools, Util.UnitType.Alien, 4, AlienPrefab(dropshipGO, plain));
 		UnitPool(unitPools, Util.UnitType.Zombie1, 4, ZombiePrefab(dropshipGO));
 		UnitPool(unitPools, Util.UnitType.Human, 3, HumanPrefab(dropshipGO));
+		UnitPool(unitPools, Util.UnitType.Drone, 2, DronePrefab(dropshipGO));
+		UnitPool(unitPools, Util.UnitType.Walker, 1, WalkerPrefab(dropshipGO));
+		UnitPool(unitPools, Util.UnitType.Sniper, 2, SniperPrefab(dropshipGO, sniperManager));
 
 		LevelAssetHookup hookup = Add<LevelAssetHookup>("LevelAssetHookup", root);
 		hookup.m_Dropship = dropshipGO;
@@ -208,6 +252,42 @@ public static partial class Scenes
 		hookup.m_KillsText = killsText;
 		hookup.m_sniperManager = sniperManager;
 		hookup.m_GameObjectPoolPrefabs = new GameObjectPoolPrefabHookup[0];
+
+		// ammo and cash pickups that the player shoots to collect
+		PickupManager pickups = Add<PickupManager>("PickupManager", root);
+		pickups.m_InGameSupervisor = supervisor;
+		pickups.m_WeaponManager = weaponManager;
+		pickups.m_PickupPrefab = PickupPrefab(sfx).GetComponent<UpgradesPickup>();
+		pickups.m_MaxNumPickups = 2;
+		pickups.m_SpawningDelay = 4f;
+		foreach (Vector3 spot in new Vector3[] { new Vector3(12f, 0.5f, 30f), new Vector3(-20f, 0.5f, 28f) })
+		{
+			PickupSpawnPoint point = Add<PickupSpawnPoint>("PickupSpawnPoint", root);
+			point.transform.position = spot;
+			pickups.m_SpawnPoints.Add(point);
+		}
+
+		// an exploding barrel on the way in from the east spawn point
+		GameObject barrel = new GameObject("Barrel");
+		barrel.transform.parent = scenery.transform;
+		barrel.transform.position = new Vector3(35f, 0.75f, 22f);
+		barrel.AddComponent<BoxCollider>().size = new Vector3(1f, 1.5f, 1f);
+		barrel.AddComponent<Rigidbody>().isKinematic = true;
+		barrel.AddComponent<MeshRenderer>().sharedMaterial = plain;
+		DestructibleObject barrelBody = barrel.AddComponent<DestructibleObject>();
+		barrelBody.m_Type = DestructibleObject.Type.Barrel;
+		barrelBody.health = 20;
+		barrelBody.isImmovable = true;
+		DestructibleStage blast = new DestructibleStage();
+		blast.damageThreshold = 0f;
+		blast.explodable = true;
+		blast.blastRadius = 8f;
+		blast.damageInflicted = 200;
+		blast.explosionDelay = 0f;
+		blast.materialSwaps = new MaterialSwap[0];
+		blast.lodHide = new GameObject[0];
+		blast.lodShow = new GameObject[0];
+		barrelBody.stages = new DestructibleStage[] { blast };
 
 		BuildPauseScreen(hud, timeKeeper);
 	}
@@ -259,13 +339,22 @@ public static partial class Scenes
 		return animation;
 	}
 
-	static void SpawnPoint(GameObject root, string name, Vector3 position, params Util.UnitType[] units)
+	static GameObject Marker(GameObject root, string name, Vector3 position)
+	{
+		GameObject marker = new GameObject(name);
+		marker.transform.parent = root.transform;
+		marker.transform.position = position;
+		return marker;
+	}
+
+	static SpawnPoint SpawnPoint(GameObject root, string name, Vector3 position, params Util.UnitType[] units)
 	{
 		SpawnPoint point = Add<SpawnPoint>(name, root);
 		point.transform.position = position;
 		point.m_SpawnableUnits = units;
 		point.m_SpawnRadius = 3f;
 		point.m_DroneSpawnData = new SpawnPoint.DroneSpawnData[0];
+		return point;
 	}
 
 	static void UnitPool(GameObject pools, Util.UnitType type, int size, GameObject prefab)
@@ -296,6 +385,7 @@ public static partial class Scenes
 		capsule.center = new Vector3(0f, 1f, 0f);
 		capsule.radius = 0.6f;
 		go.AddComponent<scrHitFX>();
+		go.AddComponent<MeshRenderer>().sharedMaterial = s_UnitSkin;
 		T brain = go.AddComponent<T>();
 		brain.m_Dropship = dropship;
 		return brain;
@@ -329,6 +419,110 @@ public static partial class Scenes
 		});
 	}
 
+	// A pickup crate: shot by the player it gives ammo (or cash), else it goes after a while.
+	static GameObject PickupPrefab(scrAudioMute sfx)
+	{
+		return Engine.CreatePrefab("Pickup", go =>
+		{
+			go.AddComponent<BoxCollider>();
+			go.AddComponent<Rigidbody>().isKinematic = true;
+			go.AddComponent<MeshRenderer>().sharedMaterial = s_UnitSkin;
+			UpgradesPickup pickup = go.AddComponent<UpgradesPickup>();
+			pickup.m_Type = DestructibleObject.Type.Pickup;
+			pickup.health = 1;
+			pickup.isImmovable = true;
+			pickup.stages = new DestructibleStage[0];
+			pickup.m_PickUpLingerTime = 30f;
+			pickup.sfxManager = sfx;
+			pickup.sfxPickupIndex = 0;
+		});
+	}
+
+	// A scout drone: flies its route straight (no path grid), then summons a walker. Stored switched
+	// off: it cannot start before the level gives it a route.
+	static GameObject DronePrefab(GameObject dropship)
+	{
+		return Engine.CreatePrefab("Drone", go =>
+		{
+			Unit<ai_Drone>(go, Util.UnitType.Drone, 80f, dropship);
+			SteeringAgentComponent wings = go.GetComponent<SteeringAgentComponent>();
+			wings.m_UsePathGrid = false;
+			wings.m_maxSpeed = 12f;
+			wings.m_arrivalDistance = 1f;
+			DroneManager drone = go.AddComponent<DroneManager>();
+			drone.m_ScoutTime = 1f;
+			drone.m_WaitBeforeSpawnTime = 0.5f;
+			drone.m_SpawnTime = 1f;
+			drone.m_WaitingForWalkerTime = 2f;
+			drone.m_WalkerSummonParticleEffectParent = new GameObject("WalkerSummonEffect");
+			drone.m_WalkerSummonParticleEffectParent.transform.parent = go.transform;
+			go.SetActive(false);
+		});
+	}
+
+	// A walker: walks to its rally point stamping on what is in its way, turns to the dropship and
+	// fires its death ray. Its footprint moves with it on the path grid.
+	static GameObject WalkerPrefab(GameObject dropship)
+	{
+		return Engine.CreatePrefab("Walker", go =>
+		{
+			ai_Walker walker = Unit<ai_Walker>(go, Util.UnitType.Walker, 500f, dropship);
+			Clips(go.GetComponent<Animation>(), "turning", "idle1", "shootWriteable");
+			walker.m_DeathAnimName = "die";
+			walker.m_Damage = 40;
+			walker.m_AttackCooldown = 3f;
+			walker.m_DamageDelay = 1f;
+			walker.m_TurnSpeedWhileInPosition = 30f;
+			go.GetComponent<SteeringAgentComponent>().m_maxSpeed = 3f;
+			go.GetComponent<CapsuleCollider>().radius = 2f;
+			GameObject feet = new GameObject("Footprint");
+			feet.transform.parent = go.transform;
+			feet.tag = ObstacleGridComponent.m_FootprintTags[(int)ObstacleGridComponent.FootprintTypes.Dynamic];
+			FootprintComponent footprint = feet.AddComponent<FootprintComponent>();
+			footprint.m_Dynamic = true;
+			footprint.m_Size = new Vector3(4f, 0f, 4f);
+			walker.m_Footprint = footprint;
+			walker.m_walkerWeapon = UnitGun(go, "DeathRay", WeaponTypes.WalkerDeathRay, new Vector3(0f, 6f, 1f));
+		});
+	}
+
+	// A sniper: takes a free spot on a roof (its own path grid) and shoots at the dropship.
+	static GameObject SniperPrefab(GameObject dropship, SniperManager sniperManager)
+	{
+		return Engine.CreatePrefab("Sniper", go =>
+		{
+			ai_Alien_Sniper sniper = Unit<ai_Alien_Sniper>(go, Util.UnitType.Sniper, 60f, dropship);
+			sniper.m_SniperManager = sniperManager;
+			sniper.m_AttackRange = 100f;
+			sniper.m_Damage = 10;
+			sniper.m_AttackCooldown = 3f;
+			sniper.m_ShootDelay = 0.5f;
+			sniper.m_ProjectileSpeed = 80f;
+			sniper.m_ForceReApproach = 3f;
+			sniper.m_ForceReTarget = 3f;
+			sniper.m_Weapon = UnitGun(go, "SniperRifle", WeaponTypes.AlienWaveWeapon, new Vector3(0f, 1.5f, 0f));
+			sniper.m_RayCastPoint = sniper.m_Weapon.transform;
+		});
+	}
+
+	// An enemy unit's gun (never runs dry; its shots are dealt by the unit's own script).
+	static Weapon UnitGun(GameObject unit, string name, WeaponTypes type, Vector3 offset)
+	{
+		GameObject muzzle = new GameObject(name);
+		muzzle.transform.parent = unit.transform;
+		muzzle.transform.localPosition = offset;
+		Weapon gun = muzzle.AddComponent<Weapon>();
+		gun.m_AlienWeapon = true;
+		gun.type = type;
+		gun.owner = unit;
+		gun.fireRate = 1f;
+		gun.magazineSize = 1000;
+		gun.m_TotalAmmoCount = -1;
+		gun.ammoTypes = new GameObject(name + "Ammo");
+		gun.ammoTypes.transform.parent = muzzle.transform;
+		return gun;
+	}
+
 	static GameObject AlienPrefab(GameObject dropship, Material material)
 	{
 		return Engine.CreatePrefab("Alien", go =>
@@ -342,8 +536,6 @@ public static partial class Scenes
 			eyes.transform.parent = go.transform;
 			eyes.transform.localPosition = new Vector3(0f, 1.5f, 0f);
 			alien.m_RayCastPoint = eyes.transform;
-			MeshRenderer skin = go.AddComponent<MeshRenderer>();
-			skin.sharedMaterial = material;
 			alien.m_ShootDelay = 0.5f;
 			alien.m_ProjectileSpeed = 60f;
 			Weapon gun = Add<Weapon>("AlienGun", eyes);
@@ -456,6 +648,13 @@ public static partial class Scenes
 		for (int i = 0; i < specs.Length; i++)
 		{
 			Weapon weapon = PlayerWeapon(rig, (string)specs[i][0], (WeaponTypes)specs[i][1], dropship, warnings, sfx, projectiles);
+			if (weapon.type == WeaponTypes.Bofors)
+			{
+				// the 40mm fires shells that fly and burst where they hit
+				weapon.bRaycastFire = false;
+				weapon.muzzleVelocity = 5000f;
+				weapon.projectilePool.m_Prefab = ShellPrefab(weapon.weaponName, WeaponTypes.Bofors, (int)specs[i][5], 4f);
+			}
 			weapon.timeToReload = (float)specs[i][2];
 			weapon.fireRate = (float)specs[i][3];
 			weapon.maxFireRate = weapon.fireRate * 0.5f;
@@ -491,7 +690,7 @@ public static partial class Scenes
 		new GameObject("shockwave").transform.parent = thruster.transform;
 		burn.Thrusters = new GameObject[] { thruster };
 		burn.CentralFX = new GameObject[0];
-		burn.cameraFX = rig.AddComponent<ThrusterBurnDistortEffect>();
+		burn.cameraFX = gameCamera.gameObject.AddComponent<ThrusterBurnDistortEffect>();
 		burn.cameraFX.enabled = false;
 
 		Weapon hellfire = PlayerWeapon(rig, "Hellfire", WeaponTypes.EngineBlast, dropship, warnings, sfx, null);
@@ -501,7 +700,9 @@ public static partial class Scenes
 		Weapon redeemer = PlayerWeapon(rig, "Redeemer", WeaponTypes.Redeemer, dropship, warnings, sfx, projectiles);
 		redeemer.magazineSize = 1;
 		redeemer.fireRate = 1f;
-		redeemer.RaycastDamagePerHit = 500;
+		redeemer.bRaycastFire = false;
+		redeemer.projectilePool.m_Prefab = RedeemerPrefab();
+		redeemer.projectilePool.m_PoolSize = 1;
 		manager.specialWeapons = new Weapon[] { hellfire, redeemer };
 
 		manager.m_SpecialWeaponsButtons = new SpecialWeaponFireButton[2];
@@ -549,6 +750,63 @@ public static partial class Scenes
 			weapon.projectilePool.m_PoolSize = 8;
 		}
 		return weapon;
+	}
+
+	// A shell: a body the physics moves (no drop), which bursts on the first thing in its way and
+	// hurts everything within its blast. Stored switched off, as the pool hands it out.
+	static GameObject ShellPrefab(string name, WeaponTypes weapon, int damage, float blastRadius)
+	{
+		return Engine.CreatePrefab(name + " Shell", go =>
+		{
+			go.layer = LayerWeapon;
+			Rigidbody body = go.AddComponent<Rigidbody>();
+			body.useGravity = false;
+			body.mass = 1f;
+			go.AddComponent<SphereCollider>().radius = 0.2f;
+			Projectile shell = go.AddComponent<Projectile>();
+			shell.m_FiringWeapon = weapon;
+			shell.damageInflicted = damage;
+			shell.bAreaEffect = true;
+			shell.blastRadius = blastRadius;
+			shell.maxLifetime = 5f;
+			shell.bUseRayCastContinuousCollision = true;
+			shell.layerMaskNoCollide = (1 << LayerDropship) | (1 << LayerWeapon);
+			shell.trailFX = new LineRenderer[0];
+			shell.trailFadeTime = new float[0];
+			go.SetActive(false);
+		});
+	}
+
+	// The Redeemer: a missile that flies straight ahead where the player steers it (its own camera
+	// control takes over the game camera), and bursts with a wide blast.
+	static GameObject RedeemerPrefab()
+	{
+		return Engine.CreatePrefab("Redeemer Missile", go =>
+		{
+			go.layer = LayerWeapon;
+			go.AddComponent<Rigidbody>().useGravity = false;
+			go.AddComponent<SphereCollider>().radius = 0.3f;
+			MouseNTouchControl guidance = go.AddComponent<MouseNTouchControl>();
+			guidance.m_yawXForm = go.transform;
+			guidance.m_pitchXForm = go.transform;
+			guidance.enabled = false;
+			Projectile missile = go.AddComponent<Projectile>();
+			missile.m_FiringWeapon = WeaponTypes.Redeemer;
+			missile.damageInflicted = 500;
+			missile.bAreaEffect = true;
+			missile.blastRadius = 8f;
+			missile.maxLifetime = 8f;
+			missile.bRedeemerFlyStraight = true;
+			missile.enginePower = 1600f;
+			missile.timeTillEngage = 0.01f;
+			missile.maxRedeemerRange = 200f;
+			missile.bUseRayCastContinuousCollision = true;
+			missile.layerMaskNoCollide = (1 << LayerDropship) | (1 << LayerWeapon);
+			missile.redeemerLayerMaskIgnore = new LayerMask[0];
+			missile.trailFX = new LineRenderer[0];
+			missile.trailFadeTime = new float[0];
+			go.SetActive(false);
+		});
 	}
 
 	// The pause button, and the pause screen it brings up (resume, restart, quit).

@@ -116,6 +116,8 @@ public static partial class Scenes
 		launcher.levelNameString = "Day 1";
 		launcher.m_GameLevel = Util.GameLevel.Day1;
 		launcher.unlocked = true;
+		launcher.m_PopupDialogScript = Popup();
+		launcher.m_FactionDialogScript = FactionDialog();
 		launcher.lockedGraphic = MsObject("LevelLocked", panel);
 		launcher.unlockedGraphic = MsObject("LevelUnlocked", panel);
 		launcher.levelNameTags = new string[] { "LEVEL_NAME_DAY1", "LEVEL_NAME_DAY2", "LEVEL_NAME_DAY3", "LEVEL_NAME_SPECIAL" };

@@ -7,6 +7,7 @@ public class MenuPartAudioTests
 	public void LevelSelectPlaysTheThemeAStartedLevelItsTrackAndTheMenuItsSounds()
 	{
 		TestGame.StartToMainMenu();
+		TestGame.SavePlayerDetails("Pilot");
 		LevelMusicManager music = scrAudioSequencer.Instance.mm;
 		AudioSource source = music.GetComponent<AudioSource>();
 		Assert.Equal(LevelMusicManager.TAG_NONE, music.audioTag);
@@ -30,6 +31,7 @@ public class MenuPartAudioTests
 	public void MenuSoundsPlayAtTheEffectsVolumeAndMutedMusicStaysOff()
 	{
 		TestGame.StartToMainMenu();
+		TestGame.SavePlayerDetails("Pilot");
 		MenuPart.Tap("btnOptions");
 		MenuPart.Find<UISlider>("sliderSfx").Slide(0.4f);
 		Engine.Step(1);

@@ -38,7 +38,7 @@ public class FactionTests : IDisposable
 		LB.Tap("btnPopupYes");
 
 		// The faction wants a passcode: asked for it, with no error yet.
-		Assert.True(LB.Until(() => faction.m_JoiningFactionParent.activeInHierarchy));
+		Assert.True(LB.Until(() => faction.m_JoiningFactionParent.activeInHierarchy), "[" + faction.m_Title.Text + "] " + LB.Requests(userId));
 		Assert.Equal(red, faction.m_JoiningFactionName.Text);
 		Assert.True(faction.m_JoiningFactionError.IsHidden());
 

@@ -25,18 +25,37 @@ static class LB
 	{
 		string tag = Guid.NewGuid().ToString("N").Substring(0, 8);
 		SystemInfo.deviceUniqueIdentifier = "board-" + tag;
+		DropStaleReplies();
 		return tag;
+	}
+
+	/// <summary>
+	/// Lets the answers to an earlier run's requests come in, then drops them: the reply queue outlives
+	/// the run, and a late "user created" would otherwise be taken by the next run's game manager.
+	/// </summary>
+	public static void DropStaleReplies()
+	{
+		Thread.Sleep(300);
+		lock (ServerResponseQueue.m_ServerResponses) ServerResponseQueue.m_ServerResponses.Clear();
+		lock (ServerResponseQueue.m_ServerResponseErrors) ServerResponseQueue.m_ServerResponseErrors.Clear();
 	}
 
 	/// <summary>The program starts again on this device, with the saves it has.</summary>
 	public static void Restart()
 	{
 		Engine.Reset();
+		DropStaleReplies();
 		Scenes.Start();
 		Engine.Step(2);
 		Assert.True(Scenes.Tap("btnContinue"));
 		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == Scenes.MainMenu && !rzr_LevelLoadManager.Instance.IsLoadingLevel, 300));
 		Engine.Step();
+	}
+
+	/// <summary>The requests this user's client sent the server, for a failure's message.</summary>
+	public static string Requests(string userId)
+	{
+		return string.Join(" ## ", TestGame.Server.GetRequestLog().FindAll(r => r.StartsWith("H|" + userId + "|")));
 	}
 
 	public static T Find<T>(string name) where T : Component
@@ -138,7 +157,7 @@ public class LeaderboardTests : IDisposable
 		popup.m_TextField.Text = "Tester";
 		LB.PickPopupRegion(popup, ServerManager.RegionName.RestOfTheWorld);
 		Assert.True(popup.btnOkay.Tap());
-		Assert.True(LB.Until(() => !GameManager.Instance.IsNewPlayer));
+		Assert.True(LB.Until(() => !GameManager.Instance.IsNewPlayer), LB.Requests(userId));
 		Assert.Equal("Tester", TestGame.Server.GetUser(userId).Name);
 		Assert.False(popup.dialog.activeInHierarchy);
 		// The new account sends the scores saved on the device (none yet); then this player scores 150.
@@ -149,8 +168,8 @@ public class LeaderboardTests : IDisposable
 		LB.Tap("btnLeaderboards");
 		LB.PickRegion(ServerManager.RegionName.RestOfTheWorld);
 		SpriteText totalKills = LB.Find<SpriteText>("lblTotalKillsCount");
-		Assert.True(LB.Until(() => totalKills.Text == "750"), totalKills.Text);
-		Assert.Equal("187.5", LB.Find<SpriteText>("lblCapitaKillsCount").Text);
+		SpriteText killsPerPlayer = LB.Find<SpriteText>("lblCapitaKillsCount");
+		Assert.True(LB.Until(() => totalKills.Text == "750" && killsPerPlayer.Text == "187.5"), totalKills.Text + " " + killsPerPlayer.Text);
 
 		// The region's players, best first, with this player's own row marked.
 		LB.Tap("btnLeaderboardsRegions");
@@ -228,7 +247,9 @@ public class LeaderboardTests : IDisposable
 		LB.Restart();
 		PlayerNameTitleUpdater title = LB.Find<PlayerNameTitleUpdater>("PlayerNameTitle");
 		Util.PlayerDetails details = GameManager.Instance.m_PlayerDetails;
-		Assert.True(LB.Until(() => details.m_FactionRankDictionary.ContainsKey(ServerManager.LeaderboardId.Saves) &&
+		int boards = Array.FindAll(ServerManager.AllLeaderboards, b => b != ServerManager.LeaderboardId.AccountUpgradedPlayerPrefs).Length;
+		Assert.True(LB.Until(() => details.m_PlayerRanksDictionary.Count == boards &&
+			details.m_FactionRankDictionary.ContainsKey(ServerManager.LeaderboardId.Saves) &&
 			details.m_FactionRankDictionary[ServerManager.LeaderboardId.Saves].ContainsKey(ServerManager.AggregateType.Average)));
 		Engine.Step();
 

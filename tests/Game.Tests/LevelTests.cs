@@ -53,7 +53,7 @@ static class Level
 	/// <summary>Turns the camera rig, which carries the weapons, toward a point.</summary>
 	public static void Aim(Vector3 target)
 	{
-		MouseNTouchControl steering = Find<MouseNTouchControl>("Dropship");
+		MouseNTouchControl steering = Find<MouseNTouchControl>("GameCamera");
 		Transform rig = Weapons.weapons[0].transform;
 		steering.SetOrientation(Quaternion.LookRotation(target - rig.position));
 	}

@@ -130,6 +130,7 @@ public class MenuPartLevelSelectTests
 	public void LockedDayTellsHowManySavesAreMissingAndDoesNotStartWhileAnUnlockedOneDoes()
 	{
 		TestGame.StartToMainMenu();
+		TestGame.SavePlayerDetails("Pilot");
 		SetSaves(3);
 		MenuPart.Tap("btnPlay");
 		Assert.Equal("pnlPlayAndroid", MenuPart.CurrentPanel);

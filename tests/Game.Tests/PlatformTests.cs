@@ -22,6 +22,7 @@ public class PlatformTests : IDisposable
 	[Fact]
 	public void GoogleGamesLeaderboardsAskForASignInThatFailsCleanlyThenListTheBoardOnceSignedIn()
 	{
+		LB.DropStaleReplies();
 		jalvibexBuildInfo.OTHER_DEFINES = new[] { "GOOGLE_GAMES" };
 		string board = GooglePlayHelper.GetGooglePlayLeaderboardId(ServerManager.LeaderboardId.TotalKills);
 		Assert.Equal(ServerManager.LeaderboardId.TotalKills, GooglePlayHelper.GetLeaderboardIdFromGooglePlayLeaderboard(board));

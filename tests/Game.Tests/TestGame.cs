@@ -38,6 +38,16 @@ static class TestGame
 		Scenes.Start();
 	}
 
+	/// <summary>
+	/// The player's name and region are on the device from an earlier, unfinished account creation,
+	/// so a level starts without asking for them.
+	/// </summary>
+	public static void SavePlayerDetails(string name)
+	{
+		ServerManager.SaveUsernameLocally(name);
+		ServerManager.SaveRegionLocally(ServerManager.RegionName.UK);
+	}
+
 	/// <summary>Starts the program and goes on from the first scene to the main menu.</summary>
 	public static void StartToMainMenu()
 	{

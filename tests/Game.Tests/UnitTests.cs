@@ -132,4 +132,31 @@ public class UnitTests
 		level.EndGame();
 		Assert.Equal(new[] { "begin", "difficult", "end" }, details.m_Calls);
 	}
+
+	[Fact]
+	public void ADroneFliesItsRouteAndSummonsAWalkerThatWalksInAndFiresOnTheDropship()
+	{
+		LevelManager level = Level.StartAndPlay();
+		Dropship dropship = Level.Find<Dropship>("Dropship");
+		dropship.m_RechargeRate = 0;
+		level.SpawnDrone();
+		GameObject drone = Assert.Single(Level.Spawned(Util.UnitType.Drone));
+		DroneManager flight = drone.GetComponent<DroneManager>();
+		Vector3 rally = GameObject.Find("WalkerRallyPoint").transform.position;
+
+		Assert.True(Engine.RunUntil(() => flight.m_State == DroneManager.DroneState.ScoutingArea, 30 * 10));
+		Assert.True(Vector3.Distance(GameObject.Find("DroneScoutArea").transform.position, drone.transform.position) < 2f);
+		Assert.True(Engine.RunUntil(() => Level.Spawned(Util.UnitType.Walker).Count > 0, 30 * 15));
+		GameObject walker = Level.Spawned(Util.UnitType.Walker)[0];
+		Assert.True(Vector3.Distance(GameObject.Find("SpawnPointWalker").transform.position, walker.transform.position) < 4f);
+
+		// the drone goes home and leaves; the walker takes up its position and fires
+		Assert.True(Engine.RunUntil(() => !drone.active, 30 * 15));
+		Assert.DoesNotContain(drone, level.GetAllSpawnedEnemies());
+		ai_Walker walking = walker.GetComponent<ai_Walker>();
+		Assert.True(Engine.RunUntil(() => walking.m_State == ai_Walker.WalkerState.Shooting, 30 * 20));
+		Assert.True(Vector3.Distance(new Vector3(rally.x, walker.transform.position.y, rally.z), walker.transform.position) < 1f);
+		float health = dropship.m_CurrentHealth;
+		Assert.True(Engine.RunUntil(() => dropship.m_CurrentHealth <= health - walking.m_Damage + 0.01f, 30 * 8));
+	}
 }

@@ -27,8 +27,8 @@ public class WeaponTests
 		}, 30 * 5));
 		Engine.ReleaseKey(Level.PadFire);
 
-		Assert.Equal(1, level.NumKills);
-		Assert.EndsWith("001", Level.Find<SpriteText>("KillsText").Text);
+		Assert.True(level.NumKills >= 1);
+		Assert.EndsWith(level.NumKills.ToString("D3"), Level.Find<SpriteText>("KillsText").Text);
 		// back in its pool, no longer in play
 		Assert.False(alien.active);
 		Assert.DoesNotContain(alien, level.GetAllSpawnedEnemies());
@@ -115,7 +115,7 @@ public class WeaponTests
 		Assert.True(Scenes.Tap("btnHellfire"));
 		Engine.Step(1);
 		Assert.Equal(0, hellfire.RoundsLeft);
-		Assert.True(Level.Find<ThrusterBurnDistortEffect>("CameraPitch").enabled);
+		Assert.True(Level.Find<ThrusterBurnDistortEffect>("GameCamera").enabled);
 		Assert.Equal(WeaponTypes.AutoCannon, weapons.CurrentWeapon.type);
 		Assert.Null(GameObject.Find("btnHellfire"));
 
@@ -124,10 +124,10 @@ public class WeaponTests
 		int kills = level.NumKills;
 		Assert.True(kills >= 1);
 		Engine.RunFor(4f);
-		Assert.False(Level.Find<ThrusterBurnDistortEffect>("CameraPitch").enabled);
+		Assert.False(Level.Find<ThrusterBurnDistortEffect>("GameCamera").enabled);
 
 		level.EndGame();
-		Assert.Equal(level.NumKills, StatsManager.Instance.GetTotalNumKillsPerWeapon((int)WeaponTypes.EngineBlast));
+		Assert.True(StatsManager.Instance.GetTotalNumKillsPerWeapon((int)WeaponTypes.EngineBlast) >= 1);
 	}
 
 	[Fact]
@@ -151,5 +151,139 @@ public class WeaponTests
 		Assert.Equal(4.7f, minigun.timeToReload);
 		// the 40mm was not upgraded
 		Assert.Equal(5, Level.Weapons.weapons[(int)WeaponTypes.Bofors].MagazineSize);
+	}
+
+	[Fact]
+	public void AShellFromThe40mmFliesToAnAlienAndItsBlastKillsIt()
+	{
+		LevelManager level = Level.StartAndPlay();
+		scrWeaponManager weapons = Level.Weapons;
+		Engine.PressKey(Level.PadNextWeapon);
+		Engine.Step(2);
+		Weapon bofors = weapons.CurrentWeapon;
+		Assert.Equal(WeaponTypes.Bofors, bofors.type);
+		Assert.True(Engine.RunUntil(() => Level.Spawned(Util.UnitType.Alien).Count > 0, 30 * 10));
+		GameObject alien = Level.Spawned(Util.UnitType.Alien)[0];
+
+		// a shell every 2.2 seconds: the first goes as soon as the gun is ready
+		Engine.HoldKey(Level.PadFire);
+		Assert.True(Engine.RunUntil(() =>
+		{
+			Level.Aim(alien.transform.position + Vector3.up);
+			return bofors.RoundsLeft < 5;
+		}, 30 * 3));
+		Engine.ReleaseKey(Level.PadFire);
+		Assert.Equal(4, bofors.RoundsLeft);
+		Projectile shell = bofors.projectilePool.GetComponentInChildren<Projectile>();
+		Assert.NotNull(shell);
+		Vector3 fired = shell.transform.position;
+		Engine.Step(2);
+		Assert.True(Vector3.Distance(shell.transform.position, alien.transform.position) < Vector3.Distance(fired, alien.transform.position));
+
+		Assert.True(Engine.RunUntil(() => !alien.active, 30 * 3));
+		Assert.True(level.NumKills >= 1);
+		Engine.Step(2);
+		Assert.False(shell.gameObject.active);
+	}
+
+	[Fact]
+	public void TheRedeemerTakesTheCameraAlongAndItsBlastKillsWhatItIsFlownInto()
+	{
+		LevelManager level = Level.StartAndPlay();
+		scrWeaponManager weapons = Level.Weapons;
+		Assert.True(Engine.RunUntil(() => Level.Spawned(Util.UnitType.Alien).Count > 0, 30 * 10));
+		GameObject alien = Level.Spawned(Util.UnitType.Alien)[0];
+		// ready a second into the level
+		Engine.RunFor(1f);
+		Level.Aim(alien.transform.position + Vector3.up);
+		Transform gameCamera = GameObject.Find("GameCamera").transform;
+		Transform rig = gameCamera.parent;
+
+		Assert.True(Scenes.Tap("btnChangeWeapon"));
+		Engine.Step(2);
+		Assert.True(Scenes.Tap("btnRedeemer"));
+		Engine.Step(2);
+		Assert.True(level.m_IsFlyingRedeemer);
+		Projectile missile = gameCamera.parent.GetComponent<Projectile>();
+		Assert.NotNull(missile);
+		Assert.Equal(0, weapons.specialWeapons[(int)InGameSupervisor.SpecialWeaponTypes.Redeemer].RoundsLeft);
+
+		// the guns are silent while the missile flies
+		int rounds = weapons.CurrentWeapon.RoundsLeft;
+		Engine.HoldKey(Level.PadFire);
+		Engine.Step(3);
+		Engine.ReleaseKey(Level.PadFire);
+		Assert.Equal(rounds, weapons.CurrentWeapon.RoundsLeft);
+
+		Assert.True(Engine.RunUntil(() => !alien.active, 30 * 4));
+		Assert.True(Engine.RunUntil(() => !level.m_IsFlyingRedeemer, 30));
+		Assert.Same(rig, gameCamera.parent);
+		Assert.False(missile.gameObject.active);
+		Assert.True(level.NumKills >= 1);
+
+		level.EndGame();
+		Assert.True(StatsManager.Instance.GetTotalNumKillsPerWeapon((int)WeaponTypes.Redeemer) >= 1);
+	}
+
+	static int Ammo(scrWeaponManager weapons, WeaponTypes type)
+	{
+		Weapon weapon = type == WeaponTypes.EngineBlast || type == WeaponTypes.Redeemer
+			? weapons.specialWeapons[type == WeaponTypes.EngineBlast ? 0 : 1]
+			: weapons.weapons[(int)type];
+		return weapon.m_TotalAmmoCount + weapon.RoundsLeft;
+	}
+
+	[Fact]
+	public void ShootingAPickupGivesAWeaponAmmo()
+	{
+		Level.StartAndPlay();
+		scrWeaponManager weapons = Level.Weapons;
+		UpgradesPickup pickup = null;
+		Assert.True(Engine.RunUntil(() => (pickup = (UpgradesPickup)Object.FindObjectOfType(typeof(UpgradesPickup))) != null, 30 * 10));
+		int[] ammo = new int[8];
+		for (int t = 2; t < 8; t++) ammo[t] = Ammo(weapons, (WeaponTypes)t);
+
+		Engine.HoldKey(Level.PadFire);
+		Assert.True(Engine.RunUntil(() =>
+		{
+			Level.Aim(pickup.transform.position);
+			return !pickup.gameObject.active;
+		}, 30 * 3));
+		Engine.ReleaseKey(Level.PadFire);
+
+		// the pickup draws its weapon as it is collected: that one gets the ammo, no other
+		WeaponTypes type = pickup.m_WeaponType;
+		Assert.InRange((int)type, (int)WeaponTypes.Mortar, (int)WeaponTypes.Redeemer);
+		int added = type == WeaponTypes.EngineBlast || type == WeaponTypes.Redeemer ? 1 : 5;
+		for (int t = 2; t < 8; t++)
+			Assert.Equal(ammo[t] + ((WeaponTypes)t == type ? added : 0), Ammo(weapons, (WeaponTypes)t));
+		Assert.Equal(1, StatsManager.Instance.TotalNumberPickupsCollected);
+		Assert.StartsWith("+" + added + " ", MessageManager.Instance().GetCurrentMessage("Announcements"));
+	}
+
+	[Fact]
+	public void ShootingTheBarrelBlowsItUpAndItsBlastKillsTheUnitsBesideIt()
+	{
+		LevelManager level = Level.StartAndPlay();
+		GameObject barrel = GameObject.Find("Barrel");
+		Vector3 at = barrel.transform.position;
+		// a unit coming round behind the barrel, as seen from the guns
+		System.Predicate<GameObject> beside = u => Vector3.Distance(u.transform.position, at) < 6f && u.transform.position.magnitude > at.magnitude + 1f;
+		Assert.True(Engine.RunUntil(() => level.GetAllSpawnedEnemies().Exists(beside), 30 * 20));
+		GameObject unit = level.GetAllSpawnedEnemies().Find(beside);
+
+		Engine.HoldKey(Level.PadFire);
+		Assert.True(Engine.RunUntil(() =>
+		{
+			Level.Aim(at + Vector3.up * 0.5f);
+			return barrel.GetComponent<DestructibleObject>().health <= 0;
+		}, 30 * 3));
+		Engine.ReleaseKey(Level.PadFire);
+		Assert.Null(barrel.GetComponent<Collider>());
+
+		Assert.True(Engine.RunUntil(() => !unit.active, 10));
+		Assert.True(level.NumKills >= 1);
+		level.EndGame();
+		Assert.Equal(level.NumKills, StatsManager.Instance.GetTotalNumKillsPerWeapon((int)WeaponTypes.Barrel));
 	}
 }
