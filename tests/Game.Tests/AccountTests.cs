@@ -14,21 +14,10 @@ public class AccountTests
 	/// A run of the program on a device that holds an account (user ID, name and region as the game
 	/// saves them), built up to the first scene.
 	/// </summary>
-	/// <summary>
-	/// Replies still on their way to the manager of the test before belong to that run: they are let
-	/// land, then dropped, as a new run of the program would never see them.
-	/// </summary>
-	internal static void DropEarlierReplies()
-	{
-		Thread.Sleep(20);
-		lock (ServerResponseQueue.m_ServerResponses) ServerResponseQueue.m_ServerResponses.Clear();
-		lock (ServerResponseQueue.m_ServerResponseErrors) ServerResponseQueue.m_ServerResponseErrors.Clear();
-	}
-
 	internal static string StartWithStoredAccount(string userName, ServerManager.RegionName region)
 	{
 		string userId = "unity" + Guid.NewGuid().ToString("N");
-		DropEarlierReplies();
+		TestGame.DropEarlierReplies();
 		Engine.Reset();
 		PlayerPrefs.DeleteAll();
 		PlayerPrefs.SetString(Constants.PLAYER_PREFS_LAST_LOGIN_USER_ID, userId);
@@ -74,7 +63,6 @@ public class AccountTests
 
 	static void NewPlayer()
 	{
-		DropEarlierReplies();
 		TestGame.StartToMainMenu();
 		GameManager game = GameManager.Instance;
 		Assert.True(game.IsNewPlayer);

@@ -22,10 +22,10 @@ static class Level
 		Assert.True(Scenes.Tap("btnPlay"));
 		Engine.Step(2);
 		Assert.True(Scenes.Tap("btnLaunchLevel"));
-		Engine.Step(2);
 		// a new player is asked for a name first
-		GameObject nameDialog = GameObject.Find("PopupDialogWindow");
-		if (nameDialog != null && nameDialog.active)
+		GameObject nameDialog = null;
+		Assert.True(Engine.RunUntil(() => rzr_LevelLoadManager.Instance.IsLoadingLevel || ((nameDialog = GameObject.Find("PopupDialogWindow")) != null && nameDialog.active), 60));
+		if (!rzr_LevelLoadManager.Instance.IsLoadingLevel)
 		{
 			Scenes.Popup().m_TextField.Text = "Pilot";
 			Assert.True(Scenes.Tap("btnPopupOkay"));

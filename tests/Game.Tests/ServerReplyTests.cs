@@ -15,7 +15,6 @@ public class ServerReplyTests
 		string news = "News " + Guid.NewGuid().ToString("N");
 		TestGame.Server.AddMessage(news);
 		TestGame.Server.AddMessage(Constants.APPLICATION_MESSAGES_TO_SKIP[0]);
-		AccountTests.DropEarlierReplies();
 		TestGame.StartToMainMenu();
 
 		GameObject ticker = GameObject.Find("NewsTicker");

@@ -3,6 +3,7 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Runtime.CompilerServices;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -30,9 +31,21 @@ static class TestGame
 		PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId + ".prefs");
 	}
 
+	/// <summary>
+	/// Replies to an earlier run's requests may still be on their way from the server: they are let
+	/// land, then dropped, as a new run of the program would never see them.
+	/// </summary>
+	public static void DropEarlierReplies()
+	{
+		Thread.Sleep(50);
+		lock (ServerResponseQueue.m_ServerResponses) ServerResponseQueue.m_ServerResponses.Clear();
+		lock (ServerResponseQueue.m_ServerResponseErrors) ServerResponseQueue.m_ServerResponseErrors.Clear();
+	}
+
 	/// <summary>A new run of the program: nothing live, no saves, the first scene built.</summary>
 	public static void Start()
 	{
+		DropEarlierReplies();
 		Engine.Reset();
 		PlayerPrefs.DeleteAll();
 		Scenes.Start();
