@@ -12,7 +12,6 @@ public class ChallengesScreenTests
 	[Fact]
 	public void ChallengesShowTheirProgressAndRewardsAFinishedOneIsReplacedAndErasingStartsThemOver()
 	{
-		LB.DropStaleReplies();
 		TestGame.StartToMainMenu();
 		Engine.Step();
 		Assert.Equal("0/50 total kills", LB.Find<SpriteText>("Challenge1Desc").Text);

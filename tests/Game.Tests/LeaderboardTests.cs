@@ -25,26 +25,15 @@ static class LB
 	{
 		string tag = Guid.NewGuid().ToString("N").Substring(0, 8);
 		SystemInfo.deviceUniqueIdentifier = "board-" + tag;
-		DropStaleReplies();
+		TestGame.DropEarlierReplies();
 		return tag;
-	}
-
-	/// <summary>
-	/// Lets the answers to an earlier run's requests come in, then drops them: the reply queue outlives
-	/// the run, and a late "user created" would otherwise be taken by the next run's game manager.
-	/// </summary>
-	public static void DropStaleReplies()
-	{
-		Thread.Sleep(300);
-		lock (ServerResponseQueue.m_ServerResponses) ServerResponseQueue.m_ServerResponses.Clear();
-		lock (ServerResponseQueue.m_ServerResponseErrors) ServerResponseQueue.m_ServerResponseErrors.Clear();
 	}
 
 	/// <summary>The program starts again on this device, with the saves it has.</summary>
 	public static void Restart()
 	{
 		Engine.Reset();
-		DropStaleReplies();
+		TestGame.DropEarlierReplies();
 		Scenes.Start();
 		Engine.Step(2);
 		Assert.True(Scenes.Tap("btnContinue"));

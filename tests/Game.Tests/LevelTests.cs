@@ -152,7 +152,7 @@ public class LevelTests
 
 		// the scores reach the server: total kills, saves and the level's high score
 		Assert.True(AccountTests.WaitFor(() => TestGame.Server.GetRequestLog().Exists(r => r.StartsWith("H|" + userId + "|") && r.Contains("|L1|") && r.Contains("Highscore"))));
-		string submitted = TestGame.Server.GetRequestLog().FindLast(r => r.StartsWith("H|" + userId + "|") && r.Contains("|L1|"));
+		string submitted = TestGame.Server.GetRequestLog().FindLast(r => r.StartsWith("H|" + userId + "|") && r.Contains("|L1|") && r.Contains("Highscore"));
 		Assert.Contains("|D|Kills|2|", submitted);
 		Assert.Contains("|D|Saves|" + saves + "|", submitted);
 		Assert.Contains("|D|Highscore|" + (2 + saves) + "|", submitted);

@@ -22,7 +22,7 @@ public class PlatformTests : IDisposable
 	[Fact]
 	public void GoogleGamesLeaderboardsAskForASignInThatFailsCleanlyThenListTheBoardOnceSignedIn()
 	{
-		LB.DropStaleReplies();
+		TestGame.DropEarlierReplies();
 		jalvibexBuildInfo.OTHER_DEFINES = new[] { "GOOGLE_GAMES" };
 		string board = GooglePlayHelper.GetGooglePlayLeaderboardId(ServerManager.LeaderboardId.TotalKills);
 		Assert.Equal(ServerManager.LeaderboardId.TotalKills, GooglePlayHelper.GetLeaderboardIdFromGooglePlayLeaderboard(board));

@@ -37,7 +37,7 @@ static class TestGame
 	/// </summary>
 	public static void DropEarlierReplies()
 	{
-		Thread.Sleep(50);
+		Thread.Sleep(300);
 		lock (ServerResponseQueue.m_ServerResponses) ServerResponseQueue.m_ServerResponses.Clear();
 		lock (ServerResponseQueue.m_ServerResponseErrors) ServerResponseQueue.m_ServerResponseErrors.Clear();
 	}

@@ -267,10 +267,11 @@ public class WeaponTests
 		LevelManager level = Level.StartAndPlay();
 		GameObject barrel = GameObject.Find("Barrel");
 		Vector3 at = barrel.transform.position;
-		// a unit coming round behind the barrel, as seen from the guns
-		System.Predicate<GameObject> beside = u => Vector3.Distance(u.transform.position, at) < 6f && u.transform.position.magnitude > at.magnitude + 1f;
-		Assert.True(Engine.RunUntil(() => level.GetAllSpawnedEnemies().Exists(beside), 30 * 20));
-		GameObject unit = level.GetAllSpawnedEnemies().Find(beside);
+		// a zombie just behind the barrel, as seen from the guns
+		Vector3 behind = new Vector3(at.x, 0f, at.z) + new Vector3(at.x, 0f, at.z).normalized * 3f;
+		level.SpawnUnit(Util.UnitType.Zombie1, behind);
+		GameObject unit = level.GetAllSpawnedEnemies().Find(u => Vector3.Distance(u.transform.position, behind) < 0.01f);
+		Assert.NotNull(unit);
 
 		Engine.HoldKey(Level.PadFire);
 		Assert.True(Engine.RunUntil(() =>
