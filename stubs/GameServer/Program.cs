@@ -2,7 +2,7 @@
 //
 //   dotnet run --project stubs/GameServer -- [--port N] [--key K] [--plain] [--message TEXT]... [--messages FILE]
 //
-// Port: --port, else the environment variable GAMESERVER_PORT, else 54321 (the client's port). 0 = any free port.
+// Port: --port, else the environment variable GAME_SERVER_PORT (the one the client reads), else 54321. 0 = any free port.
 // Key: --key, else GAMESERVER_KEY, else the client's key string. --messages FILE preloads one application message
 // per line. Every line typed on standard input while it runs is added as a new application message.
 // It runs until killed (Ctrl+C or SIGTERM).
@@ -17,7 +17,7 @@ namespace GameServer
 	{
 		public static int Main(string[] args)
 		{
-			string portText = Environment.GetEnvironmentVariable("GAMESERVER_PORT");
+			string portText = Environment.GetEnvironmentVariable("GAME_SERVER_PORT");
 			string key = Environment.GetEnvironmentVariable("GAMESERVER_KEY");
 			bool plain = false;
 			Server server = null;
