@@ -3,7 +3,9 @@
 // Like the plug-in, GetKey/GetKeyDown/GetKeyUp/anyKey also report the keyboard (the engine's Input),
 // so a key counts when it is held on the keyboard or on a connected controller.
 // RegisterInputKey/RegisterInputAxis map Unity key codes / axis names to MOGA key codes / axes.
-// Key values follow MOGA: 0 = not pressed, 1 = pressed, 2 = pressed and repeating.
+// Key values follow MOGA: 0 = not pressed, 1 = pressed, 2 = pressed and repeating. A value set between
+// frames is read from the next frame on; during that frame the old value is the previous one, after it
+// the previous value is the current one again (the controller is polled once a frame).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -23,6 +25,8 @@ public class MogaInput
 	private static readonly Dictionary<int, int> s_PrevKeys = new Dictionary<int, int>();
 	private static readonly Dictionary<int, float> s_CurAxes = new Dictionary<int, float>();
 	private static readonly Dictionary<int, float> s_PrevAxes = new Dictionary<int, float>();
+	private static readonly Dictionary<int, int> s_KeyChangeFrame = new Dictionary<int, int>();
+	private static readonly Dictionary<int, int> s_AxisChangeFrame = new Dictionary<int, int>();
 
 	/// <summary>Stand-in for tests: connects a MOGA Pocket or Pro (None disconnects and releases everything).</summary>
 	public static void StandInConnect(Controller controller)
@@ -34,6 +38,8 @@ public class MogaInput
 			s_PrevKeys.Clear();
 			s_CurAxes.Clear();
 			s_PrevAxes.Clear();
+			s_KeyChangeFrame.Clear();
+			s_AxisChangeFrame.Clear();
 		}
 	}
 
@@ -42,6 +48,7 @@ public class MogaInput
 	{
 		s_PrevKeys[mogaKey] = Read(s_CurKeys, mogaKey);
 		s_CurKeys[mogaKey] = value;
+		s_KeyChangeFrame[mogaKey] = NextPolledFrame;
 	}
 
 	/// <summary>Stand-in for tests: as StandInSetKeycode, for the MOGA key a Unity key code is registered to.</summary>
@@ -59,6 +66,7 @@ public class MogaInput
 	{
 		s_PrevAxes[mogaAxis] = Read(s_CurAxes, mogaAxis);
 		s_CurAxes[mogaAxis] = value;
+		s_AxisChangeFrame[mogaAxis] = NextPolledFrame;
 	}
 
 	public static void RegisterInputKey(KeyCode key, int mogaKey)
@@ -93,7 +101,7 @@ public class MogaInput
 
 	public static int GetPreviousKeycodeValue(int mogaKey)
 	{
-		return AnyMogaIsConnected() ? Read(s_PrevKeys, mogaKey) : 0;
+		return AnyMogaIsConnected() ? Read(ChangedThisFrame(s_KeyChangeFrame, mogaKey) ? s_PrevKeys : s_CurKeys, mogaKey) : 0;
 	}
 
 	public static float GetCurrentAxisValue(int mogaAxis)
@@ -103,7 +111,7 @@ public class MogaInput
 
 	public static float GetPreviousAxisValue(int mogaAxis)
 	{
-		return AnyMogaIsConnected() ? Read(s_PrevAxes, mogaAxis) : 0f;
+		return AnyMogaIsConnected() ? Read(ChangedThisFrame(s_AxisChangeFrame, mogaAxis) ? s_PrevAxes : s_CurAxes, mogaAxis) : 0f;
 	}
 
 	/// <summary>Whether any keyboard key or any registered controller key is held.</summary>
@@ -157,6 +165,18 @@ public class MogaInput
 	{
 		int mogaKey;
 		return s_KeyMap.TryGetValue(key, out mogaKey) ? GetPreviousKeycodeValue(mogaKey) : 0;
+	}
+
+	// The frame from which a value set now is read: this one when set by a script during a frame, else the next.
+	private static int NextPolledFrame
+	{
+		get { return Engine.InFrame ? Time.frameCount : Time.frameCount + 1; }
+	}
+
+	private static bool ChangedThisFrame(Dictionary<int, int> changeFrames, int id)
+	{
+		int frame;
+		return changeFrames.TryGetValue(id, out frame) && frame == Time.frameCount;
 	}
 
 	private static T Read<T>(Dictionary<int, T> values, int id)

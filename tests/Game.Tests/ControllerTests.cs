@@ -40,6 +40,8 @@ public class MenuPartControllerTests
 			Assert.Equal(0.75f, input.InputValue(ButtonType.MoveRight));
 			Assert.True(input.ButtonJustPressed(ButtonType.MoveRight));
 			Assert.Equal(0f, input.InputValue(ButtonType.MoveLeft));
+			Engine.Step(1);
+			Assert.False(input.ButtonJustPressed(ButtonType.MoveRight));
 		}
 		finally
 		{

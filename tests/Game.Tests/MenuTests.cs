@@ -33,7 +33,6 @@ static class MenuPart
 		Engine.Step(1);
 		MogaInput.StandInSetKeycode(mogaKey, 0);
 		Engine.Step(1);
-		MogaInput.StandInSetKeycode(mogaKey, 0);
 	}
 
 	/// <summary>The program starts again on the saves the last run left (no saves deleted).</summary>
