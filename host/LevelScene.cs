@@ -5,14 +5,18 @@ using UnityEngine;
 /// <summary>
 /// The level scenes (scGameLevel{,2,3,4}_Master[_THD]): the objects the level's scripts look up,
 /// wired as the scene files would wire them. One small battlefield for every level: the dropship
-/// in the middle with the player's weapons on its camera rig, two spawn points out in front, the
-/// unit pools (aliens, zombies, civilians), the path grids, the HUD and the pause screen.
+/// in the middle with the player's weapons on its camera rig, spawn points out in front (ground,
+/// roof, drone bay, teleporter drop), the unit pools (aliens, zombies, civilians, drones, walkers,
+/// snipers, teleporters), the path grids with the scenery and cover, pickups, an exploding barrel,
+/// the HUD, the radar and the pause screen; and the main menu's score screen (ScoreManager).
 /// Art is left out (blank objects, plain materials and clips made here).
 /// </summary>
 public static partial class Scenes
 {
 	// The project's user layers, as the scripts name them.
-	public const int LayerGround = 8, LayerWeapon = 9, LayerEnemyUnits = 10, LayerFootprints = 11, LayerDropship = 12;
+	// (the chemical weapon pods hold the numbers of ground, weapon and their own layer as constants)
+	public const int LayerWeapon = ChemicalWeaponManager.m_WeaponLayer, LayerEnemyUnits = 9, LayerFootprints = 10, LayerDropship = 11,
+		LayerGround = ChemicalWeaponManager.m_GroundLayer, LayerChemicalWeapon = ChemicalWeaponManager.m_ChemicalWeaponLayer;
 
 	// The units' (placeholder) skin.
 	static readonly Material s_UnitSkin = new Material(Shader.Find("Diffuse"));
@@ -35,7 +39,8 @@ public static partial class Scenes
 		second.m_NumAliens = 3;
 		second.m_NumZombie1 = 2;
 		second.m_AlienHealthMultiplier = 1.5f;
-		// then a drone that calls in a walker, and a sniper on the roof
+
+		// then a drone that calls in a walker, a sniper on the roof and a teleporter
 		Util.EnemyWave third = new Util.EnemyWave();
 		third.m_Difficulty = 2f;
 		third.m_SpawnTimeTotal = 8f;
@@ -43,6 +48,7 @@ public static partial class Scenes
 		third.m_NumZombie1 = 2;
 		third.m_NumDrones = 1;
 		third.m_NumSnipers = 1;
+		third.m_NumTeleporters = 1;
 		return new Util.EnemyWave[] { first, second, third };
 	}
 
@@ -60,6 +66,7 @@ public static partial class Scenes
 		LayerMask.SetLayerName(LayerEnemyUnits, "enemyUnits");
 		LayerMask.SetLayerName(LayerFootprints, "footprints");
 		LayerMask.SetLayerName(LayerDropship, "dropship");
+		LayerMask.SetLayerName(LayerChemicalWeapon, "chemicalWeapon");
 
 		Material plain = new Material(Shader.Find("Diffuse"));
 
@@ -221,6 +228,7 @@ public static partial class Scenes
 		// spawn points out in front of the dropship
 		SpawnPoint(root, "SpawnPointNorth", new Vector3(-10f, 0f, 50f), Util.UnitType.Alien, Util.UnitType.Zombie1, Util.UnitType.Human);
 		SpawnPoint(root, "SpawnPointEast", new Vector3(45f, 0f, 30f), Util.UnitType.Alien, Util.UnitType.Zombie1, Util.UnitType.Human);
+		SpawnPoint(root, "SpawnPointTeleporter", new Vector3(20f, 0f, 45f), Util.UnitType.ChemicalWeapon).m_SpawnRadius = 0f;
 		SpawnPoint(root, "SpawnPointRoof", new Vector3(-35f, 8f, 43f), Util.UnitType.Sniper).m_RoofIndex = 0;
 		// the drones come in high from the north-east; their walkers land north-west and walk in
 		SpawnPoint walkerLanding = SpawnPoint(root, "SpawnPointWalker", new Vector3(-15f, 0f, 70f));
@@ -238,10 +246,11 @@ public static partial class Scenes
 		unitPools.transform.parent = persistent.transform;
 		GameObject objectPools = new GameObject("WeaponObjectsEnemy");
 		objectPools.transform.parent = persistent.transform;
-		UnitPool(unitPools, Util.UnitType.Alien, 4, AlienPrefab(dropshipGO, plain));
+		UnitPool(unitPools, Util.UnitType.Alien, 4, AlienPrefab(dropshipGO));
 		UnitPool(unitPools, Util.UnitType.Zombie1, 4, ZombiePrefab(dropshipGO));
 		UnitPool(unitPools, Util.UnitType.Human, 3, HumanPrefab(dropshipGO));
 		UnitPool(unitPools, Util.UnitType.Drone, 2, DronePrefab(dropshipGO));
+		UnitPool(unitPools, Util.UnitType.ChemicalWeapon, 1, TeleporterPrefab());
 		UnitPool(unitPools, Util.UnitType.Walker, 1, WalkerPrefab(dropshipGO));
 		UnitPool(unitPools, Util.UnitType.Sniper, 2, SniperPrefab(dropshipGO, sniperManager));
 
@@ -438,6 +447,100 @@ public static partial class Scenes
 		});
 	}
 
+	// A teleporter (chemical weapon pod): comes in from the sky, sheds its fins, drops its shields
+	// (which land as cover) and crashes into the ground, where it teleports in an alien every few
+	// seconds until it is shot to pieces.
+	static GameObject TeleporterPrefab()
+	{
+		return Engine.CreatePrefab("Teleporter", go =>
+		{
+			// on the radar as a teleporter; the pod below takes the hits
+			enemy blip = go.AddComponent<enemy>();
+			blip.m_UnitType = Util.UnitType.ChemicalWeapon;
+			GameObject body = new GameObject("ChemicalWeapon");
+			body.transform.parent = go.transform;
+			ChemicalWeaponManager manager = body.AddComponent<ChemicalWeaponManager>();
+			manager.m_DropFromHeight = 40f;
+			manager.m_EnteringFromDistanceTime = 3f;
+			manager.m_DroppingTime = 2f;
+			manager.m_ShieldSpreadDistance = 200f;
+			manager.m_BottomFinsExpiryTime = 2f;
+			manager.m_TopFinsExpiryTime = 2f;
+			manager.m_BottomFinsSinkTime = 0.5f;
+			manager.m_TopFinsSinkTime = 0.5f;
+			manager.m_BottomFinsParent = Group("BottomFins", body);
+			manager.m_TopFinsParent = Group("TopFins", body);
+			for (int i = 0; i < 2; i++)
+			{
+				Fin(manager.m_BottomFinsParent, "BottomFin" + i, new Vector3(i == 0 ? -1.5f : 1.5f, 0.5f, 0f));
+				Fin(manager.m_TopFinsParent, "TopFin" + i, new Vector3(0f, 3f, i == 0 ? -1.5f : 1.5f));
+			}
+
+			GameObject pod = new GameObject("ChemicalPod");
+			pod.transform.parent = body.transform;
+			pod.layer = LayerChemicalWeapon;
+			Rigidbody podBody = pod.AddComponent<Rigidbody>();
+			podBody.useGravity = false;
+			BoxCollider podShape = pod.AddComponent<BoxCollider>();
+			podShape.size = new Vector3(2f, 3f, 2f);
+			podShape.center = new Vector3(0f, 1.5f, 0f);
+			pod.AddComponent<MeshRenderer>().sharedMaterial = s_UnitSkin;
+			ChemicalWeaponPod spawner = pod.AddComponent<ChemicalWeaponPod>();
+			spawner.m_ChemicalWeaponManager = manager;
+			spawner.m_RigidBody = podBody;
+			spawner.m_SpawnFrequency = 3f;
+			spawner.m_SpawnRadius = 4f;
+			ChemicalWeaponProjectile crush = pod.AddComponent<ChemicalWeaponProjectile>();
+			crush.m_FiringWeapon = WeaponTypes.AlienWaveWeapon;
+			crush.damageInflicted = 1000;
+			crush.maxLifetime = -1f;
+			crush.trailFX = new LineRenderer[0];
+			crush.trailFadeTime = new float[0];
+			DestructibleObject hull = pod.AddComponent<DestructibleObject>();
+			hull.m_Type = DestructibleObject.Type.Teleporter;
+			hull.health = 200;
+			hull.isImmovable = true;
+			// shot down, the pod goes (its fallen shields and fins stay)
+			DestructibleStage wreck = new DestructibleStage();
+			wreck.damageThreshold = 0f;
+			wreck.materialSwaps = new MaterialSwap[0];
+			wreck.lodHide = new GameObject[] { pod };
+			wreck.lodShow = new GameObject[0];
+			hull.stages = new DestructibleStage[] { wreck };
+			FootprintComponent footprint = pod.AddComponent<FootprintComponent>();
+			footprint.m_Size = new Vector3(2f, 0f, 2f);
+			manager.m_ChemicalPod = pod;
+
+			manager.m_ShieldsParent = Group("Shields", body);
+			for (int i = 0; i < 3; i++)
+			{
+				GameObject shield = new GameObject("Shield" + i);
+				shield.transform.parent = manager.m_ShieldsParent.transform;
+				shield.transform.localPosition = Quaternion.Euler(0f, 120f * i, 0f) * new Vector3(0f, 1f, 1.5f);
+				shield.layer = LayerChemicalWeapon;
+				Rigidbody shieldBody = shield.AddComponent<Rigidbody>();
+				shieldBody.isKinematic = true;
+				shield.AddComponent<BoxCollider>().size = new Vector3(1.5f, 2f, 0.3f);
+				ChemicalWeaponShield plate = shield.AddComponent<ChemicalWeaponShield>();
+				plate.m_ChemicalWeaponManager = manager;
+				plate.m_RigidBody = shieldBody;
+				plate.m_Cover = shield.AddComponent<cvr_Cover>();
+			}
+			// parked high above the pool spot while its pool warms up
+			go.transform.position = s_PoolPark;
+		});
+	}
+
+	static void Fin(GameObject parent, string name, Vector3 offset)
+	{
+		GameObject fin = new GameObject(name);
+		fin.transform.parent = parent.transform;
+		fin.transform.localPosition = offset;
+		fin.layer = LayerChemicalWeapon;
+		fin.AddComponent<Rigidbody>().isKinematic = true;
+		fin.AddComponent<BoxCollider>().size = new Vector3(0.3f, 1f, 1f);
+	}
+
 	// A scout drone: flies its route straight (no path grid), then summons a walker. Stored switched
 	// off: it cannot start before the level gives it a route.
 	static GameObject DronePrefab(GameObject dropship)
@@ -523,7 +626,7 @@ public static partial class Scenes
 		return gun;
 	}
 
-	static GameObject AlienPrefab(GameObject dropship, Material material)
+	static GameObject AlienPrefab(GameObject dropship)
 	{
 		return Engine.CreatePrefab("Alien", go =>
 		{

@@ -63,7 +63,8 @@ static class Level
 		List<GameObject> units = new List<GameObject>();
 		foreach (GameObject go in LevelManager.m_LevelManager.GetAllSpawnedEnemies())
 		{
-			if (go.GetComponent<enemy>().m_UnitType == type) units.Add(go);
+			enemy unit = go.GetComponentInChildren<enemy>();
+			if (unit != null && unit.m_UnitType == type) units.Add(go);
 		}
 		return units;
 	}
@@ -92,6 +93,9 @@ public class LevelTests
 		{
 			Assert.True(unit.active);
 			Assert.True(unit.transform.position.z > 20f);
+			// on the radar and the HUD
+			Assert.Contains(Object.FindObjectsOfType(typeof(RadarContact)), c => ((RadarContact)c).objectonRadarGO == unit);
+			Assert.Contains(Object.FindObjectsOfType(typeof(HUDContact)), c => ((HUDContact)c).objectonRadarGO == unit);
 		}
 	}
 

@@ -159,4 +159,45 @@ public class UnitTests
 		float health = dropship.m_CurrentHealth;
 		Assert.True(Engine.RunUntil(() => dropship.m_CurrentHealth <= health - walking.m_Damage + 0.01f, 30 * 8));
 	}
+
+	[Fact]
+	public void ATeleporterLandsDropsItsShieldsAsCoverAndTeleportsInAliensUntilItIsShotDown()
+	{
+		LevelManager level = Level.StartAndPlay();
+		level.SpawnTeleporter();
+		GameObject teleporter = Assert.Single(Level.Spawned(Util.UnitType.ChemicalWeapon));
+		ChemicalWeaponManager drop = teleporter.GetComponentInChildren<ChemicalWeaponManager>();
+		Assert.True(drop.transform.position.y > 30f);
+
+		Assert.True(Engine.RunUntil(() => drop.m_State == ChemicalWeaponManager.ChemicalWeaponState.Landed, 30 * 10));
+		Transform pod = drop.m_ChemicalPod.transform;
+		Vector3 target = GameObject.Find("SpawnPointTeleporter").transform.position;
+		Assert.True(new Vector2(pod.position.x - target.x, pod.position.z - target.z).magnitude < 3f);
+		Assert.True(pod.position.y < 0.5f);
+		Engine.Step(30);
+		foreach (ChemicalWeaponShield shield in drop.m_ShieldsParent.GetComponentsInChildren<ChemicalWeaponShield>())
+		{
+			Assert.True(shield.m_RigidBody.isKinematic);
+			Assert.True(shield.transform.position.y < 0.5f);
+		}
+
+		// aliens come through it every few seconds
+		System.Func<int> aliensAround = () => Level.Spawned(Util.UnitType.Alien).FindAll(a => Vector3.Distance(a.transform.position, pod.position) < 6f).Count;
+		Assert.True(Engine.RunUntil(() => aliensAround() > 0, 30 * 4));
+
+		Engine.HoldKey(Level.PadFire);
+		Assert.True(Engine.RunUntil(() =>
+		{
+			Level.Aim(pod.position + Vector3.up);
+			return !pod.gameObject.active;
+		}, 30 * 5));
+		Engine.ReleaseKey(Level.PadFire);
+		Assert.DoesNotContain(teleporter, level.GetAllSpawnedEnemies());
+
+		// counted by type for the statistics, not as one of the kills on the HUD
+		int kills = level.NumKills;
+		level.EndGame();
+		Assert.Equal(1, StatsManager.Instance.GetTotalNumUnitsKilled((int)Util.UnitType.ChemicalWeapon));
+		Assert.Equal(kills, StatsManager.Instance.TotalNumKills - 1);
+	}
 }

@@ -32,6 +32,7 @@ public class WeaponTests
 		// back in its pool, no longer in play
 		Assert.False(alien.active);
 		Assert.DoesNotContain(alien, level.GetAllSpawnedEnemies());
+		Assert.DoesNotContain(Object.FindObjectsOfType(typeof(RadarContact)), c => ((RadarContact)c).objectonRadarGO == alien);
 	}
 
 	[Fact]
@@ -187,7 +188,7 @@ public class WeaponTests
 	}
 
 	[Fact]
-	public void TheRedeemerTakesTheCameraAlongAndItsBlastKillsWhatItIsFlownInto()
+	public void TheRedeemerTakesTheCameraAlongAndItsBlastKillsWhatThePlayerFliesItInto()
 	{
 		LevelManager level = Level.StartAndPlay();
 		scrWeaponManager weapons = Level.Weapons;
@@ -215,7 +216,15 @@ public class WeaponTests
 		Engine.ReleaseKey(Level.PadFire);
 		Assert.Equal(rounds, weapons.CurrentWeapon.RoundsLeft);
 
-		Assert.True(Engine.RunUntil(() => !alien.active, 30 * 4));
+		// the player steers it onto the alien
+		MouseNTouchControl guidance = missile.GetComponent<MouseNTouchControl>();
+		Assert.True(guidance.enabled);
+		Assert.True(Engine.RunUntil(() =>
+		{
+			if (missile.gameObject.active)
+				guidance.SetOrientation(Quaternion.LookRotation(alien.transform.position + Vector3.up - missile.transform.position));
+			return !alien.active;
+		}, 30 * 4));
 		Assert.True(Engine.RunUntil(() => !level.m_IsFlyingRedeemer, 30));
 		Assert.Same(rig, gameCamera.parent);
 		Assert.False(missile.gameObject.active);
