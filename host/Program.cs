@@ -9,6 +9,7 @@ using UnityEngine;
 ///   release KEY       let it go
 ///   press KEY         press it for one frame
 ///   tap NAME          press the button on the GameObject NAME, as a tap does
+///   type NAME TEXT    type TEXT into the text field on the GameObject NAME
 ///   quit              quit (also at the end of the input)
 /// The game's log goes to standard output.
 /// </summary>
@@ -51,6 +52,10 @@ public static class Program
 			case "press": Engine.PressKey(Key(arg)); break;
 			case "tap":
 				if (!Scenes.Tap(arg)) Console.WriteLine("host: no button to tap on [" + arg + "]");
+				break;
+			case "type":
+				string[] field = arg.Split((char[])null, 2, StringSplitOptions.RemoveEmptyEntries);
+				if (!Scenes.Type(field[0], field.Length > 1 ? field[1] : "")) Console.WriteLine("host: no text field [" + field[0] + "]");
 				break;
 			case "quit": return false;
 			default: Console.WriteLine("host: unknown command [" + line + "]"); break;

@@ -66,6 +66,16 @@ public static partial class Scenes
 		return control != null && control.Tap();
 	}
 
+	/// <summary>Types the text into the text field on the active GameObject of that name.</summary>
+	public static bool Type(string name, string text)
+	{
+		GameObject go = GameObject.Find(name);
+		UITextField field = go != null ? go.GetComponent<UITextField>() : null;
+		if (field == null || !field.controlIsEnabled) return false;
+		field.Text = text;
+		return true;
+	}
+
 	public static T Add<T>(string name, GameObject parent = null) where T : Component
 	{
 		GameObject go = new GameObject(name);
