@@ -222,7 +222,6 @@ public static partial class Scenes
 		levelManager.m_LevelBehaviour = behaviour;
 		levelManager.m_TimeKeeper = timeKeeper;
 		levelManager.m_Warnings = warnings;
-		levelManager.m_KillsText = killsText;
 		levelManager.m_LivesLeftText = livesLeftText;
 
 		// spawn points out in front of the dropship
@@ -269,8 +268,6 @@ public static partial class Scenes
 		pickups.m_PickupPrefab = PickupPrefab(sfx).GetComponent<UpgradesPickup>();
 		pickups.m_MaxNumPickups = 2;
 		pickups.m_SpawningDelay = 4f;
-		pickups.m_CashValues = new int[] { 100, 250, 500, 1000, 2500 };
-		pickups.m_CashChances = new int[] { 40, 30, 15, 10, 5 };
 		foreach (Vector3 spot in new Vector3[] { new Vector3(12f, 0.5f, 30f), new Vector3(-20f, 0.5f, 28f) })
 		{
 			PickupSpawnPoint point = Add<PickupSpawnPoint>("PickupSpawnPoint", root);

@@ -10,6 +10,9 @@ using UnityEngine;
 ///   press KEY         press it for one frame
 ///   tap NAME          press the button on the GameObject NAME, as a tap does
 ///   type NAME TEXT    type TEXT into the text field on the GameObject NAME
+///   mouse X Y         move the mouse pointer to screen pixel X Y (hold Mouse0 to drag)
+///   touch X Y         put a finger down at X Y, or move it there
+///   lift              lift the finger
 ///   quit              quit (also at the end of the input)
 /// The game's log goes to standard output.
 /// </summary>
@@ -57,10 +60,34 @@ public static class Program
 				string[] field = arg.Split((char[])null, 2, StringSplitOptions.RemoveEmptyEntries);
 				if (!Scenes.Type(field[0], field.Length > 1 ? field[1] : "")) Console.WriteLine("host: no text field [" + field[0] + "]");
 				break;
+			case "mouse":
+				Vector2 at = Point(arg);
+				Engine.SetMousePosition(new Vector3(at.x, at.y, 0f));
+				break;
+			case "touch":
+				Vector2 to = Point(arg);
+				Engine.SetTouches(s_Finger == null
+					? new Touch(0, to, Vector2.zero, TouchPhase.Began)
+					: new Touch(0, to, to - s_Finger.Value, TouchPhase.Moved));
+				s_Finger = to;
+				break;
+			case "lift":
+				if (s_Finger != null) Engine.SetTouches(new Touch(0, s_Finger.Value, Vector2.zero, TouchPhase.Ended));
+				s_Finger = null;
+				break;
 			case "quit": return false;
 			default: Console.WriteLine("host: unknown command [" + line + "]"); break;
 		}
 		return true;
+	}
+
+	// Where the one finger of the touch commands is, while it is down.
+	static Vector2? s_Finger;
+
+	static Vector2 Point(string xy)
+	{
+		string[] parts = xy.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+		return new Vector2(float.Parse(parts[0]), float.Parse(parts[1]));
 	}
 
 	static KeyCode Key(string name)

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /// <summary>
 /// Marks its object as an obstacle on the path-finding grids. The object's tag picks the grid
 /// family (see ObstacleGridComponent.m_FootprintTags). The footprint is a rectangle of m_Size
-/// (x by z, scaled by the object's scale) centred on the object plus m_Offset and turned with it.
+/// (x by z, scaled by the object's scale) centred on the object and turned with it.
 /// Static footprints are rasterized once; dynamic ones (walkers, landed pods and shields) are
 /// re-rasterized whenever they have moved.
 /// </summary>
@@ -13,7 +13,6 @@ public class FootprintComponent : MonoBehaviour
 {
 	public bool m_Dynamic = false;
 	public Vector3 m_Size = new Vector3(1.0f, 0.0f, 1.0f);
-	public Vector3 m_Offset = Vector3.zero;
 
 	// moving less than this since the last rasterize does not make the footprint dirty
 	public float m_MoveTolerance = 0.25f;
@@ -22,12 +21,7 @@ public class FootprintComponent : MonoBehaviour
 	private Vector3 m_RasterizedForward;
 	private bool m_HasBeenRasterized = false;
 
-	public Vector3 Center
-	{
-		get { return transform.position + transform.rotation * m_Offset; }
-	}
-
-	public Vector3 HalfExtents
+	private Vector3 HalfExtents
 	{
 		get
 		{
@@ -41,7 +35,7 @@ public class FootprintComponent : MonoBehaviour
 	/// </summary>
 	public void GetCoveredCells(PathGrid a_Grid, List<int> a_Cells)
 	{
-		a_Grid.GetCellsInRect(Center, HalfExtents, transform.rotation, a_Cells);
+		a_Grid.GetCellsInRect(transform.position, HalfExtents, transform.rotation, a_Cells);
 		m_RasterizedPosition = transform.position;
 		m_RasterizedForward = transform.forward;
 		m_HasBeenRasterized = true;

@@ -20,7 +20,6 @@ public class LevelManager : MonoBehaviour
 	public LevelBehaviour m_LevelBehaviour;
 	public scrTimeKeeper m_TimeKeeper;
 	public Warnings m_Warnings;
-	public KillsText m_KillsText;
 	public LivesLeftText m_LivesLeftText;
 
 	// True from the end of the fade-in until the level ends.
@@ -86,12 +85,6 @@ public class LevelManager : MonoBehaviour
 		m_FadingIn = true;
 		m_IsFlyingRedeemer = false;
 		m_FadeInTimer = m_FadeInTime;
-
-		if(m_TimeKeeper == null)
-			m_TimeKeeper = scrTimeKeeper.Instance;
-
-		if(m_LevelBehaviour == null)
-			m_LevelBehaviour = (LevelBehaviour)FindObjectOfType(typeof(LevelBehaviour));
 	}
 
 	void Start()
@@ -102,12 +95,6 @@ public class LevelManager : MonoBehaviour
 		{
 			AddNewSpawnPoint((SpawnPoint)spawnPoint);
 		}
-
-		if(m_Warnings == null)
-			m_Warnings = (Warnings)FindObjectOfType(typeof(Warnings));
-
-		if(m_LivesLeftText == null)
-			m_LivesLeftText = (LivesLeftText)FindObjectOfType(typeof(LivesLeftText));
 	}
 
 	void Update()
@@ -500,7 +487,6 @@ public class LevelManager : MonoBehaviour
 			ai_UnitLogic unitLogic = sniper.GetComponent<ai_UnitLogic>();
 			if(unitLogic != null)
 			{
-				unitLogic.m_UseRoofGrid = true;
 				unitLogic.m_PathManager = roofPathManager;
 			}
 			SteeringAgentComponent steeringAgent = sniper.GetComponentInChildren<SteeringAgentComponent>();
@@ -689,12 +675,7 @@ public class LevelManager : MonoBehaviour
 			if(a_Type != Util.UnitType.ChemicalWeapon)
 			{
 				m_NumKills++;
-
-				KillsText killsText = m_KillsText;
-				if(killsText == null && LevelAssetHookup.m_AssetHookupScript != null)
-					killsText = LevelAssetHookup.m_AssetHookupScript.m_KillsText;
-				if(killsText != null)
-					killsText.ReportKill(a_Unit);
+				LevelAssetHookup.m_AssetHookupScript.m_KillsText.ReportKill(a_Unit);
 			}
 		}
 
@@ -770,8 +751,7 @@ public class LevelManager : MonoBehaviour
 			if(StatsManager.Instance != null)
 				StatsManager.Instance.IncreaseTotalNumOfSaves(1);
 
-			if(m_LivesLeftText != null)
-				m_LivesLeftText.ReportBreach(a_Human.GetComponent<enemy>());
+			m_LivesLeftText.ReportBreach(a_Human.GetComponent<enemy>());
 		}
 
 		DisableUnit(Util.UnitType.Human, a_Human);
@@ -798,9 +778,7 @@ public class LevelManager : MonoBehaviour
 		if(m_LevelBehaviour != null)
 			m_LevelBehaviour.OnLevelEnd();
 
-		Warnings warnings = (m_Warnings != null) ? m_Warnings : Warnings.Instace;
-		if(warnings != null)
-			warnings.StartEvacuate();
+		m_Warnings.StartEvacuate();
 
 		ReportLevelStats();
 	}

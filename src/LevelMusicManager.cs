@@ -93,12 +93,6 @@ public class LevelMusicManager : MonoBehaviour
 
 	public void PlayAmbientSound(int a_Index)
 	{
-		if (m_AmbientSounds == null || a_Index < 0 || a_Index >= m_AmbientSounds.Length)
-		{
-			Debug.LogWarning("LevelMusicManager: no ambient sound at index " + a_Index);
-			return;
-		}
-
 		Play(m_AmbientSounds[a_Index], TAG_AMBIENT + a_Index);
 	}
 

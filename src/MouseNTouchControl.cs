@@ -15,34 +15,17 @@ public class MouseNTouchControl : MonoBehaviour
 	public float m_Sensitivity = 0.2f;
 	public float m_MinPitch = -80.0f;
 	public float m_MaxPitch = 80.0f;
-	public bool m_InvertPitch = false;
 
 	private float m_Yaw;
 	private float m_Pitch;
 	private bool m_MouseDragging;
 	private Vector3 m_LastMousePosition;
 
-	public float Yaw
-	{
-		get { return m_Yaw; }
-	}
-
-	public float Pitch
-	{
-		get { return m_Pitch; }
-	}
-
 	void Start()
 	{
 		// Starts from the rig's current pose, so enabling the controller does not snap the view.
-		if (m_yawXForm != null)
-		{
-			m_Yaw = m_yawXForm.localEulerAngles.y;
-		}
-		if (m_pitchXForm != null)
-		{
-			m_Pitch = Mathf.Clamp(NormaliseAngle(m_pitchXForm.localEulerAngles.x), m_MinPitch, m_MaxPitch);
-		}
+		m_Yaw = m_yawXForm.localEulerAngles.y;
+		m_Pitch = Mathf.Clamp(NormaliseAngle(m_pitchXForm.localEulerAngles.x), m_MinPitch, m_MaxPitch);
 	}
 
 	void OnDisable()
@@ -80,8 +63,7 @@ public class MouseNTouchControl : MonoBehaviour
 		{
 			m_Yaw = NormaliseAngle(m_Yaw + delta.x * m_Sensitivity);
 			// A positive x rotation looks down, so an upward drag lowers the angle.
-			float pitchChange = delta.y * m_Sensitivity;
-			m_Pitch = Mathf.Clamp(m_Pitch + (m_InvertPitch ? pitchChange : -pitchChange), m_MinPitch, m_MaxPitch);
+			m_Pitch = Mathf.Clamp(m_Pitch - delta.y * m_Sensitivity, m_MinPitch, m_MaxPitch);
 			ApplyOrientation();
 		}
 	}
@@ -93,7 +75,7 @@ public class MouseNTouchControl : MonoBehaviour
 	public void SetOrientation(Quaternion a_Rotation)
 	{
 		Quaternion localRotation = a_Rotation;
-		if (m_yawXForm != null && m_yawXForm.parent != null)
+		if (m_yawXForm.parent != null)
 		{
 			localRotation = Quaternion.Inverse(m_yawXForm.parent.rotation) * a_Rotation;
 		}
@@ -106,14 +88,10 @@ public class MouseNTouchControl : MonoBehaviour
 
 	private void ApplyOrientation()
 	{
-		if (m_yawXForm == null || m_pitchXForm == null || m_yawXForm == m_pitchXForm)
+		if (m_yawXForm == m_pitchXForm)
 		{
 			// A single pivot carries both angles.
-			Transform pivot = (m_yawXForm != null) ? m_yawXForm : m_pitchXForm;
-			if (pivot != null)
-			{
-				pivot.localRotation = Quaternion.Euler(m_Pitch, m_Yaw, 0.0f);
-			}
+			m_yawXForm.localRotation = Quaternion.Euler(m_Pitch, m_Yaw, 0.0f);
 		}
 		else
 		{

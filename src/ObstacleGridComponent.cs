@@ -4,9 +4,7 @@ using System.Collections.Generic;
 /// <summary>
 /// One obstacle grid: keeps the footprints registered with it (through ObstacleGridManager) and
 /// rasterizes them into its path grid, so paths planned on that grid go around them and cover
-/// points can test IsBlocked. With m_PathManager set (or a PathManagerComponent on the same object)
-/// the grid is that manager's grid, the one the units steer on; otherwise the component lays its
-/// own grid centred on itself.
+/// points can test IsBlocked. The grid is m_PathManager's grid, the one the units steer on.
 /// </summary>
 [AddComponentMenu("Game Systems/Path Finding/Obstacle Grid")]
 public class ObstacleGridComponent : MonoBehaviour
@@ -29,11 +27,6 @@ public class ObstacleGridComponent : MonoBehaviour
 
 	public PathManagerComponent m_PathManager;
 
-	// size of the grid used when no path manager is set
-	public int m_NumColumns = 128;
-	public int m_NumRows = 128;
-	public float m_CellSize = 1.0f;
-
 	public PathGrid m_pathGrid;
 
 	private List<FootprintComponent> m_Footprints = new List<FootprintComponent>();
@@ -43,33 +36,11 @@ public class ObstacleGridComponent : MonoBehaviour
 
 	void Awake()
 	{
-		CreateGrid();
-	}
-
-	private void CreateGrid()
-	{
-		if(m_pathGrid != null)
-			return;
-
-		if(m_PathManager == null)
-			m_PathManager = GetComponent<PathManagerComponent>();
-
-		if(m_PathManager != null)
-		{
-			m_pathGrid = m_PathManager.GetPathGrid();
-		}
-		else
-		{
-			Vector3 origin = transform.position - new Vector3(m_NumColumns * m_CellSize * 0.5f, 0.0f, m_NumRows * m_CellSize * 0.5f);
-			m_pathGrid = new PathGrid(origin, m_NumColumns, m_NumRows, m_CellSize);
-		}
+		m_pathGrid = m_PathManager.GetPathGrid();
 	}
 
 	public bool GetSelectedTag(int a_TypeIndex)
 	{
-		if(m_SelectedTags == null || a_TypeIndex < 0 || a_TypeIndex >= m_SelectedTags.Length)
-			return false;
-
 		return m_SelectedTags[a_TypeIndex];
 	}
 
@@ -104,8 +75,6 @@ public class ObstacleGridComponent : MonoBehaviour
 	{
 		if(!a_Force && !m_Dirty)
 			return;
-
-		CreateGrid();
 
 		for(int i = 0; i < m_BlockedCells.Count; i++)
 		{

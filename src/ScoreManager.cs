@@ -27,25 +27,8 @@ public class ScoreManager : MonoBehaviour
 	public SpriteText m_RewardText;
 
 	private bool m_Checked = false;
+	// The score of the level last shown: its kills plus its humans saved.
 	private int m_LevelScore = 0;
-	private ServerStateObject m_Submission = null;
-
-	/// <summary>
-	/// The score of the level last shown: its kills plus its humans saved.
-	/// </summary>
-	public int LevelScore
-	{
-		get { return m_LevelScore; }
-	}
-
-	/// <summary>
-	/// The scores sent to the server for the level last shown; null when they were only kept on the
-	/// device.
-	/// </summary>
-	public ServerStateObject Submission
-	{
-		get { return m_Submission; }
-	}
 
 	void Awake()
 	{
@@ -69,7 +52,7 @@ public class ScoreManager : MonoBehaviour
 	/// <summary>
 	/// Shows the scores of the level just played, once.
 	/// </summary>
-	public void ShowLevelScores()
+	private void ShowLevelScores()
 	{
 		StatsManager statsManager = StatsManager.Instance;
 		if(m_HasShownScores || statsManager == null || statsManager.PreviousLevelName == null || !statsManager.m_AllLevelStats.ContainsKey(statsManager.PreviousLevelName))
@@ -145,7 +128,7 @@ public class ScoreManager : MonoBehaviour
 		if(gameManager.IsNewPlayer)
 			ServerManager.SaveScoresLocally(submissions);
 		else
-			m_Submission = ServerManager.SubmitScoresAsync(submissions);
+			ServerManager.SubmitScoresAsync(submissions);
 	}
 
 	private static void AddScore(Util.PlayerDetails a_Player, ServerManager.LeaderboardId a_Leaderboard, int a_Score, List<ServerManager.LeaderboardId> a_Leaderboards, List<string> a_Scores)
@@ -158,7 +141,7 @@ public class ScoreManager : MonoBehaviour
 	/// <summary>
 	/// Each of the four levels has a high score board of its own.
 	/// </summary>
-	public static ServerManager.LeaderboardId GetHighscoreLeaderboard(string a_LevelName)
+	private static ServerManager.LeaderboardId GetHighscoreLeaderboard(string a_LevelName)
 	{
 		if(a_LevelName.Contains("Level2"))
 			return ServerManager.LeaderboardId.Highscore2;

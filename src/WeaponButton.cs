@@ -31,33 +31,18 @@ public class WeaponButton : MonoBehaviour
 		get { return m_Type; }
 	}
 
-	void Awake()
-	{
-		// Without a label assigned, the text goes to the button's own SpriteText child.
-		if (m_AmmoText == null)
-		{
-			m_AmmoText = GetComponentInChildren<SpriteText>();
-		}
-	}
-
 	//----------
 	// Methods (Public)
 	//----------
 
 	public void DisplayInfinity()
 	{
-		if (m_InfinitySymbol != null)
-		{
-			m_InfinitySymbol.SetActiveRecursively(true);
-		}
+		m_InfinitySymbol.SetActiveRecursively(true);
 	}
 
 	public void HideInfinity()
 	{
-		if (m_InfinitySymbol != null)
-		{
-			m_InfinitySymbol.SetActiveRecursively(false);
-		}
+		m_InfinitySymbol.SetActiveRecursively(false);
 	}
 
 	/// <summary>

@@ -3,19 +3,15 @@ using UnityEngine;
 /// <summary>
 /// One upgrade track of an upgradable object, e.g. the 25mm reload speed. It holds the value of
 /// every upgrade level as text (InGameSupervisor parses them as floats, the shop shows them as
-/// they are) and the PlayerPrefs key under which InGameSupervisor stores the player's level.
+/// they are). InGameSupervisor keeps the player's level itself, under the key it passes to Init.
 /// </summary>
 public class WeaponUpgradeState : MonoBehaviour
 {
 	// Level values, lowest level first. The last entry is the maximum level.
 	public string[] states;
 
-	// The SecurePlayerPrefs key holding the current level of this upgrade.
-	public string m_PlayerPrefsKey;
-
 	public void Init(string a_PlayerPrefsKey, string[] a_Values)
 	{
-		m_PlayerPrefsKey = a_PlayerPrefsKey;
 		states = a_Values;
 	}
 

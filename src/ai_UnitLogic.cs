@@ -13,11 +13,10 @@ public class ai_UnitLogic : MonoBehaviour
 	public Renderer m_Renderer;
 
 	/// <summary>
-	/// Grid the unit's paths are planned on. Left empty, the level's ground grid is used (the roof
-	/// grid when m_UseRoofGrid is set, as for snipers).
+	/// Grid the unit's paths are planned on. Left empty, the level's ground grid is used (the
+	/// LevelManager gives snipers the roof grid).
 	/// </summary>
 	public PathManagerComponent m_PathManager;
-	public bool m_UseRoofGrid = false;
 
 	protected ai_BehaviourCollection m_Behaviour;
 	protected SteeringAgentComponent m_SteeringAgent;
@@ -65,12 +64,9 @@ public class ai_UnitLogic : MonoBehaviour
 
 		if(m_SteeringAgent != null)
 		{
-			if(m_PathManager == null && LevelAssetHookup.m_AssetHookupScript != null)
-			{
-				m_PathManager = m_UseRoofGrid ? LevelAssetHookup.m_AssetHookupScript.m_RoofPathManager : LevelAssetHookup.m_AssetHookupScript.m_GroundPathManager;
-			}
-			if(m_PathManager != null)
-				m_SteeringAgent.m_pathManager = m_PathManager;
+			if(m_PathManager == null)
+				m_PathManager = LevelAssetHookup.m_AssetHookupScript.m_GroundPathManager;
+			m_SteeringAgent.m_pathManager = m_PathManager;
 		}
 
 		m_Initialised = true;
@@ -147,13 +143,6 @@ public class ai_UnitLogic : MonoBehaviour
 	/// </summary>
 	public bool IsPositionBlocked(Vector3 a_Position)
 	{
-		PathManagerComponent pathManager = m_PathManager;
-		if(pathManager == null && m_SteeringAgent != null)
-			pathManager = m_SteeringAgent.m_pathManager;
-
-		if(pathManager == null)
-			return false;
-
-		return pathManager.IsBlocked(a_Position);
+		return m_PathManager.IsBlocked(a_Position);
 	}
 }

@@ -13,21 +13,12 @@ public class ammoScript : MonoBehaviour
 	// Optional label showing the ammo left of the selected weapon.
 	public SpriteText m_AmmoText;
 
-	private Weapon m_SelectedWeapon;
-
-	public Weapon SelectedWeapon
-	{
-		get { return m_SelectedWeapon; }
-	}
-
 	/// <summary>
-	/// Makes the given weapon the one this ammo display tracks, and refreshes the label.
+	/// Shows the given weapon's ammo on the label, when there is one.
 	/// </summary>
 	public void Select(Weapon a_Weapon)
 	{
-		m_SelectedWeapon = a_Weapon;
-
-		if (m_AmmoText != null && a_Weapon != null)
+		if (m_AmmoText != null)
 		{
 			m_AmmoText.Text = a_Weapon.weaponStatus;
 		}

@@ -24,12 +24,6 @@ public class enemy : MonoBehaviour
 	// Added to the unit's position for its HUD icon (e.g. to float it over the head).
 	public Vector3 HudIconOffset = Vector3.zero;
 
-	/// <summary>
-	/// Radar blip for this unit; -1 picks it from the unit type. Blip 1 is the threat blip that
-	/// sets off the radar's proximity warning.
-	/// </summary>
-	public int m_RadarBlipIndex = -1;
-
 	// The player's own dropship is never put on the radar.
 	public bool m_ShowOnRadar = true;
 
@@ -111,10 +105,6 @@ public class enemy : MonoBehaviour
 		{
 			LevelManager.m_LevelManager.OnUnitKilled(m_UnitType, gameObject, owner, weaponType);
 		}
-		else if(m_UnitType != Util.UnitType.Walker)
-		{
-			gameObject.SetActiveRecursively(false);
-		}
 	}
 
 	protected void PlayDeathFX()
@@ -163,14 +153,11 @@ public class enemy : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Blip by unit: 0 humans, 1 units that end the game at the dropship (zombies, crawlers),
-	/// 2 aliens and snipers, 3 drones and teleporters, 4 walkers, 5 anything else.
+	/// Blip by unit: 0 humans, 1 units that end the game at the dropship (zombies, crawlers; their
+	/// HUD icons pulse), 2 aliens and snipers, 3 drones and teleporters, 4 walkers, 5 anything else.
 	/// </summary>
-	public int GetRadarBlipIndex()
+	private int GetRadarBlipIndex()
 	{
-		if(m_RadarBlipIndex >= 0)
-			return m_RadarBlipIndex;
-
 		switch(m_UnitType)
 		{
 			case Util.UnitType.Human:

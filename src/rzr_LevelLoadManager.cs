@@ -65,14 +65,6 @@ public class rzr_LevelLoadManager : MonoBehaviour
 		get { return m_ShowingLoadingGUI; }
 	}
 
-	/// <summary>
-	/// The scene asked for by the last LoadLevel call.
-	/// </summary>
-	public string LevelToLoad
-	{
-		get { return m_LevelToLoad; }
-	}
-
 	void Awake()
 	{
 		// A second manager removes itself, so the first one stays the only instance.
@@ -88,15 +80,6 @@ public class rzr_LevelLoadManager : MonoBehaviour
 		if (m_LoadingGUI != null && !m_ShowingLoadingGUI)
 		{
 			m_LoadingGUI.SetActiveRecursively(false);
-		}
-	}
-
-	void Start()
-	{
-		// The overlay may be assigned after Awake; it shows only while a load asks for it.
-		if (m_LoadingGUI != null)
-		{
-			m_LoadingGUI.SetActiveRecursively(m_ShowingLoadingGUI);
 		}
 	}
 
@@ -138,8 +121,7 @@ public class rzr_LevelLoadManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Hides the loading overlay. The scene that calls this has loaded, so no load is under way
-	/// any more.
+	/// Hides the loading overlay.
 	/// </summary>
 	public void DisableLoadingGUI()
 	{
@@ -147,11 +129,6 @@ public class rzr_LevelLoadManager : MonoBehaviour
 		if (m_LoadingGUI != null)
 		{
 			m_LoadingGUI.SetActiveRecursively(false);
-		}
-
-		if (m_Stage == LoadStage.LoadingRequestedLevel)
-		{
-			m_Stage = LoadStage.None;
 		}
 	}
 

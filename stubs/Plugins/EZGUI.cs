@@ -32,7 +32,6 @@ public class SpriteRoot : MonoBehaviour
 {
 	public Camera renderCamera;
 	public float width = 1f;
-	public float height = 1f;
 	protected Color m_Color = Color.white;
 	protected bool m_Hidden;
 
@@ -87,7 +86,6 @@ public class SpriteRoot : MonoBehaviour
 	public void SetSize(float w, float h)
 	{
 		width = w;
-		height = h;
 	}
 }
 

@@ -172,12 +172,6 @@ public class GooglePlayBinding
 		s_SignedInPlayer = null;
 	}
 
-	/// <summary>Stand-in for tests: the scores a leaderboard holds, in rank order (each from its JSON).</summary>
-	public static void StandInSetScores(string leaderboardId, List<LeaderboardScore> scores)
-	{
-		s_Scores[leaderboardId] = new List<LeaderboardScore>(scores);
-	}
-
 	/// <summary>Stand-in for tests: adds one score; ranks and display strings are recomputed from the raw scores.</summary>
 	public static void StandInAddScore(string leaderboardId, string playerId, string displayName, long rawScore)
 	{

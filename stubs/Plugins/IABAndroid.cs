@@ -19,7 +19,6 @@ public class IABAndroidManager
 	}
 
 	internal static void RaiseSucceeded(string productId) { Raise(purchaseSucceededEvent, productId); }
-	internal static void RaiseCancelled(string productId) { Raise(purchaseCancelledEvent, productId); }
 }
 
 public class IABAndroid
@@ -45,13 +44,6 @@ public class IABAndroid
 	{
 		PurchaseRequests.Remove(productId);
 		IABAndroidManager.RaiseSucceeded(productId);
-	}
-
-	/// <summary>Stand-in for tests: the user backs out of the store (raises purchaseCancelledEvent).</summary>
-	public static void StandInCancelPurchase(string productId)
-	{
-		PurchaseRequests.Remove(productId);
-		IABAndroidManager.RaiseCancelled(productId);
 	}
 
 	/// <summary>Opens the store's purchase flow; nothing is bought by the request itself.</summary>

@@ -51,16 +51,6 @@ public class MogaInput
 		s_KeyChangeFrame[mogaKey] = NextPolledFrame;
 	}
 
-	/// <summary>Stand-in for tests: as StandInSetKeycode, for the MOGA key a Unity key code is registered to.</summary>
-	public static void StandInSetKey(KeyCode key, int value)
-	{
-		int mogaKey;
-		if (s_KeyMap.TryGetValue(key, out mogaKey))
-		{
-			StandInSetKeycode(mogaKey, value);
-		}
-	}
-
 	/// <summary>Stand-in for tests: the controller reports a new value (-1..1) for a MOGA axis; the old value becomes the previous one.</summary>
 	public static void StandInSetAxis(int mogaAxis, float value)
 	{

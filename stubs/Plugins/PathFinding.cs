@@ -1,5 +1,5 @@
 // Stands in for the third-party grid path-finding plug-in (SimplePath-style) that the game's
-// units and LevelAssetHookup use: PathManagerComponent (owns a grid and answers path requests),
+// units and LevelAssetHookup use: PathManagerComponent (owns the grid),
 // SteeringAgentComponent (moves its unit along a path and reports arrival) and PathGrid (the grid
 // of cells behind ObstacleGridComponent.m_pathGrid). A small working replacement written from
 // the callers: an A* search over a grid of cells whose blocked cells come from rasterized
@@ -37,12 +37,6 @@ public class PathGrid
 		m_BlockedCount = new int[m_NumColumns * m_NumRows];
 	}
 
-	public Vector3 Origin { get { return m_Origin; } }
-	public int NumColumns { get { return m_NumColumns; } }
-	public int NumRows { get { return m_NumRows; } }
-	public float CellSize { get { return m_CellSize; } }
-	public int NumCells { get { return m_BlockedCount.Length; } }
-
 	public int GetColumn(Vector3 a_Position)
 	{
 		return Mathf.FloorToInt((a_Position.x - m_Origin.x) / m_CellSize);
@@ -56,11 +50,6 @@ public class PathGrid
 	public bool IsInBounds(int a_Column, int a_Row)
 	{
 		return a_Column >= 0 && a_Column < m_NumColumns && a_Row >= 0 && a_Row < m_NumRows;
-	}
-
-	public bool IsInBounds(Vector3 a_Position)
-	{
-		return IsInBounds(GetColumn(a_Position), GetRow(a_Position));
 	}
 
 	/// <summary>
@@ -449,14 +438,6 @@ public class PathManagerComponent : MonoBehaviour
 		return m_pathGrid;
 	}
 
-	/// <summary>
-	/// Way points from a_Start toward a_Goal around blocked cells (see PathGrid.FindPath).
-	/// </summary>
-	public List<Vector3> RequestPath(Vector3 a_Start, Vector3 a_Goal)
-	{
-		return GetPathGrid().FindPath(a_Start, a_Goal);
-	}
-
 	public bool IsBlocked(Vector3 a_Position)
 	{
 		return GetPathGrid().IsBlocked(a_Position);
@@ -501,8 +482,6 @@ public class SteeringAgentComponent : MonoBehaviour
 	private List<SteeringRequestCallback> m_SuccessCallbacks = new List<SteeringRequestCallback>();
 
 	private bool m_Steering = false;
-	private bool m_MovementAllowed = true;
-	private bool m_HasArrived = false;
 	private Vector3 m_Goal;
 	private Transform m_GoalTransform = null;
 	private Vector3 m_PathPlannedFor;
@@ -530,17 +509,11 @@ public class SteeringAgentComponent : MonoBehaviour
 	{
 		// A pooled unit comes back without its old orders.
 		m_Steering = false;
-		m_HasArrived = false;
 		m_GoalTransform = null;
 		m_Path = null;
 		m_ArbitraryAnim = string.Empty;
 		m_ArbitraryStopsMovement = false;
-		m_MovementAllowed = true;
 	}
-
-	public bool IsSteering { get { return m_Steering; } }
-	public bool HasArrived { get { return m_HasArrived; } }
-	public Vector3 Goal { get { return m_Goal; } }
 
 	public void AddToSteeringSuccessCallbacks(SteeringRequestCallback a_Callback)
 	{
@@ -550,23 +523,12 @@ public class SteeringAgentComponent : MonoBehaviour
 		}
 	}
 
-	public void RemoveFromSteeringSuccessCallbacks(SteeringRequestCallback a_Callback)
-	{
-		m_SuccessCallbacks.Remove(a_Callback);
-	}
-
 	/// <summary>
-	/// Lets the agent move again after an animation or a stop held it in place.
+	/// Lets the agent move again after an animation held it in place.
 	/// </summary>
 	public void AllowMovement()
 	{
-		m_MovementAllowed = true;
 		m_ArbitraryStopsMovement = false;
-	}
-
-	public void StopMovement()
-	{
-		m_MovementAllowed = false;
 	}
 
 	public void SteerToPosition(Vector3 a_Goal)
@@ -641,7 +603,6 @@ public class SteeringAgentComponent : MonoBehaviour
 	{
 		m_Goal = a_Goal;
 		m_Steering = true;
-		m_HasArrived = false;
 		PlanPath();
 	}
 
@@ -730,7 +691,7 @@ public class SteeringAgentComponent : MonoBehaviour
 			return;
 		}
 
-		if (!m_MovementAllowed || (m_ArbitraryStopsMovement && IsPlayingArbitraryAnimation()) || deltaTime <= 0.0f)
+		if ((m_ArbitraryStopsMovement && IsPlayingArbitraryAnimation()) || deltaTime <= 0.0f)
 		{
 			return;
 		}
@@ -828,7 +789,6 @@ public class SteeringAgentComponent : MonoBehaviour
 	private void Arrive()
 	{
 		m_Steering = false;
-		m_HasArrived = true;
 		m_GoalTransform = null;
 		m_Path = null;
 

@@ -3,15 +3,8 @@
 // ever bought through StoreKit.
 public class StoreKitProduct
 {
-	public string productIdentifier;
-	public string title;
-	public string price;
 }
 
 public class StoreKitTransaction
 {
-	public string productIdentifier;
-	public string transactionIdentifier;
-	public string base64EncodedTransactionReceipt;
-	public int quantity;
 }

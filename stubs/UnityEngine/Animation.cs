@@ -11,7 +11,6 @@ namespace UnityEngine
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
 	public enum AnimationPlayMode { Stop = 0, Queue = 1, Mix = 2 }
-	public enum AnimationBlendMode { Blend = 0, Additive = 1 }
 
 	// Game time gone by since the last look. The clock may step back inside FixedUpdate (fixed time runs
 	// behind frame time); that is no time gone by. A frame count going back means the engine was reset.
@@ -33,14 +32,12 @@ namespace UnityEngine
 	public class AnimationClip : Object
 	{
 		public WrapMode wrapMode;
-		public float frameRate = 60f;
 		// Length in seconds of the clip asset (read-only in Unity; the host sets it when it builds the asset).
 		public float length { get; set; }
 	}
 
 	public sealed class AnimationState
 	{
-		readonly Animation m_Owner;
 		internal bool m_Enabled;
 		internal float m_Time;
 		internal float m_FadeOutAt = -1f;   // Time.time at which a cross-faded-out state stops
@@ -48,23 +45,16 @@ namespace UnityEngine
 
 		internal AnimationState(Animation owner, AnimationClip clip, string name)
 		{
-			m_Owner = owner; this.clip = clip; this.name = name;
+			this.clip = clip; this.name = name;
 			m_WrapMode = clip.wrapMode != WrapMode.Default ? clip.wrapMode : owner.wrapMode;
 		}
 
 		public AnimationClip clip { get; private set; }
 		public string name { get; set; }
 		public float speed = 1f;
-		public float weight = 1f;
 		public int layer;
-		public AnimationBlendMode blendMode = AnimationBlendMode.Blend;
 		public float length { get { return clip.length; } }
 		public WrapMode wrapMode { get { return m_WrapMode; } set { m_WrapMode = value; } }
-		public bool enabled { get { m_Owner.Advance(); return m_Enabled; } set { m_Owner.Advance(); m_Enabled = value; if (value) m_FadeOutAt = -1f; } }
-		public float time { get { m_Owner.Advance(); return m_Time; } set { m_Owner.Advance(); m_Time = value; } }
-		public float normalizedTime { get { float l = length; return l > 0f ? time / l : 0f; } set { time = value * length; } }
-		public void AddMixingTransform(Transform mix) { }
-		public void AddMixingTransform(Transform mix, bool recursive) { }
 
 		internal bool Loops { get { return m_WrapMode == WrapMode.Loop || m_WrapMode == WrapMode.PingPong || m_WrapMode == WrapMode.ClampForever; } }
 
@@ -87,7 +77,6 @@ namespace UnityEngine
 	{
 		public AnimationClip clip;
 		public bool playAutomatically = true;
-		public bool animatePhysics;
 		public WrapMode wrapMode = WrapMode.Default;
 		// The clips of the component (its serialized "Animations" list).
 		List<AnimationClip> m_Clips = new List<AnimationClip>();
@@ -136,7 +125,6 @@ namespace UnityEngine
 			get { foreach (AnimationState s in States) if (s.name == name) return s; return null; }
 		}
 		public IEnumerator GetEnumerator() { Advance(); return new List<AnimationState>(States).GetEnumerator(); }
-		public int GetClipCount() { return m_Clips.Count; }
 		public AnimationClip GetClip(string name) { AnimationState s = this[name]; return s != null ? s.clip : null; }
 
 		public void AddClip(AnimationClip clip, string newName)
@@ -181,7 +169,6 @@ namespace UnityEngine
 			m_Queue.Clear();
 			if (!state.m_Enabled) { state.m_Enabled = true; state.m_Time = state.speed < 0f ? state.length : 0f; }
 			state.m_FadeOutAt = -1f;
-			state.weight = 1f;
 			return true;
 		}
 		// Deprecated Unity 3 form.
@@ -223,7 +210,6 @@ namespace UnityEngine
 			state.m_FadeOutAt = -1f;
 		}
 
-		public AnimationState PlayQueued(string animation) { return PlayQueued(animation, QueueMode.CompleteOthers); }
 		public AnimationState PlayQueued(string animation, QueueMode queue)
 		{
 			Advance();
@@ -234,21 +220,6 @@ namespace UnityEngine
 			return state;
 		}
 
-		public void Blend(string animation) { Blend(animation, 1f, 0.3f); }
-		public void Blend(string animation, float targetWeight) { Blend(animation, targetWeight, 0.3f); }
-		public void Blend(string animation, float targetWeight, float fadeLength)
-		{
-			Advance();
-			AnimationState state = this[animation];
-			if (state == null) return;
-			if (!state.m_Enabled) { state.m_Enabled = true; state.m_Time = 0f; }
-			state.weight = targetWeight;
-		}
-
 		public void Stop() { Advance(); foreach (AnimationState s in States) s.Finish(); m_Queue.Clear(); }
-		public void Stop(string name) { Advance(); AnimationState s = this[name]; if (s != null) s.Finish(); }
-		public void Rewind() { Advance(); foreach (AnimationState s in States) s.m_Time = 0f; }
-		public void Rewind(string name) { Advance(); AnimationState s = this[name]; if (s != null) s.m_Time = 0f; }
-		public void Sample() { }
 	}
 }

@@ -26,7 +26,6 @@ namespace UnityEngine
 
 	public static class Application
 	{
-		internal static int s_LoadedLevel = -1;
 		internal static string s_LoadedLevelName = "";
 		internal static bool s_IsLoadingLevel;
 
@@ -55,44 +54,30 @@ namespace UnityEngine
 
 		// ---- levels ----
 
-		public static int loadedLevel { get { return s_LoadedLevel; } }
 		public static string loadedLevelName { get { return s_LoadedLevelName; } }
-		public static bool isLoadingLevel { get { return s_IsLoadingLevel; } }
-		public static int levelCount { get { return Engine.Levels.Count; } }
 
-		public static void LoadLevel(string name) { Load(name, false, null); }
-		public static void LoadLevel(int index) { Load(LevelName(index), false, null); }
-		public static void LoadLevelAdditive(string name) { Load(name, true, null); }
-
-		public static AsyncOperation LoadLevelAsync(string name)
-		{
-			AsyncOperation op = new AsyncOperation();
-			Load(name, false, op);
-			return op;
-		}
-
-		public static AsyncOperation LoadLevelAsync(int index) { return LoadLevelAsync(LevelName(index)); }
+		public static void LoadLevel(string name) { Load(name, false); }
+		public static void LoadLevel(int index) { Load(LevelName(index), false); }
+		public static void LoadLevelAdditive(string name) { Load(name, true); }
 
 		static string LevelName(int index)
 		{
 			return index >= 0 && index < Engine.Levels.Count ? Engine.Levels[index] : null;
 		}
 
-		static void Load(string name, bool additive, AsyncOperation op)
+		static void Load(string name, bool additive)
 		{
 			int index = name == null ? -1 : Engine.Levels.IndexOf(name);
 			if (name == null || (index < 0 && Engine.Levels.Count > 0))
 			{
 				Debug.LogError("Level '" + name + "' (-1) couldn't be loaded because it has not been added to the build settings.");
-				if (op != null) op.m_IsDone = true;
 				return;
 			}
-			Engine.RequestLoad(name, index, additive, op);
+			Engine.RequestLoad(name, index, additive);
 		}
 
 		internal static void Reset()
 		{
-			s_LoadedLevel = -1;
 			s_LoadedLevelName = "";
 			s_IsLoadingLevel = false;
 			OpenedURLs.Clear();

@@ -18,11 +18,8 @@ namespace UnityEngine
 		public static void LogError(object message, Object context) { Write(LogType.Error, message, context); }
 		public static void LogException(Exception exception) { Write(LogType.Exception, exception, null); }
 
-		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
 
 		static void Write(LogType type, object message, Object context)

@@ -16,7 +16,7 @@ namespace UnityEngine
 		// Length of one simulated frame in seconds (unscaled).
 		public static float FrameStep = 1f / 30f;
 
-		// Names of the levels in build order (Application.LoadLevel(int), levelCount). Empty: any name loads.
+		// Names of the levels in build order (Application.LoadLevel(int)). Empty: any name loads.
 		public static List<string> Levels = new List<string>();
 
 		// Builds the objects of a level by name. Called by Application.LoadLevel after every object not kept
@@ -166,9 +166,6 @@ namespace UnityEngine
 		// Loads a level now (outside a frame) or at the end of the current frame, like Application.LoadLevel.
 		public static void LoadLevel(string name) { Application.LoadLevel(name); }
 
-		// Sends OnApplicationPause(paused) to every active script.
-		public static void Pause(bool paused) { Broadcast("OnApplicationPause", paused, true); }
-
 		// The application closes: OnApplicationQuit to every active script, PlayerPrefs saved.
 		public static void Quit()
 		{
@@ -183,9 +180,6 @@ namespace UnityEngine
 		public static void HoldKey(KeyCode key) { Input.SetKey(key, true, false); }
 		public static void ReleaseKey(KeyCode key) { Input.SetKey(key, false, false); }
 		public static void PressKey(KeyCode key) { Input.SetKey(key, true, true); }
-		public static void HoldMouseButton(int button) { Input.SetKey(KeyCode.Mouse0 + button, true, false); }
-		public static void ReleaseMouseButton(int button) { Input.SetKey(KeyCode.Mouse0 + button, false, false); }
-		public static void ClickMouseButton(int button) { Input.SetKey(KeyCode.Mouse0 + button, true, true); }
 		public static void SetMousePosition(Vector3 position) { Input.s_MousePosition = position; }
 		public static void SetTouches(params Touch[] touches) { Input.s_PendingTouches = touches ?? new Touch[0]; }
 
@@ -618,13 +612,13 @@ namespace UnityEngine
 
 		// ---- level loading ----
 
-		sealed class PendingLoad { public string name; public int index; public bool additive; public AsyncOperation op; }
+		sealed class PendingLoad { public string name; public int index; public bool additive; }
 		static PendingLoad s_PendingLoad;
 		static int s_LevelLoads;
 
-		internal static void RequestLoad(string name, int index, bool additive, AsyncOperation op)
+		internal static void RequestLoad(string name, int index, bool additive)
 		{
-			PendingLoad load = new PendingLoad { name = name, index = index, additive = additive, op = op };
+			PendingLoad load = new PendingLoad { name = name, index = index, additive = additive };
 			// inside a frame (or a load) it happens at the end of the frame, as in Unity
 			if (s_InFrame || Application.s_IsLoadingLevel) s_PendingLoad = load;
 			else DoLoadLevel(load);
@@ -646,7 +640,6 @@ namespace UnityEngine
 					s_GameObjects.RemoveAll(g => g.m_Destroyed);
 					s_Components.RemoveAll(c => c.m_Destroyed);
 					s_DestroyQueue.RemoveAll(p => p.obj.m_Destroyed);
-					Application.s_LoadedLevel = load.index;
 					Application.s_LoadedLevelName = load.name;
 					Time.s_LevelLoadTime = Time.s_Time;
 				}
@@ -658,7 +651,6 @@ namespace UnityEngine
 			{
 				Application.s_IsLoadingLevel = false;
 			}
-			if (load.op != null) load.op.m_IsDone = true;
 		}
 
 		// ---- coroutines ----

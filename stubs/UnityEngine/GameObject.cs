@@ -114,9 +114,8 @@ namespace UnityEngine
 			if (componentType == typeof(Transform)) return m_Transform;
 			foreach (object attr in componentType.GetCustomAttributes(typeof(RequireComponent), true))
 			{
-				RequireComponent rc = (RequireComponent)attr;
-				foreach (Type req in new Type[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-					if (req != null && GetComponent(req) == null) AddComponent(req);
+				Type req = ((RequireComponent)attr).m_Type0;
+				if (req != null && GetComponent(req) == null) AddComponent(req);
 			}
 			Component c = (Component)Engine.CreateInstance(componentType);
 			Engine.BeginBatch();
@@ -223,8 +222,6 @@ namespace UnityEngine
 
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
-		public Animation animation { get { return GetComponent<Animation>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }

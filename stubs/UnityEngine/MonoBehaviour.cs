@@ -52,11 +52,10 @@ namespace UnityEngine
 	{
 	}
 
-	// A background load (LoadLevelAsync, UnloadUnusedAssets); coroutines yielding it wait for isDone.
+	// A background load (UnloadUnusedAssets); coroutines yielding it wait for isDone.
 	public class AsyncOperation : YieldInstruction
 	{
 		internal bool m_IsDone;
 		public bool isDone { get { return m_IsDone; } }
-		public float progress { get { return m_IsDone ? 1f : 0f; } }
 	}
 }

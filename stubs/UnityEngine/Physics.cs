@@ -1,5 +1,5 @@
 // Stand-in for the engine's physics (UnityEngine.Physics, Collider family, Rigidbody, RaycastHit,
-// Collision, ContactPoint): a plain simulation. Colliders are axis-aligned boxes (spheres for raycasts and
+// Collision): a plain simulation. Colliders are axis-aligned boxes (spheres for raycasts and
 // overlap tests of SphereColliders) taken from the transform; rigidbodies move each fixed step by velocity,
 // forces and gravity, are pushed out of solid colliders they hit, and both sides get OnCollision*/OnTrigger*.
 using System;
@@ -169,12 +169,6 @@ namespace UnityEngine
 		}
 	}
 
-	// A mesh collider is treated as the unit box of its transform.
-	public class MeshCollider : Collider
-	{
-		public bool convex { get; set; }
-	}
-
 	public class Rigidbody : Component
 	{
 		// below these speeds for kSleepSteps fixed steps a body falls asleep, as Unity's bodies do
@@ -220,8 +214,6 @@ namespace UnityEngine
 			else m_AngularVelocity += mode == ForceMode.Impulse ? torque / m : torque;
 		}
 
-		public void AddForceAtPosition(Vector3 force, Vector3 position) { AddForceAtPosition(force, position, ForceMode.Force); }
-
 		public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode)
 		{
 			AddForce(force, mode);
@@ -229,7 +221,6 @@ namespace UnityEngine
 		}
 
 		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius) { AddExplosionForce(explosionForce, explosionPosition, explosionRadius, 0f, ForceMode.Force); }
-		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier) { AddExplosionForce(explosionForce, explosionPosition, explosionRadius, upwardsModifier, ForceMode.Force); }
 
 		// force falls off linearly with distance; the upwards modifier lowers the apparent explosion centre
 		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier, ForceMode mode)
@@ -310,28 +301,12 @@ namespace UnityEngine
 		public Rigidbody rigidbody { get { return (object)m_Collider != null ? m_Collider.attachedRigidbody : null; } }
 	}
 
-	public struct ContactPoint
-	{
-		internal Collider m_This, m_Other;
-		public Vector3 point { get; internal set; }
-		public Vector3 normal { get; internal set; }
-		public Collider thisCollider { get { return m_This; } }
-		public Collider otherCollider { get { return m_Other; } }
-	}
-
 	// What one side of a collision learns about the other side.
 	public class Collision
 	{
 		internal Collider m_Other;
-		internal ContactPoint[] m_Contacts;
-		internal Vector3 m_RelativeVelocity;
 
-		public Collider collider { get { return m_Other; } }
 		public GameObject gameObject { get { return (object)m_Other != null ? m_Other.gameObject : null; } }
-		public Transform transform { get { return (object)m_Other != null ? m_Other.transform : null; } }
-		public Rigidbody rigidbody { get { return (object)m_Other != null ? m_Other.attachedRigidbody : null; } }
-		public ContactPoint[] contacts { get { return m_Contacts; } }
-		public Vector3 relativeVelocity { get { return m_RelativeVelocity; } }
 	}
 
 	public static class Physics
@@ -555,20 +530,7 @@ namespace UnityEngine
 		{
 			if (self.m_Destroyed || other.m_Destroyed) return;
 			object arg = other;
-			if (message.StartsWith("OnCollision"))
-			{
-				Rigidbody rs = self.attachedRigidbody, ro = other.attachedRigidbody;
-				Vector3 vs = (object)rs != null ? rs.velocity : Vector3.zero, vo = (object)ro != null ? ro.velocity : Vector3.zero;
-				Vector3 smin, smax, omin, omax;
-				self.GetBox(out smin, out smax);
-				other.GetBox(out omin, out omax);
-				Vector3 lo = Vector3.Max(smin, omin), hi = Vector3.Min(smax, omax);
-				Vector3 sc = (smin + smax) * 0.5f, oc = (omin + omax) * 0.5f;
-				ContactPoint cp = new ContactPoint { m_This = self, m_Other = other };
-				cp.point = (lo + hi) * 0.5f;
-				cp.normal = (sc - oc).normalized;
-				arg = new Collision { m_Other = other, m_Contacts = new ContactPoint[] { cp }, m_RelativeVelocity = vs - vo };
-			}
+			if (message.StartsWith("OnCollision")) arg = new Collision { m_Other = other };
 			GameObject target = self.gameObject;
 			target.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
 			Rigidbody body = self.attachedRigidbody;

@@ -1,26 +1,20 @@
 // Stand-in for the rendering side of the Unity 4 engine: Camera (with real projection math from its
-// transform and the Screen size), Renderer family, Material/Shader/Texture, Light, QualitySettings,
+// transform and the Screen size), Renderer family, Material/Shader/Texture, QualitySettings,
 // StaticBatchingUtility, SystemInfo, iPhoneSettings and Gizmos. Values are held; nothing is drawn.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
-
 	public class Camera : Behaviour
 	{
 		static readonly List<Camera> s_Cameras = new List<Camera>();
 
 		public float fieldOfView = 60f;
 		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000f;
 		public bool orthographic;
 		public float orthographicSize = 5f;
-		public float depth;
 		public int cullingMask = -1;
-		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-		public Color backgroundColor = new Color(0.192156866f, 0.3019608f, 0.4745098f, 0.0196078438f);
 		Rect m_Rect = new Rect(0f, 0f, 1f, 1f);
 		float m_Aspect = -1f;
 
@@ -43,14 +37,11 @@ namespace UnityEngine
 			get { float w = Screen.width, h = Screen.height; return new Rect(m_Rect.x * w, m_Rect.y * h, m_Rect.width * w, m_Rect.height * h); }
 			set { float w = Screen.width, h = Screen.height; rect = new Rect(value.x / w, value.y / h, value.width / w, value.height / h); }
 		}
-		public float pixelWidth { get { return pixelRect.width; } }
-		public float pixelHeight { get { return pixelRect.height; } }
 		public float aspect
 		{
 			get { if (m_Aspect > 0f) return m_Aspect; Rect p = pixelRect; return p.height > 0f ? p.width / p.height : 1f; }
 			set { m_Aspect = value; }
 		}
-		public void ResetAspect() { m_Aspect = -1f; }
 
 		// The enabled cameras of active scene objects (not prefabs), in the order they were created.
 		public static Camera[] allCameras
@@ -109,15 +100,11 @@ namespace UnityEngine
 			Vector3 dir = orthographic ? transform.rotation * Vector3.forward : origin - transform.position;
 			return new Ray(origin, dir);
 		}
-		public Ray ScreenPointToRay(Vector3 position) { return ViewportPointToRay(ScreenToViewportPoint(position)); }
 	}
 
 	public class Renderer : Component
 	{
 		public bool enabled = true;
-		public bool castShadows = true;
-		public bool receiveShadows = true;
-		public int lightmapIndex = -1;
 		// Whether some camera sees it; nothing is drawn here, so it is a plain value the host may set.
 		public bool isVisible;
 		[NonSerialized] bool m_StaticBatched;
@@ -156,23 +143,17 @@ namespace UnityEngine
 	}
 
 	public class MeshRenderer : Renderer { }
-	public class SkinnedMeshRenderer : Renderer { }
 
 	public class LineRenderer : Renderer
 	{
-		public bool useWorldSpace = true;
 		Vector3[] m_Positions = new Vector3[0];
-		public float startWidth = 1f, endWidth = 1f;
 		public Color startColor = Color.white, endColor = Color.white;
-		public int positionCount { get { return m_Positions.Length; } }
 		public void SetVertexCount(int count) { Array.Resize(ref m_Positions, Math.Max(0, count)); }
 		public void SetPosition(int index, Vector3 position)
 		{
 			if (index < 0 || index >= m_Positions.Length) { Debug.LogError("LineRenderer.SetPosition index out of bounds!"); return; }
 			m_Positions[index] = position;
 		}
-		public Vector3 GetPosition(int index) { return m_Positions[index]; }
-		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
 		public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
 	}
 
@@ -205,7 +186,6 @@ namespace UnityEngine
 			return name != null && s_Shaders.TryGetValue(name, out s) ? s : null;
 		}
 		public int renderQueue { get { return name.StartsWith("Transparent") || name.StartsWith("Particles") || name.StartsWith("Mobile/Particles") ? 3000 : 2000; } }
-		public bool isSupported { get { return true; } }
 	}
 
 	public class Material : Object
@@ -213,10 +193,8 @@ namespace UnityEngine
 		Shader m_Shader;
 		int m_RenderQueue = -1;
 		Dictionary<string, Color> m_Colors = new Dictionary<string, Color>();
-		Dictionary<string, float> m_Floats = new Dictionary<string, float>();
 		Dictionary<string, Texture> m_Textures = new Dictionary<string, Texture>();
 		Dictionary<string, Vector2> m_Offsets = new Dictionary<string, Vector2>();
-		Dictionary<string, Vector2> m_Scales = new Dictionary<string, Vector2>();
 
 		public Material(Shader shader) { m_Shader = shader; name = ""; }
 		public Material(Material source)
@@ -232,12 +210,7 @@ namespace UnityEngine
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
 
-		public bool HasProperty(string propertyName)
-		{
-			return m_Colors.ContainsKey(propertyName) || m_Floats.ContainsKey(propertyName) || m_Textures.ContainsKey(propertyName);
-		}
 		public void SetColor(string propertyName, Color c) { m_Colors[propertyName] = c; }
 		// Unset colours read as the built-in shaders' defaults: _Color white, _TintColor half grey.
 		public Color GetColor(string propertyName)
@@ -248,34 +221,25 @@ namespace UnityEngine
 			if (propertyName == "_TintColor") return new Color(0.5f, 0.5f, 0.5f, 0.5f);
 			return new Color(0f, 0f, 0f, 0f);
 		}
-		public void SetFloat(string propertyName, float value) { m_Floats[propertyName] = value; }
-		public float GetFloat(string propertyName) { float f; return m_Floats.TryGetValue(propertyName, out f) ? f : 0f; }
 		public void SetTexture(string propertyName, Texture texture) { m_Textures[propertyName] = texture; }
 		public Texture GetTexture(string propertyName) { Texture t; return m_Textures.TryGetValue(propertyName, out t) ? t : null; }
 		public void SetTextureOffset(string propertyName, Vector2 offset) { m_Offsets[propertyName] = offset; }
 		public Vector2 GetTextureOffset(string propertyName) { Vector2 v; return m_Offsets.TryGetValue(propertyName, out v) ? v : Vector2.zero; }
-		public void SetTextureScale(string propertyName, Vector2 scale) { m_Scales[propertyName] = scale; }
-		public Vector2 GetTextureScale(string propertyName) { Vector2 v; return m_Scales.TryGetValue(propertyName, out v) ? v : Vector2.one; }
 		public void CopyPropertiesFromMaterial(Material mat)
 		{
 			m_Colors = new Dictionary<string, Color>(mat.m_Colors);
-			m_Floats = new Dictionary<string, float>(mat.m_Floats);
 			m_Textures = new Dictionary<string, Texture>(mat.m_Textures);
 			m_Offsets = new Dictionary<string, Vector2>(mat.m_Offsets);
-			m_Scales = new Dictionary<string, Vector2>(mat.m_Scales);
 		}
 	}
 
 	public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
-	public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
 
 	public class Texture : Object
 	{
 		protected int m_Width, m_Height;
 		public TextureWrapMode wrapMode = TextureWrapMode.Repeat;
-		public FilterMode filterMode = FilterMode.Bilinear;
 		public virtual int width { get { return m_Width; } }
-		public virtual int height { get { return m_Height; } }
 	}
 
 	public class Texture2D : Texture
@@ -286,36 +250,13 @@ namespace UnityEngine
 			m_Width = width; m_Height = height;
 			m_Pixels = new Color[width * height];
 		}
-		int Index(int x, int y)
-		{
-			// pixel coordinates wrap or clamp with the wrap mode, as sampling does in Unity
-			if (wrapMode == TextureWrapMode.Repeat) { x = ((x % m_Width) + m_Width) % m_Width; y = ((y % m_Height) + m_Height) % m_Height; }
-			else { x = Mathf.Clamp(x, 0, m_Width - 1); y = Mathf.Clamp(y, 0, m_Height - 1); }
-			return y * m_Width + x;
-		}
-		public Color GetPixel(int x, int y) { return m_Width * m_Height == 0 ? Color.clear : m_Pixels[Index(x, y)]; }
 		public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < m_Width && y < m_Height) m_Pixels[y * m_Width + x] = color; }
-		public void Apply() { }   // uploads to the GPU in Unity; nothing to upload here
-	}
-
-	public enum LightType { Spot = 0, Directional = 1, Point = 2 }
-
-	public class Light : Behaviour
-	{
-		public LightType type = LightType.Point;
-		public Color color = Color.white;
-		public float intensity = 1f;
-		public float range = 10f;
 	}
 
 	// Static batching: the renderers of the given objects (or of everything below a root) become part of a
 	// static batch; there are no meshes here to merge.
 	public static class StaticBatchingUtility
 	{
-		public static void Combine(GameObject staticBatchRoot)
-		{
-			foreach (Renderer r in staticBatchRoot.GetComponentsInChildren<Renderer>()) r.isPartOfStaticBatch = true;
-		}
 		public static void Combine(GameObject[] gos, GameObject staticBatchRoot)
 		{
 			foreach (GameObject go in gos)
@@ -333,23 +274,14 @@ namespace UnityEngine
 		static int s_Level = (int)QualityLevel.Fantastic;
 		public static string[] names { get { return new string[] { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" }; } }
 		public static QualityLevel currentLevel { get { return (QualityLevel)s_Level; } set { SetQualityLevel((int)value); } }
-		public static int GetQualityLevel() { return s_Level; }
 		public static void SetQualityLevel(int index) { s_Level = Mathf.Clamp(index, 0, names.Length - 1); }
-		public static void SetQualityLevel(int index, bool applyExpensiveChanges) { SetQualityLevel(index); }
-		public static void IncreaseLevel() { SetQualityLevel(s_Level + 1); }
-		public static void DecreaseLevel() { SetQualityLevel(s_Level - 1); }
 	}
 
 	// Plain values describing the device; the host may set them (on this machine: a headless PC).
 	public static class SystemInfo
 	{
 		public static string deviceName { get; set; } = Environment.MachineName;
-		public static string deviceModel { get; set; } = "PC";
 		public static string graphicsDeviceName { get; set; } = "Null Device";
-		public static string operatingSystem { get; set; } = Environment.OSVersion.ToString();
-		public static int systemMemorySize { get; set; } = 1024;
-		public static int graphicsMemorySize { get; set; } = 0;
-		public static int processorCount { get; set; } = Environment.ProcessorCount;
 		public static string deviceUniqueIdentifier { get; set; } = MakeDeviceId();
 		static string MakeDeviceId()
 		{
@@ -372,9 +304,6 @@ namespace UnityEngine
 		public static Color color { get; set; } = Color.white;
 		public static void DrawLine(Vector3 from, Vector3 to) { }
 		public static void DrawWireSphere(Vector3 center, float radius) { }
-		public static void DrawSphere(Vector3 center, float radius) { }
 		public static void DrawCube(Vector3 center, Vector3 size) { }
-		public static void DrawWireCube(Vector3 center, Vector3 size) { }
-		public static void DrawRay(Vector3 from, Vector3 direction) { }
 	}
 }

@@ -4,7 +4,7 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		internal static float s_Time, s_DeltaTime, s_UnscaledTime, s_UnscaledDeltaTime, s_FixedTime, s_LevelLoadTime;
+		internal static float s_Time, s_DeltaTime, s_UnscaledTime, s_FixedTime, s_LevelLoadTime;
 		internal static bool s_InFixedStep;
 		internal static int s_FrameCount;
 		static float s_TimeScale = 1f;
@@ -13,10 +13,6 @@ namespace UnityEngine
 		// inside FixedUpdate the engine reports the fixed step, as Unity does
 		public static float time { get { return s_InFixedStep ? s_FixedTime : s_Time; } }
 		public static float deltaTime { get { return s_InFixedStep ? s_FixedDeltaTime : s_DeltaTime; } }
-		public static float unscaledTime { get { return s_UnscaledTime; } }
-		public static float unscaledDeltaTime { get { return s_UnscaledDeltaTime; } }
-		public static float smoothDeltaTime { get { return s_DeltaTime; } }
-		public static float fixedTime { get { return s_FixedTime; } }
 		public static float timeSinceLevelLoad { get { return s_Time - s_LevelLoadTime; } }
 		// the stand-in's clock is simulated, so "real" time is the unscaled frame time (loads take no time)
 		public static float realtimeSinceStartup { get { return s_UnscaledTime; } }
@@ -34,11 +30,9 @@ namespace UnityEngine
 			set { s_FixedDeltaTime = value > 0.0001f ? value : 0.0001f; }
 		}
 
-		public static float maximumDeltaTime { get; set; } = 0.3333333f;
-
 		internal static void Reset()
 		{
-			s_Time = s_DeltaTime = s_UnscaledTime = s_UnscaledDeltaTime = s_FixedTime = s_LevelLoadTime = 0f;
+			s_Time = s_DeltaTime = s_UnscaledTime = s_FixedTime = s_LevelLoadTime = 0f;
 			s_InFixedStep = false;
 			s_FrameCount = 0;
 			s_TimeScale = 1f;
@@ -48,7 +42,6 @@ namespace UnityEngine
 		internal static void BeginFrame(float step)
 		{
 			s_FrameCount++;
-			s_UnscaledDeltaTime = step;
 			s_UnscaledTime += step;
 			s_DeltaTime = step * s_TimeScale;
 			s_Time += s_DeltaTime;

@@ -5,6 +5,27 @@ using Xunit;
 public class WeaponTests
 {
 	[Fact]
+	public void DraggingTheMouseOrAFingerTurnsTheAim()
+	{
+		Level.StartAndPlay();
+		Transform yaw = GameObject.Find("GameCamera").GetComponent<MouseNTouchControl>().m_yawXForm;
+		float start = yaw.localEulerAngles.y;
+
+		Engine.SetMousePosition(new Vector3(500f, 400f, 0f));
+		Engine.HoldKey(KeyCode.Mouse0);
+		Engine.Step(1);
+		Engine.SetMousePosition(new Vector3(600f, 400f, 0f));
+		Engine.Step(1);
+		Engine.ReleaseKey(KeyCode.Mouse0);
+		Engine.Step(1);
+		Assert.Equal(Mathf.Repeat(start + 20f, 360f), yaw.localEulerAngles.y, 2);
+
+		Engine.SetTouches(new Touch(0, new Vector2(600f, 400f), new Vector2(-50f, 0f), TouchPhase.Moved));
+		Engine.Step(1);
+		Assert.Equal(Mathf.Repeat(start + 10f, 360f), yaw.localEulerAngles.y, 2);
+	}
+
+	[Fact]
 	public void AShotFromTheMinigunKillsAnAlienAndTheKillIsCounted()
 	{
 		LevelManager level = Level.StartAndPlay();
