@@ -114,6 +114,8 @@ public static partial class Scenes
 		Add<StatsManager>("StatsManager");
 		Add<ControllerInputManager>("ControllerInputManager");
 		Add<GooglePlayEventListener>("GooglePlayEventListener");
+		MessageManager messages = Add<MessageManager>("MessageManager");
+		messages.m_AnnouncementText = Add<SpriteText>("AnnouncementText", messages.gameObject);
 
 		scrGeneralAction toMenu = Add<scrGeneralAction>("PreMainMenuContinue");
 		toMenu.levelStringToLoad = MainMenu;

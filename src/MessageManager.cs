@@ -4,8 +4,7 @@ using System.Collections.Generic;
 /// <summary>
 /// On-screen announcements ("Achievement Unlocked", pickups grabbed...). Messages are queued per
 /// channel and shown one after another, each for m_DisplayTime seconds; the shown text goes to
-/// m_AnnouncementText when one is assigned, and can always be read with GetCurrentMessage. Every
-/// message is also kept in its channel's history.
+/// m_AnnouncementText when one is assigned, and can always be read with GetCurrentMessage.
 /// </summary>
 public class MessageManager : MonoBehaviour
 {
@@ -19,7 +18,6 @@ public class MessageManager : MonoBehaviour
 	private class Channel
 	{
 		public Queue<string> m_Pending = new Queue<string>();
-		public List<string> m_History = new List<string>();
 		public string m_Current;
 		public float m_CurrentShownTime;
 	}
@@ -68,7 +66,6 @@ public class MessageManager : MonoBehaviour
 
 		Channel channel = GetChannel(a_Channel);
 		channel.m_Pending.Enqueue(a_Text);
-		channel.m_History.Add(a_Text);
 
 		if (channel.m_Current == null)
 		{
@@ -87,32 +84,6 @@ public class MessageManager : MonoBehaviour
 			return channel.m_Current;
 		}
 		return null;
-	}
-
-	/// <summary>
-	/// Every message sent on the channel, oldest first.
-	/// </summary>
-	public List<string> GetMessages(string a_Channel)
-	{
-		Channel channel;
-		if (m_Channels.TryGetValue(a_Channel, out channel))
-		{
-			return new List<string>(channel.m_History);
-		}
-		return new List<string>();
-	}
-
-	/// <summary>
-	/// Number of messages still waiting on the channel, not counting the one shown.
-	/// </summary>
-	public int GetPendingCount(string a_Channel)
-	{
-		Channel channel;
-		if (m_Channels.TryGetValue(a_Channel, out channel))
-		{
-			return channel.m_Pending.Count;
-		}
-		return 0;
 	}
 
 	void Update()

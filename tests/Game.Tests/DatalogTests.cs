@@ -45,13 +45,11 @@ public class MenuPartDatalogTests
 		Assert.False(first.AddProgress(1f));
 		Assert.True(second.SetProgress(10f));
 
-		MessageManager messages = MessageManager.Instance();
-		Assert.Equal("Achievement Unlocked: First Blood", messages.GetCurrentMessage("Announcements"));
-		Assert.Equal(1, messages.GetPendingCount("Announcements"));
+		SpriteText shown = GameObject.Find("AnnouncementText").GetComponent<SpriteText>();
+		Assert.Equal("Achievement Unlocked: First Blood", shown.Text);
 		Engine.RunFor(2.1f);
-		Assert.Equal("Achievement Unlocked: Sharpshooter", messages.GetCurrentMessage("Announcements"));
+		Assert.Equal("Achievement Unlocked: Sharpshooter", shown.Text);
 		Engine.RunFor(2.1f);
-		Assert.Null(messages.GetCurrentMessage("Announcements"));
-		Assert.Equal(2, messages.GetMessages("Announcements").Count);
+		Assert.Equal(string.Empty, shown.Text);
 	}
 }
