@@ -36,7 +36,7 @@ public class ChallengesScreenTests
 		Assert.True(LB.Until(() => list.Count == 13));
 		Engine.Step();
 		Assert.Equal("1", Row(list, 0).m_ChallengeId.Text);
-		Assert.EndsWith("$250 Razor Bucks", Row(list, 0).m_ChallengeName.Text);
+		Assert.EndsWith("$250 " + I18n.GetI18nStringFromTag("RAZOR_BUCKS"), Row(list, 0).m_ChallengeName.Text);
 		Assert.Equal(Color.white, Row(list, 0).m_ChallengeName.Color); // current
 		Assert.Equal(1, Row(list, 1).m_CompleteBtn.StateNum); // done
 		Assert.Equal(Color.white, Row(list, 3).m_ChallengeName.Color); // took the finished one's place

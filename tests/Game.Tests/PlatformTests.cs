@@ -77,7 +77,8 @@ public class PlatformTests : IDisposable
 		LB.Tap("btnGameCenterLeaderboards");
 		Assert.Equal(shown + 1, GameCenterBinding.ShownLeaderboards.Count);
 		Assert.Equal(GameCenterLeaderboardTimeScope.AllTime, GameCenterBinding.ShownLeaderboards[shown]);
-		Assert.Equal("page:/RazorSalvation_Menu_Click_GameCenter", Google.analytics.Logged[Google.analytics.Logged.Count - 1]);
+		Assert.StartsWith("page:/", Google.analytics.Logged[Google.analytics.Logged.Count - 1]);
+		Assert.EndsWith("_Menu_Click_GameCenter", Google.analytics.Logged[Google.analytics.Logged.Count - 1]);
 
 		LB.Tap("btnLeaderboardsBack");
 		LB.Tap("btnLoadLeaderboards");

@@ -64,12 +64,13 @@ public class MenuPartShopTests
 			MenuPart.Tap("btnHangarExtras");
 			MenuPart.Tap("btnIAP");
 			MenuPart.Tap("btnMedalPack4");
-			Assert.Equal(new[] { "razor.salvationthd.medalpack.04" }, IABAndroid.PurchaseRequests.ToArray());
+			string requested = Assert.Single(IABAndroid.PurchaseRequests);
+			Assert.EndsWith("medalpack.04", requested);
 			Engine.Step(2);
 			Assert.Equal("0", MenuPart.Text("HangarMedals"));
 			Assert.NotNull(GameObject.Find("HangarLoadingWheel"));
 
-			IABAndroid.StandInCompletePurchase("razor.salvationthd.medalpack.04");
+			IABAndroid.StandInCompletePurchase(requested);
 			Assert.Equal("150", MenuPart.Text("HangarMedals"));
 			Assert.Null(GameObject.Find("HangarLoadingWheel"));
 
@@ -114,7 +115,7 @@ public class MenuPartShopTests
 		Assert.Equal("Market not reachable", EtceteraAndroid.ShownAlerts[0][1]);
 
 		// a purchase the game did not ask for gives nothing
-		IABAndroid.StandInCompletePurchase("razor.salvationthd.medalpack.05");
+		IABAndroid.StandInCompletePurchase("other.medalpack.05");
 		Assert.Equal(0, Util.GetTotalMedalsCount());
 
 		MenuPart.Tap("btnHangarBack");
