@@ -349,8 +349,7 @@ public static partial class Scenes
 
 	static GameObject Marker(GameObject root, string name, Vector3 position)
 	{
-		GameObject marker = new GameObject(name);
-		marker.transform.parent = root.transform;
+		GameObject marker = Group(name, root);
 		marker.transform.position = position;
 		return marker;
 	}

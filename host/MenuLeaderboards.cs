@@ -41,17 +41,17 @@ public static partial class Scenes
 	{
 		// The data behind every leaderboard panel; MenuManager switches it on when the leaderboards open
 		// (its OnEnable fetches the region totals) and off on the way back to the main menu.
-		GameObject data = LBObject("LeaderboardCache", menu);
+		GameObject data = Group("LeaderboardCache", menu);
 		data.SetActive(false);
 		LeaderboardCache cache = data.AddComponent<LeaderboardCache>();
-		cache.m_LoadingWheel = LBObject("LeaderboardLoadingWheel", menu);
+		cache.m_LoadingWheel = Group("LeaderboardLoadingWheel", menu);
 		LeaderboardManager manager = data.AddComponent<LeaderboardManager>();
 		manager.m_LeaderboardCache = cache;
 
 		// The main page: totals, ranks and top factions of the chosen region, and the region picker.
 		GameObject main = Panel("pnlLeaderboards").gameObject;
-		manager.globalDisplay = LBObject("GlobalDisplay", main);
-		manager.regionDisplay = LBObject("RegionDisplay", main);
+		manager.globalDisplay = Group("GlobalDisplay", main);
+		manager.regionDisplay = Group("RegionDisplay", main);
 		manager.m_TotalKillsCount = LBText("lblTotalKillsCount", main);
 		manager.m_TotalSavesCount = LBText("lblTotalSavesCount", main);
 		manager.m_CapitaKillsCount = LBText("lblCapitaKillsCount", main);
@@ -80,7 +80,7 @@ public static partial class Scenes
 		manager.globalRegionSprites3 = new PackedSprite[0];
 		manager.globalRegionSprites4 = new PackedSprite[0];
 
-		GameObject regionListObject = LBObject("LeaderboardRegionList", main);
+		GameObject regionListObject = Group("LeaderboardRegionList", main);
 		UIScrollList regionList = regionListObject.AddComponent<UIScrollList>();
 		List<GameObject> regionItems = new List<GameObject>();
 		for (ServerManager.RegionName region = ServerManager.RegionName.Global; region <= ServerManager.RegionName.RestOfTheWorld; region++)
@@ -130,7 +130,7 @@ public static partial class Scenes
 		// The leaderboards' account gate on the main menu: a new player is asked for a name first.
 		// Its general action only carries the click's analytics: the leaderboards are a panel of this
 		// scene (brought in by the menu), not a scene of their own, so it loads nothing.
-		GameObject gate = LBObject("btnLoadLeaderboards", menu);
+		GameObject gate = Group("btnLoadLeaderboards", menu);
 		scrGeneralAction generalAction = gate.AddComponent<scrGeneralAction>();
 		generalAction.googleAnalyticsClickCategory = "Menu_Click";
 		generalAction.googleAnalyticsClickLabel = "Leaderboards";
@@ -299,13 +299,6 @@ public static partial class Scenes
 	}
 
 	// ---------------- helpers ----------------
-
-	static GameObject LBObject(string name, GameObject parent)
-	{
-		GameObject go = new GameObject(name);
-		if (parent != null) go.transform.parent = parent.transform;
-		return go;
-	}
 
 	static SpriteText LBText(string name, GameObject parent, string text = "")
 	{

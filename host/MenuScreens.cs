@@ -13,10 +13,10 @@ public static partial class Scenes
 	static partial void BuildMenuScreens(GameObject menu)
 	{
 		// Backgrounds and the 3D main menu scene, swapped by MenuManager.
-		GameObject frame = MsObject("Frame", menu);
+		GameObject frame = Group("Frame", menu);
 		frame.SetActive(false);
-		GameObject camera3D = MsObject("Camera3D", menu);
-		GameObject menuDropship = MsObject("MainMenuDropship", camera3D);
+		GameObject camera3D = Group("Camera3D", menu);
+		GameObject menuDropship = Group("MainMenuDropship", camera3D);
 		Camera mainCamera = Add<Camera>("MainMenuCamera", menu);
 		Camera scoreCamera = Add<Camera>("ScoreScreenCamera", menu);
 		scoreCamera.gameObject.SetActive(false);
@@ -48,13 +48,13 @@ public static partial class Scenes
 		manager.leaderboardCache = MsFindInChildren<LeaderboardCache>(menu, manager.pnlManager.gameObject);
 		if (manager.leaderboardCache == null)
 		{
-			GameObject cache = MsObject("LeaderboardCache", menu);
+			GameObject cache = Group("LeaderboardCache", menu);
 			cache.SetActive(false);
 			manager.leaderboardCache = cache.AddComponent<LeaderboardCache>();
 		}
 
 		// Main menu buttons (the controller moves left/right over them; the third one is Play).
-		GameObject mainButtons = MsObject("MainMenuButtons", menu);
+		GameObject mainButtons = Group("MainMenuButtons", menu);
 		manager.mainMenuParents = new GameObject[] { mainButtons };
 		scrGeneralAction toDatalog = Add<scrGeneralAction>("DatalogLoader", mainButtons);
 		toDatalog.levelStringToLoad = "Menu_Datalog";
@@ -69,7 +69,7 @@ public static partial class Scenes
 		chooser.m_InitialButtonMainMenu = 2;
 
 		// Score screen (brought in by ScoreManager after a level): its own camera set, and a way back.
-		GameObject scoreButtons = MsObject("ScoreScreenButtons", scoreCamera.gameObject);
+		GameObject scoreButtons = Group("ScoreScreenButtons", scoreCamera.gameObject);
 		chooser.m_ScoreScreenBackButton = Button("btnScoreScreenBack", manager, "ActivateMainMenu", scoreButtons);
 		chooser.m_ScoreScreenButtons = new UIButton[] { chooser.m_ScoreScreenBackButton };
 
@@ -118,13 +118,13 @@ public static partial class Scenes
 		launcher.unlocked = true;
 		launcher.m_PopupDialogScript = Popup();
 		launcher.m_FactionDialogScript = FactionDialog();
-		launcher.lockedGraphic = MsObject("LevelLocked", panel);
-		launcher.unlockedGraphic = MsObject("LevelUnlocked", panel);
+		launcher.lockedGraphic = Group("LevelLocked", panel);
+		launcher.unlockedGraphic = Group("LevelUnlocked", panel);
 		launcher.levelNameTags = new string[] { "LEVEL_NAME_DAY1", "LEVEL_NAME_DAY2", "LEVEL_NAME_DAY3", "LEVEL_NAME_SPECIAL" };
 		launcher.levelImages = new GameObject[4];
 		for (int i = 0; i < 4; i++)
 		{
-			launcher.levelImages[i] = MsObject("LevelImage" + (i + 1), panel);
+			launcher.levelImages[i] = Group("LevelImage" + (i + 1), panel);
 		}
 		launcher.labelName = Add<SpriteText>("LevelName", panel);
 		launcher.labelUnlock = Add<SpriteText>("LevelUnlockMessage", panel);
@@ -141,7 +141,7 @@ public static partial class Scenes
 			level.m_GameLevel = (Util.GameLevel)i;
 			level.levelStringToLoad = scenesToLoad[i];
 			level.levelNameString = levelNames[i];
-			level.lockedGraphic = MsObject("Selected", level.gameObject);
+			level.lockedGraphic = Group("Selected", level.gameObject);
 			UIButton button = level.gameObject.AddComponent<UIButton>();
 			button.scriptWithMethodToInvoke = level;
 			button.methodToInvoke = "SelectLevel";
@@ -203,10 +203,10 @@ public static partial class Scenes
 		GameObject panel = manager.pnlControls.gameObject;
 		ControllerInputConfigPanel config = Add<ControllerInputConfigPanel>("ControllerInputConfigPanel", panel);
 		config.m_ButtonChoiceManager = chooser;
-		config.m_PressAnyKeyPopup = MsObject("PressAnyKeyPopup", panel);
+		config.m_PressAnyKeyPopup = Group("PressAnyKeyPopup", panel);
 		config.m_SetAnyKeySpritetext = Add<SpriteText>("PressAnyKeyText", config.m_PressAnyKeyPopup);
 		Button("btnCancelSetKey", config, "CancelSetKey", config.m_PressAnyKeyPopup);
-		config.m_MogaDefaultsPopupParent = MsObject("MogaDefaultsPopup", panel);
+		config.m_MogaDefaultsPopupParent = Group("MogaDefaultsPopup", panel);
 
 		List<UIButton> buttons = new List<UIButton>();
 		string[] actions = { "Fire", "Reload", "NextWeapon", "PrevWeapon", "MoveUp", "MoveDown", "MoveLeft", "MoveRight", "Hellfire", "Redeemer" };
@@ -247,7 +247,7 @@ public static partial class Scenes
 		scrPopupDialog popup = MsPopup("HangarPopup", panel);
 		// The list entries, awake from the scene's load like a scene's list items, then switched
 		// off until a page lists them.
-		GameObject store = MsObject("HangarListItems", null);
+		GameObject store = Group("HangarListItems", null);
 
 		ShopManager shop = Add<ShopManager>("ShopManager", panel);
 		shop.m_Money = Add<SpriteText>("HangarMoney", panel);
@@ -255,7 +255,7 @@ public static partial class Scenes
 		shop.m_InGameSupervisor = supervisor;
 		shop.m_PopupDialog = popup;
 		shop.mainMenuLevel = MainMenu;
-		shop.m_LoadingWheel = MsObject("HangarLoadingWheel", panel);
+		shop.m_LoadingWheel = Group("HangarLoadingWheel", panel);
 		shop.m_LoadingWheel.SetActive(false);
 		shop.m_BackButton = Button("btnHangarBack", null, "Back", panel);
 
@@ -267,7 +267,7 @@ public static partial class Scenes
 		manager.hangarDefaultPanel = weapons;
 		manager.hangarGameObjectToDisable = menuDropship;
 
-		GameObject tabs = MsObject("HangarTabs", panel);
+		GameObject tabs = Group("HangarTabs", panel);
 		chooser.m_HangarBottomRowButtons = new UIButton[]
 		{
 			Button("btnHangarWeapons", weapons, "ChangePanel", tabs),
@@ -382,7 +382,7 @@ public static partial class Scenes
 		page.m_MenuManager = manager;
 		page.m_UpgradesHeading = Add<SpriteText>(name + "Heading", page.gameObject);
 		page.m_UpgradesScrollList = Add<UIScrollList>(name + "List", page.gameObject);
-		page.textBack = MsObject(name + "TextBack", page.gameObject);
+		page.textBack = Group(name + "TextBack", page.gameObject);
 		UIListItemContainer[] none = new UIListItemContainer[0];
 		page.m_UpgradeButtons1 = none;
 		page.m_UpgradeButtons2 = none;
@@ -397,7 +397,7 @@ public static partial class Scenes
 	static UIListItemContainer MsListItem(string name, GameObject store, out GameObject control)
 	{
 		UIListItemContainer item = Add<UIListItemContainer>("item" + name, store);
-		control = MsObject("btn" + name, item.gameObject);
+		control = Group("btn" + name, item.gameObject);
 		return item;
 	}
 
@@ -517,7 +517,7 @@ public static partial class Scenes
 	// A hangar model whose first material is the chosen skin, one placeholder material per skin.
 	static MaterialLoader MsSkinModel(string name, Util.SkinCategory category, GameObject parent)
 	{
-		GameObject model = MsObject(name, parent);
+		GameObject model = Group(name, parent);
 		MeshRenderer renderer = model.AddComponent<MeshRenderer>();
 		renderer.sharedMaterials = new Material[1];
 		int count = System.Enum.GetValues(typeof(Util.SkinType)).Length;
@@ -553,7 +553,7 @@ public static partial class Scenes
 	static scrPopupDialog MsPopup(string name, GameObject parent)
 	{
 		scrPopupDialog popup = Add<scrPopupDialog>(name, parent);
-		GameObject dialog = MsObject(name + "Dialog", popup.gameObject);
+		GameObject dialog = Group(name + "Dialog", popup.gameObject);
 		popup.dialog = dialog;
 		popup.sptTitle = Add<SpriteText>(name + "Title", dialog);
 		popup.sptBody = Add<SpriteText>(name + "Body", dialog);
@@ -563,7 +563,7 @@ public static partial class Scenes
 		popup.m_TextField = Add<UITextField>(name + "TextField1", dialog);
 		popup.m_TextField2Title = Add<SpriteText>(name + "TextField2Title", dialog);
 		popup.m_TextField2 = Add<UITextField>(name + "TextField2", dialog);
-		popup.m_RegionSelectParent = MsObject(name + "Regions", dialog);
+		popup.m_RegionSelectParent = Group(name + "Regions", dialog);
 		popup.m_RegionSelectScrollList = Add<UIScrollList>(name + "RegionList", popup.m_RegionSelectParent);
 		dialog.SetActive(false);
 		return popup;
@@ -595,7 +595,7 @@ public static partial class Scenes
 			item.shortNameTag = "DATALOG_" + unit + "_SHORT_NAME";
 			item.longNameTag = "DATALOG_" + unit + "_LONG_NAME";
 			item.longDescriptionTag = "DATALOG_" + unit + "_DESCRIPTION";
-			item.displayObject = MsObject("Model" + unit, root);
+			item.displayObject = Group("Model" + unit, root);
 			item.selectionHighlight = Add<PackedSprite>("Highlight" + unit, item.gameObject);
 			item.animations = new string[0];
 			item.manager = manager;
@@ -615,13 +615,6 @@ public static partial class Scenes
 	}
 
 	// ---------------------------------------------------------------- helpers of this part
-
-	static GameObject MsObject(string name, GameObject parent)
-	{
-		GameObject go = new GameObject(name);
-		if (parent != null) go.transform.parent = parent.transform;
-		return go;
-	}
 
 	static T MsFindInChildren<T>(params GameObject[] roots) where T : Component
 	{

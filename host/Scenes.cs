@@ -156,11 +156,11 @@ public static partial class Scenes
 		return Add<T>(name, parent);
 	}
 
-	/// <summary>An empty object under parent, to hold and show or hide a group of others.</summary>
+	/// <summary>An empty object (under parent, when given), to hold and show or hide a group of others.</summary>
 	public static GameObject Group(string name, GameObject parent)
 	{
 		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
+		if (parent != null) go.transform.parent = parent.transform;
 		return go;
 	}
 

@@ -34,12 +34,6 @@ public class AccountTests
 		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == Scenes.MainMenu && !rzr_LevelLoadManager.Instance.IsLoadingLevel, 300));
 	}
 
-	/// <summary>Steps frames until the condition holds, giving the socket threads time between frames.</summary>
-	internal static bool WaitFor(Func<bool> condition)
-	{
-		return Engine.RunUntil(() => { Thread.Sleep(2); return condition(); }, 1500);
-	}
-
 	static bool ServerGot(string userId, string command)
 	{
 		return TestGame.Server.GetRequestLog().Any(r => r.StartsWith("H|" + userId + "|") && r.Contains("|" + command + "|"));
@@ -96,7 +90,7 @@ public class AccountTests
 		Assert.Equal("scGameLevel_Master", PlayerPrefs.GetString("LastPlayedLevel"));
 
 		// While the level loads, the server confirms the account, then gets the scores with the region.
-		Assert.True(WaitFor(() => !game.IsNewPlayer && ServerGot(game.UserID, "L1")));
+		Assert.True(TestGame.Until(() => !game.IsNewPlayer && ServerGot(game.UserID, "L1")));
 		Assert.Equal("Ripley", TestGame.Server.GetUser(game.UserID).Name);
 		Assert.Contains(TestGame.Server.GetRequestLog(), r => r.StartsWith("H|" + game.UserID + "|") && r.Contains("|L1|") && r.Contains("|CA|"));
 		Assert.Same(game, GameManager.Instance);
@@ -116,7 +110,7 @@ public class AccountTests
 		Assert.Equal(ServerManager.RegionName.UK, game.Region);
 
 		// Logged in (U3), then the ranks: the server's score for the player comes back.
-		Assert.True(WaitFor(() => game.m_PlayerDetails.GetLeaderboardScore(ServerManager.LeaderboardId.Saves) == 987654));
+		Assert.True(TestGame.Until(() => game.m_PlayerDetails.GetLeaderboardScore(ServerManager.LeaderboardId.Saves) == 987654));
 		Assert.True(ServerGot(userId, "U3"));
 		Assert.False(ServerGot(userId, "U1"));
 		// Its rank among every player the server holds (other runs' players included).
@@ -154,7 +148,7 @@ public class AccountTests
 		Assert.Equal("Australia", details.m_RegionText.Text);
 		Assert.Equal("Bishop", ServerManager.GetLocallyStoredUsername());
 		Assert.Equal(ServerManager.RegionName.Australia, ServerManager.GetLocallyStoredRegion());
-		Assert.True(WaitFor(() => TestGame.Server.GetUser(userId).Name == "Bishop" &&
+		Assert.True(TestGame.Until(() => TestGame.Server.GetUser(userId).Name == "Bishop" &&
 		                          TestGame.Server.GetRequestLog().Any(r => r.StartsWith("H|" + userId + "|") && r.Contains("|L1|") && r.Contains("|AU|"))));
 	}
 }

@@ -33,13 +33,13 @@ public class MenuPartAudioTests
 		TestGame.StartToMainMenu();
 		TestGame.SavePlayerDetails("Pilot");
 		MenuPart.Tap("btnOptions");
-		MenuPart.Find<UISlider>("sliderSfx").Slide(0.4f);
+		TestGame.Find<UISlider>("sliderSfx").Slide(0.4f);
 		Engine.Step(1);
 		MenuPart.Tap("toggleMusicMute");
 		MenuPart.Tap("btnOptionsBack");
 
 		// the menu plays a sound of its own now and then (first after ten seconds)
-		AudioSource sfx = MenuPart.Find<AudioSource>("SfxSource1");
+		AudioSource sfx = TestGame.Find<AudioSource>("SfxSource1");
 		Assert.False(sfx.isPlaying);
 		Engine.RunFor(10.1f);
 		Assert.True(sfx.isPlaying);

@@ -14,13 +14,13 @@ public class ChallengesScreenTests
 	{
 		TestGame.StartToMainMenu();
 		Engine.Step();
-		Assert.Equal("0/50 total kills", LB.Find<SpriteText>("Challenge1Desc").Text);
+		Assert.Equal("0/50 total kills", TestGame.Find<SpriteText>("Challenge1Desc").Text);
 
 		// Progress saved on the device: 20 of the 50 kills, and all 5 saves of the second challenge.
 		PlayerPrefs.SetInt("ChallengeMgr.challengeStatus0", 20);
 		PlayerPrefs.SetInt("ChallengeMgr.challengeStatus1", 5);
 		LB.Restart();
-		Assert.Equal("20/50 total kills", LB.Find<SpriteText>("Challenge1Desc").Text);
+		Assert.Equal("20/50 total kills", TestGame.Find<SpriteText>("Challenge1Desc").Text);
 		// The finished one is still shown, done, with its reward, until the next challenge takes its place.
 		GameObject second = GameObject.Find("Challenge2Desc");
 		Assert.Equal("Save 5/5 humans", second.GetComponent<SpriteText>().Text);
@@ -31,9 +31,9 @@ public class ChallengesScreenTests
 		// The missions screen: the current three, and the list of all thirteen from the resources.
 		LB.Tap("btnLeaderboards");
 		LB.Tap("btnMissions");
-		Assert.Equal("20/50 total kills", LB.Find<SpriteText>("lblMissionCurrent1").Text);
-		UIScrollList list = LB.Find<UIScrollList>("ChallengesScrollList");
-		Assert.True(LB.Until(() => list.Count == 13));
+		Assert.Equal("20/50 total kills", TestGame.Find<SpriteText>("lblMissionCurrent1").Text);
+		UIScrollList list = TestGame.Find<UIScrollList>("ChallengesScrollList");
+		Assert.True(TestGame.Until(() => list.Count == 13));
 		Engine.Step();
 		Assert.Equal("1", Row(list, 0).m_ChallengeId.Text);
 		Assert.EndsWith("$250 " + I18n.GetI18nStringFromTag("RAZOR_BUCKS"), Row(list, 0).m_ChallengeName.Text);
@@ -46,7 +46,7 @@ public class ChallengesScreenTests
 		// Erasing the progress starts the challenges over on the next start.
 		LB.Tap("btnEraseChallengeProgress");
 		LB.Restart();
-		Assert.Equal("0/50 total kills", LB.Find<SpriteText>("Challenge1Desc").Text);
-		Assert.Equal("Save 0/5 humans", LB.Find<SpriteText>("Challenge2Desc").Text);
+		Assert.Equal("0/50 total kills", TestGame.Find<SpriteText>("Challenge1Desc").Text);
+		Assert.Equal("Save 0/5 humans", TestGame.Find<SpriteText>("Challenge2Desc").Text);
 	}
 }

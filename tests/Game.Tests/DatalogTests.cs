@@ -12,7 +12,7 @@ public class MenuPartDatalogTests
 		Engine.Step(2);
 
 		Assert.Equal("DATALOG", MenuPart.Text("DatalogTitle"));
-		Assert.Equal("Rail Gun", MenuPart.Find<UIListItemContainer>("entryRAILGUN").Text);
+		Assert.Equal("Rail Gun", TestGame.Find<UIListItemContainer>("entryRAILGUN").Text);
 		Assert.Equal("40mm Auto Cannon", MenuPart.Text("DatalogItemName"));
 		Assert.NotNull(GameObject.Find("ModelAUTOCANNON"));
 		Assert.Null(GameObject.Find("ModelRAILGUN"));
@@ -22,8 +22,8 @@ public class MenuPartDatalogTests
 		Assert.Equal("Fires bolts at very high speed.", MenuPart.Text("DatalogItemDescription"));
 		Assert.Null(GameObject.Find("ModelAUTOCANNON"));
 		Assert.NotNull(GameObject.Find("ModelRAILGUN"));
-		Assert.Equal(1f, MenuPart.Find<PackedSprite>("HighlightRAILGUN").Color.a);
-		Assert.Equal(0f, MenuPart.Find<PackedSprite>("HighlightAUTOCANNON").Color.a);
+		Assert.Equal(1f, TestGame.Find<PackedSprite>("HighlightRAILGUN").Color.a);
+		Assert.Equal(0f, TestGame.Find<PackedSprite>("HighlightAUTOCANNON").Color.a);
 
 		MenuPart.Tap("btnDatalogBack");
 		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == Scenes.MainMenu && !rzr_LevelLoadManager.Instance.IsLoadingLevel, 300));

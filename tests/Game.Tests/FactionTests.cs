@@ -38,49 +38,49 @@ public class FactionTests : IDisposable
 		LB.Tap("btnPopupYes");
 
 		// The faction wants a passcode: asked for it, with no error yet.
-		Assert.True(LB.Until(() => faction.m_JoiningFactionParent.activeInHierarchy), "[" + faction.m_Title.Text + "] " + LB.Requests(userId));
+		Assert.True(TestGame.Until(() => faction.m_JoiningFactionParent.activeInHierarchy), "[" + faction.m_Title.Text + "] " + LB.Requests(userId));
 		Assert.Equal(red, faction.m_JoiningFactionName.Text);
 		Assert.True(faction.m_JoiningFactionError.IsHidden());
 
 		// A wrong passcode is refused with its message.
 		faction.m_JoiningFactionPasscodeField.Text = "9999";
 		LB.Tap("btnFactionYes");
-		Assert.True(LB.Until(() => faction.m_JoiningFactionParent.activeInHierarchy && !faction.m_JoiningFactionError.IsHidden()));
+		Assert.True(TestGame.Until(() => faction.m_JoiningFactionParent.activeInHierarchy && !faction.m_JoiningFactionError.IsHidden()));
 		Assert.Equal("Incorrect passcode. Please try again.", faction.m_JoiningFactionError.Text);
 		Assert.Null(TestGame.Server.GetUser(userId).Team);
 
 		// The right one joins.
 		faction.m_JoiningFactionPasscodeField.Text = "1234";
 		LB.Tap("btnFactionYes");
-		Assert.True(LB.Until(() => faction.m_FactionJoinedParent.activeInHierarchy));
+		Assert.True(TestGame.Until(() => faction.m_FactionJoinedParent.activeInHierarchy));
 		Assert.Equal("1234", faction.m_FactionJoinedPasscode.Text);
 		LB.Tap("btnFactionOk");
 		Assert.False(faction.m_Dialog.activeInHierarchy);
-		Assert.Equal(red, LB.Find<SpriteText>("UserDetailsFaction").Text);
-		Assert.Equal("1234", LB.Find<SpriteText>("UserDetailsPasscode").Text);
+		Assert.Equal(red, TestGame.Find<SpriteText>("UserDetailsFaction").Text);
+		Assert.Equal("1234", TestGame.Find<SpriteText>("UserDetailsPasscode").Text);
 		Assert.Equal(red, TestGame.Server.GetUser(userId).Team.Name);
 		Assert.Equal("Fay", TestGame.Server.GetUser(userId).Name);
 
 		// An unknown faction is offered for creation, and created with a passcode of its own.
 		SaveFaction(blue);
-		Assert.True(LB.Until(() => faction.m_CreatingFactionParent.activeInHierarchy));
+		Assert.True(TestGame.Until(() => faction.m_CreatingFactionParent.activeInHierarchy));
 		Assert.Equal(blue, faction.m_CreatingFactionFactionName.Text);
 		LB.Tap("btnFactionYes");
-		Assert.True(LB.Until(() => faction.m_FactionJoinedParent.activeInHierarchy));
+		Assert.True(TestGame.Until(() => faction.m_FactionJoinedParent.activeInHierarchy));
 		string passcode = faction.m_FactionJoinedPasscode.Text;
 		Assert.Matches("^[0-9]{9}$", passcode);
 		LB.Tap("btnFactionOk");
 		Assert.Equal(blue, GameManager.Instance.FactionName);
-		Assert.Equal(passcode, LB.Find<SpriteText>("UserDetailsPasscode").Text);
+		Assert.Equal(passcode, TestGame.Find<SpriteText>("UserDetailsPasscode").Text);
 		Assert.Equal(passcode, TestGame.Server.GetTeam(blue).Passcode);
 		Assert.Equal(blue, TestGame.Server.GetUser(userId).Team.Name);
 
 		// An empty faction name leaves it; the details show that when the options are opened next.
 		SaveFaction(string.Empty);
-		Assert.True(LB.Until(() => TestGame.Server.GetUser(userId).Team == null && !GameManager.Instance.IsInFaction));
+		Assert.True(TestGame.Until(() => TestGame.Server.GetUser(userId).Team == null && !GameManager.Instance.IsInFaction));
 		LB.Tap("btnOptionsBack");
 		LB.Tap("btnOptions");
-		Assert.Equal(string.Empty, LB.Find<SpriteText>("UserDetailsFaction").Text);
-		Assert.Equal(string.Empty, LB.Find<SpriteText>("UserDetailsPasscode").Text);
+		Assert.Equal(string.Empty, TestGame.Find<SpriteText>("UserDetailsFaction").Text);
+		Assert.Equal(string.Empty, TestGame.Find<SpriteText>("UserDetailsPasscode").Text);
 	}
 }

@@ -7,19 +7,6 @@ using Xunit;
 /// <summary>Shared steps of the leaderboard, faction, challenge and platform tests.</summary>
 static class LB
 {
-	/// <summary>Runs frames until the condition holds, giving the server's and the bridge's threads time to answer.</summary>
-	public static bool Until(Func<bool> condition, int milliseconds = 10000)
-	{
-		Stopwatch watch = Stopwatch.StartNew();
-		while (watch.ElapsedMilliseconds < milliseconds)
-		{
-			if (condition()) return true;
-			Engine.Step();
-			Thread.Sleep(1);
-		}
-		return condition();
-	}
-
 	/// <summary>A device of its own, so the player's account on the shared server is this test's alone.</summary>
 	public static string NewDevice()
 	{
@@ -45,13 +32,6 @@ static class LB
 	public static string Requests(string userId)
 	{
 		return string.Join(" ## ", TestGame.Server.GetRequestLog().FindAll(r => r.StartsWith("H|" + userId + "|")));
-	}
-
-	public static T Find<T>(string name) where T : Component
-	{
-		GameObject go = GameObject.Find(name);
-		Assert.NotNull(go);
-		return go.GetComponent<T>();
 	}
 
 	public static void Tap(string name, int times = 1)
@@ -136,7 +116,7 @@ public class LeaderboardTests : IDisposable
 
 		// A new player is asked for a name (and region) before anything else.
 		LB.Tap("btnLoadLeaderboards");
-		LoadLeaderboards gate = LB.Find<LoadLeaderboards>("btnLoadLeaderboards");
+		LoadLeaderboards gate = TestGame.Find<LoadLeaderboards>("btnLoadLeaderboards");
 		scrPopupDialog popup = gate.m_PopupDialog;
 		Assert.True(popup.dialog.activeInHierarchy);
 		Assert.Equal("Please enter your name", popup.sptTitle.Text);
@@ -146,24 +126,24 @@ public class LeaderboardTests : IDisposable
 		popup.m_TextField.Text = "Tester";
 		LB.PickPopupRegion(popup, ServerManager.RegionName.RestOfTheWorld);
 		Assert.True(popup.btnOkay.Tap());
-		Assert.True(LB.Until(() => !GameManager.Instance.IsNewPlayer), LB.Requests(userId));
+		Assert.True(TestGame.Until(() => !GameManager.Instance.IsNewPlayer), LB.Requests(userId));
 		Assert.Equal("Tester", TestGame.Server.GetUser(userId).Name);
 		Assert.False(popup.dialog.activeInHierarchy);
 		// The new account sends the scores saved on the device (none yet); then this player scores 150.
-		Assert.True(LB.Until(() => TestGame.Server.GetRequestLog().Exists(r => r.StartsWith("H|" + userId + "|") && r.Contains("|L1|"))));
+		Assert.True(TestGame.Until(() => TestGame.Server.GetRequestLog().Exists(r => r.StartsWith("H|" + userId + "|") && r.Contains("|L1|"))));
 		TestGame.Server.SubmitScore(userId, "Kills", 150, "RE");
 
 		// Region totals: kills in the Rest of the World add up to 750, 187.5 a player.
 		LB.Tap("btnLeaderboards");
 		LB.PickRegion(ServerManager.RegionName.RestOfTheWorld);
-		SpriteText totalKills = LB.Find<SpriteText>("lblTotalKillsCount");
-		SpriteText killsPerPlayer = LB.Find<SpriteText>("lblCapitaKillsCount");
-		Assert.True(LB.Until(() => totalKills.Text == "750" && killsPerPlayer.Text == "187.5"), totalKills.Text + " " + killsPerPlayer.Text);
+		SpriteText totalKills = TestGame.Find<SpriteText>("lblTotalKillsCount");
+		SpriteText killsPerPlayer = TestGame.Find<SpriteText>("lblCapitaKillsCount");
+		Assert.True(TestGame.Until(() => totalKills.Text == "750" && killsPerPlayer.Text == "187.5"), totalKills.Text + " " + killsPerPlayer.Text);
 
 		// The region's players, best first, with this player's own row marked.
 		LB.Tap("btnLeaderboardsRegions");
-		UIScrollList scores = LB.Find<UIScrollList>("RegionHighScoresList");
-		Assert.True(LB.Until(() => scores.Count == 4 && LB.WheelIsOff()));
+		UIScrollList scores = TestGame.Find<UIScrollList>("RegionHighScoresList");
+		Assert.True(TestGame.Until(() => scores.Count == 4 && LB.WheelIsOff()));
 		Assert.Equal("[#FFEF5B] Ann", LB.Row(scores, 0).m_PlayerName.Text);
 		Assert.Equal("[#FFF99B] 300", LB.Row(scores, 0).m_PlayerScore.Text);
 		LeaderboardListItemContainer own = LB.Row(scores, 2);
@@ -173,7 +153,7 @@ public class LeaderboardTests : IDisposable
 
 		// Paged right to the saves, where only this player's own row (the 0 sent with the new account) is.
 		LB.Tap("btnRegionBoardRight");
-		Assert.True(LB.Until(() => scores.Count == 1 && LB.WheelIsOff()));
+		Assert.True(TestGame.Until(() => scores.Count == 1 && LB.WheelIsOff()));
 		Assert.True(LB.IsMarkedAsPlayer(LB.Row(scores, 0)));
 		Assert.Equal("[#FFFFFF] 0", LB.Row(scores, 0).m_PlayerScore.Text);
 	}
@@ -195,24 +175,24 @@ public class LeaderboardTests : IDisposable
 		TestGame.StartToMainMenu();
 		LB.Tap("btnLeaderboards");
 		LB.PickRegion(ServerManager.RegionName.Asia);
-		SpriteText topFaction = LB.Find<SpriteText>("lblTopFactionTotalKills");
-		Assert.True(LB.Until(() => topFaction.Text == "1. " + wolves), topFaction.Text);
+		SpriteText topFaction = TestGame.Find<SpriteText>("lblTopFactionTotalKills");
+		Assert.True(TestGame.Until(() => topFaction.Text == "1. " + wolves), topFaction.Text);
 		LB.Tap("btnLeaderboardsFactions");
-		UIScrollList rows = LB.Find<UIScrollList>("FactionHighScoresList");
-		Assert.True(LB.Until(() => rows.Count == 2 && LB.WheelIsOff()));
+		UIScrollList rows = TestGame.Find<UIScrollList>("FactionHighScoresList");
+		Assert.True(TestGame.Until(() => rows.Count == 2 && LB.WheelIsOff()));
 		Assert.Equal("[#FFEF5B] " + wolves, LB.Row(rows, 0).m_PlayerName.Text);
 		Assert.Equal("[#FFF99B] 500", LB.Row(rows, 0).m_PlayerScore.Text);
 		Assert.Equal("[#B5C7CC] " + hawks, LB.Row(rows, 1).m_PlayerName.Text);
 
 		// Right: saves by faction, which nobody has.
 		LB.Tap("btnFactionBoardRight");
-		SpriteText noResults = LB.Find<SpriteText>("lblFactionNoResults");
-		Assert.True(LB.Until(() => noResults.Text.Length > 0 && LB.WheelIsOff()));
+		SpriteText noResults = TestGame.Find<SpriteText>("lblFactionNoResults");
+		Assert.True(TestGame.Until(() => noResults.Text.Length > 0 && LB.WheelIsOff()));
 		Assert.Equal(0, rows.Count);
 
 		// Left again: the kills by faction come back.
 		LB.Tap("btnFactionBoardLeft");
-		Assert.True(LB.Until(() => rows.Count == 2));
+		Assert.True(TestGame.Until(() => rows.Count == 2));
 		Assert.Equal(string.Empty, noResults.Text);
 	}
 
@@ -223,7 +203,7 @@ public class LeaderboardTests : IDisposable
 		TestGame.StartToMainMenu();
 		string userId = GameManager.Instance.UserID;
 		GameManager.Instance.CreateNewUser("Ace", ServerManager.RegionName.UK);
-		Assert.True(LB.Until(() => TestGame.Server.GetRequestLog().Exists(r => r.StartsWith("H|" + userId + "|") && r.Contains("|L1|"))));
+		Assert.True(TestGame.Until(() => TestGame.Server.GetRequestLog().Exists(r => r.StartsWith("H|" + userId + "|") && r.Contains("|L1|"))));
 
 		// Meanwhile, on the server: the best killer and saviour of all, and in a faction.
 		string titans = "Titans" + tag;
@@ -234,10 +214,10 @@ public class LeaderboardTests : IDisposable
 		TestGame.Server.PutUserInTeam(userId, titans);
 
 		LB.Restart();
-		PlayerNameTitleUpdater title = LB.Find<PlayerNameTitleUpdater>("PlayerNameTitle");
+		PlayerNameTitleUpdater title = TestGame.Find<PlayerNameTitleUpdater>("PlayerNameTitle");
 		Util.PlayerDetails details = GameManager.Instance.m_PlayerDetails;
 		int boards = Array.FindAll(ServerManager.AllLeaderboards, b => b != ServerManager.LeaderboardId.AccountUpgradedPlayerPrefs).Length;
-		Assert.True(LB.Until(() => details.m_PlayerRanksDictionary.Count == boards &&
+		Assert.True(TestGame.Until(() => details.m_PlayerRanksDictionary.Count == boards &&
 			details.m_FactionRankDictionary.ContainsKey(ServerManager.LeaderboardId.Saves) &&
 			details.m_FactionRankDictionary[ServerManager.LeaderboardId.Saves].ContainsKey(ServerManager.AggregateType.Average)));
 		Engine.Step();

@@ -41,19 +41,12 @@ static class Level
 		return LevelManager.m_LevelManager;
 	}
 
-	public static T Find<T>(string name) where T : Component
-	{
-		GameObject go = GameObject.Find(name);
-		Assert.NotNull(go);
-		return go.GetComponent<T>();
-	}
-
-	public static scrWeaponManager Weapons { get { return Find<scrWeaponManager>("WeaponManager"); } }
+	public static scrWeaponManager Weapons { get { return TestGame.Find<scrWeaponManager>("WeaponManager"); } }
 
 	/// <summary>Turns the camera rig, which carries the weapons, toward a point.</summary>
 	public static void Aim(Vector3 target)
 	{
-		MouseNTouchControl steering = Find<MouseNTouchControl>("GameCamera");
+		MouseNTouchControl steering = TestGame.Find<MouseNTouchControl>("GameCamera");
 		Transform rig = Weapons.weapons[0].transform;
 		steering.SetOrientation(Quaternion.LookRotation(target - rig.position));
 	}
@@ -103,7 +96,7 @@ public class LevelTests
 	public void ZombiesReachingTheDropshipEndTheGameAndTheEvacuationGoesBackToTheMainMenu()
 	{
 		LevelManager level = Level.StartAndPlay();
-		Warnings warnings = Level.Find<Warnings>("Warnings");
+		Warnings warnings = TestGame.Find<Warnings>("Warnings");
 
 		Vector3 dropship = GameObject.Find("Dropship").transform.position;
 		float closest = float.MaxValue;
@@ -149,13 +142,13 @@ public class LevelTests
 		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == Scenes.MainMenu && !rzr_LevelLoadManager.Instance.IsLoadingLevel, 30 * 30));
 		Engine.Step(2);
 		Assert.True(ScoreManager.m_HasShownScores);
-		Assert.EndsWith("002", Level.Find<SpriteText>("lblScoreKills").Text);
-		ChallengeManager challenges = Level.Find<ChallengeManager>("ChallengeManager");
+		Assert.EndsWith("002", TestGame.Find<SpriteText>("lblScoreKills").Text);
+		ChallengeManager challenges = TestGame.Find<ChallengeManager>("ChallengeManager");
 		Assert.Equal(ChallengeManager.ChallengeType.TotalKills, challenges.challenges[0].type);
 		Assert.Equal(2, challenges.challenges[0].GetStatus());
 
 		// the scores reach the server: total kills, saves and the level's high score
-		Assert.True(AccountTests.WaitFor(() => TestGame.Server.GetRequestLog().Exists(r => r.StartsWith("H|" + userId + "|") && r.Contains("|L1|") && r.Contains("Highscore"))));
+		Assert.True(TestGame.Until(() => TestGame.Server.GetRequestLog().Exists(r => r.StartsWith("H|" + userId + "|") && r.Contains("|L1|") && r.Contains("Highscore"))));
 		string submitted = TestGame.Server.GetRequestLog().FindLast(r => r.StartsWith("H|" + userId + "|") && r.Contains("|L1|") && r.Contains("Highscore"));
 		Assert.Contains("|D|Kills|2|", submitted);
 		Assert.Contains("|D|Saves|" + saves + "|", submitted);
@@ -163,8 +156,8 @@ public class LevelTests
 
 		// shown once: the menu coming back again does not count the level a second time
 		rzr_LevelLoadManager.Instance.LoadLevel(Scenes.MainMenu);
-		Assert.True(Engine.RunUntil(() => !rzr_LevelLoadManager.Instance.IsLoadingLevel && GameObject.Find("ChallengeManager") != null && Level.Find<ChallengeManager>("ChallengeManager") != challenges, 600));
+		Assert.True(Engine.RunUntil(() => !rzr_LevelLoadManager.Instance.IsLoadingLevel && GameObject.Find("ChallengeManager") != null && TestGame.Find<ChallengeManager>("ChallengeManager") != challenges, 600));
 		Engine.Step(2);
-		Assert.Equal(2, Level.Find<ChallengeManager>("ChallengeManager").challenges[0].GetStatus());
+		Assert.Equal(2, TestGame.Find<ChallengeManager>("ChallengeManager").challenges[0].GetStatus());
 	}
 }

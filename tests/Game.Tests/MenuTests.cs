@@ -16,11 +16,6 @@ static class MenuPart
 		return GameObject.Find(name).GetComponent<SpriteText>().Text;
 	}
 
-	public static T Find<T>(string name) where T : Component
-	{
-		return GameObject.Find(name).GetComponent<T>();
-	}
-
 	public static string CurrentPanel
 	{
 		get { return UIPanelManager.instance.CurrentPanel == null ? null : UIPanelManager.instance.CurrentPanel.name; }
@@ -54,7 +49,7 @@ public class MenuPartScreenTests
 	public void MenuButtonsSwitchScreensAndTheControllerPressesTheChosenButton()
 	{
 		TestGame.StartToMainMenu();
-		ControllerButtonChoiceManager chooser = MenuPart.Find<ControllerButtonChoiceManager>("ControllerButtonChoiceManager");
+		ControllerButtonChoiceManager chooser = TestGame.Find<ControllerButtonChoiceManager>("ControllerButtonChoiceManager");
 
 		MenuPart.Tap("btnOptions");
 		Assert.Equal("pnlOptions", MenuPart.CurrentPanel);
@@ -86,7 +81,7 @@ public class MenuPartScreenTests
 		Assert.Null(MenuPart.CurrentPanel);
 
 		// the score screen swaps the camera sets
-		MenuPart.Find<MenuManager>("MenuManager").ActivateScoreScreen();
+		TestGame.Find<MenuManager>("MenuManager").ActivateScoreScreen();
 		Assert.NotNull(GameObject.Find("ScoreScreenCamera"));
 		Assert.Null(GameObject.Find("MainMenuCamera"));
 		Assert.Equal(ControllerButtonChoiceManager.ScreenOption.ScoreScreen, chooser.m_CurrentScreen);
@@ -99,10 +94,10 @@ public class MenuPartScreenTests
 		try
 		{
 			MenuPart.MogaPress(22);
-			Assert.Equal(UIButton.CONTROL_STATE.OVER, MenuPart.Find<UIButton>("btnPlay").controlState);
+			Assert.Equal(UIButton.CONTROL_STATE.OVER, TestGame.Find<UIButton>("btnPlay").controlState);
 			MenuPart.MogaPress(22);
-			Assert.Equal(UIButton.CONTROL_STATE.OVER, MenuPart.Find<UIButton>("btnHangar").controlState);
-			Assert.Equal(UIButton.CONTROL_STATE.NORMAL, MenuPart.Find<UIButton>("btnPlay").controlState);
+			Assert.Equal(UIButton.CONTROL_STATE.OVER, TestGame.Find<UIButton>("btnHangar").controlState);
+			Assert.Equal(UIButton.CONTROL_STATE.NORMAL, TestGame.Find<UIButton>("btnPlay").controlState);
 			MenuPart.MogaPress(96);
 			Assert.Equal("pnlHangar", MenuPart.CurrentPanel);
 		}
@@ -155,7 +150,7 @@ public class MenuPartLevelSelectTests
 	{
 		TestGame.StartToMainMenu();
 		MenuPart.Tap("btnPlay");
-		StartGameLauncher launcher = MenuPart.Find<StartGameLauncher>("StartGameLauncher");
+		StartGameLauncher launcher = TestGame.Find<StartGameLauncher>("StartGameLauncher");
 		MenuPart.Tap("btnLevelSelectBack");
 		int[] saves = { 9, 10, 24, 25 };
 		bool[] day2 = { false, true, true, true };

@@ -40,7 +40,7 @@ public class PlatformTests : IDisposable
 		LB.Tap("btnGooglePlaySignIn");
 		Engine.Step(5);
 		Assert.NotNull(GameObject.Find("btnGooglePlaySignIn"));
-		UIScrollList rows = LB.Find<UIScrollList>("GoogleGamesHighScoresList");
+		UIScrollList rows = TestGame.Find<UIScrollList>("GoogleGamesHighScoresList");
 		Assert.Equal(0, rows.Count);
 		Assert.Empty(Engine.Exceptions);
 
@@ -49,10 +49,10 @@ public class PlatformTests : IDisposable
 		Assert.Null(GameObject.Find("btnGooglePlaySignIn"));
 		Assert.NotNull(GameObject.Find("btnGooglePlayShowAll"));
 		LB.Tap("btnGoogleGamesBoardRight");
-		SpriteText noResults = LB.Find<SpriteText>("lblGoogleGamesNoResults");
-		Assert.True(LB.Until(() => noResults.Text == "No results found for Leaderboard [Saves]!"));
+		SpriteText noResults = TestGame.Find<SpriteText>("lblGoogleGamesNoResults");
+		Assert.True(TestGame.Until(() => noResults.Text == "No results found for Leaderboard [Saves]!"));
 		LB.Tap("btnGoogleGamesBoardLeft");
-		Assert.True(LB.Until(() => rows.Count == 3 && LB.WheelIsOff()));
+		Assert.True(TestGame.Until(() => rows.Count == 3 && LB.WheelIsOff()));
 		Assert.Equal("[#FFEF5B] Ann", LB.Row(rows, 0).m_PlayerName.Text);
 		Assert.Equal("[#B5C7CC] Me", LB.Row(rows, 1).m_PlayerName.Text);
 		Assert.Equal("[#F1C583] 100", LB.Row(rows, 2).m_PlayerScore.Text);
@@ -104,7 +104,7 @@ public class PlatformTests : IDisposable
 		manager.gameObject.AddComponent<UPGraph>();
 		manager.m_FacebookManager = manager.gameObject.AddComponent<FacebookFriendsManager>();
 		FacebookFriendsManager facebook = manager.m_FacebookManager;
-		Assert.True(LB.Until(() => facebook.NumFacebookFriends >= 0));
+		Assert.True(TestGame.Until(() => facebook.NumFacebookFriends >= 0));
 
 		Assert.Equal("1001", facebook.m_CurrentPlayer.m_FacebookID);
 		Assert.Equal("Ann Lee", facebook.m_CurrentPlayer.m_FullName);
@@ -114,7 +114,7 @@ public class PlatformTests : IDisposable
 		Assert.True(facebook.GetFacebookFriend("2001").IsMale);
 		Assert.Equal(new List<string> { "mePlus", "me/friendsPlus" }, FacebookBridge.Commands.GetRange(FacebookBridge.Commands.Count - 2, 2));
 		// The installed friend's scores are asked of the game server.
-		Assert.True(LB.Until(() => TestGame.Server.GetRequestLog().Exists(r => r.Contains("|L2|") && r.Contains("|U|2001|"))));
+		Assert.True(TestGame.Until(() => TestGame.Server.GetRequestLog().Exists(r => r.Contains("|L2|") && r.Contains("|U|2001|"))));
 
 		Assert.True(Scenes.Tap("btnContinue"));
 		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == Scenes.MainMenu && !rzr_LevelLoadManager.Instance.IsLoadingLevel, 300));

@@ -19,7 +19,7 @@ public class ServerReplyTests
 
 		GameObject ticker = GameObject.Find("NewsTicker");
 		Func<IEnumerable<string>> shown = () => ticker.GetComponentsInChildren<SpriteText>().Select(t => t.Text);
-		Assert.True(AccountTests.WaitFor(() => shown().Contains(news)));
+		Assert.True(TestGame.Until(() => shown().Contains(news)));
 		Assert.DoesNotContain(Constants.APPLICATION_MESSAGES_TO_SKIP[0], shown());
 	}
 
@@ -33,9 +33,9 @@ public class ServerReplyTests
 			if (sso.MessageType == ServerMessageType.UserLogin) loginErrors.Add(response);
 		};
 
-		Assert.True(AccountTests.WaitFor(() => loginErrors.Count > 0));
+		Assert.True(TestGame.Until(() => loginErrors.Count > 0));
 		Assert.Equal(10, ServerManager.ParseServerError(loginErrors[0]).ErrorID);
-		Assert.True(AccountTests.WaitFor(() => TestGame.Server.GetUser(userId) != null));
+		Assert.True(TestGame.Until(() => TestGame.Server.GetUser(userId) != null));
 		Assert.Equal("Vasquez", TestGame.Server.GetUser(userId).Name);
 	}
 }

@@ -6,9 +6,9 @@ public class MenuPartSettingsTests
 	static void ChangeSettings()
 	{
 		MenuPart.Tap("btnOptions");
-		MenuPart.Find<UISlider>("sliderMusic").Slide(0.8f);
-		MenuPart.Find<UISlider>("sliderSfx").Slide(0.25f);
-		MenuPart.Find<UISlider>("sliderSensitivity").Slide(0.3f);
+		TestGame.Find<UISlider>("sliderMusic").Slide(0.8f);
+		TestGame.Find<UISlider>("sliderSfx").Slide(0.25f);
+		TestGame.Find<UISlider>("sliderSensitivity").Slide(0.3f);
 		Engine.Step(1);
 		MenuPart.Tap("toggleSfxMute");
 		MenuPart.Tap("toggleFullScreen");
@@ -47,15 +47,15 @@ public class MenuPartSettingsTests
 		MenuPart.RestartToMainMenu();
 		Assert.Equal(0.8f, scrAudioSequencer.Instance.masterVolume);
 		Assert.Equal(0.25f, scrAudioMute.m_AudioMute.masterVolume);
-		Assert.True(MenuPart.Find<AudioSource>("SfxSource1").mute);
+		Assert.True(TestGame.Find<AudioSource>("SfxSource1").mute);
 		Assert.True(Screen.fullScreen);
 
 		MenuPart.Tap("btnOptions");
-		Assert.Equal(0.8f, MenuPart.Find<UISlider>("sliderMusic").Value);
-		Assert.Equal(0.25f, MenuPart.Find<UISlider>("sliderSfx").Value);
-		Assert.Equal(0.3f, MenuPart.Find<UISlider>("sliderSensitivity").Value);
-		Assert.Equal(1, MenuPart.Find<UIStateToggleBtn>("toggleSfxMute").StateNum);
-		Assert.Equal(0, MenuPart.Find<UIStateToggleBtn>("toggleMusicMute").StateNum);
-		Assert.Equal(1, MenuPart.Find<UIStateToggleBtn>("toggleFullScreen").StateNum);
+		Assert.Equal(0.8f, TestGame.Find<UISlider>("sliderMusic").Value);
+		Assert.Equal(0.25f, TestGame.Find<UISlider>("sliderSfx").Value);
+		Assert.Equal(0.3f, TestGame.Find<UISlider>("sliderSensitivity").Value);
+		Assert.Equal(1, TestGame.Find<UIStateToggleBtn>("toggleSfxMute").StateNum);
+		Assert.Equal(0, TestGame.Find<UIStateToggleBtn>("toggleMusicMute").StateNum);
+		Assert.Equal(1, TestGame.Find<UIStateToggleBtn>("toggleFullScreen").StateNum);
 	}
 }

@@ -46,7 +46,7 @@ public class MenuPartShopTests
 		Assert.Equal("Are you sure?", PopupTitle);
 		MenuPart.Tap("HangarPopupYes");
 		Assert.Equal(20000, Cash);
-		Assert.Equal(1, MenuPart.Find<InGameSupervisor>("InGameSupervisor").GetUpgradeLevel((int)InGameSupervisor.UpgradableObjects.AutoCannon, 0));
+		Assert.Equal(1, TestGame.Find<InGameSupervisor>("InGameSupervisor").GetUpgradeLevel((int)InGameSupervisor.UpgradableObjects.AutoCannon, 0));
 		Assert.Equal("$20,000", MenuPart.Text("AutoCannonUpgrade0Cost"));
 
 		// the start bonus is paid on the first run only
@@ -82,7 +82,7 @@ public class MenuPartShopTests
 			Assert.Equal("145", MenuPart.Text("HangarMedals"));
 			Assert.Equal("Activated", MenuPart.Text("DropshipSkin_DesertCost"));
 			Assert.Equal(Util.SkinType.Desert, Util.GetCurrentSkinTypeActivated(Util.SkinCategory.DropshipSkin));
-			Assert.Equal("DropshipSkin_Desert(Clone)", MenuPart.Find<Renderer>("HangarDropshipModel").sharedMaterial.name);
+			Assert.Equal("DropshipSkin_Desert(Clone)", TestGame.Find<Renderer>("HangarDropshipModel").sharedMaterial.name);
 
 			MenuPart.Tap("btnHangarBack");
 			MenuPart.Tap("btnHumanChickModels");

@@ -1,5 +1,6 @@
 extern alias server;
 using System;
+using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Runtime.CompilerServices;
@@ -68,5 +69,26 @@ static class TestGame
 		Engine.Step(2);
 		Assert.True(Scenes.Tap("btnContinue"));
 		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == Scenes.MainMenu && !rzr_LevelLoadManager.Instance.IsLoadingLevel, 300));
+	}
+
+	/// <summary>Runs frames until the condition holds, giving the server's and the bridge's threads time to answer.</summary>
+	public static bool Until(Func<bool> condition, int milliseconds = 10000)
+	{
+		Stopwatch watch = Stopwatch.StartNew();
+		while (watch.ElapsedMilliseconds < milliseconds)
+		{
+			if (condition()) return true;
+			Engine.Step();
+			Thread.Sleep(1);
+		}
+		return condition();
+	}
+
+	/// <summary>The component on the active GameObject of that name.</summary>
+	public static T Find<T>(string name) where T : Component
+	{
+		GameObject go = GameObject.Find(name);
+		Assert.NotNull(go);
+		return go.GetComponent<T>();
 	}
 }

@@ -19,7 +19,7 @@ public class UnitTests
 		Assert.True(Engine.RunUntil(() => level.NumHumansSaved > 0, 30 * 60));
 		Assert.Equal(1, level.NumHumansSaved);
 		Assert.Equal(savesBefore + 1, StatsManager.Instance.TotalNumSaves);
-		Assert.Equal("R 001", Level.Find<SpriteText>("RescuedText").Text);
+		Assert.Equal("R 001", TestGame.Find<SpriteText>("RescuedText").Text);
 		// it left the level: the whole container went back to its pool
 		Assert.False(container.active);
 		Assert.DoesNotContain(container, level.GetAllSpawnedHumans());
@@ -49,7 +49,7 @@ public class UnitTests
 		Assert.False(first.gameObject.active);
 		first.TakeHit(dropship, 1000, WeaponTypes.Bofors);
 		Assert.Equal(1, level.NumKills);
-		Assert.EndsWith("001", Level.Find<SpriteText>("KillsText").Text);
+		Assert.EndsWith("001", TestGame.Find<SpriteText>("KillsText").Text);
 
 		// the kills reach the statistics when the level ends
 		level.EndGame();
@@ -137,7 +137,7 @@ public class UnitTests
 	public void ADroneFliesItsRouteAndSummonsAWalkerThatWalksInAndFiresOnTheDropship()
 	{
 		LevelManager level = Level.StartAndPlay();
-		Dropship dropship = Level.Find<Dropship>("Dropship");
+		Dropship dropship = TestGame.Find<Dropship>("Dropship");
 		dropship.m_RechargeRate = 0;
 		level.SpawnDrone();
 		GameObject drone = Assert.Single(Level.Spawned(Util.UnitType.Drone));

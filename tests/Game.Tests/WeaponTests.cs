@@ -49,7 +49,7 @@ public class WeaponTests
 		Engine.ReleaseKey(Level.PadFire);
 
 		Assert.True(level.NumKills >= 1);
-		Assert.EndsWith(level.NumKills.ToString("D3"), Level.Find<SpriteText>("KillsText").Text);
+		Assert.EndsWith(level.NumKills.ToString("D3"), TestGame.Find<SpriteText>("KillsText").Text);
 		// back in its pool, no longer in play
 		Assert.False(alien.active);
 		Assert.DoesNotContain(alien, level.GetAllSpawnedEnemies());
@@ -70,7 +70,7 @@ public class WeaponTests
 		Assert.True(Engine.RunUntil(() => minigun.RoundsLeft == 0, 30 * 20));
 		Engine.ReleaseKey(Level.PadFire);
 		Engine.Step(1);
-		GameObject reloadText = Level.Find<Warnings>("Warnings").m_ReloadSpite.gameObject;
+		GameObject reloadText = TestGame.Find<Warnings>("Warnings").m_ReloadSpite.gameObject;
 		Assert.True(reloadText.active);
 		Assert.True(minigun.ReloadStartTime > 0f);
 
@@ -103,10 +103,10 @@ public class WeaponTests
 		// the weapon select overlay: one button per weapon, with its ammo (the 40mm has no limit)
 		Assert.True(Scenes.Tap("btnChangeWeapon"));
 		Engine.Step(2);
-		WeaponButton bofors = Level.Find<WeaponButton>("btnWeapon1");
+		WeaponButton bofors = TestGame.Find<WeaponButton>("btnWeapon1");
 		Assert.Equal(WeaponTypes.Bofors, bofors.Type);
 		Assert.True(bofors.m_InfinitySymbol.active);
-		WeaponButton rockets = Level.Find<WeaponButton>("btnWeapon4");
+		WeaponButton rockets = TestGame.Find<WeaponButton>("btnWeapon4");
 		Assert.Equal(WeaponTypes.RocketLauncher, rockets.Type);
 		Assert.False(rockets.m_InfinitySymbol.active);
 		Assert.Equal("005", rockets.m_AmmoText.Text);
@@ -133,11 +133,11 @@ public class WeaponTests
 		Assert.False(Scenes.Tap("btnHellfire"));
 		Assert.True(Scenes.Tap("btnChangeWeapon"));
 		Engine.Step(2);
-		Assert.Equal("001", Level.Find<SpecialWeaponFireButton>("btnHellfire").m_AmmoText.Text);
+		Assert.Equal("001", TestGame.Find<SpecialWeaponFireButton>("btnHellfire").m_AmmoText.Text);
 		Assert.True(Scenes.Tap("btnHellfire"));
 		Engine.Step(1);
 		Assert.Equal(0, hellfire.RoundsLeft);
-		Assert.True(Level.Find<ThrusterBurnDistortEffect>("GameCamera").enabled);
+		Assert.True(TestGame.Find<ThrusterBurnDistortEffect>("GameCamera").enabled);
 		Assert.Equal(WeaponTypes.AutoCannon, weapons.CurrentWeapon.type);
 		Assert.Null(GameObject.Find("btnHellfire"));
 
@@ -146,7 +146,7 @@ public class WeaponTests
 		int kills = level.NumKills;
 		Assert.True(kills >= 1);
 		Engine.RunFor(4f);
-		Assert.False(Level.Find<ThrusterBurnDistortEffect>("GameCamera").enabled);
+		Assert.False(TestGame.Find<ThrusterBurnDistortEffect>("GameCamera").enabled);
 
 		level.EndGame();
 		Assert.True(StatsManager.Instance.GetTotalNumKillsPerWeapon((int)WeaponTypes.EngineBlast) >= 1);
@@ -158,7 +158,7 @@ public class WeaponTests
 		TestGame.StartToMainMenu();
 		Assert.True(Scenes.Tap("btnHangar"));
 		Engine.Step(2);
-		ShopManager shop = Level.Find<ShopManager>("ShopManager");
+		ShopManager shop = TestGame.Find<ShopManager>("ShopManager");
 		// what the hangar's upgrade buttons save once a purchase went through
 		shop.SaveUpgrade((int)InGameSupervisor.UpgradableObjects.AutoCannon, (int)InGameSupervisor.Upgrades25mmEnum.AmmoCapacity, 2);
 		shop.SaveUpgrade((int)InGameSupervisor.UpgradableObjects.AutoCannon, (int)InGameSupervisor.Upgrades25mmEnum.Reload, 3);
