@@ -627,55 +627,38 @@ public class GameManager : MonoBehaviour
 	/// </summary>
 	private void ProcessServerResponses()
 	{
-		List<ServerResponse> responses = null;
-		List<ServerResponse> errors = null;
+		HandleEach( TakeAll( ServerResponseQueue.m_ServerResponses ), HandleServerResponse );
+		HandleEach( TakeAll( ServerResponseQueue.m_ServerResponseErrors ), HandleServerResponseError );
+	}
 
-		lock ( ServerResponseQueue.m_ServerResponses )
+	private static readonly List<ServerResponse> m_NoReplies = new List<ServerResponse>();
+
+	private static List<ServerResponse> TakeAll( List<ServerResponse> queue )
+	{
+		lock ( queue )
 		{
-			if ( ServerResponseQueue.m_ServerResponses.Count > 0 )
+			if ( queue.Count == 0 )
 			{
-				responses = new List<ServerResponse>( ServerResponseQueue.m_ServerResponses );
-				ServerResponseQueue.m_ServerResponses.Clear();
+				return m_NoReplies;
 			}
+			List<ServerResponse> taken = new List<ServerResponse>( queue );
+			queue.Clear();
+			return taken;
 		}
+	}
 
-		lock ( ServerResponseQueue.m_ServerResponseErrors )
+	private static void HandleEach( List<ServerResponse> replies, Action<ServerResponse> handle )
+	{
+		foreach ( ServerResponse reply in replies )
 		{
-			if ( ServerResponseQueue.m_ServerResponseErrors.Count > 0 )
+			try
 			{
-				errors = new List<ServerResponse>( ServerResponseQueue.m_ServerResponseErrors );
-				ServerResponseQueue.m_ServerResponseErrors.Clear();
+				handle( reply );
 			}
-		}
-
-		if ( responses != null )
-		{
-			foreach ( ServerResponse serverResponse in responses )
+			catch ( Exception e )
 			{
-				try
-				{
-					HandleServerResponse( serverResponse );
-				}
-				catch ( Exception e )
-				{
-					// Logged as the engine logs a script's exception; the other replies are still handled.
-					Debug.LogException( e );
-				}
-			}
-		}
-
-		if ( errors != null )
-		{
-			foreach ( ServerResponse serverError in errors )
-			{
-				try
-				{
-					HandleServerResponseError( serverError );
-				}
-				catch ( Exception e )
-				{
-					Debug.LogException( e );
-				}
+				// Logged as the engine logs a script's exception; the other replies are still handled.
+				Debug.LogException( e );
 			}
 		}
 	}

@@ -121,6 +121,11 @@ namespace GameServer
 
 		public int Port { get; private set; }
 
+		int m_Serving;
+
+		/// <summary>Connections being answered now.</summary>
+		public int Serving { get { return Volatile.Read(ref m_Serving); } }
+
 		/// <summary>Writes each decrypted request and its reply to the console.</summary>
 		public bool LogRequests = true;
 
@@ -169,6 +174,7 @@ namespace GameServer
 				{
 					break;
 				}
+				Interlocked.Increment(ref m_Serving);
 				ThreadPool.QueueUserWorkItem(_ => Serve(socket));
 			}
 		}
@@ -192,6 +198,7 @@ namespace GameServer
 			finally
 			{
 				socket.Close();
+				Interlocked.Decrement(ref m_Serving);
 			}
 		}
 

@@ -113,7 +113,8 @@ namespace UnityEngine
 			return condition();
 		}
 
-		// Clears everything: objects (without messages), coroutines, timers, time, input, level state.
+		// Clears everything: objects (without messages), coroutines, timers, time, input, level state, and
+		// starts the random numbers over from one seed.
 		// FrameStep, Levels, SceneBuilder and PlayerPrefs are kept.
 		public static void Reset()
 		{
@@ -139,6 +140,7 @@ namespace UnityEngine
 			Application.Reset();
 			Physics.Reset();
 			Resources.Reset();
+			Random.Reset();
 		}
 
 		// Creates objects with Awake/OnEnable held back until the build returns (as a loading scene does).

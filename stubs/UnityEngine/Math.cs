@@ -376,6 +376,8 @@ namespace UnityEngine
 	public static class Random
 	{
 		static System.Random s_Rng = new System.Random(Environment.TickCount);
+		// Engine.Reset starts the numbers over from one seed, so a run repeats what the run before it did.
+		internal static void Reset() { s_Rng = new System.Random(0); }
 		// [0, 1], both ends inclusive.
 		public static float value { get { return (float)(s_Rng.Next(0, 16777217) / 16777216.0); } }
 		public static float Range(float min, float max) { return min + (max - min) * value; }

@@ -34,11 +34,17 @@ static class TestGame
 
 	/// <summary>
 	/// Replies to an earlier run's requests may still be on their way from the server: they are let
-	/// land, then dropped, as a new run of the program would never see them.
+	/// land (the server has answered every connection and stayed quiet a while), then dropped, as a
+	/// new run of the program would never see them.
 	/// </summary>
 	public static void DropEarlierReplies()
 	{
-		Thread.Sleep(300);
+		Stopwatch quiet = Stopwatch.StartNew(), limit = Stopwatch.StartNew();
+		while (quiet.ElapsedMilliseconds < 100 && limit.ElapsedMilliseconds < 5000)
+		{
+			if (Server.Serving > 0) quiet.Restart();
+			Thread.Sleep(5);
+		}
 		lock (ServerResponseQueue.m_ServerResponses) ServerResponseQueue.m_ServerResponses.Clear();
 		lock (ServerResponseQueue.m_ServerResponseErrors) ServerResponseQueue.m_ServerResponseErrors.Clear();
 	}
