@@ -97,9 +97,7 @@ public static partial class Scenes
 
 		Button("btnLeaderboardAchievements", manager, "ShowAchievements", main);
 		ShowGameCenterLeaderboards gameCenter = Add<ShowGameCenterLeaderboards>("btnGameCenterLeaderboards", main);
-		UIButton gameCenterButton = gameCenter.gameObject.AddComponent<UIButton>();
-		gameCenterButton.scriptWithMethodToInvoke = gameCenter;
-		gameCenterButton.methodToInvoke = "ShowLeaderboards";
+		Wire(gameCenter.gameObject, gameCenter, "ShowLeaderboards");
 
 		// Players by region: the board picker pages left and right, the region comes from the main page.
 		GameObject regions = Panel("pnlLeaderboardsRegions").gameObject;
@@ -139,9 +137,7 @@ public static partial class Scenes
 		loadLeaderboards.m_GeneralAction = generalAction;
 		loadLeaderboards.m_PopupDialog = popup;
 		loadLeaderboards.m_FactionDialog = factionDialog;
-		UIButton gateButton = gate.AddComponent<UIButton>();
-		gateButton.scriptWithMethodToInvoke = loadLeaderboards;
-		gateButton.methodToInvoke = "DoBtnPress";
+		Wire(gate, loadLeaderboards, "DoBtnPress");
 
 		return cache;
 	}

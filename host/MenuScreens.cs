@@ -142,10 +142,7 @@ public static partial class Scenes
 			level.levelStringToLoad = scenesToLoad[i];
 			level.levelNameString = levelNames[i];
 			level.lockedGraphic = Group("Selected", level.gameObject);
-			UIButton button = level.gameObject.AddComponent<UIButton>();
-			button.scriptWithMethodToInvoke = level;
-			button.methodToInvoke = "SelectLevel";
-			chooser.m_LevelSelectionButtons[i] = button;
+			chooser.m_LevelSelectionButtons[i] = Wire(level.gameObject, level, "SelectLevel");
 		}
 		chooser.m_LevelSelectLaunchButton = Button("btnLaunchLevel", launcher, "DoBtnPress", panel);
 		chooser.m_BackButtonLevelSelect = Button("btnLevelSelectBack", manager, "ActivateMainMenu", panel);
@@ -408,9 +405,7 @@ public static partial class Scenes
 		HangarChangeWeapon category = control.AddComponent<HangarChangeWeapon>();
 		category.m_Type = type;
 		category.m_ShopPanel = page;
-		UIButton button = control.AddComponent<UIButton>();
-		button.scriptWithMethodToInvoke = category;
-		button.methodToInvoke = "OnClick";
+		Wire(control, category, "OnClick");
 		return item;
 	}
 
@@ -421,9 +416,7 @@ public static partial class Scenes
 		FacebookTwitterButton social = control.AddComponent<FacebookTwitterButton>();
 		social.m_SocialTarget = target;
 		social.m_ShopManager = shop;
-		UIButton button = control.AddComponent<UIButton>();
-		button.scriptWithMethodToInvoke = social;
-		button.methodToInvoke = "OnClick";
+		Wire(control, social, "OnClick");
 		return item;
 	}
 
@@ -448,9 +441,7 @@ public static partial class Scenes
 		upgrade.costString = Add<SpriteText>(name + "Cost", control);
 		upgrade.m_ShopManager = shop;
 		upgrade.m_PopupDialog = popup;
-		UIButton button = control.AddComponent<UIButton>();
-		button.scriptWithMethodToInvoke = upgrade;
-		button.methodToInvoke = "Upgrade";
+		Wire(control, upgrade, "Upgrade");
 		return item;
 	}
 
@@ -473,9 +464,7 @@ public static partial class Scenes
 			skin.m_SkinSubheading = Add<SpriteText>(name + "Subheading", control);
 			skin.m_SkinCost = Add<SpriteText>(name + "Cost", control);
 			skin.m_MaterialsToUpdateImmediately = models;
-			UIButton button = control.AddComponent<UIButton>();
-			button.scriptWithMethodToInvoke = skin;
-			button.methodToInvoke = "OnClick";
+			Wire(control, skin, "OnClick");
 			skins[i] = skin;
 		}
 		foreach (SkinsButton skin in skins)
@@ -504,9 +493,7 @@ public static partial class Scenes
 			girl.m_SkinTitle = Add<SpriteText>(name + "Title", control);
 			girl.m_SkinSubheading = Add<SpriteText>(name + "Subheading", control);
 			girl.m_SkinCost = Add<SpriteText>(name + "Cost", control);
-			UIButton button = control.AddComponent<UIButton>();
-			button.scriptWithMethodToInvoke = girl;
-			button.methodToInvoke = "OnClick";
+			Wire(control, girl, "OnClick");
 			girls[i] = girl;
 		}
 		girls[0].m_OtherGirlButtons = new GirlModelPurchaseButton[] { girls[1] };
@@ -599,9 +586,7 @@ public static partial class Scenes
 			item.selectionHighlight = Add<PackedSprite>("Highlight" + unit, item.gameObject);
 			item.animations = new string[0];
 			item.manager = manager;
-			UIButton button = item.gameObject.AddComponent<UIButton>();
-			button.scriptWithMethodToInvoke = item;
-			button.methodToInvoke = "SelectItem";
+			Wire(item.gameObject, item, "SelectItem");
 			if (first == null)
 			{
 				first = item;

@@ -85,7 +85,14 @@ public static partial class Scenes
 
 	public static UIButton Button(string name, MonoBehaviour script, string method, GameObject parent = null)
 	{
-		UIButton button = Add<UIButton>(name, parent);
+		return Wire(new GameObject(name), script, method, parent);
+	}
+
+	/// <summary>Makes the object a button that calls the script's method when tapped.</summary>
+	public static UIButton Wire(GameObject go, MonoBehaviour script, string method, GameObject parent = null)
+	{
+		if (parent != null) go.transform.parent = parent.transform;
+		UIButton button = go.AddComponent<UIButton>();
 		button.scriptWithMethodToInvoke = script;
 		button.methodToInvoke = method;
 		return button;
@@ -151,11 +158,6 @@ public static partial class Scenes
 		return panel;
 	}
 
-	static T Child<T>(string name, GameObject parent) where T : Component
-	{
-		return Add<T>(name, parent);
-	}
-
 	/// <summary>An empty object (under parent, when given), to hold and show or hide a group of others.</summary>
 	public static GameObject Group(string name, GameObject parent)
 	{
@@ -176,21 +178,21 @@ public static partial class Scenes
 		if (popup != null) return popup;
 		popup = Add<scrPopupDialog>("PopupDialog");
 		GameObject dialog = popup.dialog = Group("PopupDialogWindow", popup.gameObject);
-		popup.sptTitle = Child<SpriteText>("PopupTitle", dialog);
-		popup.sptBody = Child<SpriteText>("PopupBody", dialog);
-		popup.btnYes = Child<UIButton>("btnPopupYes", dialog);
-		popup.btnNo = Child<UIButton>("btnPopupNo", dialog);
-		popup.btnOkay = Child<UIButton>("btnPopupOkay", dialog);
-		popup.m_TextField = Child<UITextField>("PopupTextField", dialog);
-		popup.m_TextField2Title = Child<SpriteText>("PopupTextField2Title", dialog);
-		popup.m_TextField2 = Child<UITextField>("PopupTextField2", dialog);
+		popup.sptTitle = Add<SpriteText>("PopupTitle", dialog);
+		popup.sptBody = Add<SpriteText>("PopupBody", dialog);
+		popup.btnYes = Add<UIButton>("btnPopupYes", dialog);
+		popup.btnNo = Add<UIButton>("btnPopupNo", dialog);
+		popup.btnOkay = Add<UIButton>("btnPopupOkay", dialog);
+		popup.m_TextField = Add<UITextField>("PopupTextField", dialog);
+		popup.m_TextField2Title = Add<SpriteText>("PopupTextField2Title", dialog);
+		popup.m_TextField2 = Add<UITextField>("PopupTextField2", dialog);
 		popup.m_RegionSelectParent = Group("PopupRegionSelect", dialog);
-		popup.m_RegionSelectScrollList = Child<UIScrollList>("PopupRegionList", popup.m_RegionSelectParent);
+		popup.m_RegionSelectScrollList = Add<UIScrollList>("PopupRegionList", popup.m_RegionSelectParent);
 		List<GameObject> regions = new List<GameObject>();
 		foreach (ServerManager.RegionName region in Enum.GetValues(typeof(ServerManager.RegionName)))
 		{
 			if (region == ServerManager.RegionName.NoValue || region == ServerManager.RegionName.Global) continue;
-			UIListItem item = Child<UIListItem>("Region" + region, popup.m_RegionSelectScrollList.gameObject);
+			UIListItem item = Add<UIListItem>("Region" + region, popup.m_RegionSelectScrollList.gameObject);
 			item.gameObject.AddComponent<RegionItem>().m_Region = region;
 			regions.Add(item.gameObject);
 		}
@@ -207,29 +209,29 @@ public static partial class Scenes
 		if (faction != null) return faction;
 		faction = Add<FactionDialogScript>("FactionDialog");
 		GameObject dialog = faction.m_Dialog = Group("FactionDialogWindow", faction.gameObject);
-		faction.m_Title = Child<SpriteText>("FactionTitle", dialog);
+		faction.m_Title = Add<SpriteText>("FactionTitle", dialog);
 		faction.m_ButtonsParent = Group("FactionButtons", dialog);
-		faction.m_YesButton = Child<UIButton>("btnFactionYes", faction.m_ButtonsParent);
-		faction.m_NoButton = Child<UIButton>("btnFactionNo", faction.m_ButtonsParent);
-		faction.m_OkButton = Child<UIButton>("btnFactionOk", faction.m_ButtonsParent);
+		faction.m_YesButton = Add<UIButton>("btnFactionYes", faction.m_ButtonsParent);
+		faction.m_NoButton = Add<UIButton>("btnFactionNo", faction.m_ButtonsParent);
+		faction.m_OkButton = Add<UIButton>("btnFactionOk", faction.m_ButtonsParent);
 		faction.m_LoadingParent = Group("FactionLoading", dialog);
-		faction.m_LoadingWheel = Child<LoadingWheelSpinner>("FactionLoadingWheel", faction.m_LoadingParent).gameObject;
-		faction.m_LoadingText = Child<SpriteText>("FactionLoadingText", faction.m_LoadingParent);
+		faction.m_LoadingWheel = Add<LoadingWheelSpinner>("FactionLoadingWheel", faction.m_LoadingParent).gameObject;
+		faction.m_LoadingText = Add<SpriteText>("FactionLoadingText", faction.m_LoadingParent);
 		faction.m_JoiningFactionParent = Group("FactionJoining", dialog);
-		faction.m_JoiningFactionBody = Child<SpriteText>("FactionJoiningBody", faction.m_JoiningFactionParent);
-		faction.m_JoiningFactionName = Child<SpriteText>("FactionJoiningName", faction.m_JoiningFactionParent);
-		faction.m_JoiningFactionError = Child<SpriteText>("FactionJoiningError", faction.m_JoiningFactionParent);
-		faction.m_JoiningFactionPasscodeField = Child<UITextField>("FactionPasscodeField", faction.m_JoiningFactionParent);
+		faction.m_JoiningFactionBody = Add<SpriteText>("FactionJoiningBody", faction.m_JoiningFactionParent);
+		faction.m_JoiningFactionName = Add<SpriteText>("FactionJoiningName", faction.m_JoiningFactionParent);
+		faction.m_JoiningFactionError = Add<SpriteText>("FactionJoiningError", faction.m_JoiningFactionParent);
+		faction.m_JoiningFactionPasscodeField = Add<UITextField>("FactionPasscodeField", faction.m_JoiningFactionParent);
 		faction.m_CreatingFactionParent = Group("FactionCreating", dialog);
-		faction.m_CreatingFactionBody = Child<SpriteText>("FactionCreatingBody", faction.m_CreatingFactionParent);
-		faction.m_CreatingFactionFactionName = Child<SpriteText>("FactionCreatingName", faction.m_CreatingFactionParent);
+		faction.m_CreatingFactionBody = Add<SpriteText>("FactionCreatingBody", faction.m_CreatingFactionParent);
+		faction.m_CreatingFactionFactionName = Add<SpriteText>("FactionCreatingName", faction.m_CreatingFactionParent);
 		faction.m_FactionJoinedParent = Group("FactionJoined", dialog);
-		faction.m_FactionJoinedBody = Child<SpriteText>("FactionJoinedBody", faction.m_FactionJoinedParent);
-		faction.m_FactionJoinedBody2 = Child<SpriteText>("FactionJoinedBody2", faction.m_FactionJoinedParent);
-		faction.m_FactionJoinedFactionName = Child<SpriteText>("FactionJoinedName", faction.m_FactionJoinedParent);
-		faction.m_FactionJoinedPasscode = Child<SpriteText>("FactionJoinedPasscode", faction.m_FactionJoinedParent);
+		faction.m_FactionJoinedBody = Add<SpriteText>("FactionJoinedBody", faction.m_FactionJoinedParent);
+		faction.m_FactionJoinedBody2 = Add<SpriteText>("FactionJoinedBody2", faction.m_FactionJoinedParent);
+		faction.m_FactionJoinedFactionName = Add<SpriteText>("FactionJoinedName", faction.m_FactionJoinedParent);
+		faction.m_FactionJoinedPasscode = Add<SpriteText>("FactionJoinedPasscode", faction.m_FactionJoinedParent);
 		faction.m_FactionErrorParent = Group("FactionError", dialog);
-		faction.m_FactionErrorBody = Child<SpriteText>("FactionErrorBody", faction.m_FactionErrorParent);
+		faction.m_FactionErrorBody = Add<SpriteText>("FactionErrorBody", faction.m_FactionErrorParent);
 		dialog.SetActiveRecursively(false);
 		return faction;
 	}
