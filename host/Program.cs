@@ -9,19 +9,22 @@ using UnityEngine;
 ///   release KEY       let it go
 ///   press KEY         press it for one frame
 ///   tap NAME          press the button on the GameObject NAME, as a tap does
+///   hold NAME         put a finger on the on-screen button NAME and keep it there (release NAME lifts it)
+///   slide NAME VALUE  drag the slider on the GameObject NAME to VALUE (0 to 1)
 ///   type NAME TEXT    type TEXT into the text field on the GameObject NAME
 ///   mouse X Y         move the mouse pointer to screen pixel X Y (hold Mouse0 to drag)
 ///   touch X Y         put a finger down at X Y, or move it there
 ///   lift              lift the finger
-///   quit              quit (also at the end of the input)
-/// The game's log goes to standard output.
+///   quit              quit (also at the end of the input, or when the game quits)
+/// The game's log goes to standard output. The game runs in the English (United States) culture
+/// that its English texts are written for.
 /// </summary>
 public static class Program
 {
 	public static int Main(string[] args)
 	{
-		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
-		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.GetCultureInfo("en-US");
+		CultureInfo.CurrentCulture = CultureInfo.GetCultureInfo("en-US");
 
 		// The game's server runs on this machine unless a setting says otherwise.
 		if (Environment.GetEnvironmentVariable("GAME_SERVER_HOST") == null)
@@ -39,22 +42,33 @@ public static class Program
 		return 0;
 	}
 
-	/// <summary>Runs one command; false when the host should stop.</summary>
+	/// <summary>Runs one command; false when the host should stop (asked to, or the game quit).</summary>
 	public static bool Run(string line)
 	{
 		if (line.Length == 0 || line.StartsWith("#")) return true;
 		string[] words = line.Split((char[])null, 2, StringSplitOptions.RemoveEmptyEntries);
 		string arg = words.Length > 1 ? words[1].Trim() : "";
 		int frames;
-		if (int.TryParse(words[0], out frames)) { Engine.Step(frames); return true; }
+		KeyCode key;
+		if (int.TryParse(words[0], out frames)) { Engine.Step(frames); return !Engine.QuitRequested; }
 		switch (words[0].ToLowerInvariant())
 		{
 			case "frames": Engine.Step(int.Parse(arg)); break;
-			case "hold": Engine.HoldKey(Key(arg)); break;
-			case "release": Engine.ReleaseKey(Key(arg)); break;
+			case "hold":
+				if (Enum.TryParse(arg, true, out key)) Engine.HoldKey(key);
+				else if (!Scenes.Hold(arg)) Console.WriteLine("host: no key or button to hold [" + arg + "]");
+				break;
+			case "release":
+				if (Enum.TryParse(arg, true, out key)) Engine.ReleaseKey(key);
+				else if (!Scenes.Release(arg)) Console.WriteLine("host: no key or button held [" + arg + "]");
+				break;
 			case "press": Engine.PressKey(Key(arg)); break;
 			case "tap":
 				if (!Scenes.Tap(arg)) Console.WriteLine("host: no button to tap on [" + arg + "]");
+				break;
+			case "slide":
+				string[] slider = arg.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+				if (!Scenes.Slide(slider[0], float.Parse(slider[1]))) Console.WriteLine("host: no slider [" + slider[0] + "]");
 				break;
 			case "type":
 				string[] field = arg.Split((char[])null, 2, StringSplitOptions.RemoveEmptyEntries);
@@ -78,7 +92,7 @@ public static class Program
 			case "quit": return false;
 			default: Console.WriteLine("host: unknown command [" + line + "]"); break;
 		}
-		return true;
+		return !Engine.QuitRequested;
 	}
 
 	// Where the one finger of the touch commands is, while it is down.

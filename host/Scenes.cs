@@ -42,6 +42,7 @@ public static partial class Scenes
 	public static void Start()
 	{
 		Engine.SceneBuilder = Build;
+		s_Held.Clear();
 		Engine.Levels = new List<string>(jalvibexBuildInfo.SCENES_IN_BUILD);
 		foreach (string name in s_Builders.Keys)
 		{
@@ -58,19 +59,53 @@ public static partial class Scenes
 		else Debug.Log("host: scene [" + name + "] has no objects here");
 	}
 
+	/// <summary>The control of that kind on the active GameObject of that name, or null.</summary>
+	static T Control<T>(string name) where T : Component
+	{
+		GameObject go = GameObject.Find(name);
+		return go != null ? go.GetComponent<T>() : null;
+	}
+
 	/// <summary>Presses the control on the active GameObject of that name, as a tap does.</summary>
 	public static bool Tap(string name)
 	{
-		GameObject go = GameObject.Find(name);
-		AutoSpriteControlBase control = go != null ? go.GetComponent<AutoSpriteControlBase>() : null;
+		AutoSpriteControlBase control = Control<AutoSpriteControlBase>(name);
 		return control != null && control.Tap();
+	}
+
+	// The buttons a finger holds down (hold), until it lifts (release), even if they went off meanwhile.
+	static readonly List<UIButton> s_Held = new List<UIButton>();
+
+	/// <summary>Puts a finger on the button of that name and keeps it there, over the frames to come.</summary>
+	public static bool Hold(string name)
+	{
+		UIButton button = Control<UIButton>(name);
+		if (button == null || !button.Hold()) return false;
+		s_Held.Add(button);
+		return true;
+	}
+
+	/// <summary>Lifts the finger that holds the button of that name.</summary>
+	public static bool Release(string name)
+	{
+		UIButton button = s_Held.Find(b => b != null && b.name == name);
+		if (button == null) return false;
+		s_Held.Remove(button);
+		button.Release();
+		return true;
+	}
+
+	/// <summary>Drags the slider on the active GameObject of that name to the value (0 to 1).</summary>
+	public static bool Slide(string name, float value)
+	{
+		UISlider slider = Control<UISlider>(name);
+		return slider != null && slider.Slide(value);
 	}
 
 	/// <summary>Types the text into the text field on the active GameObject of that name.</summary>
 	public static bool Type(string name, string text)
 	{
-		GameObject go = GameObject.Find(name);
-		UITextField field = go != null ? go.GetComponent<UITextField>() : null;
+		UITextField field = Control<UITextField>(name);
 		if (field == null || !field.controlIsEnabled) return false;
 		field.Text = text;
 		return true;

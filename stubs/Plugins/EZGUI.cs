@@ -159,7 +159,7 @@ public class AutoSpriteControlBase : SpriteBase, IUIObject
 	/// </summary>
 	public bool Tap()
 	{
-		if (!controlIsEnabled || IsHidden() || !gameObject.activeInHierarchy)
+		if (!CanTouch)
 		{
 			return false;
 		}
@@ -174,6 +174,12 @@ public class AutoSpriteControlBase : SpriteBase, IUIObject
 
 	protected virtual void OnTapped()
 	{
+	}
+
+	/// <summary>Whether a finger can work the control: enabled, not hidden and its object active.</summary>
+	protected bool CanTouch
+	{
+		get { return controlIsEnabled && !IsHidden() && gameObject.activeInHierarchy; }
 	}
 }
 
@@ -199,6 +205,39 @@ public class UIButton : AutoSpriteControlBase
 	public void SetState(int s)
 	{
 		m_CtrlState = (CONTROL_STATE)s;
+	}
+
+	protected bool m_Held;
+
+	/// <summary>
+	/// Stand-in for a finger put down on the button and kept there: the button is ACTIVE and, as a
+	/// held button repeats, its method is invoked every frame until Release. Returns whether the
+	/// press was taken.
+	/// </summary>
+	public bool Hold()
+	{
+		if (!CanTouch)
+		{
+			return false;
+		}
+		m_Held = true;
+		m_CtrlState = CONTROL_STATE.ACTIVE;
+		return true;
+	}
+
+	/// <summary>Stand-in for the finger lifted off the button: it is NORMAL again.</summary>
+	public void Release()
+	{
+		m_Held = false;
+		m_CtrlState = CONTROL_STATE.NORMAL;
+	}
+
+	void Update()
+	{
+		if (m_Held && scriptWithMethodToInvoke != null && !string.IsNullOrEmpty(methodToInvoke))
+		{
+			scriptWithMethodToInvoke.Invoke(methodToInvoke, delay);
+		}
 	}
 }
 
@@ -303,15 +342,23 @@ public class UISlider : AutoSpriteControlBase
 		set { m_Value = Mathf.Clamp01(value); }
 	}
 
-	/// <summary>Stand-in for dragging the knob: sets the value, then invokes the method and delegates.</summary>
-	public void Slide(float value)
+	/// <summary>
+	/// Stand-in for dragging the knob: when a finger can work the slider, sets the value, then
+	/// invokes the method and delegates. Returns whether the drag was taken.
+	/// </summary>
+	public bool Slide(float value)
 	{
+		if (!CanTouch)
+		{
+			return false;
+		}
 		Value = value;
-		if (controlIsEnabled && scriptWithMethodToInvoke != null && !string.IsNullOrEmpty(methodToInvoke))
+		if (scriptWithMethodToInvoke != null && !string.IsNullOrEmpty(methodToInvoke))
 		{
 			scriptWithMethodToInvoke.Invoke(methodToInvoke, delay);
 		}
 		RaiseValueChanged();
+		return true;
 	}
 }
 

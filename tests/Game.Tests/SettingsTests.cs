@@ -6,10 +6,7 @@ public class MenuPartSettingsTests
 	static void ChangeSettings()
 	{
 		MenuPart.Tap("btnOptions");
-		TestGame.Find<UISlider>("sliderMusic").Slide(0.8f);
-		TestGame.Find<UISlider>("sliderSfx").Slide(0.25f);
-		TestGame.Find<UISlider>("sliderSensitivity").Slide(0.3f);
-		Engine.Step(1);
+		TestGame.Run("slide sliderMusic 0.8", "slide sliderSfx 0.25", "slide sliderSensitivity 0.3", "frames 1");
 		MenuPart.Tap("toggleSfxMute");
 		MenuPart.Tap("toggleFullScreen");
 	}

@@ -21,7 +21,7 @@ public class MenuPartShopTests
 	{
 		StartInHangar(false);
 		Assert.Equal(5000, Cash);
-		Assert.Contains("5,000", MenuPart.Text("HangarMoney"));
+		Assert.Equal("\n$5,000", MenuPart.Text("HangarMoney"));
 
 		MenuPart.Tap("btnAutoCannon");
 		Assert.Equal("$10,000", MenuPart.Text("AutoCannonUpgrade0Cost"));

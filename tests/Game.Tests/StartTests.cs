@@ -15,15 +15,22 @@ public class StartTests
 		Engine.Step(2);
 		rzr_LevelLoadManager loader = rzr_LevelLoadManager.Instance;
 		Assert.True(loader.IsLoadingLevel);
-		Assert.True(loader.IsShowingLoadingGUI);
 		Assert.True(loader.m_LoadingGUI.active);
 
 		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == Scenes.MainMenu, 100));
 		Engine.Step(1);
 		Assert.False(loader.IsLoadingLevel);
-		Assert.False(loader.IsShowingLoadingGUI);
 		Assert.False(loader.m_LoadingGUI.active);
 		Assert.NotNull(GameObject.Find("MainMenuStart"));
 		Assert.Same(loader, rzr_LevelLoadManager.Instance);
+	}
+
+	[Fact]
+	public void EscapeOnTheMainMenuQuitsTheGameAndTheHostStops()
+	{
+		TestGame.StartToMainMenu();
+		TestGame.Run("press Escape");
+		Assert.False(Program.Run("frames 2"));
+		Assert.True(Engine.QuitRequested);
 	}
 }

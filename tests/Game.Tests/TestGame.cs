@@ -22,8 +22,9 @@ static class TestGame
 	[ModuleInitializer]
 	internal static void Init()
 	{
-		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
-		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+		// the culture the host runs the game in
+		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.GetCultureInfo("en-US");
+		CultureInfo.CurrentCulture = CultureInfo.GetCultureInfo("en-US");
 		Server = new server::GameServer.Server();
 		Server.LogRequests = false;
 		int port = Server.Start(0);
@@ -75,6 +76,12 @@ static class TestGame
 		Engine.Step(2);
 		Assert.True(Scenes.Tap("btnContinue"));
 		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == Scenes.MainMenu && !rzr_LevelLoadManager.Instance.IsLoadingLevel, 300));
+	}
+
+	/// <summary>Runs host commands, one a line as the host reads them; the program goes on after each.</summary>
+	public static void Run(params string[] commands)
+	{
+		foreach (string command in commands) Assert.True(Program.Run(command), command);
 	}
 
 	/// <summary>Runs frames until the condition holds, giving the server's and the bridge's threads time to answer.</summary>

@@ -66,10 +66,9 @@ public class WeaponTests
 		Assert.Equal(50, minigun.RoundsLeft);
 		Level.Aim(new Vector3(0f, 0f, 30f));
 
-		Engine.HoldKey(Level.PadFire);
+		TestGame.Run("hold btnFire");
 		Assert.True(Engine.RunUntil(() => minigun.RoundsLeft == 0, 30 * 20));
-		Engine.ReleaseKey(Level.PadFire);
-		Engine.Step(1);
+		TestGame.Run("release btnFire", "frames 1");
 		GameObject reloadText = TestGame.Find<Warnings>("Warnings").m_ReloadSpite.gameObject;
 		Assert.True(reloadText.active);
 		Assert.True(minigun.ReloadStartTime > 0f);
