@@ -44,9 +44,6 @@ public class LevelManager : MonoBehaviour
 
 	private Dictionary<Util.UnitType, int> m_UnitKills;
 	private Dictionary<WeaponTypes, int> m_WeaponKills;
-	private int m_NumKills = 0;
-	private int m_NumHumansSaved = 0;
-	private int m_NumHumansKilled = 0;
 
 	private bool m_PreStarted = false;
 	private bool m_GameEnded = false;
@@ -63,11 +60,6 @@ public class LevelManager : MonoBehaviour
 	private int m_HumansSpawnedInWave = 0;
 	private float m_HumanSpawnTimer = 0.0f;
 	private float m_HumanWaveGapTimer = 0.0f;
-
-	public int NumKills { get { return m_NumKills; } }
-	public int NumHumansSaved { get { return m_NumHumansSaved; } }
-	public int NumHumansKilled { get { return m_NumHumansKilled; } }
-	public bool IsGameOver { get { return m_GameEnded; } }
 
 	void Awake()
 	{
@@ -663,20 +655,13 @@ public class LevelManager : MonoBehaviour
 	/// </summary>
 	public void OnUnitKilled(Util.UnitType a_Type, GameObject a_Unit, GameObject a_Killer, WeaponTypes a_WeaponType)
 	{
-		if(a_Type == Util.UnitType.Human)
-		{
-			m_NumHumansKilled++;
-		}
-		else if(a_Type != Util.UnitType.Player && IsPlayerKill(a_Killer))
+		if(a_Type != Util.UnitType.Human && a_Type != Util.UnitType.Player && IsPlayerKill(a_Killer))
 		{
 			AddCount(m_UnitKills, a_Type);
 			AddCount(m_WeaponKills, a_WeaponType);
 
 			if(a_Type != Util.UnitType.ChemicalWeapon)
-			{
-				m_NumKills++;
 				LevelAssetHookup.m_AssetHookupScript.m_KillsText.ReportKill(a_Unit);
-			}
 		}
 
 		if(a_Type == Util.UnitType.Walker)
@@ -746,8 +731,6 @@ public class LevelManager : MonoBehaviour
 		// Once the level is over its counts have gone to the statistics.
 		if(!m_GameEnded)
 		{
-			m_NumHumansSaved++;
-
 			if(StatsManager.Instance != null)
 				StatsManager.Instance.IncreaseTotalNumOfSaves(1);
 

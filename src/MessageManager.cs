@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /// <summary>
 /// On-screen announcements ("Achievement Unlocked", pickups grabbed...). Messages are queued per
 /// channel and shown one after another, each for m_DisplayTime seconds; the shown text goes to
-/// m_AnnouncementText when one is assigned, and can always be read with GetCurrentMessage.
+/// m_AnnouncementText when one is assigned.
 /// </summary>
 public class MessageManager : MonoBehaviour
 {
@@ -71,19 +71,6 @@ public class MessageManager : MonoBehaviour
 		{
 			ShowNext(a_Channel, channel);
 		}
-	}
-
-	/// <summary>
-	/// The message shown on the channel now, or null when it shows nothing.
-	/// </summary>
-	public string GetCurrentMessage(string a_Channel)
-	{
-		Channel channel;
-		if (m_Channels.TryGetValue(a_Channel, out channel))
-		{
-			return channel.m_Current;
-		}
-		return null;
 	}
 
 	void Update()

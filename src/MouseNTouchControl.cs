@@ -11,7 +11,8 @@ public class MouseNTouchControl : MonoBehaviour
 	public Transform m_yawXForm;
 	public Transform m_pitchXForm;
 
-	// Degrees turned per pixel dragged.
+	// Degrees turned per pixel dragged at the settings' default sensitivity (0.5); the player's
+	// setting (mouseSensitivity, 0 to 1) scales it.
 	public float m_Sensitivity = 0.2f;
 	public float m_MinPitch = -80.0f;
 	public float m_MaxPitch = 80.0f;
@@ -23,6 +24,8 @@ public class MouseNTouchControl : MonoBehaviour
 
 	void Start()
 	{
+		m_Sensitivity *= PlayerPrefs.GetFloat("mouseSensitivity", 0.5f) / 0.5f;
+
 		// Starts from the rig's current pose, so enabling the controller does not snap the view.
 		m_Yaw = m_yawXForm.localEulerAngles.y;
 		m_Pitch = Mathf.Clamp(NormaliseAngle(m_pitchXForm.localEulerAngles.x), m_MinPitch, m_MaxPitch);

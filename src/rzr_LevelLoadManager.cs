@@ -17,8 +17,7 @@ public class rzr_LevelLoadManager : MonoBehaviour
 		LoadingRequestedLevel
 	}
 
-	// The overlay shown while a level loads. It may be left empty, in which case only the
-	// IsShowingLoadingGUI flag tells that the loading screen is up.
+	// The overlay shown while a level loads. It may be left empty.
 	public GameObject m_LoadingGUI;
 
 	private static rzr_LevelLoadManager m_Instance;
@@ -58,11 +57,6 @@ public class rzr_LevelLoadManager : MonoBehaviour
 	public bool IsLoadingLevel
 	{
 		get { return m_Stage != LoadStage.None; }
-	}
-
-	public bool IsShowingLoadingGUI
-	{
-		get { return m_ShowingLoadingGUI; }
 	}
 
 	void Awake()

@@ -23,24 +23,21 @@ namespace UnityEngine
 		// by DontDestroyOnLoad was destroyed; Awake/OnEnable of the built objects run when it returns.
 		public static Action<string> SceneBuilder;
 
-		// Exceptions thrown by scripts (logged and swallowed, as Unity does); set RethrowExceptions to surface them.
+		// Exceptions thrown by scripts (logged and swallowed, as Unity does).
 		public static readonly List<Exception> Exceptions = new List<Exception>();
-		public static bool RethrowExceptions;
 
 		// Set when a script called Application.Quit().
 		public static bool QuitRequested { get; internal set; }
 
 		public static bool InFrame { get { return s_InFrame; } }
 
-		// When set, frames are paced to real time (one FrameStep each). While a WWW request is out they are
-		// paced anyway, so the game's clock does not run ahead of the network.
-		public static bool RealTimePacing;
-
 		// Runs one frame of the player loop.
 		public static void Step()
 		{
 			if (s_InFrame) throw new InvalidOperationException("Engine.Step called from inside a frame");
-			if (RealTimePacing || s_RequestsInFlight > 0) Pace();
+			// While a WWW request is out, frames are paced to real time, so the game's clock does not run
+			// ahead of the network.
+			if (s_RequestsInFlight > 0) Pace();
 			s_InFrame = true;
 			try
 			{
@@ -451,16 +448,8 @@ namespace UnityEngine
 
 		internal static void ReportException(Exception e)
 		{
-			if (e is ScriptException) throw e;   // already reported further down the call chain
 			Exceptions.Add(e);
 			Debug.LogException(e);
-			if (RethrowExceptions) throw new ScriptException(e);
-		}
-
-		// carries a script's exception out of the engine when RethrowExceptions is set
-		public sealed class ScriptException : Exception
-		{
-			internal ScriptException(Exception inner) : base("Script exception: " + inner.Message, inner) { }
 		}
 
 		static bool Send(Component c, string message)

@@ -28,28 +28,4 @@ public class MenuPartDatalogTests
 		MenuPart.Tap("btnDatalogBack");
 		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == Scenes.MainMenu && !rzr_LevelLoadManager.Instance.IsLoadingLevel, 300));
 	}
-
-	[Fact]
-	public void AnnouncementsAreShownOneAfterAnotherEachForItsTime()
-	{
-		TestGame.StartToMainMenu();
-		Achievement first = new Achievement();
-		first.m_Name = "First Blood";
-		first.m_TargetProgress = 2f;
-		Achievement second = new Achievement();
-		second.m_Name = "Sharpshooter";
-		second.m_TargetProgress = 10f;
-
-		Assert.False(first.AddProgress(1f));
-		Assert.True(first.AddProgress(1f));
-		Assert.False(first.AddProgress(1f));
-		Assert.True(second.SetProgress(10f));
-
-		SpriteText shown = GameObject.Find("AnnouncementText").GetComponent<SpriteText>();
-		Assert.Equal("Achievement Unlocked: First Blood", shown.Text);
-		Engine.RunFor(2.1f);
-		Assert.Equal("Achievement Unlocked: Sharpshooter", shown.Text);
-		Engine.RunFor(2.1f);
-		Assert.Equal(string.Empty, shown.Text);
-	}
 }

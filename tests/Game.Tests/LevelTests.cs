@@ -41,6 +41,15 @@ static class Level
 		return LevelManager.m_LevelManager;
 	}
 
+	/// <summary>The count a HUD label shows, e.g. 2 on "K 002" (KillsText) or "R 002" (RescuedText).</summary>
+	public static int Count(string label)
+	{
+		string text = TestGame.Find<SpriteText>(label).Text;
+		return int.Parse(text.Substring(text.LastIndexOf(' ') + 1));
+	}
+
+	public static int Kills { get { return Count("KillsText"); } }
+
 	public static scrWeaponManager Weapons { get { return TestGame.Find<scrWeaponManager>("WeaponManager"); } }
 
 	/// <summary>Turns the camera rig, which carries the weapons, toward a point.</summary>
@@ -104,7 +113,7 @@ public class LevelTests
 		{
 			foreach (GameObject zombie in Level.Spawned(Util.UnitType.Zombie1))
 				closest = Mathf.Min(closest, Vector3.Distance(zombie.transform.position, dropship));
-			return level.IsGameOver;
+			return level.m_TimeKeeper.b_gameOver;
 		}, 30 * 90));
 		Assert.InRange(closest, 0f, 7f);
 		Assert.Empty(Level.Spawned(Util.UnitType.Zombie1).FindAll(z => Vector3.Distance(z.transform.position, dropship) <= 6.5f));
@@ -130,9 +139,9 @@ public class LevelTests
 		Assert.True(Engine.RunUntil(() => Level.Spawned(Util.UnitType.Alien).Count >= 2, 30 * 10));
 		foreach (GameObject alien in Level.Spawned(Util.UnitType.Alien))
 			alien.GetComponent<enemy>().TakeHit(GameObject.Find("Dropship"), 1000, WeaponTypes.Bofors);
-		Assert.True(Engine.RunUntil(() => level.IsGameOver, 30 * 90));
-		int saves = level.NumHumansSaved;
-		Assert.Equal(2, level.NumKills);
+		Assert.True(Engine.RunUntil(() => level.m_TimeKeeper.b_gameOver, 30 * 90));
+		int saves = Level.Count("RescuedText");
+		Assert.Equal(2, Level.Kills);
 		LevelStats stats = StatsManager.Instance.m_AllLevelStats[Level.First];
 		Assert.Equal(2, stats.NumberOfKills);
 		Assert.Equal(saves, stats.NumberOfSaves);

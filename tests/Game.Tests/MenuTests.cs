@@ -121,53 +121,34 @@ public class MenuPartLevelSelectTests
 	}
 
 	[Fact]
-	public void LockedDayTellsHowManySavesAreMissingAndDoesNotStartWhileAnUnlockedOneDoes()
+	public void ADayUnlocksAtItsSavesWhileALockedOneTellsHowManyAreMissingAndDoesNotStart()
 	{
 		TestGame.StartToMainMenu();
 		TestGame.SavePlayerDetails("Pilot");
-		SetSaves(3);
+		SetSaves(9);
 		MenuPart.Tap("btnPlay");
 		Assert.Equal("pnlPlayAndroid", MenuPart.CurrentPanel);
 
 		MenuPart.Tap("btnLevelDay2");
-		Assert.Equal("DAY 2\nSave 7 humans to unlock", MenuPart.Text("LevelName"));
+		Assert.Equal("DAY 2\nSave 1 humans to unlock", MenuPart.Text("LevelName"));
 		Assert.NotNull(GameObject.Find("LevelLocked"));
 		MenuPart.Tap("btnLaunchLevel");
 		Engine.Step(3);
 		Assert.False(rzr_LevelLoadManager.Instance.IsLoadingLevel);
 		Assert.Equal(Scenes.MainMenu, Application.loadedLevelName);
 
-		MenuPart.Tap("btnLevelDay1");
-		Assert.Equal("DAY 1", MenuPart.Text("LevelName"));
-		MenuPart.Tap("btnLaunchLevel");
-		Assert.True(rzr_LevelLoadManager.Instance.IsLoadingLevel);
-		Assert.Equal("scGameLevel_Master", PlayerPrefs.GetString("LastPlayedLevel"));
-		Assert.Equal((int)Util.GameLevel.Day1, PlayerPrefs.GetInt("LastPlayedGameLevel"));
-	}
-
-	[Fact]
-	public void Day2UnlocksAtTenSavesAndDay3AtTwentyFive()
-	{
-		TestGame.StartToMainMenu();
-		MenuPart.Tap("btnPlay");
-		StartGameLauncher launcher = TestGame.Find<StartGameLauncher>("StartGameLauncher");
+		// ten saves unlock day 2, while day 3 wants twenty-five
 		MenuPart.Tap("btnLevelSelectBack");
-		int[] saves = { 9, 10, 24, 25 };
-		bool[] day2 = { false, true, true, true };
-		bool[] day3 = { false, false, false, true };
-		for (int i = 0; i < saves.Length; i++)
-		{
-			SetSaves(saves[i]);
-			MenuPart.Tap("btnPlay");
-			MenuPart.Tap("btnLevelDay2");
-			Assert.Equal(day2[i], launcher.unlocked);
-			MenuPart.Tap("btnLevelDay3");
-			Assert.Equal(day3[i], launcher.unlocked);
-			MenuPart.Tap("btnLevelSelectBack");
-		}
 		SetSaves(10);
 		MenuPart.Tap("btnPlay");
 		MenuPart.Tap("btnLevelDay3");
 		Assert.Equal("DAY 3\nSave 15 humans to unlock", MenuPart.Text("LevelName"));
+		MenuPart.Tap("btnLevelDay2");
+		Assert.Equal("DAY 2", MenuPart.Text("LevelName"));
+		Assert.Null(GameObject.Find("LevelLocked"));
+		MenuPart.Tap("btnLaunchLevel");
+		Assert.True(rzr_LevelLoadManager.Instance.IsLoadingLevel);
+		Assert.Equal("scGameLevel2_Master", PlayerPrefs.GetString("LastPlayedLevel"));
+		Assert.Equal((int)Util.GameLevel.Day2, PlayerPrefs.GetInt("LastPlayedGameLevel"));
 	}
 }

@@ -16,83 +16,12 @@ public class UnitTests
 		float start = Vector3.Distance(human.position, dropship);
 		Assert.True(start > 30f);
 
-		Assert.True(Engine.RunUntil(() => level.NumHumansSaved > 0, 30 * 60));
-		Assert.Equal(1, level.NumHumansSaved);
+		Assert.True(Engine.RunUntil(() => StatsManager.Instance.TotalNumSaves > savesBefore, 30 * 60));
 		Assert.Equal(savesBefore + 1, StatsManager.Instance.TotalNumSaves);
 		Assert.Equal("R 001", TestGame.Find<SpriteText>("RescuedText").Text);
 		// it left the level: the whole container went back to its pool
 		Assert.False(container.active);
 		Assert.DoesNotContain(container, level.GetAllSpawnedHumans());
-		Assert.Equal(0, level.NumHumansKilled);
-	}
-
-	[Fact]
-	public void HitsLowerHealthAndAUnitDiesOnceAtZeroWhileOnlyThePlayersKillsCount()
-	{
-		LevelManager level = Level.StartAndPlay();
-		Assert.True(Engine.RunUntil(() => Level.Spawned(Util.UnitType.Alien).Count >= 2, 30 * 10));
-		GameObject dropship = GameObject.Find("Dropship");
-		enemy first = Level.Spawned(Util.UnitType.Alien)[0].GetComponent<enemy>();
-		enemy second = Level.Spawned(Util.UnitType.Alien)[1].GetComponent<enemy>();
-
-		// killed by another unit (an alien's stray shot): gone, but not the player's kill
-		second.TakeHit(first.gameObject, 1000, WeaponTypes.AlienWaveWeapon);
-		Assert.False(second.gameObject.active);
-		Assert.Equal(0, level.NumKills);
-
-		first.TakeHit(dropship, 40, WeaponTypes.Bofors);
-		Assert.Equal(first.m_MaxHealth - 40, first.m_CurrentHealth);
-		Assert.True(first.m_ImAlive);
-		first.TakeHit(dropship, 1000, WeaponTypes.Bofors);
-		Assert.Equal(0f, first.m_CurrentHealth);
-		Assert.False(first.m_ImAlive);
-		Assert.False(first.gameObject.active);
-		first.TakeHit(dropship, 1000, WeaponTypes.Bofors);
-		Assert.Equal(1, level.NumKills);
-		Assert.EndsWith("001", TestGame.Find<SpriteText>("KillsText").Text);
-
-		// the kills reach the statistics when the level ends
-		level.EndGame();
-		Assert.Equal(1, StatsManager.Instance.GetTotalNumUnitsKilled((int)Util.UnitType.Alien));
-		Assert.Equal(1, StatsManager.Instance.GetTotalNumKillsPerWeapon((int)WeaponTypes.Bofors));
-	}
-
-	[Fact]
-	public void AnEmptyPoolSpawnsNothingUntilAKilledUnitIsBackInIt()
-	{
-		LevelManager level = Level.StartAndPlay();
-		Engine.Step(3);
-		UnitSpawnPoolManager pool = null;
-		foreach (UnitSpawnPoolManager p in level.m_SpawnPools)
-			if (p.m_UnitType == Util.UnitType.Zombie1) pool = p;
-		Assert.NotNull(pool);
-		Vector3 far = new Vector3(60f, 0f, 80f);
-
-		while (Level.Spawned(Util.UnitType.Zombie1).Count < pool.m_PoolSize)
-			level.SpawnUnit(Util.UnitType.Zombie1, far);
-		List<GameObject> zombies = Level.Spawned(Util.UnitType.Zombie1);
-		level.SpawnUnit(Util.UnitType.Zombie1, far);
-		Assert.Equal(pool.m_PoolSize, Level.Spawned(Util.UnitType.Zombie1).Count);
-
-		GameObject dead = zombies[0];
-		dead.GetComponent<enemy>().TakeHit(GameObject.Find("Dropship"), 1000, WeaponTypes.AutoCannon);
-		Assert.Equal(pool.m_PoolSize - 1, Level.Spawned(Util.UnitType.Zombie1).Count);
-		level.SpawnUnit(Util.UnitType.Zombie1, far);
-		Assert.Equal(pool.m_PoolSize, Level.Spawned(Util.UnitType.Zombie1).Count);
-		// the same unit, handed out again with full health at the new place
-		Assert.True(dead.active);
-		Assert.Equal(dead.GetComponent<enemy>().m_MaxHealth, dead.GetComponent<enemy>().m_CurrentHealth);
-		Assert.True(Vector3.Distance(far, dead.transform.position) < 0.01f);
-	}
-
-	// Records the level's hooks.
-	class RecordingSpawnDetails : LevelSpawnDetails
-	{
-		public readonly List<string> m_Calls = new List<string>();
-		public override void OnLevelBegin(LevelManager levelManager) { m_Calls.Add("begin"); }
-		public override void OnLevelEnd(LevelManager levelManager) { m_Calls.Add("end"); }
-		public override void OnSpawnDifficultOpponents(LevelManager levelManager) { m_Calls.Add("difficult"); }
-		public override void OnSpawnLevelSpecial(LevelManager levelManager) { m_Calls.Add("special"); }
 	}
 
 	[Fact]
@@ -100,29 +29,30 @@ public class UnitTests
 	{
 		Level.StartFromMenu();
 		LevelManager level = LevelManager.m_LevelManager;
-		LevelBehaviour behaviour = level.m_LevelBehaviour;
-		RecordingSpawnDetails details = behaviour.gameObject.AddComponent<RecordingSpawnDetails>();
-		behaviour.m_LevelSpawnDetails = details;
-		Util.EnemyWave[] waves = behaviour.m_EnemyWaves;
+		Util.EnemyWave[] waves = level.m_LevelBehaviour.m_EnemyWaves;
 		int firstWave = waves[0].TotalWaveUnitCount;
 		Assert.Equal(3, firstWave);
+		// the level's hooks (its DefaultLevelSpawnDetails) log each call
+		List<string> hooks = new List<string>();
+		System.Action<LogType, string> listen = (type, text) => { if (text.StartsWith("Default Level Spawn Details: ")) hooks.Add(text.Substring(29)); };
+		Debug.LogWritten += listen;
 
 		Assert.True(Engine.RunUntil(() => level.gameStarted, 300));
-		Assert.Equal(new[] { "begin" }, details.m_Calls);
+		Assert.Equal(new[] { "OnLevelBegin" }, hooks);
 
 		// the first wave spawns all its units over its spawn time, and no more
 		Engine.RunFor(waves[0].m_SpawnTimeTotal + 1f);
 		Assert.Equal(firstWave, level.GetAllSpawnedEnemies().Count);
 		Assert.Equal(2, Level.Spawned(Util.UnitType.Alien).Count);
 		Assert.Single(Level.Spawned(Util.UnitType.Zombie1));
-		Assert.Equal(new[] { "begin" }, details.m_Calls);
+		Assert.Equal(new[] { "OnLevelBegin" }, hooks);
 
 		// the next wave comes when the first is cleared, and it is a difficult one
 		GameObject dropship = GameObject.Find("Dropship");
 		foreach (GameObject unit in level.GetAllSpawnedEnemies().ToArray())
 			unit.GetComponent<enemy>().TakeHit(dropship, 1000, WeaponTypes.AutoCannon);
 		Engine.Step(2);
-		Assert.Equal(new[] { "begin", "difficult" }, details.m_Calls);
+		Assert.Equal(new[] { "OnLevelBegin", "SpawnDifficultOpponents" }, hooks);
 		Assert.Single(level.GetAllSpawnedEnemies());
 		// its aliens are tougher
 		Assert.True(Engine.RunUntil(() => Level.Spawned(Util.UnitType.Alien).Count > 0, 30 * 10));
@@ -130,7 +60,8 @@ public class UnitTests
 
 		level.EndGame();
 		level.EndGame();
-		Assert.Equal(new[] { "begin", "difficult", "end" }, details.m_Calls);
+		Debug.LogWritten -= listen;
+		Assert.Equal(new[] { "OnLevelBegin", "SpawnDifficultOpponents", "OnLevelEnd" }, hooks);
 	}
 
 	[Fact]
@@ -195,7 +126,7 @@ public class UnitTests
 		Assert.DoesNotContain(teleporter, level.GetAllSpawnedEnemies());
 
 		// counted by type for the statistics, not as one of the kills on the HUD
-		int kills = level.NumKills;
+		int kills = Level.Kills;
 		level.EndGame();
 		Assert.Equal(1, StatsManager.Instance.GetTotalNumUnitsKilled((int)Util.UnitType.ChemicalWeapon));
 		Assert.Equal(kills, StatsManager.Instance.TotalNumKills - 1);

@@ -5,24 +5,21 @@ using Xunit;
 public class WeaponTests
 {
 	[Fact]
-	public void DraggingTheMouseOrAFingerTurnsTheAim()
+	public void DraggingTheMouseOrAFingerTurnsTheAimAsFarAsTheSensitivitySettingSays()
 	{
-		Level.StartAndPlay();
+		TestGame.StartToMainMenu();
+		// the highest setting turns twice as far as the default (0.5): 0.4 degrees a pixel
+		TestGame.Run("tap btnOptions", "frames 1", "slide sliderSensitivity 1", "press Escape", "frames 2");
+		Level.LaunchFromMenu();
+		Assert.True(Engine.RunUntil(() => LevelManager.m_LevelManager.gameStarted, 300));
 		Transform yaw = GameObject.Find("GameCamera").GetComponent<MouseNTouchControl>().m_yawXForm;
 		float start = yaw.localEulerAngles.y;
 
-		Engine.SetMousePosition(new Vector3(500f, 400f, 0f));
-		Engine.HoldKey(KeyCode.Mouse0);
-		Engine.Step(1);
-		Engine.SetMousePosition(new Vector3(600f, 400f, 0f));
-		Engine.Step(1);
-		Engine.ReleaseKey(KeyCode.Mouse0);
-		Engine.Step(1);
-		Assert.Equal(Mathf.Repeat(start + 20f, 360f), yaw.localEulerAngles.y, 2);
+		TestGame.Run("mouse 500 400", "hold Mouse0", "frames 1", "mouse 600 400", "frames 1", "release Mouse0", "frames 1");
+		Assert.Equal(Mathf.Repeat(start + 40f, 360f), yaw.localEulerAngles.y, 2);
 
-		Engine.SetTouches(new Touch(0, new Vector2(600f, 400f), new Vector2(-50f, 0f), TouchPhase.Moved));
-		Engine.Step(1);
-		Assert.Equal(Mathf.Repeat(start + 10f, 360f), yaw.localEulerAngles.y, 2);
+		TestGame.Run("touch 600 400", "touch 550 400", "frames 1", "lift");
+		Assert.Equal(Mathf.Repeat(start + 20f, 360f), yaw.localEulerAngles.y, 2);
 	}
 
 	[Fact]
@@ -46,18 +43,23 @@ public class WeaponTests
 			Level.Aim(alien.transform.position + Vector3.up);
 			return !unit.m_ImAlive;
 		}, 30 * 5));
+		Engine.Step(5);
 		Engine.ReleaseKey(Level.PadFire);
 
-		Assert.True(level.NumKills >= 1);
-		Assert.EndsWith(level.NumKills.ToString("D3"), TestGame.Find<SpriteText>("KillsText").Text);
+		// counted once on the HUD, however long the gun goes on firing
+		int kills = Level.Kills;
+		Assert.True(kills >= 1);
 		// back in its pool, no longer in play
 		Assert.False(alien.active);
 		Assert.DoesNotContain(alien, level.GetAllSpawnedEnemies());
 		Assert.DoesNotContain(Object.FindObjectsOfType(typeof(RadarContact)), c => ((RadarContact)c).objectonRadarGO == alien);
+		// the kills reach the statistics when the level ends
+		level.EndGame();
+		Assert.Equal(kills, StatsManager.Instance.GetTotalNumKillsPerWeapon((int)WeaponTypes.AutoCannon));
 	}
 
 	[Fact]
-	public void TheMinigunRunsDryAndReloadsItsMagazine()
+	public void HoldingTheFireButtonEmptiesTheMinigunWhichThenReloadsItsMagazine()
 	{
 		Level.StartAndPlay();
 		scrWeaponManager weapons = Level.Weapons;
@@ -141,9 +143,8 @@ public class WeaponTests
 		Assert.Null(GameObject.Find("btnHellfire"));
 
 		Assert.True(Engine.RunUntil(() => !zombie.active, 30 * 3));
-		Assert.False(level.IsGameOver);
-		int kills = level.NumKills;
-		Assert.True(kills >= 1);
+		Assert.False(level.m_TimeKeeper.b_gameOver);
+		Assert.True(Level.Kills >= 1);
 		Engine.RunFor(4f);
 		Assert.False(TestGame.Find<ThrusterBurnDistortEffect>("GameCamera").enabled);
 
@@ -202,7 +203,7 @@ public class WeaponTests
 		Assert.True(Vector3.Distance(shell.transform.position, alien.transform.position) < Vector3.Distance(fired, alien.transform.position));
 
 		Assert.True(Engine.RunUntil(() => !alien.active, 30 * 3));
-		Assert.True(level.NumKills >= 1);
+		Assert.True(Level.Kills >= 1);
 		Engine.Step(2);
 		Assert.False(shell.gameObject.active);
 	}
@@ -248,7 +249,7 @@ public class WeaponTests
 		Assert.True(Engine.RunUntil(() => !level.m_IsFlyingRedeemer, 30));
 		Assert.Same(rig, gameCamera.parent);
 		Assert.False(missile.gameObject.active);
-		Assert.True(level.NumKills >= 1);
+		Assert.True(Level.Kills >= 1);
 
 		level.EndGame();
 		Assert.True(StatsManager.Instance.GetTotalNumKillsPerWeapon((int)WeaponTypes.Redeemer) >= 1);
@@ -287,7 +288,11 @@ public class WeaponTests
 		for (int t = 2; t < 8; t++)
 			Assert.Equal(ammo[t] + ((WeaponTypes)t == type ? added : 0), Ammo(weapons, (WeaponTypes)t));
 		Assert.Equal(1, StatsManager.Instance.TotalNumberPickupsCollected);
-		Assert.StartsWith("+" + added + " ", MessageManager.Instance().GetCurrentMessage("Announcements"));
+		// announced for two seconds
+		SpriteText announcement = TestGame.Find<SpriteText>("AnnouncementText");
+		Assert.StartsWith("+" + added + " ", announcement.Text);
+		Engine.RunFor(2.1f);
+		Assert.Equal(string.Empty, announcement.Text);
 	}
 
 	[Fact]
@@ -312,8 +317,8 @@ public class WeaponTests
 		Assert.Null(barrel.GetComponent<Collider>());
 
 		Assert.True(Engine.RunUntil(() => !unit.active, 10));
-		Assert.True(level.NumKills >= 1);
+		Assert.True(Level.Kills >= 1);
 		level.EndGame();
-		Assert.Equal(level.NumKills, StatsManager.Instance.GetTotalNumKillsPerWeapon((int)WeaponTypes.Barrel));
+		Assert.Equal(Level.Kills, StatsManager.Instance.GetTotalNumKillsPerWeapon((int)WeaponTypes.Barrel));
 	}
 }
