@@ -38,9 +38,37 @@ public static partial class Scenes
 	/// <summary>The scene being built, as Application.loadedLevelName will report it.</summary>
 	public static string Building { get; private set; }
 
-	/// <summary>Hooks the builder into the engine and loads the first scene.</summary>
+	/// <summary>
+	/// The platform of this build, which the build property UnityPlatform chooses (Directory.Build.props):
+	/// Android, iPhone, the web player, or a desktop player when unset.
+	/// </summary>
+#if UNITY_ANDROID
+	public const RuntimePlatform Platform = RuntimePlatform.Android;
+#elif UNITY_IPHONE
+	public const RuntimePlatform Platform = RuntimePlatform.IPhonePlayer;
+#elif UNITY_WEBPLAYER
+	public const RuntimePlatform Platform = RuntimePlatform.WindowsWebPlayer;
+#else
+	public const RuntimePlatform Platform = RuntimePlatform.WindowsPlayer;
+#endif
+
+	/// <summary>Starts this build, with the build defines that the setting BUILD_DEFINES lists (e.g. THD;GOOGLE_GAMES).</summary>
 	public static void Start()
 	{
+		Start(Platform, Environment.GetEnvironmentVariable("BUILD_DEFINES"));
+	}
+
+	/// <summary>
+	/// Starts the player as a build for that platform with those defines (';' between them) makes it: the
+	/// platform that the scripts see, the defines that the build script writes into jalvibexBuildInfo, and on
+	/// the (Facebook) web player the Facebook bridge of its page. Then hooks the builder into the engine and
+	/// loads the first scene.
+	/// </summary>
+	public static void Start(RuntimePlatform platform, string defines)
+	{
+		Application.platform = platform;
+		jalvibexBuildInfo.OTHER_DEFINES = (defines ?? "").Split(';', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+		if (Application.isWebPlayer) FacebookBridge.Start();
 		Engine.SceneBuilder = Build;
 		Engine.Levels = new List<string>(jalvibexBuildInfo.SCENES_IN_BUILD);
 		foreach (string name in s_Builders.Keys)
@@ -103,7 +131,14 @@ public static partial class Scenes
 	{
 		Add<PreMainMenuScript>("PreMainMenu");
 		Add<I18n>("Persistent").m_Language = new I18n.Language("English", "en");
-		Add<GameManager>("GameManager");
+		GameManager game = Add<GameManager>("GameManager");
+		if (Application.isWebPlayer)
+		{
+			// The Facebook web player's game manager carries the Facebook friends manager and its graph.
+			game.m_WebplayerIsFacebookBuild = true;
+			game.gameObject.AddComponent<UPGraph>();
+			game.m_FacebookManager = game.gameObject.AddComponent<FacebookFriendsManager>();
+		}
 
 		rzr_LevelLoadManager loader = Add<rzr_LevelLoadManager>("rzr_LevelLoadManager");
 		loader.m_LoadingGUI = Group("LoadingGUI", loader.gameObject);

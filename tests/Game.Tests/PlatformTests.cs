@@ -3,16 +3,13 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
+// The builds for other platforms and with other defines, each started as the host starts it.
 public class PlatformTests : IDisposable
 {
-	readonly string[] m_Defines = jalvibexBuildInfo.OTHER_DEFINES;
-	readonly RuntimePlatform m_Platform = Application.platform;
 	readonly string m_Device = SystemInfo.deviceUniqueIdentifier;
 
 	public void Dispose()
 	{
-		jalvibexBuildInfo.OTHER_DEFINES = m_Defines;
-		Application.platform = m_Platform;
 		SystemInfo.deviceUniqueIdentifier = m_Device;
 		GooglePlayBinding.StandInSignOut();
 		GameCenterBinding.StandInSignOut();
@@ -23,14 +20,13 @@ public class PlatformTests : IDisposable
 	public void GoogleGamesLeaderboardsAskForASignInThatFailsCleanlyThenListTheBoardOnceSignedIn()
 	{
 		TestGame.DropEarlierReplies();
-		jalvibexBuildInfo.OTHER_DEFINES = new[] { "GOOGLE_GAMES" };
 		string board = GooglePlayHelper.GetGooglePlayLeaderboardId(ServerManager.LeaderboardId.TotalKills);
 		Assert.Equal(ServerManager.LeaderboardId.TotalKills, GooglePlayHelper.GetLeaderboardIdFromGooglePlayLeaderboard(board));
 		GooglePlayBinding.StandInAddScore(board, "gp-ann", "Ann", 300);
 		GooglePlayBinding.StandInAddScore(board, "gp-me", "Me", 200);
 		GooglePlayBinding.StandInAddScore(board, "gp-cy", "Cy", 100);
 
-		TestGame.StartToMainMenu();
+		TestGame.StartToMainMenu(defines: "GOOGLE_GAMES");
 		LB.Tap("btnLeaderboards");
 		Assert.NotNull(GameObject.Find("pnlLeaderboardsGoogleGames"));
 		Assert.NotNull(GameObject.Find("btnGooglePlaySignIn"));
@@ -59,6 +55,8 @@ public class PlatformTests : IDisposable
 
 		LB.Tap("btnGoogleGamesShowLeaderboard");
 		Assert.Contains("leaderboard:" + board, GooglePlayBinding.ShownScreens);
+		LB.Tap("btnGooglePlayAchievements");
+		Assert.Equal("achievements", GooglePlayBinding.ShownScreens[GooglePlayBinding.ShownScreens.Count - 1]);
 	}
 
 	[Fact]
@@ -69,9 +67,8 @@ public class PlatformTests : IDisposable
 		LB.Tap("btnLeaderboards");
 		Assert.Null(GameObject.Find("btnGameCenterLeaderboards"));
 
-		Application.platform = RuntimePlatform.IPhonePlayer;
 		GameCenterBinding.StandInSignIn("gc-1", "Gabe");
-		TestGame.StartToMainMenu();
+		TestGame.StartToMainMenu(RuntimePlatform.IPhonePlayer);
 		LB.Tap("btnLeaderboards");
 		int shown = GameCenterBinding.ShownLeaderboards.Count;
 		LB.Tap("btnGameCenterLeaderboards");
@@ -86,10 +83,9 @@ public class PlatformTests : IDisposable
 	}
 
 	[Fact]
-	public void FacebookBuildReadsThePlayerAndFriendsFromTheBridgeAndOffersThePlayersNameFirst()
+	public void FacebookWebPlayerReadsThePlayerAndFriendsFromTheBridgeAndOffersThePlayersNameFirst()
 	{
 		LB.NewDevice();
-		FacebookBridge.Start();
 		FacebookBridge.SetPlayer(new Dictionary<string, object> { { "id", "1001" }, { "name", "Ann Lee" }, { "first_name", "Ann" }, { "last_name", "Lee" } });
 		FacebookBridge.SetFriends(new List<IDictionary<string, object>>
 		{
@@ -97,13 +93,10 @@ public class PlatformTests : IDisposable
 			new Dictionary<string, object> { { "id", "2002" }, { "name", "Cat Sun" }, { "first_name", "Cat" }, { "last_name", "Sun" }, { "gender", "female" } },
 		});
 
-		// A Facebook build: the first scene's game manager carries the Facebook friends manager and its graph.
-		TestGame.Start();
-		GameManager manager = GameManager.Instance;
-		manager.m_WebplayerIsFacebookBuild = true;
-		manager.gameObject.AddComponent<UPGraph>();
-		manager.m_FacebookManager = manager.gameObject.AddComponent<FacebookFriendsManager>();
-		FacebookFriendsManager facebook = manager.m_FacebookManager;
+		// The host starts the bridge; the first scene's game manager carries the Facebook friends manager.
+		TestGame.Start(RuntimePlatform.WindowsWebPlayer);
+		Assert.True(GameManager.Instance.m_WebplayerIsFacebookBuild);
+		FacebookFriendsManager facebook = GameManager.Instance.m_FacebookManager;
 		Assert.True(TestGame.Until(() => facebook.NumFacebookFriends >= 0));
 
 		Assert.Equal("1001", facebook.m_CurrentPlayer.m_FacebookID);

@@ -49,13 +49,16 @@ static class TestGame
 		lock (ServerResponseQueue.m_ServerResponseErrors) ServerResponseQueue.m_ServerResponseErrors.Clear();
 	}
 
-	/// <summary>A new run of the program: nothing live, no saves, the first scene built.</summary>
-	public static void Start()
+	/// <summary>
+	/// A new run of the program, as this build or as a build for that platform with those defines
+	/// starts: nothing live, no saves, the first scene built.
+	/// </summary>
+	public static void Start(RuntimePlatform platform = Scenes.Platform, string defines = null)
 	{
 		DropEarlierReplies();
 		Engine.Reset();
 		PlayerPrefs.DeleteAll();
-		Scenes.Start();
+		Scenes.Start(platform, defines);
 	}
 
 	/// <summary>
@@ -69,9 +72,9 @@ static class TestGame
 	}
 
 	/// <summary>Starts the program and goes on from the first scene to the main menu.</summary>
-	public static void StartToMainMenu()
+	public static void StartToMainMenu(RuntimePlatform platform = Scenes.Platform, string defines = null)
 	{
-		Start();
+		Start(platform, defines);
 		Engine.Step(2);
 		Assert.True(Scenes.Tap("btnContinue"));
 		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == Scenes.MainMenu && !rzr_LevelLoadManager.Instance.IsLoadingLevel, 300));
