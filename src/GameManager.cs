@@ -288,6 +288,13 @@ public class GameManager : MonoBehaviour
 	{
 		CheckForBillingSupportedAndroid();
 
+		// On Android the asset bundles come from the expansion file, with the progress screen on the
+		// first launch.
+		if ( Application.platform == RuntimePlatform.Android && jalvibexAssetBundleManager.m_Instance != null )
+		{
+			jalvibexAssetBundleManager.m_Instance.LoadAndroidAssets( jalvibexAssetBundleManager.m_Instance.AssetBundleLoadingComplete );
+		}
+
 		// A returning player is logged in now; a new player is created by the menus once a name has
 		// been entered.
 		if ( !m_IsNewPlayer )

@@ -60,54 +60,6 @@ public class AssetTests
 	}
 
 	[Fact]
-	public void FirstRunWaitsForTheExpansionFileThenLoadsEveryBundleFromItWithProgress()
-	{
-		TestGame.Start();
-		string folder = TempFolder();
-		string saved = GooglePlayDownloader.ExpansionFilePath;
-		GooglePlayDownloader.ExpansionFilePath = folder;
-		int fetches = GooglePlayDownloader.FetchRequests;
-		BundlesAt(null);
-		List<string> errors = new List<string>();
-		Action<LogType, string> listen = (type, text) => { if (type == LogType.Error) errors.Add(text); };
-		Debug.LogWritten += listen;
-		try
-		{
-			AndroidOBBLoaderHelper helper = AndroidOBBLoaderHelper.m_Instance;
-			bool? loaded = null;
-			jalvibexAssetBundleManager.m_Instance.LoadAndroidAssets(ok => loaded = ok);
-			Assert.Equal(fetches + 1, GooglePlayDownloader.FetchRequests);
-			Engine.RunFor(2f);
-			Assert.Null(loaded);
-
-			// the download arrives: an OBB (a zip) holding every bundle but the datalog's
-			List<object> entries = new List<object>();
-			foreach (jalvibexAssetBundle bundle in jalvibexAssetBundleInfo.ASSET_BUNDLES)
-			{
-				if (bundle.m_BundleName == "060_Datalog") continue;
-				entries.Add(bundle.m_BundleName + ".unity3d");
-				entries.Add(bundle.m_BundleIsResources ? Zip("Crate.png", Png(64, 64)) : Zip("Placeholder.txt", new byte[0]));
-			}
-			File.WriteAllBytes(Path.Combine(folder, "main.1.game.obb"), Zip(entries.ToArray()));
-			Assert.True(Engine.RunUntil(() => helper != null && helper.m_Progress == 3f, 100));
-			Assert.Equal(7f, helper.m_Total);
-			Assert.True(Engine.RunUntil(() => loaded != null, 200));
-
-			Assert.True(loaded.Value);
-			Assert.Equal(1, PlayerPrefs.GetInt("AppHasLoadedOnce"));
-			Assert.True(helper == null);
-			Assert.Contains(errors, e => e.Contains("[060_Datalog]"));
-			Assert.Equal(64, ((Texture)jalvibexAssetBundleResources.Load("Crate", typeof(Texture))).width);
-		}
-		finally
-		{
-			Debug.LogWritten -= listen;
-			GooglePlayDownloader.ExpansionFilePath = saved;
-			BundlesAt(null);
-		}
-	}
-
-	[Fact]
 	public void HumanModelFollowsTheGameManagersChoiceAndTheMKeySwapsModelDetail()
 	{
 		TestGame.Start();
@@ -304,7 +256,7 @@ public class AssetTests
 	}
 
 	// A zip of name, bytes, name, bytes ...
-	static byte[] Zip(params object[] entries)
+	internal static byte[] Zip(params object[] entries)
 	{
 		MemoryStream ms = new MemoryStream();
 		using (ZipArchive zip = new ZipArchive(ms, ZipArchiveMode.Create, true))

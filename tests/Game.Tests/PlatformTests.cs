@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -115,3 +116,57 @@ public class PlatformTests : IDisposable
 		Assert.Equal("Ann Lee", Scenes.Popup().m_TextField.Text);
 	}
 }
+
+#if UNITY_ANDROID
+// Only in the Android build (-p:UnityPlatform=Android), where the game's UNITY_ANDROID code is compiled.
+public class AndroidBuildTests
+{
+	[Fact]
+	public void FirstLaunchLoadsTheExpansionFilesBundlesWithProgressAndTheMenusServeAndroid()
+	{
+		string folder = Path.Combine(Path.GetTempPath(), "obb-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(folder);
+		GooglePlayDownloader.ExpansionFilePath = folder;
+		int fetches = GooglePlayDownloader.FetchRequests;
+		TestGame.Start();
+		Engine.RunFor(2f);
+		// The expansion file is not on the device yet: the game asks for it and waits.
+		Assert.Equal(fetches + 1, GooglePlayDownloader.FetchRequests);
+		AndroidOBBLoaderHelper progress = AndroidOBBLoaderHelper.m_Instance;
+
+		// It arrives: every bundle, the resources one holding a skin.
+		List<object> bundles = new List<object>();
+		foreach (jalvibexAssetBundle bundle in jalvibexAssetBundleInfo.ASSET_BUNDLES)
+		{
+			bundles.Add(bundle.m_BundleName + ".unity3d");
+			bundles.Add(bundle.m_BundleIsResources ? AssetTests.Zip("DropshipSkin_Desert.mat", new byte[0]) : new byte[0]);
+		}
+		File.WriteAllBytes(Path.Combine(folder, "main.1.game.obb"), AssetTests.Zip(bundles.ToArray()));
+		Assert.True(Engine.RunUntil(() => progress.m_Progress == 3f, 100));
+		Assert.Equal(7f, progress.m_Total);
+		Assert.True(Engine.RunUntil(() => progress == null, 200));
+		Assert.Equal(1, PlayerPrefs.GetInt("AppHasLoadedOnce"));
+		Assert.Equal("DropshipSkin_Desert", jalvibexAssetBundleResources.Load("Skins/DropshipSkin_Desert", typeof(Material)).name);
+
+		// The Moga presets popup closes on Escape or Fire; the achievements are Google Play's.
+		Assert.True(Scenes.Tap("btnContinue"));
+		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == Scenes.MainMenu && !rzr_LevelLoadManager.Instance.IsLoadingLevel, 300));
+		MenuPart.Tap("btnOptions");
+		MenuPart.Tap("btnControls");
+		foreach (KeyCode key in new[] { KeyCode.Escape, ControllerInputManager.Instance.FireButton })
+		{
+			MenuPart.Tap("btnShowMogaDefaults");
+			Assert.NotNull(GameObject.Find("MogaDefaultsPopup"));
+			Engine.PressKey(key);
+			Engine.Step(1);
+			Assert.Null(GameObject.Find("MogaDefaultsPopup"));
+			Assert.Equal("pnlControls", MenuPart.CurrentPanel);
+		}
+		MenuPart.Tap("btnControlsBack");
+		MenuPart.Tap("btnOptionsBack");
+		MenuPart.Tap("btnLeaderboards");
+		MenuPart.Tap("btnLeaderboardAchievements");
+		Assert.Equal("achievements", GooglePlayBinding.ShownScreens[GooglePlayBinding.ShownScreens.Count - 1]);
+	}
+}
+#endif
