@@ -192,6 +192,16 @@ public static partial class Scenes
 		chooser.m_InitialButtonSettings = 1;
 		chooser.m_SettingsBackButton = Button("btnOptionsBack", manager, "ActivateMainMenu", panel);
 		chooser.m_CreditsBackButton = Button("btnCreditsBack", manager, "ActivateOptions", manager.pnlCredits.gameObject);
+		// The credits' web links, to the developer's and the publisher's pages.
+		MsLink("btnDeveloperPage", Constants.BLOWFISH_FACEBOOK, manager.pnlCredits.gameObject);
+		MsLink("btnPublisherPage", Constants.CRESCENT_MOON_FACEBOOK, manager.pnlCredits.gameObject);
+	}
+
+	static void MsLink(string name, string url, GameObject parent)
+	{
+		scrGoUrl link = Add<scrGoUrl>(name, parent);
+		link.wwwUrl = url;
+		Wire(link.gameObject, link, "DoButtonPress");
 	}
 
 	// Controls: each action rebound to the next key pressed, presets, and the Moga presets popup.

@@ -61,7 +61,7 @@ public class PlatformTests : IDisposable
 	}
 
 	[Fact]
-	public void GameCenterLeaderboardsShowOnlyOnIPhoneAndTheSignedInAliasIsTheDefaultName()
+	public void IPhoneShowsGameCenterLeaderboardsOpensWebLinksInTheGameAndTheSignedInAliasIsTheDefaultName()
 	{
 		LB.NewDevice();
 		TestGame.StartToMainMenu();
@@ -69,7 +69,14 @@ public class PlatformTests : IDisposable
 		Assert.Null(GameObject.Find("btnGameCenterLeaderboards"));
 
 		GameCenterBinding.StandInSignIn("gc-1", "Gabe");
+		EtceteraBinding.ShownWebPages.Clear();
 		TestGame.StartToMainMenu(RuntimePlatform.IPhonePlayer);
+		LB.Tap("btnOptions");
+		LB.Tap("btnCredits");
+		LB.Tap("btnPublisherPage");
+		Assert.Equal(Constants.CRESCENT_MOON_FACEBOOK, Assert.Single(EtceteraBinding.ShownWebPages));
+		LB.Tap("btnCreditsBack");
+		LB.Tap("btnOptionsBack");
 		LB.Tap("btnLeaderboards");
 		int shown = GameCenterBinding.ShownLeaderboards.Count;
 		LB.Tap("btnGameCenterLeaderboards");
