@@ -1,6 +1,6 @@
 // Stand-in for the Prime31 iOS Game Center plug-in (GameCenterBinding, its event manager
 // GameCenterManager, GameCenterLeaderboardTimeScope). Nobody is signed in unless a test signs in;
-// reported scores are held in memory.
+// a score report succeeds only while someone is signed in.
 using System;
 using System.Collections.Generic;
 
@@ -35,8 +35,6 @@ public class GameCenterBinding
 	private static string s_PlayerId;
 	private static string s_PlayerAlias;
 
-	/// <summary>Scores reported while signed in: (leaderboard id, score), in order.</summary>
-	public static readonly List<KeyValuePair<string, long>> ReportedScores = new List<KeyValuePair<string, long>>();
 	/// <summary>Time scopes of the leaderboard screens the game asked to show.</summary>
 	public static readonly List<GameCenterLeaderboardTimeScope> ShownLeaderboards = new List<GameCenterLeaderboardTimeScope>();
 
@@ -70,12 +68,11 @@ public class GameCenterBinding
 		return s_PlayerId;
 	}
 
-	/// <summary>Records the score when signed in and reports back; the message names the leaderboard.</summary>
+	/// <summary>Reports back: succeeds when signed in; the message names the leaderboard.</summary>
 	public static void reportScore(long score, string leaderboardId)
 	{
 		if (isPlayerAuthenticated())
 		{
-			ReportedScores.Add(new KeyValuePair<string, long>(leaderboardId, score));
 			GameCenterManager.RaiseReportScore(true, "reported score " + score + " to " + leaderboardId);
 		}
 		else

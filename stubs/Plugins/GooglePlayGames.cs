@@ -1,7 +1,7 @@
 // Stand-in for the Google Play Games plug-in (Java bridge GooglePlayBinding, its event manager
 // GooglePlayManager and its data objects JSONObject, Leaderboard, LeaderboardScore; src's Player
-// derives from JSONObject). Nobody is signed in unless a test signs in; achievements and the
-// scores of each leaderboard are held in memory.
+// derives from JSONObject). Nobody is signed in unless a test signs in; unlocked achievements and
+// the scores of each leaderboard are held in memory.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -147,10 +147,8 @@ public class GooglePlayBinding
 	private static Player s_SignedInPlayer;
 	private static readonly Dictionary<string, List<LeaderboardScore>> s_Scores = new Dictionary<string, List<LeaderboardScore>>();
 
-	/// <summary>Achievements unlocked, revealed and incremented (id -> steps) while signed in.</summary>
+	/// <summary>Achievements unlocked while signed in.</summary>
 	public static readonly HashSet<string> UnlockedAchievements = new HashSet<string>();
-	public static readonly HashSet<string> RevealedAchievements = new HashSet<string>();
-	public static readonly Dictionary<string, int> AchievementSteps = new Dictionary<string, int>();
 	/// <summary>Every Google Play screen the game asked to show ("achievements", "leaderboards", "leaderboard:&lt;id&gt;").</summary>
 	public static readonly List<string> ShownScreens = new List<string>();
 
@@ -236,20 +234,10 @@ public class GooglePlayBinding
 
 	public static void DoRevealAchievement(string id)
 	{
-		if (GetIsSignedIn())
-		{
-			RevealedAchievements.Add(id);
-		}
 	}
 
 	public static void DoIncrementAchievement(string id, int steps)
 	{
-		if (GetIsSignedIn())
-		{
-			int cur;
-			AchievementSteps.TryGetValue(id, out cur);
-			AchievementSteps[id] = cur + steps;
-		}
 	}
 
 	public static void DoShowAllAchievements()

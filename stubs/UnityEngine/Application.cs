@@ -1,7 +1,6 @@
 // Stand-in for the engine's UnityEngine.Application: level loading (through Engine's scene builder),
-// platform and paths (host-settable), and URL/quit requests that are only recorded.
+// platform and paths (host-settable); a quit request is only recorded and no URL is opened.
 using System;
-using System.Collections.Generic;
 using System.IO;
 
 namespace UnityEngine
@@ -45,10 +44,8 @@ namespace UnityEngine
 
 		public static bool runInBackground { get; set; }
 
-		// URLs asked to be opened, in order (nothing is opened).
-		public static readonly List<string> OpenedURLs = new List<string>();
-
-		public static void OpenURL(string url) { OpenedURLs.Add(url); }
+		// Nothing is opened here.
+		public static void OpenURL(string url) { }
 
 		public static void Quit() { Engine.QuitRequested = true; }
 
@@ -80,7 +77,6 @@ namespace UnityEngine
 		{
 			s_LoadedLevelName = "";
 			s_IsLoadingLevel = false;
-			OpenedURLs.Clear();
 		}
 	}
 }
