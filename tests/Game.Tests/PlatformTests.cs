@@ -1,18 +1,16 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
+// The builds for other platforms and with other defines, each started as the host starts it.
 public class PlatformTests : IDisposable
 {
-	readonly string[] m_Defines = jalvibexBuildInfo.OTHER_DEFINES;
-	readonly RuntimePlatform m_Platform = Application.platform;
 	readonly string m_Device = SystemInfo.deviceUniqueIdentifier;
 
 	public void Dispose()
 	{
-		jalvibexBuildInfo.OTHER_DEFINES = m_Defines;
-		Application.platform = m_Platform;
 		SystemInfo.deviceUniqueIdentifier = m_Device;
 		GooglePlayBinding.StandInSignOut();
 		GameCenterBinding.StandInSignOut();
@@ -23,14 +21,13 @@ public class PlatformTests : IDisposable
 	public void GoogleGamesLeaderboardsAskForASignInThatFailsCleanlyThenListTheBoardOnceSignedIn()
 	{
 		TestGame.DropEarlierReplies();
-		jalvibexBuildInfo.OTHER_DEFINES = new[] { "GOOGLE_GAMES" };
 		string board = GooglePlayHelper.GetGooglePlayLeaderboardId(ServerManager.LeaderboardId.TotalKills);
 		Assert.Equal(ServerManager.LeaderboardId.TotalKills, GooglePlayHelper.GetLeaderboardIdFromGooglePlayLeaderboard(board));
 		GooglePlayBinding.StandInAddScore(board, "gp-ann", "Ann", 300);
 		GooglePlayBinding.StandInAddScore(board, "gp-me", "Me", 200);
 		GooglePlayBinding.StandInAddScore(board, "gp-cy", "Cy", 100);
 
-		TestGame.StartToMainMenu();
+		TestGame.StartToMainMenu(defines: "GOOGLE_GAMES");
 		LB.Tap("btnLeaderboards");
 		Assert.NotNull(GameObject.Find("pnlLeaderboardsGoogleGames"));
 		Assert.NotNull(GameObject.Find("btnGooglePlaySignIn"));
@@ -59,19 +56,27 @@ public class PlatformTests : IDisposable
 
 		LB.Tap("btnGoogleGamesShowLeaderboard");
 		Assert.Contains("leaderboard:" + board, GooglePlayBinding.ShownScreens);
+		LB.Tap("btnGooglePlayAchievements");
+		Assert.Equal("achievements", GooglePlayBinding.ShownScreens[GooglePlayBinding.ShownScreens.Count - 1]);
 	}
 
 	[Fact]
-	public void GameCenterLeaderboardsShowOnlyOnIPhoneAndTheSignedInAliasIsTheDefaultName()
+	public void IPhoneShowsGameCenterLeaderboardsOpensWebLinksInTheGameAndTheSignedInAliasIsTheDefaultName()
 	{
 		LB.NewDevice();
 		TestGame.StartToMainMenu();
 		LB.Tap("btnLeaderboards");
 		Assert.Null(GameObject.Find("btnGameCenterLeaderboards"));
 
-		Application.platform = RuntimePlatform.IPhonePlayer;
 		GameCenterBinding.StandInSignIn("gc-1", "Gabe");
-		TestGame.StartToMainMenu();
+		EtceteraBinding.ShownWebPages.Clear();
+		TestGame.StartToMainMenu(RuntimePlatform.IPhonePlayer);
+		LB.Tap("btnOptions");
+		LB.Tap("btnCredits");
+		LB.Tap("btnPublisherPage");
+		Assert.Equal(Constants.CRESCENT_MOON_FACEBOOK, Assert.Single(EtceteraBinding.ShownWebPages));
+		LB.Tap("btnCreditsBack");
+		LB.Tap("btnOptionsBack");
 		LB.Tap("btnLeaderboards");
 		int shown = GameCenterBinding.ShownLeaderboards.Count;
 		LB.Tap("btnGameCenterLeaderboards");
@@ -86,10 +91,9 @@ public class PlatformTests : IDisposable
 	}
 
 	[Fact]
-	public void FacebookBuildReadsThePlayerAndFriendsFromTheBridgeAndOffersThePlayersNameFirst()
+	public void FacebookWebPlayerReadsThePlayerAndFriendsFromTheBridgeAndOffersThePlayersNameFirst()
 	{
 		LB.NewDevice();
-		FacebookBridge.Start();
 		FacebookBridge.SetPlayer(new Dictionary<string, object> { { "id", "1001" }, { "name", "Ann Lee" }, { "first_name", "Ann" }, { "last_name", "Lee" } });
 		FacebookBridge.SetFriends(new List<IDictionary<string, object>>
 		{
@@ -97,13 +101,10 @@ public class PlatformTests : IDisposable
 			new Dictionary<string, object> { { "id", "2002" }, { "name", "Cat Sun" }, { "first_name", "Cat" }, { "last_name", "Sun" }, { "gender", "female" } },
 		});
 
-		// A Facebook build: the first scene's game manager carries the Facebook friends manager and its graph.
-		TestGame.Start();
-		GameManager manager = GameManager.Instance;
-		manager.m_WebplayerIsFacebookBuild = true;
-		manager.gameObject.AddComponent<UPGraph>();
-		manager.m_FacebookManager = manager.gameObject.AddComponent<FacebookFriendsManager>();
-		FacebookFriendsManager facebook = manager.m_FacebookManager;
+		// The host starts the bridge; the first scene's game manager carries the Facebook friends manager.
+		TestGame.Start(RuntimePlatform.WindowsWebPlayer);
+		Assert.True(GameManager.Instance.m_WebplayerIsFacebookBuild);
+		FacebookFriendsManager facebook = GameManager.Instance.m_FacebookManager;
 		Assert.True(TestGame.Until(() => facebook.NumFacebookFriends >= 0));
 
 		Assert.Equal("1001", facebook.m_CurrentPlayer.m_FacebookID);
@@ -122,3 +123,57 @@ public class PlatformTests : IDisposable
 		Assert.Equal("Ann Lee", Scenes.Popup().m_TextField.Text);
 	}
 }
+
+#if UNITY_ANDROID
+// Only in the Android build (-p:UnityPlatform=Android), where the game's UNITY_ANDROID code is compiled.
+public class AndroidBuildTests
+{
+	[Fact]
+	public void FirstLaunchLoadsTheExpansionFilesBundlesWithProgressAndTheMenusServeAndroid()
+	{
+		string folder = Path.Combine(Path.GetTempPath(), "obb-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(folder);
+		GooglePlayDownloader.ExpansionFilePath = folder;
+		int fetches = GooglePlayDownloader.FetchRequests;
+		TestGame.Start();
+		Engine.RunFor(2f);
+		// The expansion file is not on the device yet: the game asks for it and waits.
+		Assert.Equal(fetches + 1, GooglePlayDownloader.FetchRequests);
+		AndroidOBBLoaderHelper progress = AndroidOBBLoaderHelper.m_Instance;
+
+		// It arrives: every bundle, the resources one holding a skin.
+		List<object> bundles = new List<object>();
+		foreach (jalvibexAssetBundle bundle in jalvibexAssetBundleInfo.ASSET_BUNDLES)
+		{
+			bundles.Add(bundle.m_BundleName + ".unity3d");
+			bundles.Add(bundle.m_BundleIsResources ? AssetTests.Zip("DropshipSkin_Desert.mat", new byte[0]) : new byte[0]);
+		}
+		File.WriteAllBytes(Path.Combine(folder, "main.1.game.obb"), AssetTests.Zip(bundles.ToArray()));
+		Assert.True(Engine.RunUntil(() => progress.m_Progress == 3f, 100));
+		Assert.Equal(7f, progress.m_Total);
+		Assert.True(Engine.RunUntil(() => progress == null, 200));
+		Assert.Equal(1, PlayerPrefs.GetInt("AppHasLoadedOnce"));
+		Assert.Equal("DropshipSkin_Desert", jalvibexAssetBundleResources.Load("Skins/DropshipSkin_Desert", typeof(Material)).name);
+
+		// The Moga presets popup closes on Escape or Fire; the achievements are Google Play's.
+		Assert.True(Scenes.Tap("btnContinue"));
+		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == Scenes.MainMenu && !rzr_LevelLoadManager.Instance.IsLoadingLevel, 300));
+		MenuPart.Tap("btnOptions");
+		MenuPart.Tap("btnControls");
+		foreach (KeyCode key in new[] { KeyCode.Escape, ControllerInputManager.Instance.FireButton })
+		{
+			MenuPart.Tap("btnShowMogaDefaults");
+			Assert.NotNull(GameObject.Find("MogaDefaultsPopup"));
+			Engine.PressKey(key);
+			Engine.Step(1);
+			Assert.Null(GameObject.Find("MogaDefaultsPopup"));
+			Assert.Equal("pnlControls", MenuPart.CurrentPanel);
+		}
+		MenuPart.Tap("btnControlsBack");
+		MenuPart.Tap("btnOptionsBack");
+		MenuPart.Tap("btnLeaderboards");
+		MenuPart.Tap("btnLeaderboardAchievements");
+		Assert.Equal("achievements", GooglePlayBinding.ShownScreens[GooglePlayBinding.ShownScreens.Count - 1]);
+	}
+}
+#endif
