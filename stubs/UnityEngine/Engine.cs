@@ -579,14 +579,12 @@ namespace UnityEngine
 			CollectSubtree(go, subtree);
 			foreach (GameObject g in subtree)
 				foreach (Component c in g.m_Components.ToArray()) if (!c.m_Destroyed) Disable(c);
+			// every OnDestroy runs while the objects' other components are still there
+			foreach (GameObject g in subtree)
+				foreach (Component c in g.m_Components.ToArray()) if (!c.m_Destroyed && c.m_Awoken) Send(c, "OnDestroy");
 			foreach (GameObject g in subtree)
 			{
-				foreach (Component c in g.m_Components.ToArray())
-				{
-					if (c.m_Destroyed) continue;
-					if (c.m_Awoken) Send(c, "OnDestroy");
-					ForgetComponent(c);
-				}
+				foreach (Component c in g.m_Components.ToArray()) if (!c.m_Destroyed) ForgetComponent(c);
 				g.m_Destroyed = true;
 			}
 			go.m_Transform.SetParentRaw(null);
