@@ -239,6 +239,14 @@ public static partial class Scenes
 		route.m_WalkerSpawnPoints = new SpawnPoint[] { walkerLanding };
 		droneBay.m_DroneSpawnData = new SpawnPoint.DroneSpawnData[] { route };
 
+		// high or low detail unit models (key M, or the THD buttons), with the matching quality level
+		TegraModelManager models = Add<TegraModelManager>("TegraModelManager", root);
+		models.m_HighResModels = new List<ModelSwitcher>();
+		models.m_LowResModels = new List<ModelSwitcher>();
+		models.m_QualitySelector = QualitySelector("QualitySelector", root);
+		models.m_EnableTHDButton = Button("btnEnableTHD", models, "ShowHighRes", hud);
+		models.m_DisableTHDButton = Button("btnDisableTHD", models, "ShowLowRes", hud);
+
 		// the unit pools, found by name by LevelAssetHookup
 		GameObject persistent = new GameObject("PersistentUnitPrefabs");
 		GameObject unitPools = new GameObject("UnitSpawnPoolManager");
@@ -247,7 +255,9 @@ public static partial class Scenes
 		objectPools.transform.parent = persistent.transform;
 		UnitPool(unitPools, Util.UnitType.Alien, 4, AlienPrefab(dropshipGO));
 		UnitPool(unitPools, Util.UnitType.Zombie1, 4, ZombiePrefab(dropshipGO));
-		UnitPool(unitPools, Util.UnitType.Human, 3, HumanPrefab(dropshipGO));
+		// the human container is placed in the level, so it loads the model chosen in the hangar before
+		// its pool copies it
+		UnitPool(unitPools, Util.UnitType.Human, 3, HumanContainer(root, dropshipGO, name)).m_IsPrefabInScene = true;
 		UnitPool(unitPools, Util.UnitType.Drone, 2, DronePrefab(dropshipGO));
 		UnitPool(unitPools, Util.UnitType.ChemicalWeapon, 1, TeleporterPrefab());
 		UnitPool(unitPools, Util.UnitType.Walker, 1, WalkerPrefab(dropshipGO));
@@ -364,12 +374,58 @@ public static partial class Scenes
 		return point;
 	}
 
-	static void UnitPool(GameObject pools, Util.UnitType type, int size, GameObject prefab)
+	static UnitSpawnPoolManager UnitPool(GameObject pools, Util.UnitType type, int size, GameObject prefab)
 	{
 		UnitSpawnPoolManager pool = pools.AddComponent<UnitSpawnPoolManager>();
 		pool.m_UnitType = type;
 		pool.m_PoolSize = size;
 		pool.m_Prefab = prefab;
+		return pool;
+	}
+
+	// An enemy unit's prefab, with its high and low detail models.
+	static GameObject UnitPrefab(string name, Action<GameObject> build)
+	{
+		return Engine.CreatePrefab(name, go =>
+		{
+			build(go);
+			Models(go);
+		});
+	}
+
+	// The unit's high and low detail models, each playing the unit's clips; the level's
+	// TegraModelManager shows one of the two.
+	static void Models(GameObject unit)
+	{
+		Animation clips = unit.GetComponent<Animation>();
+		foreach (bool highRes in new bool[] { true, false })
+		{
+			ModelSwitcher model = Add<ModelSwitcher>(highRes ? "HighResModel" : "LowResModel", unit);
+			model.m_IsHighRes = highRes;
+			model.m_RunAnimationString = "run";
+			Animation animation = model.gameObject.AddComponent<Animation>();
+			foreach (AnimationState state in clips) animation.AddClip(state.clip, state.name);
+			animation.playAutomatically = false;
+		}
+	}
+
+	// A pool of (blank) particle effects, such as a unit's death effect.
+	static scrParticleEffectManager Effects(string name, GameObject parent)
+	{
+		scrParticleEffectManager manager = Add<scrParticleEffectManager>(name, parent);
+		manager.poolSize = 2;
+		manager.particle = Engine.CreatePrefab(name + "Effect", go =>
+		{
+			scrParticleEffect effect = go.AddComponent<scrParticleEffect>();
+			effect.emittersOneShot = effect.emittersTimed = new ParticleEmitter[0];
+			effect.emittersOneShotDelay = effect.emittersTimedDelay = effect.emittersTimedLength = new float[0];
+			effect.groundSplatters = new scrGroundSplatter[0];
+			effect.groundSplattersDelay = effect.propObjectsDelay = effect.propObjectsLength = effect.sfxDelay = new float[0];
+			effect.groundSplattersPersist = new bool[0];
+			effect.propObjects = new GameObject[0];
+			effect.sfxIndex = new int[0];
+		}).GetComponent<scrParticleEffect>();
+		return manager;
 	}
 
 	// A unit: health, its brain and legs, a body the weapons' rays and projectiles hit.
@@ -400,7 +456,7 @@ public static partial class Scenes
 
 	static GameObject ZombiePrefab(GameObject dropship)
 	{
-		return Engine.CreatePrefab("Zombie1", go =>
+		return UnitPrefab("Zombie1", go =>
 		{
 			ai_Zombie_1 zombie = Unit<ai_Zombie_1>(go, Util.UnitType.Zombie1, 60f, dropship);
 			zombie.m_WalkAnimStrings = new string[] { "walk" };
@@ -410,20 +466,30 @@ public static partial class Scenes
 		});
 	}
 
-	static GameObject HumanPrefab(GameObject dropship)
+	// The pooled container, and the human itself on its child "Human" (aliens look it up there), which
+	// carries the model: the cheerleader or bikini one chosen in the hangar, else the hazmat suit (the
+	// high detail one in the THD levels), and its death effect.
+	static GameObject HumanContainer(GameObject root, GameObject dropship, string level)
 	{
-		// the pooled container, and the human itself on its child "Human" (aliens look it up there)
-		return Engine.CreatePrefab("HumanContainer", go =>
-		{
-			go.transform.position = s_PoolPark;
-			GameObject body = new GameObject("Human");
-			body.transform.parent = go.transform;
-			ai_Civilian human = Unit<ai_Civilian>(body, Util.UnitType.Human, 20f, dropship);
-			human.m_RunDirectlyRange = 30f;
-			human.m_SeekNodeDistance = 5f;
-			human.m_ForceReApproach = 2f;
-			body.GetComponent<SteeringAgentComponent>().m_maxSpeed = 5f;
-		});
+		GameObject go = Group("HumanContainer", root);
+		go.transform.position = s_PoolPark;
+		GameObject body = new GameObject("Human");
+		body.transform.parent = go.transform;
+		ai_Civilian human = Unit<ai_Civilian>(body, Util.UnitType.Human, 20f, dropship);
+		human.m_RunDirectlyRange = 30f;
+		human.m_SeekNodeDistance = 5f;
+		human.m_ForceReApproach = 2f;
+		body.GetComponent<SteeringAgentComponent>().m_maxSpeed = 5f;
+
+		HumanContainerModelManager model = go.AddComponent<HumanContainerModelManager>();
+		model.m_HumanScript = body.GetComponent<enemy>();
+		model.m_ParentTransform = body.transform;
+		model.m_ShouldUseHighRes = level.EndsWith("_THD");
+		GameObject effects = Group("HumanDeathEffects", root);
+		model.m_HazmatExplodeManager = Effects("HazmatDeathFX", effects);
+		model.m_CheerleaderExplodeManager = Effects("CheerleaderDeathFX", effects);
+		model.m_BikiniExplodeManager = Effects("BikiniDeathFX", effects);
+		return go;
 	}
 
 	// A pickup crate: shot by the player it gives ammo (or cash), else it goes after a while.
@@ -543,7 +609,7 @@ public static partial class Scenes
 	// off: it cannot start before the level gives it a route.
 	static GameObject DronePrefab(GameObject dropship)
 	{
-		return Engine.CreatePrefab("Drone", go =>
+		return UnitPrefab("Drone", go =>
 		{
 			Unit<ai_Drone>(go, Util.UnitType.Drone, 80f, dropship);
 			SteeringAgentComponent wings = go.GetComponent<SteeringAgentComponent>();
@@ -565,7 +631,7 @@ public static partial class Scenes
 	// fires its death ray. Its footprint moves with it on the path grid.
 	static GameObject WalkerPrefab(GameObject dropship)
 	{
-		return Engine.CreatePrefab("Walker", go =>
+		return UnitPrefab("Walker", go =>
 		{
 			ai_Walker walker = Unit<ai_Walker>(go, Util.UnitType.Walker, 500f, dropship);
 			Clips(go.GetComponent<Animation>(), "turning", "idle1", "shootWriteable");
@@ -590,7 +656,7 @@ public static partial class Scenes
 	// A sniper: takes a free spot on a roof (its own path grid) and shoots at the dropship.
 	static GameObject SniperPrefab(GameObject dropship, SniperManager sniperManager)
 	{
-		return Engine.CreatePrefab("Sniper", go =>
+		return UnitPrefab("Sniper", go =>
 		{
 			ai_Alien_Sniper sniper = Unit<ai_Alien_Sniper>(go, Util.UnitType.Sniper, 60f, dropship);
 			sniper.m_SniperManager = sniperManager;
@@ -626,7 +692,7 @@ public static partial class Scenes
 
 	static GameObject AlienPrefab(GameObject dropship)
 	{
-		return Engine.CreatePrefab("Alien", go =>
+		return UnitPrefab("Alien", go =>
 		{
 			ai_Alien_1 alien = Unit<ai_Alien_1>(go, Util.UnitType.Alien, 100f, dropship);
 			alien.m_AttackRange = 25f;

@@ -153,17 +153,7 @@ public static partial class Scenes
 	{
 		GameObject panel = manager.pnlOptions.gameObject;
 
-		scrQualitySelector quality = Add<scrQualitySelector>("QualitySelector", menu);
-		quality.AndroidT4 = QualityLevel.Fantastic;
-		quality.AndroidT3 = QualityLevel.Beautiful;
-		quality.AndroidT2 = QualityLevel.Good;
-		quality.Android = QualityLevel.Simple;
-		quality.Desktop = QualityLevel.Fantastic;
-		quality.searchNodesShaders = new GameObject[0];
-		quality.searchNodesParticles = new GameObject[0];
-		quality.allShaderRenderers = new List<Renderer>();
-		quality.allParticleEmitters = new List<ParticleEmitter>();
-		quality.combineNodes = new GameObject[0];
+		scrQualitySelector quality = QualitySelector("QualitySelector", menu);
 
 		scrVolumeSlideControl volume = Add<scrVolumeSlideControl>("VolumeControl", panel);
 		volume.music = MsSlider("sliderMusic", volume, "VolumeChangedMusic", panel);
@@ -600,6 +590,23 @@ public static partial class Scenes
 	}
 
 	// ---------------------------------------------------------------- helpers of this part
+
+	/// <summary>The quality levels of each device tier (the menu's settings and the levels' models).</summary>
+	public static scrQualitySelector QualitySelector(string name, GameObject parent)
+	{
+		scrQualitySelector quality = Add<scrQualitySelector>(name, parent);
+		quality.AndroidT4 = QualityLevel.Fantastic;
+		quality.AndroidT3 = QualityLevel.Beautiful;
+		quality.AndroidT2 = QualityLevel.Good;
+		quality.Android = QualityLevel.Simple;
+		quality.Desktop = QualityLevel.Fantastic;
+		quality.searchNodesShaders = new GameObject[0];
+		quality.searchNodesParticles = new GameObject[0];
+		quality.allShaderRenderers = new List<Renderer>();
+		quality.allParticleEmitters = new List<ParticleEmitter>();
+		quality.combineNodes = new GameObject[0];
+		return quality;
+	}
 
 	static T MsFindInChildren<T>(params GameObject[] roots) where T : Component
 	{

@@ -108,54 +108,44 @@ public class AssetTests
 	}
 
 	[Fact]
-	public void HumanModelFollowsTheGameManagersChoiceAndTheMKeySwapsModelDetail()
+	public void TheGirlModelChosenInTheHangarIsTheModelOfTheHumansInALevel()
 	{
-		TestGame.Start();
-		GameManager game = GameManager.Instance;
-		Assert.Equal("BiohazardHuman-LOW_prefab(Clone)", Human(false).name);
-		Assert.Equal("BiohazardHuman_prefab(Clone)", Human(true).name);
-		game.IsUsingBikiniGirl = true;
-		Assert.Equal("human_swimsuit_prefab(Clone)", Human(false).name);
-		game.IsUsingCheerleader = true;
-		GameObject cheerleader = Human(true);
-		Assert.Equal("human_cheerleader_prefab(Clone)", cheerleader.name);
-		HumanContainerModelManager container = cheerleader.transform.parent.GetComponent<HumanContainerModelManager>();
-		Assert.Same(container.m_CheerleaderExplodeManager, container.m_HumanScript.deathFX);
-
-		// one unit with both models under the model manager: M shows the low detail one and back
-		TegraModelManager models = null;
-		ModelSwitcher high = null, low = null;
-		Engine.Batch(delegate
+		TestGame.StartToMainMenu();
+		// what the hangar keeps once the cheerleader is bought and chosen
+		GameManager.Instance.IsUsingCheerleader = true;
+		Level.LaunchFromMenu();
+		Assert.Equal(3, Humans().Length);
+		foreach (GameObject container in Humans())
 		{
-			models = Scenes.Add<TegraModelManager>("TegraModelManager");
-			models.m_HighResModels = new List<ModelSwitcher>();
-			models.m_LowResModels = new List<ModelSwitcher>();
-			models.m_QualitySelector = models.gameObject.AddComponent<scrQualitySelector>();
-			models.m_QualitySelector.allShaderRenderers = new List<Renderer>();
-			models.m_QualitySelector.allParticleEmitters = new List<ParticleEmitter>();
-			models.m_QualitySelector.Android = QualityLevel.Fastest;
-			models.m_QualitySelector.AndroidT3 = QualityLevel.Good;
-			GameObject unit = Scenes.Add<SteeringAgentComponent>("Unit").gameObject;
-			high = Scenes.Add<ModelSwitcher>("HighRes", unit);
-			high.m_IsHighRes = true;
-			Scenes.Add<Animation>("Mesh", high.gameObject);
-			low = Scenes.Add<ModelSwitcher>("LowRes", unit);
-			Scenes.Add<Animation>("Mesh", low.gameObject);
-		});
+			Transform human = container.transform.Find("Human");
+			Assert.NotNull(human.Find("human_cheerleader_prefab(Clone)"));
+			Assert.Equal("CheerleaderDeathFX", human.GetComponent<enemy>().deathFX.name);
+		}
+	}
+
+	[Fact]
+	public void TheMKeyAndTheTHDButtonsSwitchTheUnitsBetweenHighAndLowDetailModels()
+	{
+		Level.StartAndPlay();
+		Assert.True(Engine.RunUntil(() => Level.Spawned(Util.UnitType.Alien).Count > 0, 30 * 10));
+		Transform alien = Level.Spawned(Util.UnitType.Alien)[0].transform;
+		GameObject high = alien.Find("HighResModel").gameObject, low = alien.Find("LowResModel").gameObject;
+		Assert.True(high.activeSelf);
+		Assert.False(low.activeSelf);
+		// the humans of a level that is not a THD one wear the low detail hazmat suit
+		Assert.NotNull(Humans()[0].transform.Find("Human/BiohazardHuman-LOW_prefab(Clone)"));
+
+		Program.Run("press M");
 		Engine.Step(1);
-		Assert.True(high.gameObject.activeSelf);
-		Assert.False(low.gameObject.activeSelf);
-		Engine.PressKey(KeyCode.M);
+		Assert.False(high.activeSelf);
+		Assert.True(low.activeSelf);
+		Assert.Same(low.GetComponent<Animation>(), alien.GetComponent<SteeringAgentComponent>().Anim);
+		Assert.Equal(QualityLevel.Simple, QualitySettings.currentLevel);
+		Program.Run("tap btnEnableTHD");
 		Engine.Step(1);
-		Assert.False(high.gameObject.activeSelf);
-		Assert.True(low.gameObject.activeSelf);
-		Assert.Equal(QualityLevel.Fastest, QualitySettings.currentLevel);
-		Engine.Step(1);
-		Engine.PressKey(KeyCode.M);
-		Engine.Step(1);
-		Assert.True(high.gameObject.activeSelf);
-		Assert.False(low.gameObject.activeSelf);
-		Assert.Equal(QualityLevel.Good, QualitySettings.currentLevel);
+		Assert.True(high.activeSelf);
+		Assert.False(low.activeSelf);
+		Assert.Equal(QualityLevel.Beautiful, QualitySettings.currentLevel);
 	}
 
 	[Fact]
@@ -247,24 +237,10 @@ public class AssetTests
 		return material;
 	}
 
-	// A human container as a level holds one, woken with the GameManager's current choice.
-	static GameObject Human(bool highRes)
+	// The level's human containers (its pool of humans).
+	static GameObject[] Humans()
 	{
-		HumanContainerModelManager container = null;
-		Engine.Batch(delegate
-		{
-			GameObject human = new GameObject("Human");
-			human.SetActive(false);
-			container = Scenes.Add<HumanContainerModelManager>("HumanContainer");
-			container.m_HumanScript = human.AddComponent<enemy>();
-			container.m_HazmatExplodeManager = Scenes.Add<scrParticleEffectManager>("HazmatFX", human);
-			container.m_CheerleaderExplodeManager = Scenes.Add<scrParticleEffectManager>("CheerleaderFX", human);
-			container.m_BikiniExplodeManager = Scenes.Add<scrParticleEffectManager>("BikiniFX", human);
-			container.m_ParentTransform = container.transform;
-			container.m_ShouldUseHighRes = highRes;
-		});
-		Assert.Same(container.transform, container.m_HumanInstance.transform.parent);
-		return container.m_HumanInstance;
+		return Array.Find(GameObject.Find("UnitSpawnPoolManager").GetComponents<UnitSpawnPoolManager>(), pool => pool.m_UnitType == Util.UnitType.Human).m_Pool;
 	}
 
 	// A fresh copy of the game's bundle table (nothing loaded yet), served from the given location
