@@ -7,7 +7,7 @@ using UnityEngine;
 public static partial class Scenes
 {
 	// A loading scene: the loading screen on an orthographic camera that fits it to the screen's
-	// aspect ratio, the version label, and the mark that ends the level-load timing.
+	// aspect ratio, and the mark that ends the level-load timing.
 	static partial void BuildLoading(string name, GameObject root)
 	{
 		Camera camera = Add<Camera>("LoadingCamera", root);
@@ -17,10 +17,6 @@ public static partial class Scenes
 		fit.ipadScaleSprites = new GameObject[0];
 
 		LoadingScreen(root);
-
-		VersionScript version = Add<VersionScript>("Version", root);
-		version.m_SpriteText = version.gameObject.AddComponent<SpriteText>();
-
 		Add<LoadProfilerFinished>("LoadProfilerFinished", root);
 	}
 
@@ -28,7 +24,8 @@ public static partial class Scenes
 
 	/// <summary>
 	/// The rotating part of a loading screen: one hint of several (the next one each time the screen
-	/// is switched on), an information line that changes every third showing, and the spinning wheel.
+	/// is switched on), an information line that changes every third showing, the spinning wheel and
+	/// the game's version.
 	/// </summary>
 	public static void LoadingScreen(GameObject parent)
 	{
@@ -44,5 +41,8 @@ public static partial class Scenes
 		information.infoStrings = new string[] { "(information 1)", "(information 2)" };
 
 		Add<LoadingWheelSpinner>("LoadingWheel", parent);
+
+		VersionScript version = Add<VersionScript>("Version", parent);
+		version.m_SpriteText = version.gameObject.AddComponent<SpriteText>();
 	}
 }

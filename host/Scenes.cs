@@ -241,6 +241,7 @@ public static partial class Scenes
 		GameObject menu = Root("Menu");
 		Add<MainMenuStart>("MainMenuStart");
 		Add<ControllerInputManager>("ControllerInputManager");
+		Add<LoadProfilerFinished>("LoadProfilerFinished");
 		Popup();
 		BuildMenuAccount(menu);
 		BuildMenuLeaderboards(menu);
@@ -258,6 +259,7 @@ public static partial class Scenes
 	{
 		Add<AutoRemoveLoadingScreen>("AutoRemoveLoadingScreen");
 		Add<ControllerInputManager>("ControllerInputManager");
+		Add<LoadProfilerFinished>("LoadProfilerFinished");
 		BuildLevel(Building, Root("Level"));
 	}
 
