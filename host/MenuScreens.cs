@@ -14,6 +14,9 @@ public static partial class Scenes
 	{
 		// Backgrounds and the 3D main menu scene, swapped by MenuManager.
 		GameObject frame = Group("Frame", menu);
+		// its background art, twice the size on wide screens
+		frame.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse"));
+		frame.AddComponent<HDTextureSwapper>().textureName = "Textures/MenuFrame";
 		frame.SetActive(false);
 		GameObject camera3D = Group("Camera3D", menu);
 		GameObject menuDropship = Group("MainMenuDropship", camera3D);
@@ -552,41 +555,102 @@ public static partial class Scenes
 	{
 		// the datalog shows its models on the project's "weapon" layer (the same layer as in the levels)
 		LayerMask.SetLayerName(LayerWeapon, "weapon");
-		DatalogManager manager = Add<DatalogManager>("DatalogManager", root);
-		manager.itemName = Add<SpriteText>("DatalogItemName", root);
-		manager.itemDescription = Add<SpriteText>("DatalogItemDescription", root);
-		manager.voiceOverPlayer = Add<AudioSource>("DatalogVoiceOver", root);
-		manager.voiceOverPlayer.playOnAwake = false;
+		SpriteText itemName = Add<SpriteText>("DatalogItemName", root);
+		SpriteText itemDescription = Add<SpriteText>("DatalogItemDescription", root);
+		AudioSource voiceOver = Add<AudioSource>("DatalogVoiceOver", root);
+		voiceOver.playOnAwake = false;
 
 		SpriteText title = Add<SpriteText>("DatalogTitle", root);
 		I18nSpriteText titleText = title.gameObject.AddComponent<I18nSpriteText>();
 		titleText.m_SpriteText = title;
 		titleText.m_I18nKey = new I18nKey("DATALOG_TITLE", "DATALOG_TITLE");
 
-		string[] units = { "AUTOCANNON", "MINIGUN", "MORTAR", "RAILGUN", "ROCKET" };
-		DatalogItem first = null;
-		foreach (string unit in units)
-		{
-			UIListItemContainer entry = Add<UIListItemContainer>("entry" + unit, manager.gameObject);
-			DatalogItem item = Add<DatalogItem>("Datalog" + unit, entry.gameObject);
-			item.shortNameTag = "DATALOG_" + unit + "_SHORT_NAME";
-			item.longNameTag = "DATALOG_" + unit + "_LONG_NAME";
-			item.longDescriptionTag = "DATALOG_" + unit + "_DESCRIPTION";
-			item.displayObject = Group("Model" + unit, root);
-			item.selectionHighlight = Add<PackedSprite>("Highlight" + unit, item.gameObject);
-			item.animations = new string[0];
-			item.manager = manager;
-			Wire(item.gameObject, item, "SelectItem");
-			if (first == null)
-			{
-				first = item;
-			}
-		}
-		manager.defaultItem = first;
-
+		// The main page brings in one of three pages, each a list of entries with its own manager;
+		// the controller (ControllerButtonChoiceManager) moves over the pages and back.
+		ControllerButtonChoiceManager chooser = Add<ControllerButtonChoiceManager>("ControllerButtonChoiceManager", root);
+		chooser.m_CurrentScreen = ControllerButtonChoiceManager.ScreenOption.DatalogMain;
+		UIPanelManager pages = Add<UIPanelManager>("DatalogPages", root);
+		UIPanel main = Add<UIPanel>("pnlDatalogMain", pages.gameObject);
 		scrGeneralAction back = Add<scrGeneralAction>("DatalogBack", root);
 		back.levelStringToLoad = MainMenu;
-		Button("btnDatalogBack", back, "DoBtnPress", back.gameObject);
+		chooser.m_DatalogMainBackButton = Button("btnDatalogBack", back, "DoBtnPress", main.gameObject);
+
+		string[] names = { "Humanity", "Salvation", "Xenos" };
+		string[][] entries = { new string[] { "HAZMAT" }, new string[] { "DROPSHIP", "AUTOCANNON", "MINIGUN", "MORTAR", "RAILGUN", "ROCKET" }, new string[] { "ALIEN", "ZOMBIE", "WALKER" } };
+		chooser.m_DatalogMainButtons = new UIBtnChangePanel[names.Length];
+		UIBtnChangePanel[] backs = new UIBtnChangePanel[names.Length];
+		UIButton[][] buttons = new UIButton[names.Length][];
+		UIScrollList[] lists = new UIScrollList[names.Length];
+		for (int i = 0; i < names.Length; i++)
+		{
+			UIPanel page = Add<UIPanel>("pnlDatalog" + names[i], pages.gameObject);
+			chooser.m_DatalogMainButtons[i] = DlPageButton("btnDatalog" + names[i], chooser, "SwitchToDatalog" + names[i], pages, page, main);
+			backs[i] = DlPageButton("btnDatalog" + names[i] + "Back", chooser, "SwitchToDatalogMain", pages, main, page);
+
+			DatalogManager manager = Add<DatalogManager>("DatalogManager" + names[i], page.gameObject);
+			manager.itemName = itemName;
+			manager.itemDescription = itemDescription;
+			manager.voiceOverPlayer = voiceOver;
+			lists[i] = Add<UIScrollList>("DatalogList" + names[i], manager.gameObject);
+			buttons[i] = new UIButton[entries[i].Length];
+			lists[i].sceneItems = new GameObject[entries[i].Length];
+			for (int e = 0; e < entries[i].Length; e++)
+			{
+				DatalogItem item = DlItem(entries[i][e], manager, lists[i].gameObject, page.gameObject);
+				buttons[i][e] = item.GetComponent<UIButton>();
+				lists[i].sceneItems[e] = item.transform.parent.gameObject;
+			}
+			manager.defaultItem = buttons[i][0].GetComponent<DatalogItem>();
+			page.gameObject.SetActive(false);
+		}
+		chooser.m_DatalogHumanityBackButton = backs[0];
+		chooser.m_DatalogHumanityButtons = buttons[0];
+		chooser.m_DatalogHumanityScrollList = lists[0];
+		chooser.m_DatalogSalvationBackButton = backs[1];
+		chooser.m_DatalogSalvationButtons = buttons[1];
+		chooser.m_DatalogSalvationScrollList = lists[1];
+		chooser.m_DatalogXenosBackButton = backs[2];
+		chooser.m_DatalogXenosButtons = buttons[2];
+		chooser.m_DatalogXenosScrollList = lists[2];
+	}
+
+	// A button that brings in a datalog page and tells the controller which page it is on.
+	static UIBtnChangePanel DlPageButton(string name, ControllerButtonChoiceManager chooser, string method, UIPanelManager pages, UIPanel to, UIPanel parent)
+	{
+		UIBtnChangePanel button = Add<UIBtnChangePanel>(name, parent.gameObject);
+		button.scriptWithMethodToInvoke = chooser;
+		button.methodToInvoke = method;
+		button.panelManager = pages;
+		button.panel = to.name;
+		return button;
+	}
+
+	// An entry of a datalog page (a list item that selects it) and the model it shows. The dropship
+	// and the hazmat suit show their skins, with a button that goes on to the next bought one.
+	static DatalogItem DlItem(string unit, DatalogManager manager, GameObject list, GameObject page)
+	{
+		UIListItemContainer entry = Add<UIListItemContainer>("entry" + unit, list);
+		DatalogItem item = Add<DatalogItem>("Datalog" + unit, entry.gameObject);
+		item.shortNameTag = "DATALOG_" + unit + "_SHORT_NAME";
+		item.longNameTag = "DATALOG_" + unit + "_LONG_NAME";
+		item.longDescriptionTag = "DATALOG_" + unit + "_DESCRIPTION";
+		item.selectionHighlight = Add<PackedSprite>("Highlight" + unit, item.gameObject);
+		item.animations = new string[0];
+		item.manager = manager;
+		Wire(item.gameObject, item, "SelectItem");
+		if (unit == "DROPSHIP" || unit == "HAZMAT")
+		{
+			item.skinLoader = MsSkinModel("Model" + unit, unit == "DROPSHIP" ? Util.SkinCategory.DropshipSkin : Util.SkinCategory.HazmatSkin, page);
+			item.displayObject = item.skinLoader.gameObject;
+			MaterialLoaderSetter skins = Add<MaterialLoaderSetter>("DatalogSkins" + unit, page);
+			skins.objectsToSet = new MaterialLoader[] { item.skinLoader };
+			item.skinButton = Button("btnDatalogSkin" + unit, skins, "IncrementMaterial", page).gameObject;
+		}
+		else
+		{
+			item.displayObject = Group("Model" + unit, page);
+		}
+		return item;
 	}
 
 	// ---------------------------------------------------------------- helpers of this part

@@ -252,6 +252,8 @@ public static partial class Scenes
 	static void DatalogScene()
 	{
 		Add<AutoRemoveLoadingScreen>("AutoRemoveLoadingScreen");
+		Add<ControllerInputManager>("ControllerInputManager");
+		Add<LoadProfilerFinished>("LoadProfilerFinished");
 		BuildDatalog(Root("Datalog"));
 	}
 

@@ -149,93 +149,40 @@ public class AssetTests
 	}
 
 	[Fact]
-	public void SkinsAreChosenCycledOverBoughtOnesAndKeptInThePrefsAndTexturesSwapBySize()
+	public void TheMenuFrameTakesItsLargeTextureOnAWideScreenAndTheDatalogsSkinButtonGoesOverTheBoughtSkins()
 	{
-		TestGame.Start();
-		foreach (string skin in new string[] { "Standard", "Desert", "Jungle" })
-		{
-			Material material = new Material(Shader.Find("Diffuse"));
-			material.name = skin;
-			Resources.Register("Skins/Dropship_" + skin, material);
-		}
-		MaterialLoader loader = null;
-		MaterialLoaderSetter setter = null;
-		Engine.Batch(delegate
-		{
-			GameObject ship = new GameObject("Dropship");
-			ship.AddComponent<MeshRenderer>().sharedMaterials = new Material[2];
-			loader = ship.AddComponent<MaterialLoader>();
-			loader.m_URL = "Skins/";
-			loader.m_SkinCategory = Util.SkinCategory.DropshipSkin;
-			MaterialData data = new MaterialData();
-			data.m_MaterialIndex = 1;
-			data.m_MaterialsToLoad = new string[] { "Dropship_Standard", "Dropship_Desert", "Dropship_Jungle" };
-			loader.m_MaterialData = new MaterialData[] { data };
-			loader.m_AndroidMaterialDataOverride = new MaterialData[0];
-			setter = Scenes.Add<MaterialLoaderSetter>("SkinButtons");
-			setter.objectsToSet = new MaterialLoader[] { loader };
-			setter.setIndex = 2;
-			Scenes.Button("btnNextSkin", setter, "IncrementMaterial", setter.gameObject);
-			Scenes.Button("btnJungleSkin", setter, "SetMaterial", setter.gameObject);
-		});
-		Func<string> shown = () => loader.renderer.sharedMaterials[1].name;
-		Assert.Equal("Standard(Clone)", shown());
-		Assert.Equal(1, loader.NumberSkinsAvailable());
-
-		// a button's method runs in the frame after the tap
-		Assert.True(Scenes.Tap("btnJungleSkin"));
-		Engine.Step(1);
-		Assert.Equal("Jungle(Clone)", shown());
-		Assert.Equal(2, SecurePlayerPrefs.GetInt("Skins.Dropship", 0, true));
-		// from the last skin the next bought one wraps round to the standard skin; the desert one
-		// comes next once it is bought
-		Material jungle = loader.renderer.sharedMaterials[1];
-		Assert.True(Scenes.Tap("btnNextSkin"));
-		Engine.Step(1);
-		Assert.Equal("Standard(Clone)", shown());
-		Assert.True(jungle == null);
-		Assert.True(Scenes.Tap("btnNextSkin"));
-		Engine.Step(1);
-		Assert.Equal("Standard(Clone)", shown());
-		SecurePlayerPrefs.SetInt(Util.GetSkinBoughtPlayerPrefsString(Util.SkinCategory.DropshipSkin, Util.SkinType.Desert), 1);
-		Assert.True(Scenes.Tap("btnNextSkin"));
-		Engine.Step(1);
-		Assert.Equal("Desert(Clone)", shown());
-		Assert.Equal(1, SecurePlayerPrefs.GetInt("Skins.Dropship", 0, true));
-		Assert.Equal(2, loader.NumberSkinsAvailable());
-
-		// the HD texture swapper takes the "@2x" texture on screens wider than 1024 pixels
-		Texture2D normal = new Texture2D(256, 256), large = new Texture2D(512, 512);
-		Resources.Register("Textures/Panel", normal);
-		Resources.Register("Textures/Panel@2x", large);
-		Assert.Same(normal, Panel().mainTexture);
 		int width = Screen.width, height = Screen.height;
-		bool fullScreen = Screen.fullScreen;
-		Screen.SetResolution(2048, 1536, fullScreen);
+		Screen.SetResolution(2048, 1536, false);
 		try
 		{
-			Assert.Same(large, Panel().mainTexture);
+			TestGame.StartToMainMenu();
+			MenuPart.Tap("btnOptions");
+			Engine.Step(1);
+			Assert.Equal("MenuFrame@2x", TestGame.Find<Renderer>("Frame").sharedMaterial.mainTexture.name);
 		}
 		finally
 		{
-			Screen.SetResolution(width, height, fullScreen);
+			Screen.SetResolution(width, height, false);
 		}
+
+		// a hazmat skin bought in the hangar (what it keeps), then the datalog's civilian
+		SecurePlayerPrefs.SetInt(Util.GetSkinBoughtPlayerPrefsString(Util.SkinCategory.HazmatSkin, Util.SkinType.Jungle), 1);
+		MenuPart.Tap("btnOptionsBack");
+		MenuPart.Tap("btnDatalog");
+		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "Menu_Datalog" && !rzr_LevelLoadManager.Instance.IsLoadingLevel, 300));
+		MenuPart.Tap("btnDatalogHumanity");
+		Engine.Step(1);
+		Func<string> shown = () => TestGame.Find<Renderer>("ModelHAZMAT").sharedMaterial.name;
+		Assert.Equal("HazmatSkin_Standard(Clone)", shown());
+		MenuPart.Tap("btnDatalogSkinHAZMAT");
+		Assert.Equal("HazmatSkin_Jungle(Clone)", shown());
+		Assert.Equal((int)Util.SkinType.Jungle, SecurePlayerPrefs.GetInt(Util.SkinsPlayerPrefs[(int)Util.SkinCategory.HazmatSkin], 0, true));
+		// past the last bought one it wraps round to the standard skin
+		MenuPart.Tap("btnDatalogSkinHAZMAT");
+		Assert.Equal("HazmatSkin_Standard(Clone)", shown());
 	}
 
 	// ---- helpers ----
-
-	static Material Panel()
-	{
-		Material material = new Material(Shader.Find("Diffuse"));
-		Engine.Batch(delegate
-		{
-			GameObject panel = new GameObject("Panel");
-			panel.AddComponent<MeshRenderer>().sharedMaterial = material;
-			panel.AddComponent<HDTextureSwapper>().textureName = "Textures/Panel";
-		});
-		Engine.Step(1);
-		return material;
-	}
 
 	// The level's human containers (its pool of humans).
 	static GameObject[] Humans()

@@ -4,28 +4,38 @@ using Xunit;
 public class MenuPartDatalogTests
 {
 	[Fact]
-	public void DatalogShowsTheFirstEntryThenTheChosenOneInEnglish()
+	public void ADatalogPageShowsItsFirstEntryThenTheChosenOneInEnglishAndEscapeGoesBackAPageAtATime()
 	{
 		TestGame.StartToMainMenu();
 		MenuPart.Tap("btnDatalog");
 		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "Menu_Datalog" && !rzr_LevelLoadManager.Instance.IsLoadingLevel, 300));
 		Engine.Step(2);
-
+		ControllerButtonChoiceManager chooser = TestGame.Find<ControllerButtonChoiceManager>("ControllerButtonChoiceManager");
 		Assert.Equal("DATALOG", MenuPart.Text("DatalogTitle"));
+		Assert.Null(GameObject.Find("entryRAILGUN"));
+
+		MenuPart.Tap("btnDatalogSalvation");
+		Engine.Step(1);
+		Assert.Equal(ControllerButtonChoiceManager.ScreenOption.DatalogSalvation, chooser.m_CurrentScreen);
 		Assert.Equal("Rail Gun", TestGame.Find<UIListItemContainer>("entryRAILGUN").Text);
-		Assert.Equal("40mm Auto Cannon", MenuPart.Text("DatalogItemName"));
-		Assert.NotNull(GameObject.Find("ModelAUTOCANNON"));
+		Assert.Equal("Dropship", MenuPart.Text("DatalogItemName"));
+		Assert.NotNull(GameObject.Find("ModelDROPSHIP"));
 		Assert.Null(GameObject.Find("ModelRAILGUN"));
 
 		MenuPart.Tap("DatalogRAILGUN");
 		Assert.Equal("Rail Gun", MenuPart.Text("DatalogItemName"));
 		Assert.Equal("Fires bolts at very high speed.", MenuPart.Text("DatalogItemDescription"));
-		Assert.Null(GameObject.Find("ModelAUTOCANNON"));
+		Assert.Null(GameObject.Find("ModelDROPSHIP"));
 		Assert.NotNull(GameObject.Find("ModelRAILGUN"));
 		Assert.Equal(1f, TestGame.Find<PackedSprite>("HighlightRAILGUN").Color.a);
-		Assert.Equal(0f, TestGame.Find<PackedSprite>("HighlightAUTOCANNON").Color.a);
+		Assert.Equal(0f, TestGame.Find<PackedSprite>("HighlightDROPSHIP").Color.a);
 
-		MenuPart.Tap("btnDatalogBack");
+		Program.Run("press Escape");
+		Engine.Step(2);
+		Assert.Equal(ControllerButtonChoiceManager.ScreenOption.DatalogMain, chooser.m_CurrentScreen);
+		Assert.Null(GameObject.Find("ModelRAILGUN"));
+		Assert.NotNull(GameObject.Find("btnDatalogXenos"));
+		Program.Run("press Escape");
 		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == Scenes.MainMenu && !rzr_LevelLoadManager.Instance.IsLoadingLevel, 300));
 	}
 
