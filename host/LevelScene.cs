@@ -783,13 +783,15 @@ public static partial class Scenes
 		manager.m_cameraSteering = steering;
 		manager.gameCamera = gameCamera;
 		manager.crosshairSearchRoot = rig;
-		manager.rightieButtons = new GameObject[0];
-		manager.leftieButtons = new GameObject[0];
+		// the right- and left-handed layouts, each with its own fire button and reload bars
+		GameObject rightie = Group("RightHanded", hud), leftie = Group("LeftHanded", hud);
+		manager.rightieButtons = new GameObject[] { rightie };
+		manager.leftieButtons = new GameObject[] { leftie };
 		manager.weaponStatusText = Add<SpriteText>("WeaponStatusText", hud);
 		manager.m_AmmoCountText = manager.weaponStatusText;
 		manager.m_ProgressBarGeneral = Add<UIProgressBar>("ReloadBarGeneral", hud);
-		manager.fireWeaponButton = Button("btnFire", manager, "FireWeapon1", hud);
-		manager.fireWeaponButtonLeftie = manager.fireWeaponButton;
+		manager.fireWeaponButton = Button("btnFire", manager, "FireWeapon1", rightie);
+		manager.fireWeaponButtonLeftie = Button("btnFireLeft", manager, "FireWeapon1", leftie);
 		Button("btnChangeWeapon", manager, "ChangeWeapon", hud);
 		Button("btnReload", manager, "ReloadCurrentWeapon", hud);
 
@@ -811,7 +813,7 @@ public static partial class Scenes
 		manager.m_WeaponButtons = new UIButton[specs.Length];
 		manager.m_WeaponProgressBars = new UIProgressBar[specs.Length];
 		manager.m_MainWeaponProgressBars = new UIProgressBar[specs.Length];
-		manager.m_MainWeaponProgressBarsLeftie = manager.m_MainWeaponProgressBars;
+		manager.m_MainWeaponProgressBarsLeftie = new UIProgressBar[specs.Length];
 		for (int i = 0; i < specs.Length; i++)
 		{
 			Weapon weapon = PlayerWeapon(rig, (string)specs[i][0], (WeaponTypes)specs[i][1], dropship, warnings, sfx, projectiles);
@@ -840,7 +842,8 @@ public static partial class Scenes
 			weaponButton.m_InfinitySymbol.transform.parent = button.transform;
 			manager.m_WeaponButtons[i] = button;
 			manager.m_WeaponProgressBars[i] = Add<UIProgressBar>("WeaponSelectBar" + i, button.gameObject);
-			manager.m_MainWeaponProgressBars[i] = Add<UIProgressBar>("ReloadBar" + i, hud);
+			manager.m_MainWeaponProgressBars[i] = Add<UIProgressBar>("ReloadBar" + i, rightie);
+			manager.m_MainWeaponProgressBarsLeftie[i] = Add<UIProgressBar>("ReloadBarLeft" + i, leftie);
 		}
 
 		// Hellfire (the thruster burn) and the Redeemer

@@ -58,4 +58,20 @@ public class MenuPartSettingsTests
 		Assert.Equal(0, TestGame.Find<UIStateToggleBtn>("toggleMusicMute").StateNum);
 		Assert.Equal(1, TestGame.Find<UIStateToggleBtn>("toggleFullScreen").StateNum);
 	}
+
+	[Fact]
+	public void TheLeftHandedSettingGivesTheLevelTheLeftHandedFireButtonAndReloadBars()
+	{
+		TestGame.StartToMainMenu();
+		MenuPart.Tap("btnOptions");
+		MenuPart.Tap("toggleLeftHanded");
+		Assert.Equal(1, PlayerPrefs.GetInt("isLeftHanded"));
+		MenuPart.Tap("btnOptionsBack");
+		Level.LaunchFromMenu();
+		Engine.Step(2);
+		Assert.Null(GameObject.Find("btnFire"));
+		Assert.Null(GameObject.Find("ReloadBar0"));
+		Assert.NotNull(GameObject.Find("btnFireLeft"));
+		Assert.Same(TestGame.Find<UIProgressBar>("ReloadBarLeft0"), Level.Weapons.m_ProgressBar);
+	}
 }
