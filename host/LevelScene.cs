@@ -156,6 +156,8 @@ public static partial class Scenes
 		steering.m_yawXForm = yaw.transform;
 		steering.m_pitchXForm = pitch.transform;
 		timeKeeper.cameraToShake = gameCamera;
+		// the grain of the Redeemer's onboard view, on while the player flies it
+		cameraGO.AddComponent<NoiseEffect>().enabled = false;
 		Camera guiCamera = Add<Camera>("GUICamera", hud);
 
 		// the radar and the HUD contacts of the units
@@ -975,6 +977,10 @@ public static partial class Scenes
 			missile.redeemerLayerMaskIgnore = new LayerMask[0];
 			missile.trailFX = new LineRenderer[0];
 			missile.trailFadeTime = new float[0];
+			// once it bursts, only its body goes: the missile stays on a moment, and hands the
+			// camera back first
+			missile.RocketMesh = Group("RocketMesh", go);
+			missile.bKeepRocketTrailActive = true;
 			go.SetActive(false);
 		});
 	}

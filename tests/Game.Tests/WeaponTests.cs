@@ -246,7 +246,7 @@ public class WeaponTests
 				guidance.SetOrientation(Quaternion.LookRotation(alien.transform.position + Vector3.up - missile.transform.position));
 			return !alien.active;
 		}, 30 * 4));
-		Assert.True(Engine.RunUntil(() => !level.m_IsFlyingRedeemer, 30));
+		Assert.True(Engine.RunUntil(() => !missile.gameObject.active, 30 * 4));
 		Assert.Same(rig, gameCamera.parent);
 		Assert.False(missile.gameObject.active);
 		Assert.True(level.NumKills >= 1);
@@ -316,5 +316,31 @@ public class WeaponTests
 		Assert.True(level.NumKills >= 1);
 		level.EndGame();
 		Assert.Equal(level.NumKills, StatsManager.Instance.GetTotalNumKillsPerWeapon((int)WeaponTypes.Barrel));
+	}
+
+	[Fact]
+	public void ARedeemerFlownIntoTheSkyBurstsAtItsRangeAndTheGameCameraComesBack()
+	{
+		LevelManager level = Level.StartAndPlay();
+		Engine.RunFor(1f);
+		Level.Aim(new Vector3(0f, 300f, 100f));
+		GameObject gameCamera = GameObject.Find("GameCamera");
+		Transform rig = gameCamera.transform.parent;
+		NoiseEffect grain = gameCamera.GetComponent<NoiseEffect>();
+		Program.Run("tap btnChangeWeapon");
+		Engine.Step(2);
+		Program.Run("tap btnRedeemer");
+		Engine.Step(2);
+		Projectile missile = gameCamera.transform.parent.GetComponent<Projectile>();
+		Assert.True(grain.enabled);
+
+		// the grain thickens with the distance, and the range ends the flight before its lifetime
+		Assert.True(Engine.RunUntil(() => !level.m_IsFlyingRedeemer, 30 * 7));
+		Assert.InRange(Vector3.Distance(missile.transform.position, rig.position), 200f, 205f);
+		Assert.InRange(grain.grainIntensityMin, 1.9f, 2f);
+		Assert.False(grain.enabled);
+		Assert.False(missile.RocketMesh.activeSelf);
+		Assert.Same(rig, gameCamera.transform.parent);
+		Assert.True(gameCamera.activeInHierarchy);
 	}
 }
