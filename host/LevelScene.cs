@@ -280,6 +280,9 @@ public static partial class Scenes
 		pickups.m_PickupPrefab = PickupPrefab(sfx).GetComponent<UpgradesPickup>();
 		pickups.m_MaxNumPickups = 2;
 		pickups.m_SpawningDelay = 4f;
+		// what a cash pickup gives, the smaller amounts more often
+		pickups.m_CashValues = new int[] { 100, 250, 500, 1000, 2500 };
+		pickups.m_CashChances = new int[] { 40, 25, 20, 10, 5 };
 		foreach (Vector3 spot in new Vector3[] { new Vector3(12f, 0.5f, 30f), new Vector3(-20f, 0.5f, 28f) })
 		{
 			PickupSpawnPoint point = Add<PickupSpawnPoint>("PickupSpawnPoint", root);

@@ -61,6 +61,45 @@ static class Level
 		}
 		return units;
 	}
+
+	/// <summary>
+	/// The next pickup that gives cash, or ammo. Pickups of the other kind are shot to make room for
+	/// the next one, and zombies that come near are shot first, as they would end the level.
+	/// </summary>
+	public static UpgradesPickup Pickup(bool cash)
+	{
+		UpgradesPickup wanted = null;
+		Assert.True(Engine.RunUntil(() =>
+		{
+			GameObject zombie = Spawned(Util.UnitType.Zombie1).Find(z => z.transform.position.magnitude < 35f);
+			Vector3? target = zombie != null ? zombie.transform.position + Vector3.up : (Vector3?)null;
+			wanted = null;
+			foreach (UpgradesPickup pickup in Object.FindObjectsOfType(typeof(UpgradesPickup)))
+			{
+				if (pickup.m_IncreaseAmmo != cash) wanted = pickup;
+				else if (target == null) target = pickup.transform.position;
+			}
+			if (target != null) Aim(target.Value);
+			if (target != null) Engine.HoldKey(PadFire);
+			else Engine.ReleaseKey(PadFire);
+			return zombie == null && wanted != null;
+		}, 30 * 120));
+		Engine.ReleaseKey(PadFire);
+		Engine.Step(1);
+		return wanted;
+	}
+
+	/// <summary>Fires the current weapon at the pickup until it is collected (after a reload, if one is due).</summary>
+	public static void Shoot(UpgradesPickup pickup)
+	{
+		Engine.HoldKey(PadFire);
+		Assert.True(Engine.RunUntil(() =>
+		{
+			Aim(pickup.transform.position);
+			return !pickup.gameObject.active;
+		}, 30 * 8));
+		Engine.ReleaseKey(PadFire);
+	}
 }
 
 public class LevelTests

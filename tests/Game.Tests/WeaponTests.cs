@@ -268,18 +268,11 @@ public class WeaponTests
 	{
 		Level.StartAndPlay();
 		scrWeaponManager weapons = Level.Weapons;
-		UpgradesPickup pickup = null;
-		Assert.True(Engine.RunUntil(() => (pickup = (UpgradesPickup)Object.FindObjectOfType(typeof(UpgradesPickup))) != null, 30 * 10));
+		UpgradesPickup pickup = Level.Pickup(false);
 		int[] ammo = new int[8];
 		for (int t = 2; t < 8; t++) ammo[t] = Ammo(weapons, (WeaponTypes)t);
-
-		Engine.HoldKey(Level.PadFire);
-		Assert.True(Engine.RunUntil(() =>
-		{
-			Level.Aim(pickup.transform.position);
-			return !pickup.gameObject.active;
-		}, 30 * 3));
-		Engine.ReleaseKey(Level.PadFire);
+		int collected = StatsManager.Instance.TotalNumberPickupsCollected;
+		Level.Shoot(pickup);
 
 		// the pickup draws its weapon as it is collected: that one gets the ammo, no other
 		WeaponTypes type = pickup.m_WeaponType;
@@ -287,7 +280,7 @@ public class WeaponTests
 		int added = type == WeaponTypes.EngineBlast || type == WeaponTypes.Redeemer ? 1 : 5;
 		for (int t = 2; t < 8; t++)
 			Assert.Equal(ammo[t] + ((WeaponTypes)t == type ? added : 0), Ammo(weapons, (WeaponTypes)t));
-		Assert.Equal(1, StatsManager.Instance.TotalNumberPickupsCollected);
+		Assert.Equal(collected + 1, StatsManager.Instance.TotalNumberPickupsCollected);
 		Assert.StartsWith("+" + added + " ", MessageManager.Instance().GetCurrentMessage("Announcements"));
 	}
 
@@ -316,6 +309,20 @@ public class WeaponTests
 		Assert.True(level.NumKills >= 1);
 		level.EndGame();
 		Assert.Equal(level.NumKills, StatsManager.Instance.GetTotalNumKillsPerWeapon((int)WeaponTypes.Barrel));
+	}
+
+	[Fact]
+	public void ShootingACashPickupAddsItsCashToTheMoneyFoundInTheLevel()
+	{
+		LevelManager level = Level.StartAndPlay();
+		UpgradesPickup pickup = Level.Pickup(true);
+		int cash = pickup.m_AmountOfCashToAdd;
+		Assert.Contains(cash, new int[] { 100, 250, 500, 1000, 2500 });
+		Level.Shoot(pickup);
+		SpriteText announcement = TestGame.Find<SpriteText>("AnnouncementText");
+		Assert.True(Engine.RunUntil(() => announcement.Text == I18n.GetI18nStringFromTag("YOU_GRABBED") + " " + cash.ToString("C0"), 30 * 10));
+		level.EndGame();
+		Assert.Equal(cash, StatsManager.Instance.m_AllLevelStats[Level.First].MoneyCollected);
 	}
 
 	[Fact]
