@@ -915,7 +915,7 @@ public static partial class Scenes
 		weapon.weaponParticleSystem = weapon.gameObject.AddComponent<ParticleSystem>();
 		weapon.ammoTypes = new GameObject(name + " Ammo");
 		weapon.ammoTypes.transform.parent = weapon.transform;
-		weapon.ammoTypes.AddComponent<ammoScript>();
+		weapon.ammoTypes.AddComponent<ammoScript>().m_AmmoText = weapon.ammoTypes.AddComponent<SpriteText>();
 		weapon.projectileOrigin = weapon.gameObject;
 		if (projectiles != null)
 		{

@@ -77,6 +77,8 @@ public class WeaponTests
 		// six seconds to reload at the first upgrade level
 		Engine.RunFor(5f);
 		Assert.Equal(0, minigun.RoundsLeft);
+		// the weapon's ammo display shows what the last shot left
+		Assert.Equal("001", TestGame.Find<SpriteText>("Minigun 25mm Ammo").Text);
 		Engine.RunFor(1.5f);
 		Assert.Equal(50, minigun.RoundsLeft);
 		Assert.False(reloadText.active);
