@@ -311,6 +311,7 @@ public static partial class Scenes
 		GameObject menu = Root("Menu");
 		Add<MainMenuStart>("MainMenuStart");
 		Add<ControllerInputManager>("ControllerInputManager");
+		Add<LoadProfilerFinished>("LoadProfilerFinished");
 		Popup();
 		BuildMenuAccount(menu);
 		BuildMenuLeaderboards(menu);
@@ -321,6 +322,8 @@ public static partial class Scenes
 	static void DatalogScene()
 	{
 		Add<AutoRemoveLoadingScreen>("AutoRemoveLoadingScreen");
+		Add<ControllerInputManager>("ControllerInputManager");
+		Add<LoadProfilerFinished>("LoadProfilerFinished");
 		BuildDatalog(Root("Datalog"));
 	}
 
@@ -328,6 +331,7 @@ public static partial class Scenes
 	{
 		Add<AutoRemoveLoadingScreen>("AutoRemoveLoadingScreen");
 		Add<ControllerInputManager>("ControllerInputManager");
+		Add<LoadProfilerFinished>("LoadProfilerFinished");
 		BuildLevel(Building, Root("Level"));
 	}
 

@@ -60,163 +60,86 @@ public class AssetTests
 	}
 
 	[Fact]
-	public void HumanModelFollowsTheGameManagersChoiceAndTheMKeySwapsModelDetail()
+	public void TheGirlModelChosenInTheHangarIsTheModelOfTheHumansInALevel()
 	{
-		TestGame.Start();
-		GameManager game = GameManager.Instance;
-		Assert.Equal("BiohazardHuman-LOW_prefab(Clone)", Human(false).name);
-		Assert.Equal("BiohazardHuman_prefab(Clone)", Human(true).name);
-		game.IsUsingBikiniGirl = true;
-		Assert.Equal("human_swimsuit_prefab(Clone)", Human(false).name);
-		game.IsUsingCheerleader = true;
-		GameObject cheerleader = Human(true);
-		Assert.Equal("human_cheerleader_prefab(Clone)", cheerleader.name);
-		HumanContainerModelManager container = cheerleader.transform.parent.GetComponent<HumanContainerModelManager>();
-		Assert.Same(container.m_CheerleaderExplodeManager, container.m_HumanScript.deathFX);
-
-		// one unit with both models under the model manager: M shows the low detail one and back
-		TegraModelManager models = null;
-		ModelSwitcher high = null, low = null;
-		Engine.Batch(delegate
+		TestGame.StartToMainMenu();
+		// what the hangar keeps once the cheerleader is bought and chosen
+		GameManager.Instance.IsUsingCheerleader = true;
+		Level.LaunchFromMenu();
+		Assert.Equal(3, Humans().Length);
+		foreach (GameObject container in Humans())
 		{
-			models = Scenes.Add<TegraModelManager>("TegraModelManager");
-			models.m_HighResModels = new List<ModelSwitcher>();
-			models.m_LowResModels = new List<ModelSwitcher>();
-			models.m_QualitySelector = models.gameObject.AddComponent<scrQualitySelector>();
-			models.m_QualitySelector.allShaderRenderers = new List<Renderer>();
-			models.m_QualitySelector.allParticleEmitters = new List<ParticleEmitter>();
-			models.m_QualitySelector.Android = QualityLevel.Fastest;
-			models.m_QualitySelector.AndroidT3 = QualityLevel.Good;
-			GameObject unit = Scenes.Add<SteeringAgentComponent>("Unit").gameObject;
-			high = Scenes.Add<ModelSwitcher>("HighRes", unit);
-			high.m_IsHighRes = true;
-			Scenes.Add<Animation>("Mesh", high.gameObject);
-			low = Scenes.Add<ModelSwitcher>("LowRes", unit);
-			Scenes.Add<Animation>("Mesh", low.gameObject);
-		});
-		Engine.Step(1);
-		Assert.True(high.gameObject.activeSelf);
-		Assert.False(low.gameObject.activeSelf);
-		Engine.PressKey(KeyCode.M);
-		Engine.Step(1);
-		Assert.False(high.gameObject.activeSelf);
-		Assert.True(low.gameObject.activeSelf);
-		Assert.Equal(QualityLevel.Fastest, QualitySettings.currentLevel);
-		Engine.Step(1);
-		Engine.PressKey(KeyCode.M);
-		Engine.Step(1);
-		Assert.True(high.gameObject.activeSelf);
-		Assert.False(low.gameObject.activeSelf);
-		Assert.Equal(QualityLevel.Good, QualitySettings.currentLevel);
+			Transform human = container.transform.Find("Human");
+			Assert.NotNull(human.Find("human_cheerleader_prefab(Clone)"));
+			Assert.Equal("CheerleaderDeathFX", human.GetComponent<enemy>().deathFX.name);
+		}
 	}
 
 	[Fact]
-	public void SkinsAreChosenCycledOverBoughtOnesAndKeptInThePrefsAndTexturesSwapBySize()
+	public void TheMKeyAndTheTHDButtonsSwitchTheUnitsBetweenHighAndLowDetailModels()
 	{
-		TestGame.Start();
-		foreach (string skin in new string[] { "Standard", "Desert", "Jungle" })
-		{
-			Material material = new Material(Shader.Find("Diffuse"));
-			material.name = skin;
-			Resources.Register("Skins/Dropship_" + skin, material);
-		}
-		MaterialLoader loader = null;
-		MaterialLoaderSetter setter = null;
-		Engine.Batch(delegate
-		{
-			GameObject ship = new GameObject("Dropship");
-			ship.AddComponent<MeshRenderer>().sharedMaterials = new Material[2];
-			loader = ship.AddComponent<MaterialLoader>();
-			loader.m_URL = "Skins/";
-			loader.m_SkinCategory = Util.SkinCategory.DropshipSkin;
-			MaterialData data = new MaterialData();
-			data.m_MaterialIndex = 1;
-			data.m_MaterialsToLoad = new string[] { "Dropship_Standard", "Dropship_Desert", "Dropship_Jungle" };
-			loader.m_MaterialData = new MaterialData[] { data };
-			loader.m_AndroidMaterialDataOverride = new MaterialData[0];
-			setter = Scenes.Add<MaterialLoaderSetter>("SkinButtons");
-			setter.objectsToSet = new MaterialLoader[] { loader };
-			setter.setIndex = 2;
-			Scenes.Button("btnNextSkin", setter, "IncrementMaterial", setter.gameObject);
-			Scenes.Button("btnJungleSkin", setter, "SetMaterial", setter.gameObject);
-		});
-		Func<string> shown = () => loader.renderer.sharedMaterials[1].name;
-		Assert.Equal("Standard(Clone)", shown());
-		Assert.Equal(1, loader.NumberSkinsAvailable());
+		Level.StartAndPlay();
+		Assert.True(Engine.RunUntil(() => Level.Spawned(Util.UnitType.Alien).Count > 0, 30 * 10));
+		Transform alien = Level.Spawned(Util.UnitType.Alien)[0].transform;
+		GameObject high = alien.Find("HighResModel").gameObject, low = alien.Find("LowResModel").gameObject;
+		Assert.True(high.activeSelf);
+		Assert.False(low.activeSelf);
+		// the humans of a level that is not a THD one wear the low detail hazmat suit
+		Assert.NotNull(Humans()[0].transform.Find("Human/BiohazardHuman-LOW_prefab(Clone)"));
 
-		// a button's method runs in the frame after the tap
-		Assert.True(Scenes.Tap("btnJungleSkin"));
+		Program.Run("press M");
 		Engine.Step(1);
-		Assert.Equal("Jungle(Clone)", shown());
-		Assert.Equal(2, SecurePlayerPrefs.GetInt("Skins.Dropship", 0, true));
-		// from the last skin the next bought one wraps round to the standard skin; the desert one
-		// comes next once it is bought
-		Material jungle = loader.renderer.sharedMaterials[1];
-		Assert.True(Scenes.Tap("btnNextSkin"));
+		Assert.False(high.activeSelf);
+		Assert.True(low.activeSelf);
+		Assert.Same(low.GetComponent<Animation>(), alien.GetComponent<SteeringAgentComponent>().Anim);
+		Assert.Equal(QualityLevel.Simple, QualitySettings.currentLevel);
+		Program.Run("tap btnEnableTHD");
 		Engine.Step(1);
-		Assert.Equal("Standard(Clone)", shown());
-		Assert.True(jungle == null);
-		Assert.True(Scenes.Tap("btnNextSkin"));
-		Engine.Step(1);
-		Assert.Equal("Standard(Clone)", shown());
-		SecurePlayerPrefs.SetInt(Util.GetSkinBoughtPlayerPrefsString(Util.SkinCategory.DropshipSkin, Util.SkinType.Desert), 1);
-		Assert.True(Scenes.Tap("btnNextSkin"));
-		Engine.Step(1);
-		Assert.Equal("Desert(Clone)", shown());
-		Assert.Equal(1, SecurePlayerPrefs.GetInt("Skins.Dropship", 0, true));
-		Assert.Equal(2, loader.NumberSkinsAvailable());
+		Assert.True(high.activeSelf);
+		Assert.False(low.activeSelf);
+		Assert.Equal(QualityLevel.Beautiful, QualitySettings.currentLevel);
+	}
 
-		// the HD texture swapper takes the "@2x" texture on screens wider than 1024 pixels
-		Texture2D normal = new Texture2D(256, 256), large = new Texture2D(512, 512);
-		Resources.Register("Textures/Panel", normal);
-		Resources.Register("Textures/Panel@2x", large);
-		Assert.Same(normal, Panel().mainTexture);
+	[Fact]
+	public void TheMenuFrameTakesItsLargeTextureOnAWideScreenAndTheDatalogsSkinButtonGoesOverTheBoughtSkins()
+	{
 		int width = Screen.width, height = Screen.height;
-		bool fullScreen = Screen.fullScreen;
-		Screen.SetResolution(2048, 1536, fullScreen);
+		Screen.SetResolution(2048, 1536, false);
 		try
 		{
-			Assert.Same(large, Panel().mainTexture);
+			TestGame.StartToMainMenu();
+			MenuPart.Tap("btnOptions");
+			Engine.Step(1);
+			Assert.Equal("MenuFrame@2x", TestGame.Find<Renderer>("Frame").sharedMaterial.mainTexture.name);
 		}
 		finally
 		{
-			Screen.SetResolution(width, height, fullScreen);
+			Screen.SetResolution(width, height, false);
 		}
+
+		// a hazmat skin bought in the hangar (what it keeps), then the datalog's civilian
+		SecurePlayerPrefs.SetInt(Util.GetSkinBoughtPlayerPrefsString(Util.SkinCategory.HazmatSkin, Util.SkinType.Jungle), 1);
+		MenuPart.Tap("btnOptionsBack");
+		MenuPart.Tap("btnDatalog");
+		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "Menu_Datalog" && !rzr_LevelLoadManager.Instance.IsLoadingLevel, 300));
+		MenuPart.Tap("btnDatalogHumanity");
+		Engine.Step(1);
+		Func<string> shown = () => TestGame.Find<Renderer>("ModelHAZMAT").sharedMaterial.name;
+		Assert.Equal("HazmatSkin_Standard(Clone)", shown());
+		MenuPart.Tap("btnDatalogSkinHAZMAT");
+		Assert.Equal("HazmatSkin_Jungle(Clone)", shown());
+		Assert.Equal((int)Util.SkinType.Jungle, SecurePlayerPrefs.GetInt(Util.SkinsPlayerPrefs[(int)Util.SkinCategory.HazmatSkin], 0, true));
+		// past the last bought one it wraps round to the standard skin
+		MenuPart.Tap("btnDatalogSkinHAZMAT");
+		Assert.Equal("HazmatSkin_Standard(Clone)", shown());
 	}
 
 	// ---- helpers ----
 
-	static Material Panel()
+	// The level's human containers (its pool of humans).
+	static GameObject[] Humans()
 	{
-		Material material = new Material(Shader.Find("Diffuse"));
-		Engine.Batch(delegate
-		{
-			GameObject panel = new GameObject("Panel");
-			panel.AddComponent<MeshRenderer>().sharedMaterial = material;
-			panel.AddComponent<HDTextureSwapper>().textureName = "Textures/Panel";
-		});
-		Engine.Step(1);
-		return material;
-	}
-
-	// A human container as a level holds one, woken with the GameManager's current choice.
-	static GameObject Human(bool highRes)
-	{
-		HumanContainerModelManager container = null;
-		Engine.Batch(delegate
-		{
-			GameObject human = new GameObject("Human");
-			human.SetActive(false);
-			container = Scenes.Add<HumanContainerModelManager>("HumanContainer");
-			container.m_HumanScript = human.AddComponent<enemy>();
-			container.m_HazmatExplodeManager = Scenes.Add<scrParticleEffectManager>("HazmatFX", human);
-			container.m_CheerleaderExplodeManager = Scenes.Add<scrParticleEffectManager>("CheerleaderFX", human);
-			container.m_BikiniExplodeManager = Scenes.Add<scrParticleEffectManager>("BikiniFX", human);
-			container.m_ParentTransform = container.transform;
-			container.m_ShouldUseHighRes = highRes;
-		});
-		Assert.Same(container.transform, container.m_HumanInstance.transform.parent);
-		return container.m_HumanInstance;
+		return Array.Find(GameObject.Find("UnitSpawnPoolManager").GetComponents<UnitSpawnPoolManager>(), pool => pool.m_UnitType == Util.UnitType.Human).m_Pool;
 	}
 
 	// A fresh copy of the game's bundle table (nothing loaded yet), served from the given location

@@ -33,7 +33,7 @@ public class MenuPartAudioTests
 		TestGame.StartToMainMenu();
 		TestGame.SavePlayerDetails("Pilot");
 		MenuPart.Tap("btnOptions");
-		TestGame.Find<UISlider>("sliderSfx").Slide(0.4f);
+		TestGame.Run("slide sliderSfx 0.4");
 		Engine.Step(1);
 		MenuPart.Tap("toggleMusicMute");
 		MenuPart.Tap("btnOptionsBack");

@@ -78,6 +78,8 @@ public class WeaponTests
 		// six seconds to reload at the first upgrade level
 		Engine.RunFor(5f);
 		Assert.Equal(0, minigun.RoundsLeft);
+		// the weapon's ammo display shows what the last shot left
+		Assert.Equal("001", TestGame.Find<SpriteText>("Minigun 25mm Ammo").Text);
 		Engine.RunFor(1.5f);
 		Assert.Equal(50, minigun.RoundsLeft);
 		Assert.False(reloadText.active);
@@ -246,7 +248,7 @@ public class WeaponTests
 				guidance.SetOrientation(Quaternion.LookRotation(alien.transform.position + Vector3.up - missile.transform.position));
 			return !alien.active;
 		}, 30 * 4));
-		Assert.True(Engine.RunUntil(() => !level.m_IsFlyingRedeemer, 30));
+		Assert.True(Engine.RunUntil(() => !missile.gameObject.active, 30 * 4));
 		Assert.Same(rig, gameCamera.parent);
 		Assert.False(missile.gameObject.active);
 		Assert.True(Level.Kills >= 1);
@@ -268,18 +270,11 @@ public class WeaponTests
 	{
 		Level.StartAndPlay();
 		scrWeaponManager weapons = Level.Weapons;
-		UpgradesPickup pickup = null;
-		Assert.True(Engine.RunUntil(() => (pickup = (UpgradesPickup)Object.FindObjectOfType(typeof(UpgradesPickup))) != null, 30 * 10));
+		UpgradesPickup pickup = Level.Pickup(false);
 		int[] ammo = new int[8];
 		for (int t = 2; t < 8; t++) ammo[t] = Ammo(weapons, (WeaponTypes)t);
-
-		Engine.HoldKey(Level.PadFire);
-		Assert.True(Engine.RunUntil(() =>
-		{
-			Level.Aim(pickup.transform.position);
-			return !pickup.gameObject.active;
-		}, 30 * 3));
-		Engine.ReleaseKey(Level.PadFire);
+		int collected = StatsManager.Instance.TotalNumberPickupsCollected;
+		Level.Shoot(pickup);
 
 		// the pickup draws its weapon as it is collected: that one gets the ammo, no other
 		WeaponTypes type = pickup.m_WeaponType;
@@ -287,7 +282,7 @@ public class WeaponTests
 		int added = type == WeaponTypes.EngineBlast || type == WeaponTypes.Redeemer ? 1 : 5;
 		for (int t = 2; t < 8; t++)
 			Assert.Equal(ammo[t] + ((WeaponTypes)t == type ? added : 0), Ammo(weapons, (WeaponTypes)t));
-		Assert.Equal(1, StatsManager.Instance.TotalNumberPickupsCollected);
+		Assert.Equal(collected + 1, StatsManager.Instance.TotalNumberPickupsCollected);
 		// announced for two seconds
 		SpriteText announcement = TestGame.Find<SpriteText>("AnnouncementText");
 		Assert.StartsWith("+" + added + " ", announcement.Text);
@@ -320,5 +315,45 @@ public class WeaponTests
 		Assert.True(Level.Kills >= 1);
 		level.EndGame();
 		Assert.Equal(Level.Kills, StatsManager.Instance.GetTotalNumKillsPerWeapon((int)WeaponTypes.Barrel));
+	}
+
+	[Fact]
+	public void ShootingACashPickupAddsItsCashToTheMoneyFoundInTheLevel()
+	{
+		LevelManager level = Level.StartAndPlay();
+		UpgradesPickup pickup = Level.Pickup(true);
+		int cash = pickup.m_AmountOfCashToAdd;
+		Assert.Contains(cash, new int[] { 100, 250, 500, 1000, 2500 });
+		Level.Shoot(pickup);
+		SpriteText announcement = TestGame.Find<SpriteText>("AnnouncementText");
+		Assert.True(Engine.RunUntil(() => announcement.Text == I18n.GetI18nStringFromTag("YOU_GRABBED") + " " + cash.ToString("C0"), 30 * 10));
+		level.EndGame();
+		Assert.Equal(cash, StatsManager.Instance.m_AllLevelStats[Level.First].MoneyCollected);
+	}
+
+	[Fact]
+	public void ARedeemerFlownIntoTheSkyBurstsAtItsRangeAndTheGameCameraComesBack()
+	{
+		LevelManager level = Level.StartAndPlay();
+		Engine.RunFor(1f);
+		Level.Aim(new Vector3(0f, 300f, 100f));
+		GameObject gameCamera = GameObject.Find("GameCamera");
+		Transform rig = gameCamera.transform.parent;
+		NoiseEffect grain = gameCamera.GetComponent<NoiseEffect>();
+		Program.Run("tap btnChangeWeapon");
+		Engine.Step(2);
+		Program.Run("tap btnRedeemer");
+		Engine.Step(2);
+		Projectile missile = gameCamera.transform.parent.GetComponent<Projectile>();
+		Assert.True(grain.enabled);
+
+		// the grain thickens with the distance, and the range ends the flight before its lifetime
+		Assert.True(Engine.RunUntil(() => !level.m_IsFlyingRedeemer, 30 * 7));
+		Assert.InRange(Vector3.Distance(missile.transform.position, rig.position), 200f, 205f);
+		Assert.InRange(grain.grainIntensityMin, 1.9f, 2f);
+		Assert.False(grain.enabled);
+		Assert.False(missile.RocketMesh.activeSelf);
+		Assert.Same(rig, gameCamera.transform.parent);
+		Assert.True(gameCamera.activeInHierarchy);
 	}
 }
