@@ -81,7 +81,10 @@ public static partial class Scenes
 		Button("btnLeaderboardsFactions", manager, "ActivateLeaderboardsFactions", lb);
 		Button("btnLeaderboardsRegions", manager, "ActivateLeaderboardsRegions", lb);
 		Button("btnMissions", manager, "ActivateMissions", lb);
-		chooser.m_LeaderboardsMainBackButton = Button("btnLeaderboardsBack", manager, "ActivateMainMenu", lb);
+		UIButton leaderboardsBack = Button("btnLeaderboardsBack", manager, "ActivateMainMenu", lb);
+		// The Google Games build brings in its own leaderboard panel instead, with its own way back.
+		UIButton googleGamesBack = Button("btnLeaderboardsGoogleGamesBack", manager, "ActivateMainMenu", manager.pnlLeaderboardsGoogleGames.gameObject);
+		chooser.m_LeaderboardsMainBackButton = Util.IsGoogleGamesBuild ? googleGamesBack : leaderboardsBack;
 		chooser.m_LeaderboardsMainButtons = new ControllerButtonChoiceManager.EZGUIButton[0];
 		chooser.m_LeaderboardsFactionsBackButton = Button("btnLeaderboardsFactionsBack", manager, "ShowLeaderboardsMain", manager.pnlLeaderboardsFactions.gameObject);
 		chooser.m_LeaderboardsRegionsBackButton = Button("btnLeaderboardsRegionsBack", manager, "ShowLeaderboardsMain", manager.pnlLeaderboardsRegions.gameObject);
@@ -565,8 +568,6 @@ public static partial class Scenes
 	{
 		// the datalog shows its models on the project's "weapon" layer (the same layer as in the levels)
 		LayerMask.SetLayerName(LayerWeapon, "weapon");
-		SpriteText itemName = Add<SpriteText>("DatalogItemName", root);
-		SpriteText itemDescription = Add<SpriteText>("DatalogItemDescription", root);
 		AudioSource voiceOver = Add<AudioSource>("DatalogVoiceOver", root);
 		voiceOver.playOnAwake = false;
 
@@ -598,8 +599,8 @@ public static partial class Scenes
 			backs[i] = DlPageButton("btnDatalog" + names[i] + "Back", chooser, "SwitchToDatalogMain", pages, main, page);
 
 			DatalogManager manager = Add<DatalogManager>("DatalogManager" + names[i], page.gameObject);
-			manager.itemName = itemName;
-			manager.itemDescription = itemDescription;
+			manager.itemName = Add<SpriteText>("DatalogItemName", page.gameObject);
+			manager.itemDescription = Add<SpriteText>("DatalogItemDescription", page.gameObject);
 			manager.voiceOverPlayer = voiceOver;
 			lists[i] = Add<UIScrollList>("DatalogList" + names[i], manager.gameObject);
 			buttons[i] = new UIButton[entries[i].Length];

@@ -203,18 +203,26 @@ namespace UnityEngine
 			}
 			else if (data.Length >= 4 && data[0] == (byte)'P' && data[1] == (byte)'K' && data[2] == 3 && data[3] == 4)
 			{
-				using (ZipArchive zip = new ZipArchive(new MemoryStream(data), ZipArchiveMode.Read))
+				// As in the engine, data that is no readable bundle gives no bundle.
+				try
 				{
-					foreach (ZipArchiveEntry e in zip.Entries)
+					using (ZipArchive zip = new ZipArchive(new MemoryStream(data), ZipArchiveMode.Read))
 					{
-						if (e.FullName.EndsWith("/")) continue;
-						using (Stream s = e.Open())
+						foreach (ZipArchiveEntry e in zip.Entries)
 						{
-							MemoryStream ms = new MemoryStream();
-							s.CopyTo(ms);
-							bundle.Add(e.Name, ms.ToArray());
+							if (e.FullName.EndsWith("/")) continue;
+							using (Stream s = e.Open())
+							{
+								MemoryStream ms = new MemoryStream();
+								s.CopyTo(ms);
+								bundle.Add(e.Name, ms.ToArray());
+							}
 						}
 					}
+				}
+				catch (InvalidDataException)
+				{
+					return null;
 				}
 			}
 			else bundle.Add(bundle.name + ".txt", data);

@@ -35,6 +35,12 @@ public class MenuPartDatalogTests
 		Assert.Equal(ControllerButtonChoiceManager.ScreenOption.DatalogMain, chooser.m_CurrentScreen);
 		Assert.Null(GameObject.Find("ModelRAILGUN"));
 		Assert.NotNull(GameObject.Find("btnDatalogXenos"));
+
+		// Each page shows its own item: Walker on the Xenos page is not the Humanity page's.
+		TestGame.Run("tap btnDatalogHumanity", "frames 1", "press Escape", "frames 2", "tap btnDatalogXenos", "frames 1", "tap DatalogWALKER", "press Escape", "frames 2", "tap btnDatalogHumanity", "frames 1");
+		Assert.Equal("Civilian in Hazmat Suit", MenuPart.Text("DatalogItemName"));
+		Program.Run("press Escape");
+		Engine.Step(2);
 		Program.Run("press Escape");
 		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == Scenes.MainMenu && !rzr_LevelLoadManager.Instance.IsLoadingLevel, 300));
 	}

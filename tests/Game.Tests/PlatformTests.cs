@@ -58,6 +58,13 @@ public class PlatformTests : IDisposable
 		Assert.Contains("leaderboard:" + board, GooglePlayBinding.ShownScreens);
 		LB.Tap("btnGooglePlayAchievements");
 		Assert.Equal("achievements", GooglePlayBinding.ShownScreens[GooglePlayBinding.ShownScreens.Count - 1]);
+
+		// The panel's back button, and Escape on it, lead back to the main menu.
+		TestGame.Run("press Escape", "frames 2");
+		Assert.Null(GameObject.Find("pnlLeaderboardsGoogleGames"));
+		Assert.NotNull(GameObject.Find("btnPlay"));
+		TestGame.Run("tap btnLeaderboards", "frames 2", "tap btnLeaderboardsGoogleGamesBack", "frames 2");
+		Assert.NotNull(GameObject.Find("btnPlay"));
 	}
 
 	[Fact]
@@ -141,18 +148,23 @@ public class AndroidBuildTests
 		Assert.Equal(fetches + 1, GooglePlayDownloader.FetchRequests);
 		AndroidOBBLoaderHelper progress = AndroidOBBLoaderHelper.m_Instance;
 
-		// It arrives: every bundle, the resources one holding a skin.
+		// It arrives: every bundle, the resources one holding a skin, the datalog's damaged.
 		List<object> bundles = new List<object>();
 		foreach (jalvibexAssetBundle bundle in jalvibexAssetBundleInfo.ASSET_BUNDLES)
 		{
 			bundles.Add(bundle.m_BundleName + ".unity3d");
-			bundles.Add(bundle.m_BundleIsResources ? AssetTests.Zip("DropshipSkin_Desert.mat", new byte[0]) : new byte[0]);
+			bundles.Add(bundle.m_BundleIsResources ? AssetTests.Zip("DropshipSkin_Desert.mat", new byte[0]) : bundle.m_BundleName == "060_Datalog" ? new byte[] { (byte)'P', (byte)'K', 3, 4, 0 } : new byte[0]);
 		}
+		List<string> log = new List<string>();
+		Action<LogType, string> listen = (type, message) => log.Add(message);
+		Debug.LogWritten += listen;
 		File.WriteAllBytes(Path.Combine(folder, "main.1.game.obb"), AssetTests.Zip(bundles.ToArray()));
 		Assert.True(Engine.RunUntil(() => progress.m_Progress == 3f, 100));
 		Assert.Equal(7f, progress.m_Total);
 		Assert.True(Engine.RunUntil(() => progress == null, 200));
+		Debug.LogWritten -= listen;
 		Assert.Equal(1, PlayerPrefs.GetInt("AppHasLoadedOnce"));
+		Assert.Contains("FAILURE! Asset bundle [060_Datalog] does NOT have an asset bundle!", log);
 		Assert.Equal("DropshipSkin_Desert", jalvibexAssetBundleResources.Load("Skins/DropshipSkin_Desert", typeof(Material)).name);
 
 		// The Moga presets popup closes on Escape or Fire; the achievements are Google Play's.
