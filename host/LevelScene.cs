@@ -152,6 +152,10 @@ public static partial class Scenes
 		cameraGO.transform.parent = pitch.transform;
 		cameraGO.transform.localPosition = Vector3.zero;
 		Camera gameCamera = cameraGO.AddComponent<Camera>();
+		// the view that Projectile puts back after a Redeemer flight: 40 degrees, above the bottom
+		// 15% of the screen
+		gameCamera.fieldOfView = 40f;
+		gameCamera.rect = new Rect(0f, 0.15f, 1f, 0.85f);
 		MouseNTouchControl steering = cameraGO.AddComponent<MouseNTouchControl>();
 		steering.m_yawXForm = yaw.transform;
 		steering.m_pitchXForm = pitch.transform;

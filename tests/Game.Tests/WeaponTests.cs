@@ -340,6 +340,12 @@ public class WeaponTests
 		GameObject gameCamera = GameObject.Find("GameCamera");
 		Transform rig = gameCamera.transform.parent;
 		NoiseEffect grain = gameCamera.GetComponent<NoiseEffect>();
+		// the game's view, which the flight takes over and gives back as it was
+		Camera view = gameCamera.GetComponent<Camera>();
+		Assert.Equal(40f, view.fieldOfView);
+		Rect screen = view.rect;
+		Assert.Equal(0.15f, screen.y, 4);
+		Assert.Equal(0.85f, screen.height, 4);
 		Program.Run("tap btnChangeWeapon");
 		Engine.Step(2);
 		Program.Run("tap btnRedeemer");
@@ -355,5 +361,7 @@ public class WeaponTests
 		Assert.False(missile.RocketMesh.activeSelf);
 		Assert.Same(rig, gameCamera.transform.parent);
 		Assert.True(gameCamera.activeInHierarchy);
+		Assert.Equal(40f, view.fieldOfView);
+		Assert.Equal(screen, view.rect);
 	}
 }
