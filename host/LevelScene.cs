@@ -841,6 +841,9 @@ public static partial class Scenes
 			weapon.bAutomaticFire = (bool)specs[i][6];
 			weapon.timeSinceFireTillWindDown = 0.3f;
 			weapon.loopPitchIncreaseTime = 4f;
+			// the automatic gun's reticle spreads as it fires
+			weapon.crosshair = Reticle(weapon, weapon.bAutomaticFire);
+			weapon.m_DynamicCrosshair = weapon.bAutomaticFire;
 			manager.weapons[i] = weapon;
 
 			UIButton button = Button("btnWeapon" + i, null, "SelectWeapon", hud);
@@ -929,6 +932,36 @@ public static partial class Scenes
 			weapon.projectilePool.m_PoolSize = 8;
 		}
 		return weapon;
+	}
+
+	// A weapon's reticle in front of the rig, stored switched off (selecting the weapon shows it): a
+	// single sprite, or four parts that each shot pushes out and that drift back.
+	static Crosshair Reticle(Weapon weapon, bool dynamic)
+	{
+		Crosshair crosshair = Add<Crosshair>(weapon.weaponName + " Crosshair", weapon.gameObject);
+		crosshair.transform.localPosition = new Vector3(0f, 0f, 10f);
+		if (dynamic)
+		{
+			crosshair.m_DynamicCrosshair = true;
+			crosshair.m_ResetSpeed = 0.25f;
+			crosshair.crosshairUp = ReticlePart(crosshair, "Up", Vector3.up);
+			crosshair.crosshairDown = ReticlePart(crosshair, "Down", Vector3.down);
+			crosshair.crosshairLeft = ReticlePart(crosshair, "Left", Vector3.left);
+			crosshair.crosshairRight = ReticlePart(crosshair, "Right", Vector3.right);
+		}
+		else
+		{
+			crosshair.gameObject.AddComponent<PackedSprite>();
+		}
+		crosshair.gameObject.SetActive(false);
+		return crosshair;
+	}
+
+	static Transform ReticlePart(Crosshair crosshair, string name, Vector3 direction)
+	{
+		Transform part = Add<PackedSprite>(name, crosshair.gameObject).transform;
+		part.localPosition = direction * 0.2f;
+		return part;
 	}
 
 	// A shell: a body the physics moves (no drop), which bursts on the first thing in its way and

@@ -67,10 +67,15 @@ public class WeaponTests
 		Assert.Equal(WeaponTypes.AutoCannon, minigun.type);
 		Assert.Equal(50, minigun.RoundsLeft);
 		Level.Aim(new Vector3(0f, 0f, 30f));
+		// its reticle shows, and spreads as it fires
+		Transform reticleLeft = minigun.crosshair.crosshairLeft;
+		Assert.True(reticleLeft.gameObject.activeInHierarchy);
+		float rest = reticleLeft.localPosition.x;
 
 		TestGame.Run("hold btnFire");
 		Assert.True(Engine.RunUntil(() => minigun.RoundsLeft == 0, 30 * 20));
 		TestGame.Run("release btnFire", "frames 1");
+		Assert.True(reticleLeft.localPosition.x < rest - 0.5f);
 		GameObject reloadText = TestGame.Find<Warnings>("Warnings").m_ReloadSpite.gameObject;
 		Assert.True(reloadText.active);
 		Assert.True(minigun.ReloadStartTime > 0f);
@@ -82,6 +87,8 @@ public class WeaponTests
 		Assert.Equal("001", TestGame.Find<SpriteText>("Minigun 25mm Ammo").Text);
 		Engine.RunFor(1.5f);
 		Assert.Equal(50, minigun.RoundsLeft);
+		// and has drifted back
+		Assert.Equal(rest, reticleLeft.localPosition.x, 2);
 		Assert.False(reloadText.active);
 		Assert.Equal(1f, weapons.m_ProgressBar.Value);
 	}
@@ -96,6 +103,9 @@ public class WeaponTests
 		Engine.PressKey(Level.PadNextWeapon);
 		Engine.Step(2);
 		Assert.Equal(WeaponTypes.Bofors, weapons.CurrentWeapon.type);
+		// with its own reticle in place of the Minigun's
+		Assert.True(weapons.CurrentWeapon.crosshair.gameObject.active);
+		Assert.False(weapons.weapons[0].crosshair.gameObject.active);
 		Engine.PressKey(Level.PadNextWeapon);
 		Engine.Step(2);
 		Assert.Equal(WeaponTypes.Mortar, weapons.CurrentWeapon.type);
