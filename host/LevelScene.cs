@@ -20,6 +20,8 @@ public static partial class Scenes
 
 	// The units' (placeholder) skin.
 	static readonly Material s_UnitSkin = new Material(Shader.Find("Diffuse"));
+	// What marks a unit that flashes when hit (with the level's hit texture).
+	static readonly Material s_HitFlash = new Material(Shader.Find("Unlit/Texture"));
 
 	// Where pooled units wait before they are first handed out, far from the dropship.
 	static readonly Vector3 s_PoolPark = new Vector3(0f, 0f, -500f);
@@ -77,6 +79,11 @@ public static partial class Scenes
 		timeKeeper.btnQuitTxt = new SpriteText[0];
 		timeKeeper.btnRestartTxt = new SpriteText[0];
 		timeKeeper.labelGameTime = Add<SpriteText>("lblGameTime", root);
+
+		// the texture a unit flashes with when hit (a blank placeholder)
+		HitTextureHelper hitTexture = Add<HitTextureHelper>("HitTextureHelper", root);
+		hitTexture.m_HitTexture = new Texture2D(1, 1);
+		hitTexture.m_HitTexture.name = "HitTexture";
 
 		scrAudioMute sfx = Add<scrAudioMute>("LevelSFX", root);
 		sfx.special = sfx.gameObject.AddComponent<AudioSource>();
@@ -456,7 +463,8 @@ public static partial class Scenes
 		CapsuleCollider capsule = go.AddComponent<CapsuleCollider>();
 		capsule.center = new Vector3(0f, 1f, 0f);
 		capsule.radius = 0.6f;
-		go.AddComponent<scrHitFX>();
+		scrHitFX hitFX = go.AddComponent<scrHitFX>();
+		hitFX.hitMaterial = s_HitFlash;
 		go.AddComponent<MeshRenderer>().sharedMaterial = s_UnitSkin;
 		T brain = go.AddComponent<T>();
 		brain.m_Dropship = dropship;

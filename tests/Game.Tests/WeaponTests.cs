@@ -38,6 +38,11 @@ public class WeaponTests
 			return unit.m_CurrentHealth < health;
 		}, 30 * 5));
 		Assert.True(alien.active);
+		// a hit that does not kill flashes it with the hit texture for a moment
+		Texture skin = TestGame.Find<HitTextureHelper>("HitTextureHelper").m_HitTexture;
+		Assert.Same(skin, alien.GetComponent<Renderer>().sharedMaterial.mainTexture);
+		Engine.Step(2);
+		Assert.NotSame(skin, alien.GetComponent<Renderer>().sharedMaterial.mainTexture);
 		Assert.True(Engine.RunUntil(() =>
 		{
 			Level.Aim(alien.transform.position + Vector3.up);
