@@ -465,6 +465,10 @@ public static partial class Scenes
 		capsule.radius = 0.6f;
 		scrHitFX hitFX = go.AddComponent<scrHitFX>();
 		hitFX.hitMaterial = s_HitFlash;
+		// set on fire by the Hellfire it burns on a while: its flames' emitter, out until then
+		hitFX.onFireFX = Group("OnFireFX", go);
+		hitFX.onFireFX.AddComponent<ParticleEmitter>().emit = false;
+		hitFX.fireDamagePerSecond = 20f;
 		go.AddComponent<MeshRenderer>().sharedMaterial = s_UnitSkin;
 		T brain = go.AddComponent<T>();
 		brain.m_Dropship = dropship;

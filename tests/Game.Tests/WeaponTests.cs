@@ -153,6 +153,7 @@ public class WeaponTests
 		Engine.Step(2);
 		Assert.Equal("001", TestGame.Find<SpecialWeaponFireButton>("btnHellfire").m_AmmoText.Text);
 		Assert.True(Scenes.Tap("btnHellfire"));
+		float fired = Time.time;
 		Engine.Step(1);
 		Assert.Equal(0, hellfire.RoundsLeft);
 		Assert.True(TestGame.Find<ThrusterBurnDistortEffect>("GameCamera").enabled);
@@ -162,11 +163,20 @@ public class WeaponTests
 		Assert.True(Engine.RunUntil(() => !zombie.active, 30 * 3));
 		Assert.False(level.m_TimeKeeper.b_gameOver);
 		Assert.True(Level.Kills >= 1);
-		Engine.RunFor(4f);
-		Assert.False(TestGame.Find<ThrusterBurnDistortEffect>("GameCamera").enabled);
+
+		// a zombie that comes in as the burn ends catches fire, and burns on until it dies
+		Engine.RunFor(3.8f - (Time.time - fired));
+		Vector3 late = new Vector3(0f, 0f, 25f);
+		level.SpawnUnit(Util.UnitType.Zombie1, late);
+		GameObject burning = level.GetAllSpawnedEnemies().Find(u => Vector3.Distance(u.transform.position, late) < 0.01f);
+		Assert.True(Engine.RunUntil(() => !TestGame.Find<ThrusterBurnDistortEffect>("GameCamera").enabled, 30));
+		Assert.True(burning.active);
+		Assert.True(burning.GetComponent<scrHitFX>().onFireFX.GetComponent<ParticleEmitter>().emit);
+		Assert.True(Engine.RunUntil(() => !burning.active, 30 * 5));
+		Assert.False(level.m_TimeKeeper.b_gameOver);
 
 		level.EndGame();
-		Assert.True(StatsManager.Instance.GetTotalNumKillsPerWeapon((int)WeaponTypes.EngineBlast) >= 1);
+		Assert.True(StatsManager.Instance.GetTotalNumKillsPerWeapon((int)WeaponTypes.EngineBlast) >= 2);
 	}
 
 	[Fact]
