@@ -323,6 +323,15 @@ public static partial class Scenes
 		blast.lodShow = new GameObject[0];
 		barrelBody.stages = new DestructibleStage[] { blast };
 
+		// windows in the building's front and two sheds out west, which the player can shoot out
+		// (the windows and buildings challenges count them)
+		foreach (float x in new float[] { -39f, -35f, -31f })
+		{
+			Destructible(scenery, "Window", DestructibleObject.Type.Window, 10, new Vector3(x, 3f, 33.8f), new Vector3(2f, 1.5f, 0.2f), plain);
+		}
+		Destructible(scenery, "Shed", DestructibleObject.Type.Building, 250, new Vector3(-40f, 1.5f, 5f), new Vector3(4f, 3f, 4f), plain);
+		Destructible(scenery, "Shed", DestructibleObject.Type.Building, 250, new Vector3(-30f, 1.5f, -25f), new Vector3(4f, 3f, 4f), plain);
+
 		BuildPauseScreen(hud, timeKeeper);
 	}
 
@@ -350,6 +359,27 @@ public static partial class Scenes
 		go.AddComponent<BoxCollider>().size = size;
 		go.AddComponent<MeshRenderer>().sharedMaterial = material;
 		go.AddComponent<FootprintComponent>().m_Size = size;
+	}
+
+	// A window or building that the player's shots break: once its health is gone it goes.
+	static void Destructible(GameObject scenery, string name, DestructibleObject.Type type, int health, Vector3 position, Vector3 size, Material material)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = scenery.transform;
+		go.transform.position = position;
+		go.AddComponent<BoxCollider>().size = size;
+		go.AddComponent<Rigidbody>().isKinematic = true;
+		go.AddComponent<MeshRenderer>().sharedMaterial = material;
+		DestructibleObject body = go.AddComponent<DestructibleObject>();
+		body.m_Type = type;
+		body.health = health;
+		body.isImmovable = true;
+		DestructibleStage wreck = new DestructibleStage();
+		wreck.damageThreshold = 0f;
+		wreck.materialSwaps = new MaterialSwap[0];
+		wreck.lodHide = new GameObject[] { go };
+		wreck.lodShow = new GameObject[0];
+		body.stages = new DestructibleStage[] { wreck };
 	}
 
 	static T Hidden<T>(string name, GameObject parent) where T : Component

@@ -343,6 +343,27 @@ public class WeaponTests
 	}
 
 	[Fact]
+	public void ShootingOutAWindowAndABuildingCountsThemForTheirChallenges()
+	{
+		LevelManager level = Level.StartAndPlay();
+		foreach (string name in new string[] { "Window", "Shed" })
+		{
+			GameObject target = GameObject.Find(name);
+			Engine.HoldKey(Level.PadFire);
+			Assert.True(Engine.RunUntil(() =>
+			{
+				Level.Aim(target.transform.position);
+				return !target.active;
+			}, 30 * 5));
+			Engine.ReleaseKey(Level.PadFire);
+		}
+		level.EndGame();
+		LevelStats stats = StatsManager.Instance.m_AllLevelStats[Level.First];
+		Assert.Equal(1, stats.NumberOfWindowsBroken);
+		Assert.Equal(1, stats.NumberOfBuildingDestroyed);
+	}
+
+	[Fact]
 	public void ShootingACashPickupAddsItsCashToTheMoneyFoundInTheLevel()
 	{
 		LevelManager level = Level.StartAndPlay();
