@@ -8,8 +8,9 @@ using UnityEngine;
 /// in the middle with the player's weapons on its camera rig, spawn points out in front (ground,
 /// roof, drone bay, teleporter drop), the unit pools (aliens, zombies, civilians, drones, walkers,
 /// snipers, teleporters), the path grids with the scenery and cover, pickups, an exploding barrel,
-/// the HUD, the radar and the pause screen; and the main menu's score screen (ScoreManager).
-/// Art is left out (blank objects, plain materials and clips made here).
+/// windows and sheds to shoot out, the HUD, the radar and the pause screen; and the main menu's
+/// score screen (ScoreManager). Art is left out (blank objects, plain materials, textures and clips
+/// made here).
 /// </summary>
 public static partial class Scenes
 {
