@@ -8,8 +8,9 @@ using UnityEngine;
 /// in the middle with the player's weapons on its camera rig, spawn points out in front (ground,
 /// roof, drone bay, teleporter drop), the unit pools (aliens, zombies, civilians, drones, walkers,
 /// snipers, teleporters), the path grids with the scenery and cover, pickups, an exploding barrel,
-/// the HUD, the radar and the pause screen; and the main menu's score screen (ScoreManager).
-/// Art is left out (blank objects, plain materials and clips made here).
+/// windows and sheds to shoot out, the HUD, the radar and the pause screen; and the main menu's
+/// score screen (ScoreManager). Art is left out (blank objects, plain materials, textures and clips
+/// made here).
 /// </summary>
 public static partial class Scenes
 {
@@ -20,6 +21,8 @@ public static partial class Scenes
 
 	// The units' (placeholder) skin.
 	static readonly Material s_UnitSkin = new Material(Shader.Find("Diffuse"));
+	// What marks a unit that flashes when hit (with the level's hit texture).
+	static readonly Material s_HitFlash = new Material(Shader.Find("Unlit/Texture"));
 
 	// Where pooled units wait before they are first handed out, far from the dropship.
 	static readonly Vector3 s_PoolPark = new Vector3(0f, 0f, -500f);
@@ -77,6 +80,11 @@ public static partial class Scenes
 		timeKeeper.btnQuitTxt = new SpriteText[0];
 		timeKeeper.btnRestartTxt = new SpriteText[0];
 		timeKeeper.labelGameTime = Add<SpriteText>("lblGameTime", root);
+
+		// the texture a unit flashes with when hit (a blank placeholder)
+		HitTextureHelper hitTexture = Add<HitTextureHelper>("HitTextureHelper", root);
+		hitTexture.m_HitTexture = new Texture2D(1, 1);
+		hitTexture.m_HitTexture.name = "HitTexture";
 
 		scrAudioMute sfx = Add<scrAudioMute>("LevelSFX", root);
 		sfx.special = sfx.gameObject.AddComponent<AudioSource>();
@@ -152,6 +160,10 @@ public static partial class Scenes
 		cameraGO.transform.parent = pitch.transform;
 		cameraGO.transform.localPosition = Vector3.zero;
 		Camera gameCamera = cameraGO.AddComponent<Camera>();
+		// the view that Projectile puts back after a Redeemer flight: 40 degrees, above the bottom
+		// 15% of the screen
+		gameCamera.fieldOfView = 40f;
+		gameCamera.rect = new Rect(0f, 0.15f, 1f, 0.85f);
 		MouseNTouchControl steering = cameraGO.AddComponent<MouseNTouchControl>();
 		steering.m_yawXForm = yaw.transform;
 		steering.m_pitchXForm = pitch.transform;
@@ -312,6 +324,15 @@ public static partial class Scenes
 		blast.lodShow = new GameObject[0];
 		barrelBody.stages = new DestructibleStage[] { blast };
 
+		// windows in the building's front and two sheds out west, which the player can shoot out
+		// (the windows and buildings challenges count them)
+		foreach (float x in new float[] { -39f, -35f, -31f })
+		{
+			Destructible(scenery, "Window", DestructibleObject.Type.Window, 10, new Vector3(x, 3f, 33.8f), new Vector3(2f, 1.5f, 0.2f), plain);
+		}
+		Destructible(scenery, "Shed", DestructibleObject.Type.Building, 250, new Vector3(-40f, 1.5f, 5f), new Vector3(4f, 3f, 4f), plain);
+		Destructible(scenery, "Shed", DestructibleObject.Type.Building, 250, new Vector3(-30f, 1.5f, -25f), new Vector3(4f, 3f, 4f), plain);
+
 		BuildPauseScreen(hud, timeKeeper);
 	}
 
@@ -339,6 +360,27 @@ public static partial class Scenes
 		go.AddComponent<BoxCollider>().size = size;
 		go.AddComponent<MeshRenderer>().sharedMaterial = material;
 		go.AddComponent<FootprintComponent>().m_Size = size;
+	}
+
+	// A window or building that the player's shots break: once its health is gone it goes.
+	static void Destructible(GameObject scenery, string name, DestructibleObject.Type type, int health, Vector3 position, Vector3 size, Material material)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = scenery.transform;
+		go.transform.position = position;
+		go.AddComponent<BoxCollider>().size = size;
+		go.AddComponent<Rigidbody>().isKinematic = true;
+		go.AddComponent<MeshRenderer>().sharedMaterial = material;
+		DestructibleObject body = go.AddComponent<DestructibleObject>();
+		body.m_Type = type;
+		body.health = health;
+		body.isImmovable = true;
+		DestructibleStage wreck = new DestructibleStage();
+		wreck.damageThreshold = 0f;
+		wreck.materialSwaps = new MaterialSwap[0];
+		wreck.lodHide = new GameObject[] { go };
+		wreck.lodShow = new GameObject[0];
+		body.stages = new DestructibleStage[] { wreck };
 	}
 
 	static T Hidden<T>(string name, GameObject parent) where T : Component
@@ -452,7 +494,12 @@ public static partial class Scenes
 		CapsuleCollider capsule = go.AddComponent<CapsuleCollider>();
 		capsule.center = new Vector3(0f, 1f, 0f);
 		capsule.radius = 0.6f;
-		go.AddComponent<scrHitFX>();
+		scrHitFX hitFX = go.AddComponent<scrHitFX>();
+		hitFX.hitMaterial = s_HitFlash;
+		// set on fire by the Hellfire it burns on a while: its flames' emitter, out until then
+		hitFX.onFireFX = Group("OnFireFX", go);
+		hitFX.onFireFX.AddComponent<ParticleEmitter>().emit = false;
+		hitFX.fireDamagePerSecond = 20f;
 		go.AddComponent<MeshRenderer>().sharedMaterial = s_UnitSkin;
 		T brain = go.AddComponent<T>();
 		brain.m_Dropship = dropship;
@@ -837,6 +884,9 @@ public static partial class Scenes
 			weapon.bAutomaticFire = (bool)specs[i][6];
 			weapon.timeSinceFireTillWindDown = 0.3f;
 			weapon.loopPitchIncreaseTime = 4f;
+			// the automatic gun's reticle spreads as it fires
+			weapon.crosshair = Reticle(weapon, weapon.bAutomaticFire);
+			weapon.m_DynamicCrosshair = weapon.bAutomaticFire;
 			manager.weapons[i] = weapon;
 
 			UIButton button = Button("btnWeapon" + i, null, "SelectWeapon", hud);
@@ -925,6 +975,36 @@ public static partial class Scenes
 			weapon.projectilePool.m_PoolSize = 8;
 		}
 		return weapon;
+	}
+
+	// A weapon's reticle in front of the rig, stored switched off (selecting the weapon shows it): a
+	// single sprite, or four parts that each shot pushes out and that drift back.
+	static Crosshair Reticle(Weapon weapon, bool dynamic)
+	{
+		Crosshair crosshair = Add<Crosshair>(weapon.weaponName + " Crosshair", weapon.gameObject);
+		crosshair.transform.localPosition = new Vector3(0f, 0f, 10f);
+		if (dynamic)
+		{
+			crosshair.m_DynamicCrosshair = true;
+			crosshair.m_ResetSpeed = 0.25f;
+			crosshair.crosshairUp = ReticlePart(crosshair, "Up", Vector3.up);
+			crosshair.crosshairDown = ReticlePart(crosshair, "Down", Vector3.down);
+			crosshair.crosshairLeft = ReticlePart(crosshair, "Left", Vector3.left);
+			crosshair.crosshairRight = ReticlePart(crosshair, "Right", Vector3.right);
+		}
+		else
+		{
+			crosshair.gameObject.AddComponent<PackedSprite>();
+		}
+		crosshair.gameObject.SetActive(false);
+		return crosshair;
+	}
+
+	static Transform ReticlePart(Crosshair crosshair, string name, Vector3 direction)
+	{
+		Transform part = Add<PackedSprite>(name, crosshair.gameObject).transform;
+		part.localPosition = direction * 0.2f;
+		return part;
 	}
 
 	// A shell: a body the physics moves (no drop), which bursts on the first thing in its way and

@@ -38,6 +38,11 @@ public class WeaponTests
 			return unit.m_CurrentHealth < health;
 		}, 30 * 5));
 		Assert.True(alien.active);
+		// a hit that does not kill flashes it with the hit texture for a moment
+		Texture skin = TestGame.Find<HitTextureHelper>("HitTextureHelper").m_HitTexture;
+		Assert.Same(skin, alien.GetComponent<Renderer>().sharedMaterial.mainTexture);
+		Engine.Step(2);
+		Assert.NotSame(skin, alien.GetComponent<Renderer>().sharedMaterial.mainTexture);
 		Assert.True(Engine.RunUntil(() =>
 		{
 			Level.Aim(alien.transform.position + Vector3.up);
@@ -67,10 +72,15 @@ public class WeaponTests
 		Assert.Equal(WeaponTypes.AutoCannon, minigun.type);
 		Assert.Equal(50, minigun.RoundsLeft);
 		Level.Aim(new Vector3(0f, 0f, 30f));
+		// its reticle shows, and spreads as it fires
+		Transform reticleLeft = minigun.crosshair.crosshairLeft;
+		Assert.True(reticleLeft.gameObject.activeInHierarchy);
+		float rest = reticleLeft.localPosition.x;
 
 		TestGame.Run("hold btnFire");
 		Assert.True(Engine.RunUntil(() => minigun.RoundsLeft == 0, 30 * 20));
 		TestGame.Run("release btnFire", "frames 1");
+		Assert.True(reticleLeft.localPosition.x < rest - 0.5f);
 		GameObject reloadText = TestGame.Find<Warnings>("Warnings").m_ReloadSpite.gameObject;
 		Assert.True(reloadText.active);
 		Assert.True(minigun.ReloadStartTime > 0f);
@@ -82,6 +92,8 @@ public class WeaponTests
 		Assert.Equal("001", TestGame.Find<SpriteText>("Minigun 25mm Ammo").Text);
 		Engine.RunFor(1.5f);
 		Assert.Equal(50, minigun.RoundsLeft);
+		// and has drifted back
+		Assert.Equal(rest, reticleLeft.localPosition.x, 2);
 		Assert.False(reloadText.active);
 		Assert.Equal(1f, weapons.m_ProgressBar.Value);
 	}
@@ -96,6 +108,9 @@ public class WeaponTests
 		Engine.PressKey(Level.PadNextWeapon);
 		Engine.Step(2);
 		Assert.Equal(WeaponTypes.Bofors, weapons.CurrentWeapon.type);
+		// with its own reticle in place of the Minigun's
+		Assert.True(weapons.CurrentWeapon.crosshair.gameObject.active);
+		Assert.False(weapons.weapons[0].crosshair.gameObject.active);
 		Engine.PressKey(Level.PadNextWeapon);
 		Engine.Step(2);
 		Assert.Equal(WeaponTypes.Mortar, weapons.CurrentWeapon.type);
@@ -138,6 +153,7 @@ public class WeaponTests
 		Engine.Step(2);
 		Assert.Equal("001", TestGame.Find<SpecialWeaponFireButton>("btnHellfire").m_AmmoText.Text);
 		Assert.True(Scenes.Tap("btnHellfire"));
+		float fired = Time.time;
 		Engine.Step(1);
 		Assert.Equal(0, hellfire.RoundsLeft);
 		Assert.True(TestGame.Find<ThrusterBurnDistortEffect>("GameCamera").enabled);
@@ -147,11 +163,20 @@ public class WeaponTests
 		Assert.True(Engine.RunUntil(() => !zombie.active, 30 * 3));
 		Assert.False(level.m_TimeKeeper.b_gameOver);
 		Assert.True(Level.Kills >= 1);
-		Engine.RunFor(4f);
-		Assert.False(TestGame.Find<ThrusterBurnDistortEffect>("GameCamera").enabled);
+
+		// a zombie that comes in as the burn ends catches fire, and burns on until it dies
+		Engine.RunFor(3.8f - (Time.time - fired));
+		Vector3 late = new Vector3(0f, 0f, 25f);
+		level.SpawnUnit(Util.UnitType.Zombie1, late);
+		GameObject burning = level.GetAllSpawnedEnemies().Find(u => Vector3.Distance(u.transform.position, late) < 0.01f);
+		Assert.True(Engine.RunUntil(() => !TestGame.Find<ThrusterBurnDistortEffect>("GameCamera").enabled, 30));
+		Assert.True(burning.active);
+		Assert.True(burning.GetComponent<scrHitFX>().onFireFX.GetComponent<ParticleEmitter>().emit);
+		Assert.True(Engine.RunUntil(() => !burning.active, 30 * 5));
+		Assert.False(level.m_TimeKeeper.b_gameOver);
 
 		level.EndGame();
-		Assert.True(StatsManager.Instance.GetTotalNumKillsPerWeapon((int)WeaponTypes.EngineBlast) >= 1);
+		Assert.True(StatsManager.Instance.GetTotalNumKillsPerWeapon((int)WeaponTypes.EngineBlast) >= 2);
 	}
 
 	[Fact]
@@ -318,6 +343,27 @@ public class WeaponTests
 	}
 
 	[Fact]
+	public void ShootingOutAWindowAndABuildingCountsThemForTheirChallenges()
+	{
+		LevelManager level = Level.StartAndPlay();
+		foreach (string name in new string[] { "Window", "Shed" })
+		{
+			GameObject target = GameObject.Find(name);
+			Engine.HoldKey(Level.PadFire);
+			Assert.True(Engine.RunUntil(() =>
+			{
+				Level.Aim(target.transform.position);
+				return !target.active;
+			}, 30 * 5));
+			Engine.ReleaseKey(Level.PadFire);
+		}
+		level.EndGame();
+		LevelStats stats = StatsManager.Instance.m_AllLevelStats[Level.First];
+		Assert.Equal(1, stats.NumberOfWindowsBroken);
+		Assert.Equal(1, stats.NumberOfBuildingDestroyed);
+	}
+
+	[Fact]
 	public void ShootingACashPickupAddsItsCashToTheMoneyFoundInTheLevel()
 	{
 		LevelManager level = Level.StartAndPlay();
@@ -340,6 +386,12 @@ public class WeaponTests
 		GameObject gameCamera = GameObject.Find("GameCamera");
 		Transform rig = gameCamera.transform.parent;
 		NoiseEffect grain = gameCamera.GetComponent<NoiseEffect>();
+		// the game's view, which the flight takes over and gives back as it was
+		Camera view = gameCamera.GetComponent<Camera>();
+		Assert.Equal(40f, view.fieldOfView);
+		Rect screen = view.rect;
+		Assert.Equal(0.15f, screen.y, 4);
+		Assert.Equal(0.85f, screen.height, 4);
 		Program.Run("tap btnChangeWeapon");
 		Engine.Step(2);
 		Program.Run("tap btnRedeemer");
@@ -355,5 +407,7 @@ public class WeaponTests
 		Assert.False(missile.RocketMesh.activeSelf);
 		Assert.Same(rig, gameCamera.transform.parent);
 		Assert.True(gameCamera.activeInHierarchy);
+		Assert.Equal(40f, view.fieldOfView);
+		Assert.Equal(screen, view.rect);
 	}
 }
