@@ -303,26 +303,13 @@ public static partial class Scenes
 		}
 
 		// an exploding barrel on the way in from the east spawn point
-		GameObject barrel = new GameObject("Barrel");
-		barrel.transform.parent = scenery.transform;
-		barrel.transform.position = new Vector3(35f, 0.75f, 22f);
-		barrel.AddComponent<BoxCollider>().size = new Vector3(1f, 1.5f, 1f);
-		barrel.AddComponent<Rigidbody>().isKinematic = true;
-		barrel.AddComponent<MeshRenderer>().sharedMaterial = plain;
-		DestructibleObject barrelBody = barrel.AddComponent<DestructibleObject>();
-		barrelBody.m_Type = DestructibleObject.Type.Barrel;
-		barrelBody.health = 20;
-		barrelBody.isImmovable = true;
-		DestructibleStage blast = new DestructibleStage();
-		blast.damageThreshold = 0f;
+		// (it stays standing when it blows)
+		DestructibleStage blast = Destructible(scenery, "Barrel", DestructibleObject.Type.Barrel, 20, new Vector3(35f, 0.75f, 22f), new Vector3(1f, 1.5f, 1f), plain).stages[0];
 		blast.explodable = true;
 		blast.blastRadius = 8f;
 		blast.damageInflicted = 200;
 		blast.explosionDelay = 0f;
-		blast.materialSwaps = new MaterialSwap[0];
 		blast.lodHide = new GameObject[0];
-		blast.lodShow = new GameObject[0];
-		barrelBody.stages = new DestructibleStage[] { blast };
 
 		// windows in the building's front and two sheds out west, which the player can shoot out
 		// (the windows and buildings challenges count them)
@@ -362,8 +349,8 @@ public static partial class Scenes
 		go.AddComponent<FootprintComponent>().m_Size = size;
 	}
 
-	// A window or building that the player's shots break: once its health is gone it goes.
-	static void Destructible(GameObject scenery, string name, DestructibleObject.Type type, int health, Vector3 position, Vector3 size, Material material)
+	// A barrel, window or building that the player's shots break: once its health is gone it goes.
+	static DestructibleObject Destructible(GameObject scenery, string name, DestructibleObject.Type type, int health, Vector3 position, Vector3 size, Material material)
 	{
 		GameObject go = new GameObject(name);
 		go.transform.parent = scenery.transform;
@@ -381,6 +368,7 @@ public static partial class Scenes
 		wreck.lodHide = new GameObject[] { go };
 		wreck.lodShow = new GameObject[0];
 		body.stages = new DestructibleStage[] { wreck };
+		return body;
 	}
 
 	static T Hidden<T>(string name, GameObject parent) where T : Component
