@@ -274,8 +274,8 @@ public class ChallengeManager : MonoBehaviour
                 // A current challenge already at or past its target, for instance after a cloud
                 // value raised its status, is replaced at once. The i-- recheck repeats until slot
                 // i holds an unfinished challenge or the terminal entry. The terminal entry has
-                // null args, so reaching it here throws.
-                if( challenges[currentChallenges[i]].GetStatus() >= challenges[currentChallenges[i]].args[0] )
+                // null args, so it is never treated as finished here.
+                if( challenges[currentChallenges[i]].args != null && challenges[currentChallenges[i]].GetStatus() >= challenges[currentChallenges[i]].args[0] )
                 {
                     Debug.Log("You have finished this challenge via iCloud - getting the next challenge! i = " + i + ".");
                     SelectNextChallenge( i, false );

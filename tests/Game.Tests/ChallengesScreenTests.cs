@@ -48,5 +48,11 @@ public class ChallengesScreenTests
 		LB.Restart();
 		Assert.Equal("0/50 total kills", TestGame.Find<SpriteText>("Challenge1Desc").Text);
 		Assert.Equal("Save 0/5 humans", TestGame.Find<SpriteText>("Challenge2Desc").Text);
+
+		// A player who has finished all thirteen still gets the challenges shown, all done.
+		for (int i = 0; i < 13; i++) PlayerPrefs.SetInt("ChallengeMgr.challengeStatus" + i, 100000);
+		LB.Restart();
+		Assert.Equal("50/50 total kills", TestGame.Find<SpriteText>("Challenge1Desc").Text);
+		Assert.Equal(1, GameObject.Find("Challenge3Desc").GetComponentInChildren<UIStateToggleBtn>().StateNum);
 	}
 }
