@@ -436,6 +436,13 @@ public class ChemicalWeaponManager : MonoBehaviour {
 		m_State = ChemicalWeaponState.Crashing;
 		
 		DetachAllFinsImmediately();
+		
+		if (m_BottomFinsState < DetachableFinState.Detaching) {
+			m_BottomFinsState = DetachableFinState.Detaching;
+		}
+		if (m_TopFinsState < DetachableFinState.Detaching) {
+			m_TopFinsState = DetachableFinState.Detaching;
+		}
 	}
 	
 	//------------------------------
