@@ -67,7 +67,12 @@ public class Crosshair : MonoBehaviour
 
 	public void Fire(Weapon a_WeaponUsed)
 	{
-        // Fire spreads the parts even when the crosshair is not dynamic.
+        // Fire spreads the parts only when the crosshair is dynamic.
+        if (!m_DynamicCrosshair)
+        {
+            return;
+        }
+
         crosshairUp.localPosition += Vector3.up * m_GitterPerShot;
 		crosshairLeft.localPosition += Vector3.left * m_GitterPerShot;
 		crosshairDown.localPosition += Vector3.down * m_GitterPerShot;
