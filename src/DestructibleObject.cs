@@ -35,6 +35,8 @@ public class DestructibleObject : MonoBehaviour
 
 	protected bool waitingForAnim;
 
+	private DestructibleStage animStage;
+
 	// Private
 
 	private GameObjectPoolManager manager;
@@ -48,10 +50,10 @@ public class DestructibleObject : MonoBehaviour
 
 		health -= damage;
 
-		if(currStage != null)
+		if(currStage != null || stages.Length == 0)
 		{
 			// Hit sounds are skipped for Assault and EngineBlast hits.
-			if((currStage.soundFx != null) && (currStage.hitSfx >= 0) && (weaponType != WeaponTypes.Assault) &&
+			if((currStage != null) && (currStage.soundFx != null) && (currStage.hitSfx >= 0) && (weaponType != WeaponTypes.Assault) &&
 				(weaponType != WeaponTypes.EngineBlast))
 				currStage.soundFx.PlaySFX (currStage.hitSfx);
 
@@ -85,6 +87,7 @@ public class DestructibleObject : MonoBehaviour
 				if(currStage.transition != null)
 				{
 					currStage.transition.Play();
+					animStage = currStage;
 					waitingForAnim = true;
 				}
 				else
@@ -185,7 +188,9 @@ public class DestructibleObject : MonoBehaviour
 	private void DoExplosion(Transform myTransform, DestructibleStage stage)
 	{
 		// code to push other objects away from the destructible
-		collider.enabled = false; // so we dont' detect ourselves
+		bool colliderWasEnabled = collider != null && collider.enabled;
+		if(colliderWasEnabled)
+			collider.enabled = false; // so we dont' detect ourselves
 
 		Collider[] colliders = Physics.OverlapSphere (myTransform.position, stage.blastRadius);
 
@@ -230,6 +235,9 @@ public class DestructibleObject : MonoBehaviour
 				}
 			}
 		}
+
+		if(colliderWasEnabled && collider != null)
+			collider.enabled = true;
 	}
 
 	private void DoDelayedExplosion(Transform myTransform, DestructibleStage stage)
@@ -280,9 +288,9 @@ public class DestructibleObject : MonoBehaviour
 	{
 		if(waitingForAnim)
 		{
-			if(!currStage.transition.isPlaying)
+			if(!animStage.transition.isPlaying)
 			{
-				currStage.ChangeStage(base.transform);
+				animStage.ChangeStage(base.transform);
 				waitingForAnim = false;
 			}
 		}
