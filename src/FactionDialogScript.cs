@@ -236,8 +236,7 @@ public class FactionDialogScript : MonoBehaviour
 	{
 		Debug.Log("Showing faction error screen...");
 
-		// Never cleared in this class, so after one error every later OK press completes as
-		// Failed.
+		// Cleared again in Disable; until then the OK press completes as Failed.
 		m_ErrorCreatingFaction = true;
 		
 		m_LoadingParent.SetActiveRecursively(false);
@@ -358,9 +357,8 @@ public class FactionDialogScript : MonoBehaviour
 		{
 			Debug.LogError("Just received an error on team creation! Response = [" + response +
 			               "], errorMessage = [" + errorMessage + "].");
-			// On a create error the dialog closes without Complete, so the callback is never
-			// invoked.
-			Disable();
+			// On a create error the dialog completes as Failed and closes.
+			Complete(FactionJoinResult.Failed, string.Empty, string.Empty, string.Empty);
 		}
 		else if(serverStateObject.MessageType == ServerMessageType.TeamJoin)
 		{
@@ -446,6 +444,7 @@ public class FactionDialogScript : MonoBehaviour
 		GameManager.Instance.ServerResponseErrorDelegate -= new GameManager.ServerResponseErrorHandler(OnServerResponseError);
 
 		m_NumIncorrectPasscodeAttempts = -1;
+		m_ErrorCreatingFaction = false;
 		
 		m_Dialog.SetActiveRecursively(false);
 	}
