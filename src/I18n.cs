@@ -41,11 +41,13 @@ public class I18n : MonoBehaviour
     /// </summary>
     private static Language m_StaticLanguage;
     /// <summary>
-    /// Single cache shared by every language. While playing, GetKeys returns it whatever language
-    /// is asked for, as long as it holds at least one key.
+    /// Single cache holding the keys of the last language read. While playing, GetKeys returns it
+    /// when that language is asked for, as long as it holds at least one key.
     /// </summary>
     private static List<I18nKey> m_Keys;
+    private static Language m_KeysLanguage;
     private static List<I18nTag> m_Tags;
+    private static Language m_TagsLanguage;
 
     // Make constructor private
     private I18n() { }
@@ -465,8 +467,7 @@ public class I18n : MonoBehaviour
     /// <param name="languageToCopy">The existing language whose keys and tags are copied</param>
     public static void AddNewLanguage(Language languageToAdd, Language languageToCopy)
     {
-        // With the play-mode cache filled, GetKeys returns cached data for any language, so the
-        // copy may not come from languageToCopy.
+        // With the play-mode cache filled for languageToCopy, GetKeys returns the cached data.
         SaveKeysXML(GetKeys(languageToCopy), languageToAdd);
         SaveTagsXML(GetTags(languageToCopy), languageToAdd);
     }
@@ -788,9 +789,9 @@ public class I18n : MonoBehaviour
     /// <returns>A List of @KeyDetails built from the document</returns>
     public static List<I18nKey> GetKeys(Language keyLanguage)
     {
-        // While playing, a non-empty cache is returned for every language. An empty file is
+        // While playing, a non-empty cache is returned when it holds this language. An empty file is
         // reparsed on each call because Count is 0.
-        if (Application.isPlaying && m_Keys != null && m_Keys.Count > 0)
+        if (Application.isPlaying && m_Keys != null && m_Keys.Count > 0 && m_KeysLanguage != null && m_KeysLanguage.m_Locale == keyLanguage.m_Locale)
         {
             return m_Keys;
         }
@@ -800,12 +801,15 @@ public class I18n : MonoBehaviour
         TextAsset localizationFile = Resources.Load(XML_PATH + KEYS_FILE_NAME_PREFIX + keyLanguage.m_Locale) as TextAsset;
         if (localizationFile == null)
         {
-            // Creates an empty file so the editor can write to it later. Resources will not see
+            // Creates an empty file, if none exists yet, so the editor can write to it later. Resources will not see
             // the file until assets are refreshed, and the file is empty, so later reads land in
             // the catch below.
             Debug.LogWarning("Keys text asset is null - creating a new file...");
-            FileStream fs = File.Create(RESOURCES_FOLDER + XML_PATH + KEYS_FILE_NAME_PREFIX + keyLanguage.m_Locale + XML_EXTENSION);
-            fs.Close();
+            if (!File.Exists(RESOURCES_FOLDER + XML_PATH + KEYS_FILE_NAME_PREFIX + keyLanguage.m_Locale + XML_EXTENSION))
+            {
+                FileStream fs = File.Create(RESOURCES_FOLDER + XML_PATH + KEYS_FILE_NAME_PREFIX + keyLanguage.m_Locale + XML_EXTENSION);
+                fs.Close();
+            }
             return keys;
         }
 
@@ -901,13 +905,14 @@ public class I18n : MonoBehaviour
 
         // The cache is overwritten even in edit mode, but it is only read back while playing.
         m_Keys = keys;
+        m_KeysLanguage = keyLanguage;
 
         return keys;
     }
 
     public static List<I18nTag> GetTags(Language tagLanguage)
     {
-        if (Application.isPlaying && m_Tags != null && m_Tags.Count > 0)
+        if (Application.isPlaying && m_Tags != null && m_Tags.Count > 0 && m_TagsLanguage != null && m_TagsLanguage.m_Locale == tagLanguage.m_Locale)
         {
             return m_Tags;
         }
@@ -992,6 +997,7 @@ public class I18n : MonoBehaviour
         textReader.Close();
 
         m_Tags = tags;
+        m_TagsLanguage = tagLanguage;
 
         return tags;
     }
@@ -1055,9 +1061,9 @@ public class I18n : MonoBehaviour
                                 bool alreadyExists = false;
                                 foreach (Language l in languages)
                                 {
-                                    // The match uses OR, so a language that shares only its name
-                                    // or only its locale with one already listed is also skipped.
-                                    if (l.m_Language == xmlLanguage || l.m_Locale == xmlLocale)
+                                    // A language's files are named by its locale, so only one
+                                    // already listed under the same locale is skipped.
+                                    if (l.m_Locale == xmlLocale)
                                     {
                                         alreadyExists = true;
                                     }
