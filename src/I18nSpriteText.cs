@@ -29,34 +29,37 @@ public class I18nSpriteText : MonoBehaviour {
         if (m_SpriteText != null && m_I18nKey != null)
         {
             string ret = string.Empty;
+            I18nKey key = null;
 
             // In play mode the key is checked against the selected language, and in edit mode
             // against m_CurrentLanguage.
             if (Application.isPlaying)
             {
-                m_I18nKey = I18n.GetUpdatedI18nKey(m_I18nKey);
+                key = I18n.GetUpdatedI18nKey(m_I18nKey);
 
-                if (m_I18nKey == null)
+                if (key == null)
                 {
                     ret = I18n.NULL_KEY_STRING;
                     Debug.LogError("I18n Key not configured for SpriteText!", this.gameObject);
                 }
                 else
                 {
+                    m_I18nKey = key;
                     ret = I18n.GetI18nStringFromKey(m_I18nKey);
                 }
             }
             else
             {
-                m_I18nKey = I18n.GetUpdatedI18nKey(m_I18nKey, m_CurrentLanguage);
+                key = I18n.GetUpdatedI18nKey(m_I18nKey, m_CurrentLanguage);
 
-                if (m_I18nKey == null)
+                if (key == null)
                 {
                     ret = I18n.NULL_KEY_STRING;
                     Debug.LogError("I18n Key not configured for SpriteText!", this.gameObject);
                 }
                 else
                 {
+                    m_I18nKey = key;
                     // The text lookup still uses the selected language, so in edit mode only the
                     // key details come from m_CurrentLanguage.
                     ret = I18n.GetI18nStringFromKey(m_I18nKey);
@@ -72,7 +75,7 @@ public class I18nSpriteText : MonoBehaviour {
             m_SpriteText.Text = ret;
 
             // Styling is left unchanged when the key could not be resolved.
-            if (m_I18nKey != null)
+            if (key != null)
             {
                 m_SpriteText.characterSize      = m_I18nKey.m_CharacterSize;
                 m_SpriteText.characterSpacing   = m_I18nKey.m_CharacterSpacing;
