@@ -621,7 +621,10 @@ public class LeaderboardCache : MonoBehaviour
 			int testRank = GetLeaderboardAggregateRank(thisRegion, leaderboard, aggregateType);
 			// Ranks come from the shifted values stored by UpdateStandardLeaderboardAggregate, so
 			// rank 1 means the top non-Global region.
-			if(testRank == 1)
+			if(testRank == 1 &&
+			   m_LeaderboardAggregateCache.ContainsKey(thisRegion) &&
+			   m_LeaderboardAggregateCache[thisRegion].ContainsKey(leaderboard) &&
+			   m_LeaderboardAggregateCache[thisRegion][leaderboard].ContainsKey(aggregateType))
 			{
 				return thisRegion;
 			}
@@ -676,8 +679,8 @@ public class LeaderboardCache : MonoBehaviour
 			{
 				LeaderboardAggregate thisAggregate = leaderboardAggregateDictionaries[thisKey];
 				// Cached single-team values can be null when the server returned nothing. They
-				// would fail on ScoreInt here.
-				if(bestFaction == null || (thisAggregate.ScoreInt > bestFaction.ScoreInt))
+				// are skipped here.
+				if(thisAggregate != null && (bestFaction == null || (thisAggregate.ScoreInt > bestFaction.ScoreInt)))
 				{
 					bestFaction = thisAggregate;
 				}
@@ -738,9 +741,8 @@ public class LeaderboardCache : MonoBehaviour
 		EnableLoadingWheel();
 		
 		bool sortOnSegment = true;
-		// This tests the region of the last plain leaderboard request, not the team-list region
-		// set above.
-		if(m_LastRegion == ServerManager.RegionName.Global)
+		// This tests the team-list region set above.
+		if(m_LastFactionsRegion == ServerManager.RegionName.Global)
 		{
 			sortOnSegment = false;
 		}
@@ -874,9 +876,9 @@ public class LeaderboardCache : MonoBehaviour
 
 	private void GetSingleGooglePlayLeaderboardFromServer(string a_LeaderboardID, GooglePlayBinding.TimeSpan a_TimeSpan, GooglePlayBinding.LeaderboardCollection a_Collection)
 	{
-		// This asks for player-centred scores with a count of 2. The response handler keeps only
+		// This asks for player-centred scores with a count of 1. The response handler keeps only
 		// the first row as the single result.
-		GooglePlayBinding.DoLoadPlayerCenteredScores(a_LeaderboardID, a_TimeSpan, a_Collection, 2, true);
+		GooglePlayBinding.DoLoadPlayerCenteredScores(a_LeaderboardID, a_TimeSpan, a_Collection, 1, true);
 	}
 
 	private void SendSingleResultsToGoogleGamesCallback(LeaderboardEntry a_LeaderboardEntry, ServerManager.LeaderboardId a_LeaderboardId)
