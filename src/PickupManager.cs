@@ -107,7 +107,7 @@ public class PickupManager : MonoBehaviour
 						// The pickup may still hang under the point it last used; freeing that
 						// point lets it be chosen again.
 						PickupSpawnPoint	_parent = m_ListPickups[ i ].transform.parent.GetComponent<PickupSpawnPoint>();
-						if ( _parent != null )
+						if ( _parent != null && _parent != m_SpawnPoints[ index ] )
 						{
 							_parent.Used = false;
 						}
