@@ -181,6 +181,17 @@ public class PlayerNameTitleUpdater : MonoBehaviour {
 
 					medalsToCheck.Add ( newMedal );
 				}
+				else if( rank > 3 )
+				{
+					MedalObject oldMedal = new MedalObject();
+					oldMedal.m_Leaderboard = leaderboardID;
+
+					RemoveMedalFromGoldPlayer( oldMedal );
+					RemoveMedalFromSilverPlayer( oldMedal );
+					RemoveMedalFromBronzePlayer( oldMedal );
+
+					m_MedalsChangedPlayer = true;
+				}
 			}
 					
 			// A medal already in the correct tier for its leaderboard is skipped, so repeating a
@@ -220,7 +231,7 @@ public class PlayerNameTitleUpdater : MonoBehaviour {
 
 					playerBonuses += "and will get bonus cash as a result!";
 
-					m_PlayerBonuses.Text = string.Empty;
+					m_PlayerBonuses.Text = playerBonuses;
 				}
 			}
 		}
@@ -256,6 +267,18 @@ public class PlayerNameTitleUpdater : MonoBehaviour {
 						newMedal.m_Rank = rank;
 
 						medalsToCheck.Add ( newMedal );
+					}
+					else if( rank > 3 )
+					{
+						MedalObject oldMedal = new MedalObject();
+						oldMedal.m_Leaderboard = leaderboardID;
+						oldMedal.m_AggregateType = aggType;
+
+						RemoveMedalFromGoldFaction( oldMedal );
+						RemoveMedalFromSilverFaction( oldMedal );
+						RemoveMedalFromBronzeFaction( oldMedal );
+
+						m_MedalsChangedFaction = true;
 					}
 				}
 			}
