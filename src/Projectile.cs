@@ -503,9 +503,9 @@ public class Projectile : MonoBehaviour {
 	}
 	
 	protected virtual void DoCollision(GameObject hitObject){
-		// An already exploded kept-trail projectile ignores further hits, so it cannot explode
-		// twice while its trail fades.
-		if(bKeepRocketTrailActive && bExploded)
+		// An already exploded projectile, or one whose disable is pending, ignores further hits,
+		// so it cannot explode twice.
+		if(bExploded || bDisableProjectileNextUpdate)
 			return;
 			
 		if(howToCollide == CollisionType.Bounce){
@@ -742,9 +742,9 @@ public class Projectile : MonoBehaviour {
 	public void SetForce(Vector3 newForce){
 		if(howToCollide == CollisionType.Stick){
 			// A sticking projectile uses its own simulated motion. Force is scaled down to a
-			// per-frame displacement and multiplied by the current game time.
+			// per-frame displacement and multiplied by the current frame time.
 			newForce *= 0.00005f;
-			simVelocity = newForce * sTK.f_time;
+			simVelocity = newForce * sTK.f_deltaTime;
 		}
 		else if(rigidbody != null){
 			
@@ -819,6 +819,7 @@ public class Projectile : MonoBehaviour {
 		if(howToCollide == CollisionType.Stick && !bStuck){
 			Vector3 accelVector = new Vector3(0.0f, m_gravity, 0.0f);
 			accelVector *= sTK.f_deltaTime;
+			simVelocity += accelVector * sTK.f_deltaTime;
 			
 			// be kinematic, move us along the simulated velocity
 			transform.position += simVelocity;
