@@ -892,7 +892,18 @@ public class ServerManager : MonoBehaviour
     {
         ServerStateObject so = result.AsyncState as ServerStateObject;
 
-        int bytesReceived = so.m_NetworkStream.EndRead( result );
+        int bytesReceived;
+        try
+        {
+            bytesReceived = so.m_NetworkStream.EndRead( result );
+        }
+        catch ( Exception e )
+        {
+            ServerResponseQueue.AddNewServerResponseError( so, string.Empty, "Error receiving data!\n" + e.Message );
+            so.m_NetworkStream.Close();
+            so.m_Socket.Close();
+            return;
+        }
 
         if ( bytesReceived > 0 )
         {
@@ -1760,7 +1771,8 @@ public class ServerManager : MonoBehaviour
         currUser = userId;
         currPass = "x";
 
-        currUserHeader = "H|" + currUser + "|" + currPass + "|" + deviceID + "|WEB|1.0|FB" + appStringId;
+        currUserHeader = "H|" + currUser + "|" + currPass + "|" + deviceID + "|WEB|1.0|FB" + appStringId +
+            GetProtocolVersion( userId ) + "|";
         string u3String = currUserHeader + "U3||" + currPass + "|" + userName + "|";
 
         string serverResponse = SocketSendReceiveBlocking( u3String );
@@ -1786,7 +1798,8 @@ public class ServerManager : MonoBehaviour
         currUser = userId;
         currPass = "x";
 
-        currUserHeader = "H|" + currUser + "|" + currPass + "|" + deviceID + "|WEB|1.0|FB" + appStringId;
+        currUserHeader = "H|" + currUser + "|" + currPass + "|" + deviceID + "|WEB|1.0|FB" + appStringId +
+            GetProtocolVersion( userId ) + "|";
         string u1String = currUserHeader + "U1|" + currUser + "|" + userName + "|";
 
         string serverResponse = SocketSendReceiveBlocking( u1String );
@@ -1810,7 +1823,8 @@ public class ServerManager : MonoBehaviour
         currUser = userId;
         currPass = "x";
 
-        currUserHeader = "H|" + currUser + "|" + currPass + "|" + deviceID + "|WEB|1.0|FB" + appStringId;
+        currUserHeader = "H|" + currUser + "|" + currPass + "|" + deviceID + "|WEB|1.0|FB" + appStringId +
+            GetProtocolVersion( userId ) + "|";
         string u3String = currUserHeader + "U3||" + currPass + "|" + userName + "|";
 
         string serverResponse = SocketSendReceiveBlocking( u3String );
@@ -1836,7 +1850,8 @@ public class ServerManager : MonoBehaviour
         currUser = userId;
         currPass = "x";
 
-        currUserHeader = "H|" + currUser + "|" + currPass + "|" + deviceID + "|WEB|1.0|FB" + appStringId;
+        currUserHeader = "H|" + currUser + "|" + currPass + "|" + deviceID + "|WEB|1.0|FB" + appStringId +
+            GetProtocolVersion( userId ) + "|";
         string u3String = currUserHeader + "U3||" + currPass + "|" + userName + "|";
 
         string serverResponse = SocketSendReceiveBlocking( u3String );
@@ -2004,7 +2019,7 @@ public class ServerManager : MonoBehaviour
     public static LeaderboardEntry[] RetrieveAllScoresGlobally( LeaderboardId leaderboard, int numResults )
     {
         LeaderboardId[] leaderboards = new LeaderboardId[] { leaderboard };
-        return RetrieveAllScoresByRegion( leaderboards, numResults, string.Empty );
+        return RetrieveAllScoresByRegion( leaderboards, numResults, GetStringFromRegionName( RegionName.Global ) );
     }
 
     /// <summary>

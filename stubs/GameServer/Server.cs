@@ -6,9 +6,8 @@
 //   reads the reply until the server closes the connection.
 // - Request and reply are ASCII put through the game's own RC4 class (RC2EncryptDecrypt), each with a cipher
 //   built afresh from the shared key (the client builds a new one for every message and direction).
-// - Fields end in '|'. Request = header "H|user|x|device|WEB|1.0|FB|0.1|RDS|1|" (the blocking calls leave out the
-//   protocol version "1|") followed by a command code and its fields. The end of a request is found from the
-//   field count of its command (below), or by a short idle time.
+// - Fields end in '|'. Request = header "H|user|x|device|WEB|1.0|FB|0.1|RDS|1|" followed by a command code and
+//   its fields. The end of a request is found from the field count of its command (below), or by a short idle time.
 // - A reply is OK when its 3rd character is 'G' (IsResultOk): "0|G|...". Errors are "<result>|<errorId>|<text>|"
 //   as ParseServerError reads them ([0] result code, non-zero on error, [1] error id, [2] text).
 //   FactionDialogScript reacts to error id 15 (no such team: offer to create it) and 20 (passcode missing or wrong).
@@ -260,7 +259,7 @@ namespace GameServer
 
 		#region Request framing
 
-		/// <summary>Index of the command code: 10 after the async header, 9 after the blocking one.</summary>
+		/// <summary>Index of the command code: 10 after the header, 9 after one without the protocol version.</summary>
 		static int CommandIndex(string[] fields)
 		{
 			return fields.Length > 9 && s_Commands.Contains(fields[9]) ? 9 : 10;
