@@ -7,7 +7,7 @@ public class ShuffleBag
     public List<int>    m_Data  = new List<int>();
     private System.Random m_Gen   = new System.Random();
     /// <summary>
-    /// Index of the last undrawn slot. Values below 1 mean the current round is used up, and the
+    /// Index of the last undrawn slot. Values below 0 mean the current round is used up, and the
     /// next draw reshuffles the bag.
     /// </summary>
     private int         m_Cursor= -1;
@@ -42,13 +42,12 @@ public class ShuffleBag
     {
         if (!IsEmpty())
         {
-            // Start of a round: reshuffle and return slot 0. The cursor resets to Count-1, so slot
-            // 0 can be drawn again in the same round.
-            if (m_Cursor < 1)
+            // Start of a round: reshuffle and reset the cursor to Count-1, so every slot is
+            // undrawn again.
+            if (m_Cursor < 0)
             {
                 m_Cursor = m_Data.Count - 1;
                 ShuffleList();
-                return m_Data[0];
             }
 
             // Random pick among slots 0..m_Cursor, swapped to the cursor so it is excluded until
@@ -70,11 +69,10 @@ public class ShuffleBag
     {
         if (!IsEmpty())
         {
-            if (m_Cursor < 1)
+            if (m_Cursor < 0)
             {
                 m_Cursor = m_Data.Count - 1;
                 ShuffleList();
-                return m_Data[0];
             }
 
             int pos = m_Gen.Next(m_Cursor + 1);
