@@ -604,9 +604,9 @@ public class StatsManager : MonoBehaviour
 
 	public void IncreaseNumOfPickups(int a_NumOfPickupsCollected)
 	{
-		// Only the lifetime total goes up here; the level pickup count is never raised, so level
-		// stats always record 0 pickups.
+		// Both the lifetime total and the level pickup count go up here.
 		m_TotalNumPickupsCollected += a_NumOfPickupsCollected;
+		m_LevelNumPickupsCollected += a_NumOfPickupsCollected;
 
         if (Check != null)
         {
