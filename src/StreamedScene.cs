@@ -39,8 +39,8 @@ public class StreamedScene : MonoBehaviour
             {
                 Debug.Log("STREAMED SCENE: Loading as a scene");
 
-                // The additive scene name is fixed and does not use sceneStringNameToStream.
-                Application.LoadLevelAdditive("streamedSceneTest00");
+                // The additive scene name comes from sceneStringNameToStream.
+                Application.LoadLevelAdditive(sceneStringNameToStream);
             }
         }
 
