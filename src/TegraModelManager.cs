@@ -33,6 +33,15 @@ public class ModelSwitcher : MonoBehaviour
 		{
 			DisableModel();	
 		} 
+		else
+		{
+			m_Animation.Play(m_RunAnimationString);
+			m_SteeringAgentComponent.Anim = m_Animation;
+			if (m_WeaponTransform != null && m_FollowTransform != null)
+			{
+				m_FollowTransform.m_TargetTransform = m_WeaponTransform;
+			}
+		}
 	}
 	
 	
