@@ -19,6 +19,8 @@ public class TextScroller : MonoBehaviour
 
     private string m_MOTD;
 
+    private ApplicationMessages m_ShownMessages;
+
     private int m_NumCopiesOfEachString = 1;
 
     public float m_ScrollSpeed = 1;
@@ -96,7 +98,7 @@ public class TextScroller : MonoBehaviour
             GameManager.Instance.ApplicationMessagesUpdatedDelegate += OnApplcationMessagesUpdated;
             if(GameManager.Instance.m_PreviousApplicationMessages != null)
             {
-                OnApplcationMessagesUpdated(null, GameManager.Instance.m_PreviousApplicationMessages);
+                OnApplcationMessagesUpdated(m_ShownMessages, GameManager.Instance.m_PreviousApplicationMessages);
             }
             else
             {
@@ -167,9 +169,9 @@ public class TextScroller : MonoBehaviour
         }
 
         // Keeps the start offset within one loop width of content.
-        if(m_StartPosition > TotalWidthOfAllTextFields)
+        if(m_StartPosition + TotalWidthOfAllTextFields < m_MinXPosition)
         {
-            m_StartPosition -= TotalWidthOfAllTextFields;
+            m_StartPosition += TotalWidthOfAllTextFields;
         }
     }
 
@@ -360,5 +362,6 @@ public class TextScroller : MonoBehaviour
                 }
             }
         }
+        m_ShownMessages = newMessages;
     }
 }
