@@ -176,7 +176,10 @@ public class UPFriendSelector : MonoBehaviour {
 			
 			for (int i=0; i<friends.Count; i++) {
 				IDictionary<string, object> friend = friends[i] as IDictionary<string, object>;
-				friendHash[friend["name"]] = i;
+				if (!friendHash.Contains(friend["name"])) {
+					friendHash[friend["name"]] = new Queue<int>();
+				}
+				((Queue<int>)friendHash[friend["name"]]).Enqueue(i);
 				friendNames.Add(friend["name"]);
 			}
 			
@@ -184,7 +187,7 @@ public class UPFriendSelector : MonoBehaviour {
 			
 			ArrayList sortedFriends = new ArrayList();
 			for (int i=0; i<friendNames.Count; i++) {
-				int index = (int)friendHash[friendNames[i]];
+				int index = ((Queue<int>)friendHash[friendNames[i]]).Dequeue();
 				sortedFriends.Add(friends[index]);
 			}
 			
