@@ -135,9 +135,8 @@ public class Util
 
 		public EnemyWave () {}
 		/// <summary>
-		/// The copy constructor copies the wave setup but not m_NumSnipers, so a copied wave has no
-		/// snipers. The spawned counters start at zero in the copy, so the copy is a fresh,
-		/// unspawned wave.
+		/// The copy constructor copies the wave setup. The spawned counters start at zero in the
+		/// copy, so the copy is a fresh, unspawned wave.
 		/// </summary>
 		public EnemyWave( EnemyWave other )
 		{
@@ -146,6 +145,7 @@ public class Util
 			m_NumAliens = other.m_NumAliens;
 			m_AlienHealthMultiplier = other.m_AlienHealthMultiplier;
 			m_AlienSpeedMultiplier = other.m_AlienSpeedMultiplier;
+			m_NumSnipers = other.m_NumSnipers;
 			m_NumZombie1 = other.m_NumZombie1;
 			m_NumZombie2 = other.m_NumZombie2;
 			m_NumDrones = other.m_NumDrones;
