@@ -1550,6 +1550,10 @@ public class Weapon : MonoBehaviour
         if (roundsLeft == 0)
         {
             roundsLeft = m_TotalAmmoCount;
+            if (m_TotalAmmoCount != -1)
+            {
+                m_TotalAmmoCount = 0;
+            }
         }
         lastTimeFireWeaponCalled = sTK.f_time;
 

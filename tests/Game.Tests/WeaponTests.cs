@@ -380,7 +380,13 @@ public class WeaponTests
 	[Fact]
 	public void ARedeemerFlownIntoTheSkyBurstsAtItsRangeAndTheGameCameraComesBack()
 	{
-		LevelManager level = Level.StartAndPlay();
+		TestGame.StartToMainMenu();
+		Engine.Step();
+		// a player with two Redeemers
+		SecurePlayerPrefs.SetInt("RedeemerAmmo", 2);
+		Level.LaunchFromMenu();
+		Assert.True(Engine.RunUntil(() => LevelManager.m_LevelManager.gameStarted, 300));
+		LevelManager level = LevelManager.m_LevelManager;
 		Engine.RunFor(1f);
 		Level.Aim(new Vector3(0f, 300f, 100f));
 		GameObject gameCamera = GameObject.Find("GameCamera");
@@ -409,5 +415,18 @@ public class WeaponTests
 		Assert.True(gameCamera.activeInHierarchy);
 		Assert.Equal(40f, view.fieldOfView);
 		Assert.Equal(screen, view.rect);
+
+		// the second one flies too, and then none is left to launch
+		Assert.Equal(1, Ammo(Level.Weapons, WeaponTypes.Redeemer));
+		for (int flight = 0; flight < 2; flight++)
+		{
+			Program.Run("tap btnChangeWeapon");
+			Engine.Step(2);
+			Program.Run("tap btnRedeemer");
+			Engine.Step(2);
+			Assert.Equal(flight == 0, level.m_IsFlyingRedeemer);
+			Assert.True(Engine.RunUntil(() => !level.m_IsFlyingRedeemer, 30 * 7));
+		}
+		Assert.Equal(0, Ammo(Level.Weapons, WeaponTypes.Redeemer));
 	}
 }
