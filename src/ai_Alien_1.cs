@@ -372,9 +372,9 @@ public class ai_Alien_1 : ai_BehaviourCollection
 						else
 						{
 							if(m_LogActions) Debug.Log ("I have nothing to do!!");
+							m_TempGoal = false;
+							m_TemporaryTarget = null;
 						}
-						m_TempGoal = false;
-						m_TemporaryTarget = null;
 					}
 				}
 				else
@@ -912,6 +912,7 @@ public class ai_Alien_1 : ai_BehaviourCollection
 		{
 			m_TemporaryTarget.GetComponent<cvr_Cover>().m_BeingUsed = false;
 		}
+		ClearCoverPath();
 		
 		// The base movement values captured in Initialise are restored unconditionally, in case
 		// the unit dies while sprinting during a peek.
