@@ -79,9 +79,8 @@ public class cvr_Cover : MonoBehaviour {
 
 		if(!cvr_CoverManager.m_CoverManager.IsBlocked(OffsetForCollider(this.transform.position, a_Collider), m_IsBuildingCover)){
 
-			// The unblocked test used the collider offset, but the stored value is the raw
-			// transform position.
-			m_BestPosition = this.transform.position;
+			// The stored value is the same collider-offset point that passed the unblocked test.
+			m_BestPosition = OffsetForCollider(this.transform.position, a_Collider);
 
 		} else if(!cvr_CoverManager.m_CoverManager.IsBlocked(OffsetForCollider(this.transform.position + new Vector3(0, 0, m_CoverSpotRadius), a_Collider), m_IsBuildingCover)){
 
