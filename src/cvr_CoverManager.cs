@@ -124,7 +124,7 @@ public class cvr_CoverManager : MonoBehaviour {
 		dist.Normalize();
 		// Pushes the cover out radially from the dropship by the given distance before sorting it
 		// into a sector.
-		a_Cover.transform.Translate(dist * distance);
+		a_Cover.transform.Translate(dist * distance, Space.World);
 
 		AddCover(a_Cover);
 	}
