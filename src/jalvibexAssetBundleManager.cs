@@ -361,8 +361,8 @@ public class jalvibexAssetBundleManager : MonoBehaviour
 			foreach( jalvibexAssetBundle bundle in assetBundles )
 			{
 				// This flag keeps two requests from downloading the same bundle twice; the later
-				// one waits on the earlier download. It is never reset, so a failed bundle is not
-				// retried.
+				// one waits on the earlier download. It is cleared when a download fails, so a
+				// later request retries the bundle.
 				if( !bundle.m_BundleIsBeingDownloaded )
 				{
 					bundle.m_BundleIsBeingDownloaded = true;
@@ -397,8 +397,10 @@ public class jalvibexAssetBundleManager : MonoBehaviour
 		if( www.error != null && www.error.Trim().Length > 0 )
 		{
 			Debug.LogError( "!!! Error download asset bundle [" + assetBundleDetails.m_BundleID + "] - [" + assetBundleDetails.m_BundleName + "] from url [" + url + "]! Error was:\n" + www.error );
-			// On error the callback is not hit; only the error flag is set.
+			// On error the error flag is set and waiting callbacks for this bundle get false.
 			assetBundleDetails.m_BundleDownloadedWithError = true;
+			assetBundleDetails.m_BundleIsBeingDownloaded = false;
+			FailAssetBundleCallbacks( assetBundleDetails );
 		}
 		else
 		{
@@ -412,6 +414,8 @@ public class jalvibexAssetBundleManager : MonoBehaviour
 			{
 				Debug.LogError( "!!! Failure! Finished downloading asset bundle [" + assetBundleDetails.m_BundleID + "] - [" + assetBundleDetails.m_BundleName + "] from url [" + url + "], but there was no asset bundle!" );
 				assetBundleDetails.m_BundleDownloadedWithError = true;
+				assetBundleDetails.m_BundleIsBeingDownloaded = false;
+				FailAssetBundleCallbacks( assetBundleDetails );
 			}
 		}
 	}
@@ -427,6 +431,20 @@ public class jalvibexAssetBundleManager : MonoBehaviour
 		}
 		
 		CheckForAssetBundleCallbackCompletion();
+	}
+	
+	private void FailAssetBundleCallbacks( jalvibexAssetBundle assetBundleDetails )
+	{
+		for( int i = m_AssetBundleLoadingCallbacks.Count - 1; i >= 0; i-- )
+		{
+			AssetBundleLoadingCallback callback = m_AssetBundleLoadingCallbacks[ i ];
+			
+			if( callback.m_AssetBundlesRequired.Contains( assetBundleDetails ) )
+			{
+				m_AssetBundleLoadingCallbacks.RemoveAt( i );
+				callback.m_Callback( false );
+			}
+		}
 	}
 	
 	private void CheckForAssetBundleCallbackCompletion()

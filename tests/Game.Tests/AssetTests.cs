@@ -44,11 +44,11 @@ public class AssetTests
 			Assert.Same(inResources, jalvibexAssetBundleResources.Load("Textures/Grass", typeof(Texture)));
 			Assert.Empty(errors);
 
-			// a missing bundle is logged and flagged, and its request is never answered
+			// a missing bundle is logged and flagged, and its request is answered with false
 			loaded = null;
 			manager.LoadAssetBundlesForScene("Menu_Datalog", ok => loaded = ok);
 			Engine.Step(5);
-			Assert.Null(loaded);
+			Assert.False(loaded);
 			Assert.True(table[5].m_BundleDownloadedWithError);
 			Assert.Contains(errors, e => e.Contains("[060_Datalog]") && e.Contains("060_Datalog.unity3d"));
 		}
