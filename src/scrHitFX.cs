@@ -170,7 +170,7 @@ public class scrHitFX : MonoBehaviour {
 			if(sTK.f_time-onFireTime>maxOnFireTime){
 				SetOnFire(fireBug,false);
 			}else{
-				Debug.Log("Taking fire damage from engine blast. Firebug = [" + fireBug.name + "], on gameobject [" + gameObject.name + "].", gameObject);
+				Debug.Log("Taking fire damage from engine blast. Firebug = [" + (fireBug!=null ? fireBug.name : "none") + "], on gameobject [" + gameObject.name + "].", gameObject);
 				TakeHitFloat(fireBug,(fireDamagePerSecond*sTK.f_deltaTime), WeaponTypes.EngineBlast);
 			}
 		}
