@@ -321,6 +321,7 @@ public class scrParticleEffect : MonoBehaviour
                                 tickerActive = false;
                             }
                         }
+                        tickerActive = false;
                     }
                 }
             }
