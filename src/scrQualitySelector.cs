@@ -339,7 +339,9 @@ public class scrQualitySelector : MonoBehaviour
 
 	void Start()
 	{
-		DoSettings();
+		// OnEnable runs before Start and has already applied the settings in that case.
+		if (!doOnEnable)
+			DoSettings();
 	}
 
 	void OnEnable()
