@@ -42,12 +42,12 @@ public class scrRocket : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
 	{
-		// Homing starts on the frame after fireDelay drops below zero.
+		// Homing starts on the frame after fireDelay drops to zero or below.
 		if (fireDelay > 0)
 		{
 			fireDelay -= Time.deltaTime;
 		}
-		else if (fireDelay < 0.0f)
+		else if (fireDelay <= 0.0f)
 		{
 			fireDelay = 0.0f;
 			headToTarget = true;
