@@ -625,9 +625,9 @@ public class scrWeaponManager : MonoBehaviour {
                         minigunStarted = (float)(this.sTK.f_time);
                     }
                 }
-                // Reads ControllerInputManager.Instance with no null check, unlike the press test
-                // above.
-                if (minigunStarted > 0.0f && this.fireWeaponButton.controlState != UIButton.CONTROL_STATE.ACTIVE && !ControllerInputManager.Instance.ButtonIsPressed(ButtonType.Fire))
+                // A missing ControllerInputManager.Instance counts as the fire button not being
+                // held, as in the press test above.
+                if (minigunStarted > 0.0f && this.fireWeaponButton.controlState != UIButton.CONTROL_STATE.ACTIVE && (ControllerInputManager.Instance == null || !ControllerInputManager.Instance.ButtonIsPressed(ButtonType.Fire)))
                 {
                     if ((float)(this.sTK.f_time) - minigunStarted < 1.0f)
                     {
@@ -662,7 +662,7 @@ public class scrWeaponManager : MonoBehaviour {
                 if (railgunStarted > 0.0f)
                 {
                     if (this.fireWeaponButton.controlState != UIButton.CONTROL_STATE.ACTIVE 
-                        && !ControllerInputManager.Instance.ButtonIsPressed(ButtonType.Fire)
+                        && (ControllerInputManager.Instance == null || !ControllerInputManager.Instance.ButtonIsPressed(ButtonType.Fire))
                         )
                     {
                         // railgunEnded is non-zero once the shot has been fired, so later frames
