@@ -108,7 +108,7 @@ public class AssetTests
 		try
 		{
 			TestGame.StartToMainMenu();
-			MenuPart.Tap("btnOptions");
+			Menu.Tap("btnOptions");
 			Engine.Step(1);
 			Assert.Equal("MenuFrame@2x", TestGame.Find<Renderer>("Frame").sharedMaterial.mainTexture.name);
 		}
@@ -119,18 +119,18 @@ public class AssetTests
 
 		// a hazmat skin bought in the hangar (what it keeps), then the datalog's civilian
 		SecurePlayerPrefs.SetInt(Util.GetSkinBoughtPlayerPrefsString(Util.SkinCategory.HazmatSkin, Util.SkinType.Jungle), 1);
-		MenuPart.Tap("btnOptionsBack");
-		MenuPart.Tap("btnDatalog");
+		Menu.Tap("btnOptionsBack");
+		Menu.Tap("btnDatalog");
 		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "Menu_Datalog" && !rzr_LevelLoadManager.Instance.IsLoadingLevel, 300));
-		MenuPart.Tap("btnDatalogHumanity");
+		Menu.Tap("btnDatalogHumanity");
 		Engine.Step(1);
 		Func<string> shown = () => TestGame.Find<Renderer>("ModelHAZMAT").sharedMaterial.name;
 		Assert.Equal("HazmatSkin_Standard(Clone)", shown());
-		MenuPart.Tap("btnDatalogSkinHAZMAT");
+		Menu.Tap("btnDatalogSkinHAZMAT");
 		Assert.Equal("HazmatSkin_Jungle(Clone)", shown());
 		Assert.Equal((int)Util.SkinType.Jungle, SecurePlayerPrefs.GetInt(Util.SkinsPlayerPrefs[(int)Util.SkinCategory.HazmatSkin], 0, true));
 		// past the last bought one it wraps round to the standard skin
-		MenuPart.Tap("btnDatalogSkinHAZMAT");
+		Menu.Tap("btnDatalogSkinHAZMAT");
 		Assert.Equal("HazmatSkin_Standard(Clone)", shown());
 	}
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-public class MenuPartAudioTests
+public class AudioTests
 {
 	[Fact]
 	public void LevelSelectPlaysTheThemeAStartedLevelItsTrackAndTheMenuItsSounds()
@@ -12,15 +12,15 @@ public class MenuPartAudioTests
 		AudioSource source = music.GetComponent<AudioSource>();
 		Assert.Equal(LevelMusicManager.TAG_NONE, music.audioTag);
 
-		MenuPart.Tap("btnPlay");
+		Menu.Tap("btnPlay");
 		Engine.Step(1);
 		Assert.Equal(LevelMusicManager.TAG_MENU, music.audioTag);
 		Assert.True(source.isPlaying);
 		Assert.Equal("music_menu", source.clip.name);
 		Assert.Equal(0.5f, source.volume);
 
-		MenuPart.Tap("btnLevelDay1");
-		MenuPart.Tap("btnLaunchLevel");
+		Menu.Tap("btnLevelDay1");
+		Menu.Tap("btnLaunchLevel");
 		Assert.True(music.fadingOut);
 		Assert.True(Engine.RunUntil(() => music.audioTag == LevelMusicManager.TAG_AMBIENT + 0, 60));
 		Assert.Equal("music_ambient0", source.clip.name);
@@ -32,11 +32,11 @@ public class MenuPartAudioTests
 	{
 		TestGame.StartToMainMenu();
 		TestGame.SavePlayerDetails("Pilot");
-		MenuPart.Tap("btnOptions");
+		Menu.Tap("btnOptions");
 		TestGame.Run("slide sliderSfx 0.4");
 		Engine.Step(1);
-		MenuPart.Tap("toggleMusicMute");
-		MenuPart.Tap("btnOptionsBack");
+		Menu.Tap("toggleMusicMute");
+		Menu.Tap("btnOptionsBack");
 
 		// the menu plays a sound of its own now and then (first after ten seconds)
 		AudioSource sfx = TestGame.Find<AudioSource>("SfxSource1");
@@ -46,8 +46,8 @@ public class MenuPartAudioTests
 		Assert.Equal(0.4f, sfx.volume);
 
 		LevelMusicManager music = scrAudioSequencer.Instance.mm;
-		MenuPart.Tap("btnPlay");
-		MenuPart.Tap("btnLaunchLevel");
+		Menu.Tap("btnPlay");
+		Menu.Tap("btnLaunchLevel");
 		Engine.Step(40);
 		Assert.Equal(LevelMusicManager.TAG_NONE, music.audioTag);
 	}

@@ -19,7 +19,7 @@ public class ChallengesScreenTests
 		// Progress saved on the device: 20 of the 50 kills, and all 5 saves of the second challenge.
 		PlayerPrefs.SetInt("ChallengeMgr.challengeStatus0", 20);
 		PlayerPrefs.SetInt("ChallengeMgr.challengeStatus1", 5);
-		LB.Restart();
+		Leaderboards.Restart();
 		Assert.Equal("20/50 total kills", TestGame.Find<SpriteText>("Challenge1Desc").Text);
 		// The finished one is still shown, done, with its reward, until the next challenge takes its place.
 		GameObject second = GameObject.Find("Challenge2Desc");
@@ -29,8 +29,8 @@ public class ChallengesScreenTests
 		Assert.True(second.transform.Find("ChallengeReward").gameObject.activeInHierarchy);
 
 		// The missions screen: the current three, and the list of all thirteen from the resources.
-		LB.Tap("btnLeaderboards");
-		LB.Tap("btnMissions");
+		Leaderboards.Tap("btnLeaderboards");
+		Leaderboards.Tap("btnMissions");
 		Assert.Equal("20/50 total kills", TestGame.Find<SpriteText>("lblMissionCurrent1").Text);
 		UIScrollList list = TestGame.Find<UIScrollList>("ChallengesScrollList");
 		Assert.True(TestGame.Until(() => list.Count == 13));
@@ -44,14 +44,14 @@ public class ChallengesScreenTests
 		Assert.NotEqual(Color.white, Row(list, 4).m_ChallengeName.Color);
 
 		// Erasing the progress starts the challenges over on the next start.
-		LB.Tap("btnEraseChallengeProgress");
-		LB.Restart();
+		Leaderboards.Tap("btnEraseChallengeProgress");
+		Leaderboards.Restart();
 		Assert.Equal("0/50 total kills", TestGame.Find<SpriteText>("Challenge1Desc").Text);
 		Assert.Equal("Save 0/5 humans", TestGame.Find<SpriteText>("Challenge2Desc").Text);
 
 		// A player who has finished all thirteen still gets the challenges shown, all done.
 		for (int i = 0; i < 13; i++) PlayerPrefs.SetInt("ChallengeMgr.challengeStatus" + i, 100000);
-		LB.Restart();
+		Leaderboards.Restart();
 		Assert.Equal("50/50 total kills", TestGame.Find<SpriteText>("Challenge1Desc").Text);
 		Assert.Equal(1, GameObject.Find("Challenge3Desc").GetComponentInChildren<UIStateToggleBtn>().StateNum);
 	}

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-public class MenuPartControllerTests
+public class ControllerTests
 {
 	[Fact]
 	public void InputManagerAnswersFromTheKeyboardAndTheMogaController()
@@ -54,42 +54,42 @@ public class MenuPartControllerTests
 	{
 		TestGame.StartToMainMenu();
 		ControllerInputManager input = ControllerInputManager.Instance;
-		MenuPart.Tap("btnOptions");
-		MenuPart.Tap("btnControls");
-		Assert.Equal("pnlControls", MenuPart.CurrentPanel);
-		Assert.Equal("AXIS_1 pos", MenuPart.Text("lblMoveRightBinding"));
+		Menu.Tap("btnOptions");
+		Menu.Tap("btnControls");
+		Assert.Equal("pnlControls", Menu.CurrentPanel);
+		Assert.Equal("AXIS_1 pos", Menu.Text("lblMoveRightBinding"));
 
-		MenuPart.Tap("btnEditFire");
+		Menu.Tap("btnEditFire");
 		Assert.NotNull(GameObject.Find("PressAnyKeyPopup"));
-		Assert.Equal("Press the button or key you want to use for Fire.", MenuPart.Text("PressAnyKeyText"));
+		Assert.Equal("Press the button or key you want to use for Fire.", Menu.Text("PressAnyKeyText"));
 		Engine.Step(6);
 		Engine.PressKey(KeyCode.F);
 		Engine.Step(3);
 		Assert.Equal(KeyCode.F, input.FireButton);
-		Assert.Equal("F", MenuPart.Text("lblFireBinding"));
+		Assert.Equal("F", Menu.Text("lblFireBinding"));
 		Assert.Null(GameObject.Find("PressAnyKeyPopup"));
 		Assert.True(ControllerInputManager.HasChangedControllerInput);
 
-		MenuPart.Tap("btnEditReload");
+		Menu.Tap("btnEditReload");
 		Engine.Step(6);
-		MenuPart.Tap("btnCancelSetKey");
+		Menu.Tap("btnCancelSetKey");
 		Engine.PressKey(KeyCode.G);
 		Engine.Step(8);
 		Assert.Equal(KeyCode.JoystickButton2, input.ReloadButton);
 		Assert.Null(GameObject.Find("PressAnyKeyPopup"));
 
-		MenuPart.Tap("btnShowMogaDefaults");
-		MenuPart.Tap("btnMogaProDefaults");
+		Menu.Tap("btnShowMogaDefaults");
+		Menu.Tap("btnMogaProDefaults");
 		Assert.Equal(KeyCode.None, input.FireButton);
 		Assert.Equal(KeyCode.R, input.NextWeaponButton);
-		MenuPart.Tap("btnMogaPocketDefaults");
+		Menu.Tap("btnMogaPocketDefaults");
 		Assert.Equal(KeyCode.R, input.FireButton);
-		MenuPart.Tap("btnHideMogaDefaults");
-		MenuPart.Tap("btnStandardDefaults");
+		Menu.Tap("btnHideMogaDefaults");
+		Menu.Tap("btnStandardDefaults");
 		Assert.Equal(KeyCode.JoystickButton0, input.FireButton);
 
 		// Escape cancels too, and is never taken as a binding
-		MenuPart.Tap("btnEditReload");
+		Menu.Tap("btnEditReload");
 		Engine.Step(6);
 		Engine.PressKey(KeyCode.Escape);
 		Engine.Step(3);

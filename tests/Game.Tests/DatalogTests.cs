@@ -1,30 +1,30 @@
 using UnityEngine;
 using Xunit;
 
-public class MenuPartDatalogTests
+public class DatalogTests
 {
 	[Fact]
 	public void ADatalogPageShowsItsFirstEntryThenTheChosenOneInEnglishAndEscapeGoesBackAPageAtATime()
 	{
 		TestGame.StartToMainMenu();
-		MenuPart.Tap("btnDatalog");
+		Menu.Tap("btnDatalog");
 		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "Menu_Datalog" && !rzr_LevelLoadManager.Instance.IsLoadingLevel, 300));
 		Engine.Step(2);
 		ControllerButtonChoiceManager chooser = TestGame.Find<ControllerButtonChoiceManager>("ControllerButtonChoiceManager");
-		Assert.Equal("DATALOG", MenuPart.Text("DatalogTitle"));
+		Assert.Equal("DATALOG", Menu.Text("DatalogTitle"));
 		Assert.Null(GameObject.Find("entryRAILGUN"));
 
-		MenuPart.Tap("btnDatalogSalvation");
+		Menu.Tap("btnDatalogSalvation");
 		Engine.Step(1);
 		Assert.Equal(ControllerButtonChoiceManager.ScreenOption.DatalogSalvation, chooser.m_CurrentScreen);
 		Assert.Equal("Rail Gun", TestGame.Find<UIListItemContainer>("entryRAILGUN").Text);
-		Assert.Equal("Dropship", MenuPart.Text("DatalogItemName"));
+		Assert.Equal("Dropship", Menu.Text("DatalogItemName"));
 		Assert.NotNull(GameObject.Find("ModelDROPSHIP"));
 		Assert.Null(GameObject.Find("ModelRAILGUN"));
 
-		MenuPart.Tap("DatalogRAILGUN");
-		Assert.Equal("Rail Gun", MenuPart.Text("DatalogItemName"));
-		Assert.Equal("Fires bolts at very high speed.", MenuPart.Text("DatalogItemDescription"));
+		Menu.Tap("DatalogRAILGUN");
+		Assert.Equal("Rail Gun", Menu.Text("DatalogItemName"));
+		Assert.Equal("Fires bolts at very high speed.", Menu.Text("DatalogItemDescription"));
 		Assert.Null(GameObject.Find("ModelDROPSHIP"));
 		Assert.NotNull(GameObject.Find("ModelRAILGUN"));
 		Assert.Equal(1f, TestGame.Find<PackedSprite>("HighlightRAILGUN").Color.a);
@@ -38,7 +38,7 @@ public class MenuPartDatalogTests
 
 		// Each page shows its own item: Walker on the Xenos page is not the Humanity page's.
 		TestGame.Run("tap btnDatalogHumanity", "frames 1", "press Escape", "frames 2", "tap btnDatalogXenos", "frames 1", "tap DatalogWALKER", "press Escape", "frames 2", "tap btnDatalogHumanity", "frames 1");
-		Assert.Equal("Civilian in Hazmat Suit", MenuPart.Text("DatalogItemName"));
+		Assert.Equal("Civilian in Hazmat Suit", Menu.Text("DatalogItemName"));
 		Program.Run("press Escape");
 		Engine.Step(2);
 		Program.Run("press Escape");

@@ -14,47 +14,47 @@ public class FactionTests : IDisposable
 	/// <summary>The options' user details: the faction field is changed and saved.</summary>
 	static void SaveFaction(string factionName)
 	{
-		LB.Tap("btnUserDetails");
+		Leaderboards.Tap("btnUserDetails");
 		scrPopupDialog popup = Scenes.Popup();
 		Assert.True(popup.dialog.activeInHierarchy);
 		popup.m_TextField2.Text = factionName;
-		LB.Tap("btnPopupYes");
+		Leaderboards.Tap("btnPopupYes");
 	}
 
 	[Fact]
 	public void UserDetailsJoinAFactionWithItsPasscodeAfterAWrongOneCreateAnUnknownOneAndLeave()
 	{
-		string tag = LB.NewDevice();
+		string tag = Leaderboards.NewDevice();
 		string red = "Red" + tag, blue = "Blue" + tag;
 		TestGame.Server.AddTeam(red, "1234");
 
 		TestGame.StartToMainMenu();
 		string userId = GameManager.Instance.UserID;
 		FactionDialogScript faction = Scenes.FactionDialog();
-		LB.Tap("btnOptions");
-		LB.Tap("btnUserDetails");
+		Leaderboards.Tap("btnOptions");
+		Leaderboards.Tap("btnUserDetails");
 		Scenes.Popup().m_TextField.Text = "Fay";
 		Scenes.Popup().m_TextField2.Text = red;
-		LB.Tap("btnPopupYes");
+		Leaderboards.Tap("btnPopupYes");
 
 		// The faction wants a passcode: asked for it, with no error yet.
-		Assert.True(TestGame.Until(() => faction.m_JoiningFactionParent.activeInHierarchy), "[" + faction.m_Title.Text + "] " + LB.Requests(userId));
+		Assert.True(TestGame.Until(() => faction.m_JoiningFactionParent.activeInHierarchy), "[" + faction.m_Title.Text + "] " + Leaderboards.Requests(userId));
 		Assert.Equal(red, faction.m_JoiningFactionName.Text);
 		Assert.True(faction.m_JoiningFactionError.IsHidden());
 
 		// A wrong passcode is refused with its message.
 		faction.m_JoiningFactionPasscodeField.Text = "9999";
-		LB.Tap("btnFactionYes");
+		Leaderboards.Tap("btnFactionYes");
 		Assert.True(TestGame.Until(() => faction.m_JoiningFactionParent.activeInHierarchy && !faction.m_JoiningFactionError.IsHidden()));
 		Assert.Equal("Incorrect passcode. Please try again.", faction.m_JoiningFactionError.Text);
 		Assert.Null(TestGame.Server.GetUser(userId).Team);
 
 		// The right one joins.
 		faction.m_JoiningFactionPasscodeField.Text = "1234";
-		LB.Tap("btnFactionYes");
+		Leaderboards.Tap("btnFactionYes");
 		Assert.True(TestGame.Until(() => faction.m_FactionJoinedParent.activeInHierarchy));
 		Assert.Equal("1234", faction.m_FactionJoinedPasscode.Text);
-		LB.Tap("btnFactionOk");
+		Leaderboards.Tap("btnFactionOk");
 		Assert.False(faction.m_Dialog.activeInHierarchy);
 		Assert.Equal(red, TestGame.Find<SpriteText>("UserDetailsFaction").Text);
 		Assert.Equal("1234", TestGame.Find<SpriteText>("UserDetailsPasscode").Text);
@@ -65,11 +65,11 @@ public class FactionTests : IDisposable
 		SaveFaction(blue);
 		Assert.True(TestGame.Until(() => faction.m_CreatingFactionParent.activeInHierarchy));
 		Assert.Equal(blue, faction.m_CreatingFactionFactionName.Text);
-		LB.Tap("btnFactionYes");
+		Leaderboards.Tap("btnFactionYes");
 		Assert.True(TestGame.Until(() => faction.m_FactionJoinedParent.activeInHierarchy));
 		string passcode = faction.m_FactionJoinedPasscode.Text;
 		Assert.Matches("^[0-9]{9}$", passcode);
-		LB.Tap("btnFactionOk");
+		Leaderboards.Tap("btnFactionOk");
 		Assert.Equal(blue, GameManager.Instance.FactionName);
 		Assert.Equal(passcode, TestGame.Find<SpriteText>("UserDetailsPasscode").Text);
 		Assert.Equal(passcode, TestGame.Server.GetTeam(blue).Passcode);
@@ -78,8 +78,8 @@ public class FactionTests : IDisposable
 		// An empty faction name leaves it; the details show that when the options are opened next.
 		SaveFaction(string.Empty);
 		Assert.True(TestGame.Until(() => TestGame.Server.GetUser(userId).Team == null && !GameManager.Instance.IsInFaction));
-		LB.Tap("btnOptionsBack");
-		LB.Tap("btnOptions");
+		Leaderboards.Tap("btnOptionsBack");
+		Leaderboards.Tap("btnOptions");
 		Assert.Equal(string.Empty, TestGame.Find<SpriteText>("UserDetailsFaction").Text);
 		Assert.Equal(string.Empty, TestGame.Find<SpriteText>("UserDetailsPasscode").Text);
 	}

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>Shared steps of the leaderboard, faction, challenge and platform tests.</summary>
-static class LB
+static class Leaderboards
 {
 	/// <summary>A device of its own, so the player's account on the shared server is this test's alone.</summary>
 	public static string NewDevice()
@@ -102,7 +102,7 @@ public class LeaderboardTests : IDisposable
 	[Fact]
 	public void NewPlayerGivesANameThenReadsTheRegionTotalsAndTheRegionsPlayersWithTheirOwnRowMarked()
 	{
-		string tag = LB.NewDevice();
+		string tag = Leaderboards.NewDevice();
 		TestGame.Server.AddUser("lb1a" + tag, "Ann");
 		TestGame.Server.AddUser("lb1b" + tag, "Bob");
 		TestGame.Server.AddUser("lb1c" + tag, "Cy");
@@ -115,7 +115,7 @@ public class LeaderboardTests : IDisposable
 		Assert.True(GameManager.Instance.IsNewPlayer);
 
 		// A new player is asked for a name (and region) before anything else.
-		LB.Tap("btnLoadLeaderboards");
+		Leaderboards.Tap("btnLoadLeaderboards");
 		LoadLeaderboards gate = TestGame.Find<LoadLeaderboards>("btnLoadLeaderboards");
 		scrPopupDialog popup = gate.m_PopupDialog;
 		Assert.True(popup.dialog.activeInHierarchy);
@@ -124,9 +124,9 @@ public class LeaderboardTests : IDisposable
 		Engine.Step();
 		Assert.True(popup.dialog.activeInHierarchy); // no name: the dialog stays
 		popup.m_TextField.Text = "Tester";
-		LB.PickPopupRegion(popup, ServerManager.RegionName.RestOfTheWorld);
+		Leaderboards.PickPopupRegion(popup, ServerManager.RegionName.RestOfTheWorld);
 		Assert.True(popup.btnOkay.Tap());
-		Assert.True(TestGame.Until(() => !GameManager.Instance.IsNewPlayer), LB.Requests(userId));
+		Assert.True(TestGame.Until(() => !GameManager.Instance.IsNewPlayer), Leaderboards.Requests(userId));
 		Assert.Equal("Tester", TestGame.Server.GetUser(userId).Name);
 		Assert.False(popup.dialog.activeInHierarchy);
 		// The new account sends the scores saved on the device (none yet); then this player scores 150.
@@ -134,34 +134,34 @@ public class LeaderboardTests : IDisposable
 		TestGame.Server.SubmitScore(userId, "Kills", 150, "RE");
 
 		// Region totals: kills in the Rest of the World add up to 750, 187.5 a player.
-		LB.Tap("btnLeaderboards");
-		LB.PickRegion(ServerManager.RegionName.RestOfTheWorld);
+		Leaderboards.Tap("btnLeaderboards");
+		Leaderboards.PickRegion(ServerManager.RegionName.RestOfTheWorld);
 		SpriteText totalKills = TestGame.Find<SpriteText>("lblTotalKillsCount");
 		SpriteText killsPerPlayer = TestGame.Find<SpriteText>("lblCapitaKillsCount");
 		Assert.True(TestGame.Until(() => totalKills.Text == "750" && killsPerPlayer.Text == "187.5"), totalKills.Text + " " + killsPerPlayer.Text);
 
 		// The region's players, best first, with this player's own row marked.
-		LB.Tap("btnLeaderboardsRegions");
+		Leaderboards.Tap("btnLeaderboardsRegions");
 		UIScrollList scores = TestGame.Find<UIScrollList>("RegionHighScoresList");
-		Assert.True(TestGame.Until(() => scores.Count == 4 && LB.WheelIsOff()));
-		Assert.Equal("[#FFEF5B] Ann", LB.Row(scores, 0).m_PlayerName.Text);
-		Assert.Equal("[#FFF99B] 300", LB.Row(scores, 0).m_PlayerScore.Text);
-		LeaderboardListItemContainer own = LB.Row(scores, 2);
+		Assert.True(TestGame.Until(() => scores.Count == 4 && Leaderboards.WheelIsOff()));
+		Assert.Equal("[#FFEF5B] Ann", Leaderboards.Row(scores, 0).m_PlayerName.Text);
+		Assert.Equal("[#FFF99B] 300", Leaderboards.Row(scores, 0).m_PlayerScore.Text);
+		LeaderboardListItemContainer own = Leaderboards.Row(scores, 2);
 		Assert.Equal("[#FFFFFF] Tester", own.m_PlayerName.Text);
-		Assert.True(LB.IsMarkedAsPlayer(own));
-		Assert.False(LB.IsMarkedAsPlayer(LB.Row(scores, 3)));
+		Assert.True(Leaderboards.IsMarkedAsPlayer(own));
+		Assert.False(Leaderboards.IsMarkedAsPlayer(Leaderboards.Row(scores, 3)));
 
 		// Paged right to the saves, where only this player's own row (the 0 sent with the new account) is.
-		LB.Tap("btnRegionBoardRight");
-		Assert.True(TestGame.Until(() => scores.Count == 1 && LB.WheelIsOff()));
-		Assert.True(LB.IsMarkedAsPlayer(LB.Row(scores, 0)));
-		Assert.Equal("[#FFFFFF] 0", LB.Row(scores, 0).m_PlayerScore.Text);
+		Leaderboards.Tap("btnRegionBoardRight");
+		Assert.True(TestGame.Until(() => scores.Count == 1 && Leaderboards.WheelIsOff()));
+		Assert.True(Leaderboards.IsMarkedAsPlayer(Leaderboards.Row(scores, 0)));
+		Assert.Equal("[#FFFFFF] 0", Leaderboards.Row(scores, 0).m_PlayerScore.Text);
 	}
 
 	[Fact]
 	public void FactionBoardsOfARegionPageLeftAndRightAndAnEmptyOneShowsNoRows()
 	{
-		string tag = LB.NewDevice();
+		string tag = Leaderboards.NewDevice();
 		string wolves = "Wolves" + tag, hawks = "Hawks" + tag;
 		TestGame.Server.AddTeam(wolves, "");
 		TestGame.Server.AddTeam(hawks, "");
@@ -173,25 +173,25 @@ public class LeaderboardTests : IDisposable
 		TestGame.Server.PutUserInTeam("lb2c" + tag, hawks);
 
 		TestGame.StartToMainMenu();
-		LB.Tap("btnLeaderboards");
-		LB.PickRegion(ServerManager.RegionName.Asia);
+		Leaderboards.Tap("btnLeaderboards");
+		Leaderboards.PickRegion(ServerManager.RegionName.Asia);
 		SpriteText topFaction = TestGame.Find<SpriteText>("lblTopFactionTotalKills");
 		Assert.True(TestGame.Until(() => topFaction.Text == "1. " + wolves), topFaction.Text);
-		LB.Tap("btnLeaderboardsFactions");
+		Leaderboards.Tap("btnLeaderboardsFactions");
 		UIScrollList rows = TestGame.Find<UIScrollList>("FactionHighScoresList");
-		Assert.True(TestGame.Until(() => rows.Count == 2 && LB.WheelIsOff()));
-		Assert.Equal("[#FFEF5B] " + wolves, LB.Row(rows, 0).m_PlayerName.Text);
-		Assert.Equal("[#FFF99B] 500", LB.Row(rows, 0).m_PlayerScore.Text);
-		Assert.Equal("[#B5C7CC] " + hawks, LB.Row(rows, 1).m_PlayerName.Text);
+		Assert.True(TestGame.Until(() => rows.Count == 2 && Leaderboards.WheelIsOff()));
+		Assert.Equal("[#FFEF5B] " + wolves, Leaderboards.Row(rows, 0).m_PlayerName.Text);
+		Assert.Equal("[#FFF99B] 500", Leaderboards.Row(rows, 0).m_PlayerScore.Text);
+		Assert.Equal("[#B5C7CC] " + hawks, Leaderboards.Row(rows, 1).m_PlayerName.Text);
 
 		// Right: saves by faction, which nobody has.
-		LB.Tap("btnFactionBoardRight");
+		Leaderboards.Tap("btnFactionBoardRight");
 		SpriteText noResults = TestGame.Find<SpriteText>("lblFactionNoResults");
-		Assert.True(TestGame.Until(() => noResults.Text.Length > 0 && LB.WheelIsOff()));
+		Assert.True(TestGame.Until(() => noResults.Text.Length > 0 && Leaderboards.WheelIsOff()));
 		Assert.Equal(0, rows.Count);
 
 		// Left again: the kills by faction come back.
-		LB.Tap("btnFactionBoardLeft");
+		Leaderboards.Tap("btnFactionBoardLeft");
 		Assert.True(TestGame.Until(() => rows.Count == 2));
 		Assert.Equal(string.Empty, noResults.Text);
 	}
@@ -199,7 +199,7 @@ public class LeaderboardTests : IDisposable
 	[Fact]
 	public void ReturningPlayersTitleShowsTheirNameRankTitleAndFactionFromTheServerAndAMedalForEachTopThreeRank()
 	{
-		string tag = LB.NewDevice();
+		string tag = Leaderboards.NewDevice();
 		TestGame.StartToMainMenu();
 		string userId = GameManager.Instance.UserID;
 		GameManager.Instance.CreateNewUser("Ace", ServerManager.RegionName.UK);
@@ -213,7 +213,7 @@ public class LeaderboardTests : IDisposable
 		TestGame.Server.AddTeam(titans, "");
 		TestGame.Server.PutUserInTeam(userId, titans);
 
-		LB.Restart();
+		Leaderboards.Restart();
 		PlayerNameTitleUpdater title = TestGame.Find<PlayerNameTitleUpdater>("PlayerNameTitle");
 		Util.PlayerDetails details = GameManager.Instance.m_PlayerDetails;
 		int boards = Array.FindAll(ServerManager.AllLeaderboards, b => b != ServerManager.LeaderboardId.AccountUpgradedPlayerPrefs).Length;
@@ -233,8 +233,8 @@ public class LeaderboardTests : IDisposable
 		foreach (var byType in details.m_FactionRankDictionary.Values)
 			foreach (int rank in byType.Values) expected[rank >= 1 && rank <= 3 ? rank : 0]++;
 		Assert.True(expected[1] >= 2);
-		Assert.Equal(expected[1], LB.Children(title, "GoldMedal(Clone)"));
-		Assert.Equal(expected[2], LB.Children(title, "SilverMedal(Clone)"));
-		Assert.Equal(expected[3], LB.Children(title, "BronzeMedal(Clone)"));
+		Assert.Equal(expected[1], Leaderboards.Children(title, "GoldMedal(Clone)"));
+		Assert.Equal(expected[2], Leaderboards.Children(title, "SilverMedal(Clone)"));
+		Assert.Equal(expected[3], Leaderboards.Children(title, "BronzeMedal(Clone)"));
 	}
 }

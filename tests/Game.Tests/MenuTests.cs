@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>Presses and readings shared by the menu tests.</summary>
-static class MenuPart
+static class Menu
 {
 	/// <summary>Taps the control and runs the frame in which its method is invoked.</summary>
 	public static void Tap(string name)
@@ -43,7 +43,7 @@ static class MenuPart
 	}
 }
 
-public class MenuPartScreenTests
+public class MenuScreenTests
 {
 	[Fact]
 	public void MenuButtonsSwitchScreensAndTheControllerPressesTheChosenButton()
@@ -51,8 +51,8 @@ public class MenuPartScreenTests
 		TestGame.StartToMainMenu();
 		ControllerButtonChoiceManager chooser = TestGame.Find<ControllerButtonChoiceManager>("ControllerButtonChoiceManager");
 
-		MenuPart.Tap("btnOptions");
-		Assert.Equal("pnlOptions", MenuPart.CurrentPanel);
+		Menu.Tap("btnOptions");
+		Assert.Equal("pnlOptions", Menu.CurrentPanel);
 		Assert.Equal(ControllerButtonChoiceManager.ScreenOption.Settings, chooser.m_CurrentScreen);
 		Assert.Null(GameObject.Find("Camera3D"));
 		Assert.NotNull(GameObject.Find("Frame"));
@@ -60,32 +60,32 @@ public class MenuPartScreenTests
 		// Escape presses the screen's back button
 		Engine.PressKey(KeyCode.Escape);
 		Engine.Step(2);
-		Assert.Null(MenuPart.CurrentPanel);
+		Assert.Null(Menu.CurrentPanel);
 		Assert.Equal(ControllerButtonChoiceManager.ScreenOption.MainMenu, chooser.m_CurrentScreen);
 		Assert.NotNull(GameObject.Find("Camera3D"));
 		Assert.NotNull(GameObject.Find("btnPlay"));
 
-		MenuPart.Tap("btnHangar");
-		Assert.Equal("pnlHangar", MenuPart.CurrentPanel);
+		Menu.Tap("btnHangar");
+		Assert.Equal("pnlHangar", Menu.CurrentPanel);
 		Assert.Equal(ControllerButtonChoiceManager.ScreenOption.Upgrades, chooser.m_CurrentScreen);
-		MenuPart.Tap("btnHangarBack");
-		Assert.Null(MenuPart.CurrentPanel);
+		Menu.Tap("btnHangarBack");
+		Assert.Null(Menu.CurrentPanel);
 
-		MenuPart.Tap("btnLeaderboards");
-		Assert.Equal("pnlLeaderboards", MenuPart.CurrentPanel);
-		MenuPart.Tap("btnMissions");
-		Assert.Equal("pnlMissions", MenuPart.CurrentPanel);
+		Menu.Tap("btnLeaderboards");
+		Assert.Equal("pnlLeaderboards", Menu.CurrentPanel);
+		Menu.Tap("btnMissions");
+		Assert.Equal("pnlMissions", Menu.CurrentPanel);
 		Assert.Equal(ControllerButtonChoiceManager.ScreenOption.Missions, chooser.m_CurrentScreen);
-		MenuPart.Tap("btnMissionsBack");
-		MenuPart.Tap("btnLeaderboardsBack");
-		Assert.Null(MenuPart.CurrentPanel);
+		Menu.Tap("btnMissionsBack");
+		Menu.Tap("btnLeaderboardsBack");
+		Assert.Null(Menu.CurrentPanel);
 
 		// the score screen swaps the camera sets
 		TestGame.Find<MenuManager>("MenuManager").ActivateScoreScreen();
 		Assert.NotNull(GameObject.Find("ScoreScreenCamera"));
 		Assert.Null(GameObject.Find("MainMenuCamera"));
 		Assert.Equal(ControllerButtonChoiceManager.ScreenOption.ScoreScreen, chooser.m_CurrentScreen);
-		MenuPart.Tap("btnScoreScreenBack");
+		Menu.Tap("btnScoreScreenBack");
 		Assert.NotNull(GameObject.Find("MainMenuCamera"));
 
 		// With a controller: the first move shows the initial choice (Play), the next moves on,
@@ -93,13 +93,13 @@ public class MenuPartScreenTests
 		MogaInput.StandInConnect(MogaInput.Controller.Pocket);
 		try
 		{
-			MenuPart.MogaPress(22);
+			Menu.MogaPress(22);
 			Assert.Equal(UIButton.CONTROL_STATE.OVER, TestGame.Find<UIButton>("btnPlay").controlState);
-			MenuPart.MogaPress(22);
+			Menu.MogaPress(22);
 			Assert.Equal(UIButton.CONTROL_STATE.OVER, TestGame.Find<UIButton>("btnHangar").controlState);
 			Assert.Equal(UIButton.CONTROL_STATE.NORMAL, TestGame.Find<UIButton>("btnPlay").controlState);
-			MenuPart.MogaPress(96);
-			Assert.Equal("pnlHangar", MenuPart.CurrentPanel);
+			Menu.MogaPress(96);
+			Assert.Equal("pnlHangar", Menu.CurrentPanel);
 		}
 		finally
 		{
@@ -108,7 +108,7 @@ public class MenuPartScreenTests
 	}
 }
 
-public class MenuPartLevelSelectTests
+public class LevelSelectTests
 {
 	static void SetSaves(int saves)
 	{
@@ -126,27 +126,27 @@ public class MenuPartLevelSelectTests
 		TestGame.StartToMainMenu();
 		TestGame.SavePlayerDetails("Pilot");
 		SetSaves(9);
-		MenuPart.Tap("btnPlay");
-		Assert.Equal("pnlPlayAndroid", MenuPart.CurrentPanel);
+		Menu.Tap("btnPlay");
+		Assert.Equal("pnlPlayAndroid", Menu.CurrentPanel);
 
-		MenuPart.Tap("btnLevelDay2");
-		Assert.Equal("DAY 2\nSave 1 humans to unlock", MenuPart.Text("LevelName"));
+		Menu.Tap("btnLevelDay2");
+		Assert.Equal("DAY 2\nSave 1 humans to unlock", Menu.Text("LevelName"));
 		Assert.NotNull(GameObject.Find("LevelLocked"));
-		MenuPart.Tap("btnLaunchLevel");
+		Menu.Tap("btnLaunchLevel");
 		Engine.Step(3);
 		Assert.False(rzr_LevelLoadManager.Instance.IsLoadingLevel);
 		Assert.Equal(Scenes.MainMenu, Application.loadedLevelName);
 
 		// ten saves unlock day 2, while day 3 wants twenty-five
-		MenuPart.Tap("btnLevelSelectBack");
+		Menu.Tap("btnLevelSelectBack");
 		SetSaves(10);
-		MenuPart.Tap("btnPlay");
-		MenuPart.Tap("btnLevelDay3");
-		Assert.Equal("DAY 3\nSave 15 humans to unlock", MenuPart.Text("LevelName"));
-		MenuPart.Tap("btnLevelDay2");
-		Assert.Equal("DAY 2", MenuPart.Text("LevelName"));
+		Menu.Tap("btnPlay");
+		Menu.Tap("btnLevelDay3");
+		Assert.Equal("DAY 3\nSave 15 humans to unlock", Menu.Text("LevelName"));
+		Menu.Tap("btnLevelDay2");
+		Assert.Equal("DAY 2", Menu.Text("LevelName"));
 		Assert.Null(GameObject.Find("LevelLocked"));
-		MenuPart.Tap("btnLaunchLevel");
+		Menu.Tap("btnLaunchLevel");
 		Assert.True(rzr_LevelLoadManager.Instance.IsLoadingLevel);
 		Assert.Equal("scGameLevel2_Master", PlayerPrefs.GetString("LastPlayedLevel"));
 		Assert.Equal((int)Util.GameLevel.Day2, PlayerPrefs.GetInt("LastPlayedGameLevel"));

@@ -28,13 +28,13 @@ public class PlatformTests : IDisposable
 		GooglePlayBinding.StandInAddScore(board, "gp-cy", "Cy", 100);
 
 		TestGame.StartToMainMenu(defines: "GOOGLE_GAMES");
-		LB.Tap("btnLeaderboards");
+		Leaderboards.Tap("btnLeaderboards");
 		Assert.NotNull(GameObject.Find("pnlLeaderboardsGoogleGames"));
 		Assert.NotNull(GameObject.Find("btnGooglePlaySignIn"));
 		Assert.Null(GameObject.Find("btnGooglePlayShowAll"));
 
 		// Nobody is signed in on this machine: the attempt fails and the sign-in button stays.
-		LB.Tap("btnGooglePlaySignIn");
+		Leaderboards.Tap("btnGooglePlaySignIn");
 		Engine.Step(5);
 		Assert.NotNull(GameObject.Find("btnGooglePlaySignIn"));
 		UIScrollList rows = TestGame.Find<UIScrollList>("GoogleGamesHighScoresList");
@@ -45,18 +45,18 @@ public class PlatformTests : IDisposable
 		GooglePlayBinding.StandInSignIn("gp-me", "Me");
 		Assert.Null(GameObject.Find("btnGooglePlaySignIn"));
 		Assert.NotNull(GameObject.Find("btnGooglePlayShowAll"));
-		LB.Tap("btnGoogleGamesBoardRight");
+		Leaderboards.Tap("btnGoogleGamesBoardRight");
 		SpriteText noResults = TestGame.Find<SpriteText>("lblGoogleGamesNoResults");
 		Assert.True(TestGame.Until(() => noResults.Text == "No results found for Leaderboard [Saves]!"));
-		LB.Tap("btnGoogleGamesBoardLeft");
-		Assert.True(TestGame.Until(() => rows.Count == 3 && LB.WheelIsOff()));
-		Assert.Equal("[#FFEF5B] Ann", LB.Row(rows, 0).m_PlayerName.Text);
-		Assert.Equal("[#B5C7CC] Me", LB.Row(rows, 1).m_PlayerName.Text);
-		Assert.Equal("[#F1C583] 100", LB.Row(rows, 2).m_PlayerScore.Text);
+		Leaderboards.Tap("btnGoogleGamesBoardLeft");
+		Assert.True(TestGame.Until(() => rows.Count == 3 && Leaderboards.WheelIsOff()));
+		Assert.Equal("[#FFEF5B] Ann", Leaderboards.Row(rows, 0).m_PlayerName.Text);
+		Assert.Equal("[#B5C7CC] Me", Leaderboards.Row(rows, 1).m_PlayerName.Text);
+		Assert.Equal("[#F1C583] 100", Leaderboards.Row(rows, 2).m_PlayerScore.Text);
 
-		LB.Tap("btnGoogleGamesShowLeaderboard");
+		Leaderboards.Tap("btnGoogleGamesShowLeaderboard");
 		Assert.Contains("leaderboard:" + board, GooglePlayBinding.ShownScreens);
-		LB.Tap("btnGooglePlayAchievements");
+		Leaderboards.Tap("btnGooglePlayAchievements");
 		Assert.Equal("achievements", GooglePlayBinding.ShownScreens[GooglePlayBinding.ShownScreens.Count - 1]);
 
 		// The panel's back button, and Escape on it, lead back to the main menu.
@@ -70,37 +70,37 @@ public class PlatformTests : IDisposable
 	[Fact]
 	public void IPhoneShowsGameCenterLeaderboardsOpensWebLinksInTheGameAndTheSignedInAliasIsTheDefaultName()
 	{
-		LB.NewDevice();
+		Leaderboards.NewDevice();
 		TestGame.StartToMainMenu();
-		LB.Tap("btnLeaderboards");
+		Leaderboards.Tap("btnLeaderboards");
 		Assert.Null(GameObject.Find("btnGameCenterLeaderboards"));
 
 		GameCenterBinding.StandInSignIn("gc-1", "Gabe");
 		EtceteraBinding.ShownWebPages.Clear();
 		TestGame.StartToMainMenu(RuntimePlatform.IPhonePlayer);
-		LB.Tap("btnOptions");
-		LB.Tap("btnCredits");
-		LB.Tap("btnPublisherPage");
+		Leaderboards.Tap("btnOptions");
+		Leaderboards.Tap("btnCredits");
+		Leaderboards.Tap("btnPublisherPage");
 		Assert.Equal(Constants.CRESCENT_MOON_FACEBOOK, Assert.Single(EtceteraBinding.ShownWebPages));
-		LB.Tap("btnCreditsBack");
-		LB.Tap("btnOptionsBack");
-		LB.Tap("btnLeaderboards");
+		Leaderboards.Tap("btnCreditsBack");
+		Leaderboards.Tap("btnOptionsBack");
+		Leaderboards.Tap("btnLeaderboards");
 		int shown = GameCenterBinding.ShownLeaderboards.Count;
-		LB.Tap("btnGameCenterLeaderboards");
+		Leaderboards.Tap("btnGameCenterLeaderboards");
 		Assert.Equal(shown + 1, GameCenterBinding.ShownLeaderboards.Count);
 		Assert.Equal(GameCenterLeaderboardTimeScope.AllTime, GameCenterBinding.ShownLeaderboards[shown]);
 		Assert.StartsWith("page:/", Google.analytics.Logged[Google.analytics.Logged.Count - 1]);
 		Assert.EndsWith("_Menu_Click_GameCenter", Google.analytics.Logged[Google.analytics.Logged.Count - 1]);
 
-		LB.Tap("btnLeaderboardsBack");
-		LB.Tap("btnLoadLeaderboards");
+		Leaderboards.Tap("btnLeaderboardsBack");
+		Leaderboards.Tap("btnLoadLeaderboards");
 		Assert.Equal("Gabe", Scenes.Popup().m_TextField.Text);
 	}
 
 	[Fact]
 	public void FacebookWebPlayerReadsThePlayerAndFriendsFromTheBridgeAndOffersThePlayersNameFirst()
 	{
-		LB.NewDevice();
+		Leaderboards.NewDevice();
 		FacebookBridge.SetPlayer(new Dictionary<string, object> { { "id", "1001" }, { "name", "Ann Lee" }, { "first_name", "Ann" }, { "last_name", "Lee" } });
 		FacebookBridge.SetFriends(new List<IDictionary<string, object>>
 		{
@@ -126,7 +126,7 @@ public class PlatformTests : IDisposable
 
 		Assert.True(Scenes.Tap("btnContinue"));
 		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == Scenes.MainMenu && !rzr_LevelLoadManager.Instance.IsLoadingLevel, 300));
-		LB.Tap("btnLoadLeaderboards");
+		Leaderboards.Tap("btnLoadLeaderboards");
 		Assert.Equal("Ann Lee", Scenes.Popup().m_TextField.Text);
 	}
 }
@@ -170,21 +170,21 @@ public class AndroidBuildTests
 		// The Moga presets popup closes on Escape or Fire; the achievements are Google Play's.
 		Assert.True(Scenes.Tap("btnContinue"));
 		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == Scenes.MainMenu && !rzr_LevelLoadManager.Instance.IsLoadingLevel, 300));
-		MenuPart.Tap("btnOptions");
-		MenuPart.Tap("btnControls");
+		Menu.Tap("btnOptions");
+		Menu.Tap("btnControls");
 		foreach (KeyCode key in new[] { KeyCode.Escape, ControllerInputManager.Instance.FireButton })
 		{
-			MenuPart.Tap("btnShowMogaDefaults");
+			Menu.Tap("btnShowMogaDefaults");
 			Assert.NotNull(GameObject.Find("MogaDefaultsPopup"));
 			Engine.PressKey(key);
 			Engine.Step(1);
 			Assert.Null(GameObject.Find("MogaDefaultsPopup"));
-			Assert.Equal("pnlControls", MenuPart.CurrentPanel);
+			Assert.Equal("pnlControls", Menu.CurrentPanel);
 		}
-		MenuPart.Tap("btnControlsBack");
-		MenuPart.Tap("btnOptionsBack");
-		MenuPart.Tap("btnLeaderboards");
-		MenuPart.Tap("btnLeaderboardAchievements");
+		Menu.Tap("btnControlsBack");
+		Menu.Tap("btnOptionsBack");
+		Menu.Tap("btnLeaderboards");
+		Menu.Tap("btnLeaderboardAchievements");
 		Assert.Equal("achievements", GooglePlayBinding.ShownScreens[GooglePlayBinding.ShownScreens.Count - 1]);
 	}
 }

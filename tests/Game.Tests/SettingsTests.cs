@@ -1,14 +1,14 @@
 using UnityEngine;
 using Xunit;
 
-public class MenuPartSettingsTests
+public class SettingsTests
 {
 	static void ChangeSettings()
 	{
-		MenuPart.Tap("btnOptions");
+		Menu.Tap("btnOptions");
 		TestGame.Run("slide sliderMusic 0.8", "slide sliderSfx 0.25", "slide sliderSensitivity 0.3", "frames 1");
-		MenuPart.Tap("toggleSfxMute");
-		MenuPart.Tap("toggleFullScreen");
+		Menu.Tap("toggleSfxMute");
+		Menu.Tap("toggleFullScreen");
 	}
 
 	[Fact]
@@ -26,12 +26,12 @@ public class MenuPartSettingsTests
 		Assert.Equal(1, PlayerPrefs.GetInt("sfxMute"));
 		Assert.True(Screen.fullScreen);
 
-		MenuPart.Tap("btnQualityLow");
+		Menu.Tap("btnQualityLow");
 		Assert.Equal(QualityLevel.Simple, QualitySettings.currentLevel);
-		MenuPart.Tap("btnQualityHigh");
+		Menu.Tap("btnQualityHigh");
 		Assert.Equal(QualityLevel.Beautiful, QualitySettings.currentLevel);
 
-		MenuPart.Tap("toggleFullScreen");
+		Menu.Tap("toggleFullScreen");
 		Assert.False(Screen.fullScreen);
 	}
 
@@ -41,13 +41,13 @@ public class MenuPartSettingsTests
 		TestGame.StartToMainMenu();
 		ChangeSettings();
 
-		MenuPart.RestartToMainMenu();
+		Menu.RestartToMainMenu();
 		Assert.Equal(0.8f, scrAudioSequencer.Instance.masterVolume);
 		Assert.Equal(0.25f, scrAudioMute.m_AudioMute.masterVolume);
 		Assert.True(TestGame.Find<AudioSource>("SfxSource1").mute);
 		Assert.True(Screen.fullScreen);
 
-		MenuPart.Tap("btnOptions");
+		Menu.Tap("btnOptions");
 		Assert.Equal(0.8f, TestGame.Find<UISlider>("sliderMusic").Value);
 		Assert.Equal(0.25f, TestGame.Find<UISlider>("sliderSfx").Value);
 		Assert.Equal(0.3f, TestGame.Find<UISlider>("sliderSensitivity").Value);
@@ -60,10 +60,10 @@ public class MenuPartSettingsTests
 	public void TheLeftHandedSettingGivesTheLevelTheLeftHandedFireButtonAndReloadBars()
 	{
 		TestGame.StartToMainMenu();
-		MenuPart.Tap("btnOptions");
-		MenuPart.Tap("toggleLeftHanded");
+		Menu.Tap("btnOptions");
+		Menu.Tap("toggleLeftHanded");
 		Assert.Equal(1, PlayerPrefs.GetInt("isLeftHanded"));
-		MenuPart.Tap("btnOptionsBack");
+		Menu.Tap("btnOptionsBack");
 		Level.LaunchFromMenu();
 		Engine.Step(2);
 		Assert.Null(GameObject.Find("btnFire"));

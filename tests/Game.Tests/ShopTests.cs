@@ -1,11 +1,11 @@
 using UnityEngine;
 using Xunit;
 
-public class MenuPartShopTests
+public class ShopTests
 {
 	static int Cash { get { return SecurePlayerPrefs.GetInt(ShopManager.cashPrefString, 0, true); } }
 
-	static string PopupTitle { get { return MenuPart.Text("HangarPopupTitle"); } }
+	static string PopupTitle { get { return Menu.Text("HangarPopupTitle"); } }
 
 	static void StartInHangar(bool billingSupported)
 	{
@@ -13,7 +13,7 @@ public class MenuPartShopTests
 		IABAndroid.PurchaseRequests.Clear();
 		EtceteraAndroid.ShownAlerts.Clear();
 		TestGame.StartToMainMenu();
-		MenuPart.Tap("btnHangar");
+		Menu.Tap("btnHangar");
 	}
 
 	[Fact]
@@ -21,37 +21,37 @@ public class MenuPartShopTests
 	{
 		StartInHangar(false);
 		Assert.Equal(5000, Cash);
-		Assert.Equal("\n$5,000", MenuPart.Text("HangarMoney"));
+		Assert.Equal("\n$5,000", Menu.Text("HangarMoney"));
 
-		MenuPart.Tap("btnAutoCannon");
-		Assert.Equal("$10,000", MenuPart.Text("AutoCannonUpgrade0Cost"));
-		MenuPart.Tap("btnAutoCannonUpgrade0");
+		Menu.Tap("btnAutoCannon");
+		Assert.Equal("$10,000", Menu.Text("AutoCannonUpgrade0Cost"));
+		Menu.Tap("btnAutoCannonUpgrade0");
 		Assert.Equal("Not enough cash", PopupTitle);
 		Assert.Null(GameObject.Find("HangarPopupYes"));
-		MenuPart.Tap("HangarPopupOkay");
+		Menu.Tap("HangarPopupOkay");
 		Assert.Null(GameObject.Find("HangarPopupDialog"));
 		Assert.Equal(5000, Cash);
 
-		MenuPart.Tap("btnHangarExtras");
-		MenuPart.Tap("btnDeveloperFacebook");
+		Menu.Tap("btnHangarExtras");
+		Menu.Tap("btnDeveloperFacebook");
 		Assert.Equal(30000, Cash);
-		MenuPart.Tap("btnHangarWeapons");
-		MenuPart.Tap("btnHangarExtras");
+		Menu.Tap("btnHangarWeapons");
+		Menu.Tap("btnHangarExtras");
 		Assert.Null(GameObject.Find("btnDeveloperFacebook"));
 		Assert.NotNull(GameObject.Find("btnDeveloperTwitter"));
 
-		MenuPart.Tap("btnHangarWeapons");
-		MenuPart.Tap("btnAutoCannon");
-		MenuPart.Tap("btnAutoCannonUpgrade0");
+		Menu.Tap("btnHangarWeapons");
+		Menu.Tap("btnAutoCannon");
+		Menu.Tap("btnAutoCannonUpgrade0");
 		Assert.Equal("Are you sure?", PopupTitle);
-		MenuPart.Tap("HangarPopupYes");
+		Menu.Tap("HangarPopupYes");
 		Assert.Equal(20000, Cash);
 		Assert.Equal(1, TestGame.Find<InGameSupervisor>("InGameSupervisor").GetUpgradeLevel((int)InGameSupervisor.UpgradableObjects.AutoCannon, 0));
-		Assert.Equal("$20,000", MenuPart.Text("AutoCannonUpgrade0Cost"));
+		Assert.Equal("$20,000", Menu.Text("AutoCannonUpgrade0Cost"));
 
 		// the start bonus is paid on the first run only
-		MenuPart.RestartToMainMenu();
-		MenuPart.Tap("btnHangar");
+		Menu.RestartToMainMenu();
+		Menu.Tap("btnHangar");
 		Assert.Equal(20000, Cash);
 	}
 
@@ -61,41 +61,41 @@ public class MenuPartShopTests
 		StartInHangar(true);
 		try
 		{
-			MenuPart.Tap("btnHangarExtras");
-			MenuPart.Tap("btnIAP");
-			MenuPart.Tap("btnMedalPack4");
+			Menu.Tap("btnHangarExtras");
+			Menu.Tap("btnIAP");
+			Menu.Tap("btnMedalPack4");
 			string requested = Assert.Single(IABAndroid.PurchaseRequests);
 			Assert.EndsWith("medalpack.04", requested);
 			Engine.Step(2);
-			Assert.Equal("0", MenuPart.Text("HangarMedals"));
+			Assert.Equal("0", Menu.Text("HangarMedals"));
 			Assert.NotNull(GameObject.Find("HangarLoadingWheel"));
 
 			IABAndroid.StandInCompletePurchase(requested);
-			Assert.Equal("150", MenuPart.Text("HangarMedals"));
+			Assert.Equal("150", Menu.Text("HangarMedals"));
 			Assert.Null(GameObject.Find("HangarLoadingWheel"));
 
-			MenuPart.Tap("btnHangarBack");
-			MenuPart.Tap("btnDropshipSkins");
-			Assert.Equal("5 medals", MenuPart.Text("DropshipSkin_DesertCost"));
-			MenuPart.Tap("btnDropshipSkin_Desert");
-			MenuPart.Tap("HangarPopupYes");
-			Assert.Equal("145", MenuPart.Text("HangarMedals"));
-			Assert.Equal("Activated", MenuPart.Text("DropshipSkin_DesertCost"));
+			Menu.Tap("btnHangarBack");
+			Menu.Tap("btnDropshipSkins");
+			Assert.Equal("5 medals", Menu.Text("DropshipSkin_DesertCost"));
+			Menu.Tap("btnDropshipSkin_Desert");
+			Menu.Tap("HangarPopupYes");
+			Assert.Equal("145", Menu.Text("HangarMedals"));
+			Assert.Equal("Activated", Menu.Text("DropshipSkin_DesertCost"));
 			Assert.Equal(Util.SkinType.Desert, Util.GetCurrentSkinTypeActivated(Util.SkinCategory.DropshipSkin));
 			Assert.Equal("DropshipSkin_Desert(Clone)", TestGame.Find<Renderer>("HangarDropshipModel").sharedMaterial.name);
 
-			MenuPart.Tap("btnHangarBack");
-			MenuPart.Tap("btnHumanChickModels");
-			MenuPart.Tap("btnBikiniGirl");
-			MenuPart.Tap("HangarPopupYes");
+			Menu.Tap("btnHangarBack");
+			Menu.Tap("btnHumanChickModels");
+			Menu.Tap("btnBikiniGirl");
+			Menu.Tap("HangarPopupYes");
 			Assert.True(GameManager.Instance.HasPurchasedBikiniGirl);
 			Assert.True(GameManager.Instance.IsUsingBikiniGirl);
-			Assert.Equal("95", MenuPart.Text("HangarMedals"));
+			Assert.Equal("95", Menu.Text("HangarMedals"));
 
-			MenuPart.Tap("btnHangarBack");
-			MenuPart.Tap("btnConvertMedals");
-			MenuPart.Tap("btnConvertMedals10");
-			Assert.Equal("85", MenuPart.Text("HangarMedals"));
+			Menu.Tap("btnHangarBack");
+			Menu.Tap("btnConvertMedals");
+			Menu.Tap("btnConvertMedals10");
+			Assert.Equal("85", Menu.Text("HangarMedals"));
 			Assert.Equal(5000 + 10 * ShopManager.MEDAL_CONVERSION_RATE, Cash);
 		}
 		finally
@@ -108,9 +108,9 @@ public class MenuPartShopTests
 	public void WithoutMedalsOrAStoreNothingIsBought()
 	{
 		StartInHangar(false);
-		MenuPart.Tap("btnHangarExtras");
-		MenuPart.Tap("btnIAP");
-		MenuPart.Tap("btnMedalPack1");
+		Menu.Tap("btnHangarExtras");
+		Menu.Tap("btnIAP");
+		Menu.Tap("btnMedalPack1");
 		Assert.Empty(IABAndroid.PurchaseRequests);
 		Assert.Equal("Market not reachable", EtceteraAndroid.ShownAlerts[0][1]);
 
@@ -118,25 +118,25 @@ public class MenuPartShopTests
 		IABAndroid.StandInCompletePurchase("other.medalpack.05");
 		Assert.Equal(0, Util.GetTotalMedalsCount());
 
-		MenuPart.Tap("btnHangarBack");
-		MenuPart.Tap("btnHazmatSkins");
-		MenuPart.Tap("btnHazmatSkin_Jungle");
+		Menu.Tap("btnHangarBack");
+		Menu.Tap("btnHazmatSkins");
+		Menu.Tap("btnHazmatSkin_Jungle");
 		Assert.Equal("Not enough medals", PopupTitle);
 		// yes offers the medal packs instead of buying
-		MenuPart.Tap("HangarPopupYes");
+		Menu.Tap("HangarPopupYes");
 		Assert.False(Util.HasBoughtSkin(Util.SkinCategory.HazmatSkin, Util.SkinType.Jungle));
-		Assert.Equal("BUY MEDALS", MenuPart.Text("ShopPanelExtrasHeading"));
+		Assert.Equal("BUY MEDALS", Menu.Text("ShopPanelExtrasHeading"));
 
-		MenuPart.Tap("btnHangarBack");
-		MenuPart.Tap("btnHumanChickModels");
-		MenuPart.Tap("btnCheerleader");
+		Menu.Tap("btnHangarBack");
+		Menu.Tap("btnHumanChickModels");
+		Menu.Tap("btnCheerleader");
 		Assert.Equal("Not enough medals", PopupTitle);
-		MenuPart.Tap("HangarPopupNo");
+		Menu.Tap("HangarPopupNo");
 		Assert.False(GameManager.Instance.HasPurchasedCheerleader);
 
-		MenuPart.Tap("btnHangarBack");
-		MenuPart.Tap("btnConvertMedals");
-		MenuPart.Tap("btnConvertMedals1");
+		Menu.Tap("btnHangarBack");
+		Menu.Tap("btnConvertMedals");
+		Menu.Tap("btnConvertMedals1");
 		Assert.Equal("Not enough medals", PopupTitle);
 		Assert.Equal(5000, Cash);
 	}
