@@ -27,13 +27,6 @@ public class AccountTests
 		return userId;
 	}
 
-	internal static void GoToMainMenu()
-	{
-		Engine.Step(2);
-		Assert.True(Scenes.Tap("btnContinue"));
-		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == Scenes.MainMenu && !rzr_LevelLoadManager.Instance.IsLoadingLevel, 300));
-	}
-
 	static bool ServerGot(string userId, string command)
 	{
 		return TestGame.Server.GetRequestLog().Any(r => r.StartsWith("H|" + userId + "|") && r.Contains("|" + command + "|"));
@@ -122,7 +115,7 @@ public class AccountTests
 	{
 		string userId = StartWithStoredAccount("Hudson", ServerManager.RegionName.UK);
 		TestGame.Server.AddUser(userId, "Hudson");
-		GoToMainMenu();
+		TestGame.GoToMainMenu();
 		GameManager game = GameManager.Instance;
 		Assert.True(Scenes.Tap("btnOptions"));
 		Engine.Step(2);

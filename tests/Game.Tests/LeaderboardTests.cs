@@ -22,9 +22,7 @@ static class Leaderboards
 		Engine.Reset();
 		TestGame.DropEarlierReplies();
 		Scenes.Start();
-		Engine.Step(2);
-		Assert.True(Scenes.Tap("btnContinue"));
-		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == Scenes.MainMenu && !rzr_LevelLoadManager.Instance.IsLoadingLevel, 300));
+		TestGame.GoToMainMenu();
 		Engine.Step();
 	}
 

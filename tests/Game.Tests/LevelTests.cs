@@ -36,7 +36,14 @@ static class Level
 	/// <summary>Starts the level and runs it until the fade-in is over and the waves run.</summary>
 	public static LevelManager StartAndPlay()
 	{
-		StartFromMenu();
+		TestGame.StartToMainMenu();
+		return LaunchAndPlay();
+	}
+
+	/// <summary>From the menu: launches the level and runs it until the fade-in is over and the waves run.</summary>
+	public static LevelManager LaunchAndPlay()
+	{
+		LaunchFromMenu();
 		Assert.True(Engine.RunUntil(() => LevelManager.m_LevelManager != null && LevelManager.m_LevelManager.gameStarted, 300));
 		return LevelManager.m_LevelManager;
 	}
@@ -169,7 +176,7 @@ public class LevelTests
 	{
 		string userId = AccountTests.StartWithStoredAccount("Vasquez", ServerManager.RegionName.UK);
 		TestGame.Server.AddUser(userId, "Vasquez");
-		AccountTests.GoToMainMenu();
+		TestGame.GoToMainMenu();
 		Level.LaunchFromMenu();
 		LevelManager level = LevelManager.m_LevelManager;
 		Assert.True(Engine.RunUntil(() => level.gameStarted, 300));

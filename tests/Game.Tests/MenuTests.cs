@@ -36,9 +36,7 @@ static class Menu
 		Engine.Quit();
 		Engine.Reset();
 		Scenes.Start();
-		Engine.Step(2);
-		Assert.True(Scenes.Tap("btnContinue"));
-		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == Scenes.MainMenu && !rzr_LevelLoadManager.Instance.IsLoadingLevel, 300));
+		TestGame.GoToMainMenu();
 		Engine.Step(1);
 	}
 }

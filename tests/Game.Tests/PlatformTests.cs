@@ -124,8 +124,7 @@ public class PlatformTests : IDisposable
 		// The installed friend's scores are asked of the game server.
 		Assert.True(TestGame.Until(() => TestGame.Server.GetRequestLog().Exists(r => r.Contains("|L2|") && r.Contains("|U|2001|"))));
 
-		Assert.True(Scenes.Tap("btnContinue"));
-		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == Scenes.MainMenu && !rzr_LevelLoadManager.Instance.IsLoadingLevel, 300));
+		TestGame.GoToMainMenu();
 		Leaderboards.Tap("btnLoadLeaderboards");
 		Assert.Equal("Ann Lee", Scenes.Popup().m_TextField.Text);
 	}
@@ -168,8 +167,7 @@ public class AndroidBuildTests
 		Assert.Equal("DropshipSkin_Desert", jalvibexAssetBundleResources.Load("Skins/DropshipSkin_Desert", typeof(Material)).name);
 
 		// The Moga presets popup closes on Escape or Fire; the achievements are Google Play's.
-		Assert.True(Scenes.Tap("btnContinue"));
-		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == Scenes.MainMenu && !rzr_LevelLoadManager.Instance.IsLoadingLevel, 300));
+		TestGame.GoToMainMenu();
 		Menu.Tap("btnOptions");
 		Menu.Tap("btnControls");
 		foreach (KeyCode key in new[] { KeyCode.Escape, ControllerInputManager.Instance.FireButton })

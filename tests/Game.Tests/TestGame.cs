@@ -76,6 +76,12 @@ static class TestGame
 	public static void StartToMainMenu(RuntimePlatform platform = Scenes.Platform, string defines = null)
 	{
 		Start(platform, defines);
+		GoToMainMenu();
+	}
+
+	/// <summary>From the first scene, its button on to the main menu, which is then loaded.</summary>
+	public static void GoToMainMenu()
+	{
 		Engine.Step(2);
 		Assert.True(Scenes.Tap("btnContinue"));
 		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == Scenes.MainMenu && !rzr_LevelLoadManager.Instance.IsLoadingLevel, 300));

@@ -10,8 +10,7 @@ public class WeaponTests
 		TestGame.StartToMainMenu();
 		// the highest setting turns twice as far as the default (0.5): 0.4 degrees a pixel
 		TestGame.Run("tap btnOptions", "frames 1", "slide sliderSensitivity 1", "press Escape", "frames 2");
-		Level.LaunchFromMenu();
-		Assert.True(Engine.RunUntil(() => LevelManager.m_LevelManager.gameStarted, 300));
+		Level.LaunchAndPlay();
 		Transform yaw = GameObject.Find("GameCamera").GetComponent<MouseNTouchControl>().m_yawXForm;
 		float start = yaw.localEulerAngles.y;
 
@@ -384,9 +383,7 @@ public class WeaponTests
 		Engine.Step();
 		// a player with two Redeemers
 		SecurePlayerPrefs.SetInt("RedeemerAmmo", 2);
-		Level.LaunchFromMenu();
-		Assert.True(Engine.RunUntil(() => LevelManager.m_LevelManager.gameStarted, 300));
-		LevelManager level = LevelManager.m_LevelManager;
+		LevelManager level = Level.LaunchAndPlay();
 		Engine.RunFor(1f);
 		Level.Aim(new Vector3(0f, 300f, 100f));
 		GameObject gameCamera = GameObject.Find("GameCamera");
