@@ -358,6 +358,12 @@ public static partial class Scenes
 		go.AddComponent<BoxCollider>().size = size;
 		go.AddComponent<Rigidbody>().isKinematic = true;
 		go.AddComponent<MeshRenderer>().sharedMaterial = material;
+		return Destructible(go, type, health);
+	}
+
+	// What makes an object breakable: once its health is gone, its one stage hides it.
+	static DestructibleObject Destructible(GameObject go, DestructibleObject.Type type, int health)
+	{
 		DestructibleObject body = go.AddComponent<DestructibleObject>();
 		body.m_Type = type;
 		body.health = health;
@@ -600,17 +606,8 @@ public static partial class Scenes
 			crush.maxLifetime = -1f;
 			crush.trailFX = new LineRenderer[0];
 			crush.trailFadeTime = new float[0];
-			DestructibleObject hull = pod.AddComponent<DestructibleObject>();
-			hull.m_Type = DestructibleObject.Type.Teleporter;
-			hull.health = 200;
-			hull.isImmovable = true;
 			// shot down, the pod goes (its fallen shields and fins stay)
-			DestructibleStage wreck = new DestructibleStage();
-			wreck.damageThreshold = 0f;
-			wreck.materialSwaps = new MaterialSwap[0];
-			wreck.lodHide = new GameObject[] { pod };
-			wreck.lodShow = new GameObject[0];
-			hull.stages = new DestructibleStage[] { wreck };
+			Destructible(pod, DestructibleObject.Type.Teleporter, 200);
 			FootprintComponent footprint = pod.AddComponent<FootprintComponent>();
 			footprint.m_Size = new Vector3(2f, 0f, 2f);
 			manager.m_ChemicalPod = pod;
