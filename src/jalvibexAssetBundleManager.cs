@@ -399,8 +399,7 @@ public class jalvibexAssetBundleManager : MonoBehaviour
 			Debug.LogError( "!!! Error download asset bundle [" + assetBundleDetails.m_BundleID + "] - [" + assetBundleDetails.m_BundleName + "] from url [" + url + "]! Error was:\n" + www.error );
 			// On error the error flag is set and waiting callbacks for this bundle get false.
 			assetBundleDetails.m_BundleDownloadedWithError = true;
-			assetBundleDetails.m_BundleIsBeingDownloaded = false;
-			FailAssetBundleCallbacks( assetBundleDetails );
+			AssetBundleFailed( assetBundleDetails );
 		}
 		else
 		{
@@ -414,8 +413,7 @@ public class jalvibexAssetBundleManager : MonoBehaviour
 			{
 				Debug.LogError( "!!! Failure! Finished downloading asset bundle [" + assetBundleDetails.m_BundleID + "] - [" + assetBundleDetails.m_BundleName + "] from url [" + url + "], but there was no asset bundle!" );
 				assetBundleDetails.m_BundleDownloadedWithError = true;
-				assetBundleDetails.m_BundleIsBeingDownloaded = false;
-				FailAssetBundleCallbacks( assetBundleDetails );
+				AssetBundleFailed( assetBundleDetails );
 			}
 		}
 	}
@@ -433,8 +431,11 @@ public class jalvibexAssetBundleManager : MonoBehaviour
 		CheckForAssetBundleCallbackCompletion();
 	}
 	
-	private void FailAssetBundleCallbacks( jalvibexAssetBundle assetBundleDetails )
+	// A failed bundle may be asked for again, and every request waiting on it gets false.
+	private void AssetBundleFailed( jalvibexAssetBundle assetBundleDetails )
 	{
+		assetBundleDetails.m_BundleIsBeingDownloaded = false;
+		
 		for( int i = m_AssetBundleLoadingCallbacks.Count - 1; i >= 0; i-- )
 		{
 			AssetBundleLoadingCallback callback = m_AssetBundleLoadingCallbacks[ i ];
