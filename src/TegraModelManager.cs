@@ -35,12 +35,7 @@ public class ModelSwitcher : MonoBehaviour
 		} 
 		else
 		{
-			m_Animation.Play(m_RunAnimationString);
-			m_SteeringAgentComponent.Anim = m_Animation;
-			if (m_WeaponTransform != null && m_FollowTransform != null)
-			{
-				m_FollowTransform.m_TargetTransform = m_WeaponTransform;
-			}
+			StartRunning();
 		}
 	}
 	
@@ -52,13 +47,18 @@ public class ModelSwitcher : MonoBehaviour
 		if (transform.parent.gameObject.active == true)
 		{
 			gameObject.SetActiveRecursively(true);
-			m_Animation.Play(m_RunAnimationString);
-			// The steering agent is pointed at the animation of whichever model is visible.
-			m_SteeringAgentComponent.Anim = m_Animation;
-			if (m_WeaponTransform != null && m_FollowTransform != null)
-			{
-				m_FollowTransform.m_TargetTransform = m_WeaponTransform;
-			}
+			StartRunning();
+		}
+	}
+	
+	private void StartRunning()
+	{
+		m_Animation.Play(m_RunAnimationString);
+		// The steering agent is pointed at the animation of whichever model is visible.
+		m_SteeringAgentComponent.Anim = m_Animation;
+		if (m_WeaponTransform != null && m_FollowTransform != null)
+		{
+			m_FollowTransform.m_TargetTransform = m_WeaponTransform;
 		}
 	}
 	
