@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Xml;
 using System.IO;
+using System.Globalization;
 
 [ExecuteInEditMode]
 public class I18n : MonoBehaviour
@@ -280,12 +281,10 @@ public class I18n : MonoBehaviour
             x.WriteStartElement("Key");
             x.WriteAttributeString("KeyName", i18nKey.m_KeyName);
             x.WriteAttributeString("Tag", i18nKey.m_TagName);
-            // Written with the current culture's ToString, and GetKeys parses with the current
-            // culture too. Files moved between machines whose cultures use different decimal
-            // separators can read back with the wrong values or fall back to defaults.
-            x.WriteAttributeString("CharacterSize", i18nKey.m_CharacterSize.ToString());
-            x.WriteAttributeString("CharacterSpacing", i18nKey.m_CharacterSpacing.ToString());
-            x.WriteAttributeString("LineSpacing", i18nKey.m_LineSpacing.ToString());
+            // Written and read with a decimal point whatever the machine's culture.
+            x.WriteAttributeString("CharacterSize", i18nKey.m_CharacterSize.ToString(CultureInfo.InvariantCulture));
+            x.WriteAttributeString("CharacterSpacing", i18nKey.m_CharacterSpacing.ToString(CultureInfo.InvariantCulture));
+            x.WriteAttributeString("LineSpacing", i18nKey.m_LineSpacing.ToString(CultureInfo.InvariantCulture));
             x.WriteEndElement();
         }
         x.WriteWhitespace("\n");
@@ -878,15 +877,15 @@ public class I18n : MonoBehaviour
                             }
                             else if (textReader.Name == "CharacterSize")
                             {
-                                float.TryParse(textReader.Value, out fontSize);
+                                float.TryParse(textReader.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out fontSize);
                             }
                             else if (textReader.Name == "CharacterSpacing")
                             {
-                                float.TryParse(textReader.Value, out fontSpacing);
+                                float.TryParse(textReader.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out fontSpacing);
                             }
                             else if (textReader.Name == "LineSpacing")
                             {
-                                float.TryParse(textReader.Value, out lineSpacing);
+                                float.TryParse(textReader.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out lineSpacing);
                             }
                         }
 

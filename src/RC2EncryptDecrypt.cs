@@ -14,6 +14,7 @@ public class RC2EncryptDecrypt
     int _keyX;
     int _keyY;
     char[] _state = new char[256];
+    string _key;
 
     // US ASCII encoding (7 bit) converter - best suited for English text
     System.Text.ASCIIEncoding textConverter = new System.Text.ASCIIEncoding();
@@ -21,13 +22,15 @@ public class RC2EncryptDecrypt
     //Create the a crypt key and put in "state"
     public RC2EncryptDecrypt(string key)
     {
+        _key = key;
         makeKey(key);
     }
 
     //Performs the simple crypt between "state" and based on "text". 
-    //The values of "_keyX" and "_keyY" are utilized prior to termination and assigned back to its respective global variable.
+    //Each call starts the keystream again from the key, so one instance decrypts what it encrypted.
     byte[] crypt(byte[] text)
     {
+        makeKey(_key);
         int x = _keyX;
         int y = _keyY;
         byte[] CrypterBuffer = new byte[text.Length];

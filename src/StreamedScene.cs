@@ -43,6 +43,10 @@ public class StreamedScene : MonoBehaviour
                 Application.LoadLevelAdditive(sceneStringNameToStream);
             }
         }
+        else
+        {
+            Debug.LogError("STREAMED SCENE: no asset bundle could be loaded from [" + sceneName + "]. Error is [" + download.error + "].");
+        }
 
 
     }
@@ -84,7 +88,7 @@ public class StreamedScene : MonoBehaviour
                 {
 
                     // Only iOS and the desktop editors get a path; on any other platform an empty
-                    // location is passed.
+                    // location is passed, and the load fails with an error.
                     if (Application.platform == RuntimePlatform.IPhonePlayer)
                     {
 

@@ -46,10 +46,6 @@ public class cvr_Cover : MonoBehaviour {
 		}
 	}
 
-	/// <summary>
-	/// Only the ground sector lists are searched on removal, so building covers stay listed after
-	/// destroy.
-	/// </summary>
 	void OnDestroy(){
 
 		cvr_CoverManager.m_CoverManager.RemoveCover(this);

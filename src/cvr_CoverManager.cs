@@ -146,7 +146,7 @@ public class cvr_CoverManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Ground sectors only; returns false if the cover is not there.
+	/// Ground sectors first, then the roofs; returns false if the cover is not there.
 	/// </summary>
 	public bool RemoveCover(cvr_Cover a_Cover){
 
@@ -159,6 +159,10 @@ public class cvr_CoverManager : MonoBehaviour {
 			if(success){
 				break;
 			}
+		}
+
+		for(int i=0; i<m_CoverSectorsBuildings.Length && !success; i++){
+			success = m_CoverSectorsBuildings[i].Remove(a_Cover);
 		}
 
 		return success;

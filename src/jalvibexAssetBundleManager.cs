@@ -136,6 +136,8 @@ public class jalvibexAssetBundleManager : MonoBehaviour
 		
 		Debug.Log( "Main expansion file = [" + mainExpansionFile + "]. Patch = [" + patchExpansionFile + "]." );
 		
+		bool allLoaded = true;
+		
 		for( int i = 0; i < jalvibexAssetBundleInfo.ASSET_BUNDLES.Length; i++ )
 		{
 			jalvibexAssetBundle bundle = jalvibexAssetBundleInfo.ASSET_BUNDLES[ i ];
@@ -162,10 +164,11 @@ public class jalvibexAssetBundleManager : MonoBehaviour
 			WWW www = WWW.LoadFromCacheOrDownload( fullBundlePath, 1 ); // loads from the local cache if downloaded already, else goes and gets it.
 			yield return www;
 			
-			// A bundle that fails is logged and skipped; the loop goes on, and the callback still
-			// gets true at the end.
+			// A bundle that fails is logged and skipped; the loop goes on, and the callback gets
+			// false at the end.
 			if( www.error != null && www.error.Trim().Length > 0 )
 			{
+				allLoaded = false;
 				Debug.LogError( "Asset bundle [" + bundle.m_BundleName + "] had an error from www. Error is [" + www.error + "].");
 			}
 			else
@@ -185,6 +188,7 @@ public class jalvibexAssetBundleManager : MonoBehaviour
 	            }
 				else
 				{
+					allLoaded = false;
 		            Debug.Log( "FAILURE! Asset bundle [" + bundle.m_BundleName + "] does NOT have an asset bundle!" );
 	            }
 			}
@@ -215,7 +219,7 @@ public class jalvibexAssetBundleManager : MonoBehaviour
 			}
 		}
 
-		completeCallback( true );
+		completeCallback( allLoaded );
 	}
 	
 	// loads all asset bundles that are needed for the scene. Will include any others that are needed when the scene hasnt changed. 

@@ -154,7 +154,8 @@ public class scrParticleEffect : MonoBehaviour
 		int 	i;
 		bool 	tickerActive;
 		
-        if (Input.GetKeyUp(KeyCode.Space))
+        // Space triggers the effect for testing in the editor alone; in play it is a fire key.
+        if (Application.isEditor && Input.GetKeyUp(KeyCode.Space))
         {
             TriggerEffect(this.gameObject);
         }

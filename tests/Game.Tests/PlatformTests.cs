@@ -164,6 +164,7 @@ public class AndroidBuildTests
 		Debug.LogWritten -= listen;
 		Assert.Equal(1, PlayerPrefs.GetInt("AppHasLoadedOnce"));
 		Assert.Contains("FAILURE! Asset bundle [060_Datalog] does NOT have an asset bundle!", log);
+		Assert.Contains("Just finished loading an asset bundle without a callback specified! Success = [False].", log);
 		Assert.Equal("DropshipSkin_Desert", jalvibexAssetBundleResources.Load("Skins/DropshipSkin_Desert", typeof(Material)).name);
 
 		// The Moga presets popup closes on Escape or Fire; the achievements are Google Play's.
